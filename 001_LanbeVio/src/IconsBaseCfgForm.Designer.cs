@@ -1,0 +1,86 @@
+namespace LanbeVio
+{
+    using System.CodeDom.Compiler;
+    using System.ComponentModel;
+    using System.Diagnostics;
+    using System.Drawing;
+    using System.Globalization;
+    using System.Resources;
+    
+    
+    [GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
+    [DebuggerNonUserCodeAttribute()]
+    internal class IconsBaseCfgForm {
+        
+        private static ResourceManager resourceMan;
+        
+        private static CultureInfo resourceCulture;
+        
+        internal IconsBaseCfgForm() {
+        }
+        
+        [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+        internal static ResourceManager ResourceManager {
+            get {
+                if ((resourceMan == null))
+                {
+                    ResourceManager temp = new ResourceManager("LanbeVio.IconsBaseCfgForm", typeof(IconsBaseCfgForm).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+        
+        [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+        internal static CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+        
+        internal static Bitmap Append_24x24 {
+            get {
+                object obj = ResourceManager.GetObject("Append_24x24", resourceCulture);
+                return ((Bitmap)(obj));
+            }
+        }
+
+        internal static Bitmap Delete_24x24 {
+            get {
+                object obj = ResourceManager.GetObject("Delete_24x24", resourceCulture);
+                return ((Bitmap)(obj));
+            }
+        }
+
+        internal static Bitmap Duplicate_24x24 {
+            get {
+                object obj = ResourceManager.GetObject("Duplicate_24x24", resourceCulture);
+                return ((Bitmap)(obj));
+            }
+        }
+
+        internal static Bitmap Edit_24x24 {
+            get {
+                object obj = ResourceManager.GetObject("Edit_24x24", resourceCulture);
+                return ((Bitmap)(obj));
+            }
+        }
+
+        internal static Bitmap Insert_above_24x24 {
+            get {
+                object obj = ResourceManager.GetObject("Insert_above_24x24", resourceCulture);
+                return ((Bitmap)(obj));
+            }
+        }
+
+        internal static Bitmap Insert_below_24x24 {
+            get {
+                object obj = ResourceManager.GetObject("Insert_below_24x24", resourceCulture);
+                return ((Bitmap)(obj));
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using NormeTra.UaBase;
+using NormeTra.UaServer.Model;
+
+namespace NormeTra.UaServer
+{
+    public partial class ServerManager : SessionServerBase, IServerMethods, IServerConfigurationMethods, ITraceObjectMethods
+    {
+    }
+}
