@@ -7,14 +7,11 @@ using System.Linq;
 
 using S7AClassLibrary.Properties;
 
-using LANTAVIADrvClassLibrary;
+using ICSDrvClassLibrary;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;
-using Newtonsoft.Json.Schema;
-
-using Strings = LANTAVIADrvClassLibrary.Strings;
 
 
 namespace S7AClassLibrary
@@ -414,11 +411,11 @@ namespace S7AClassLibrary
         {
             // Any nonzero return code from the wrapper is a failure. The COM result and error text
             // are copied onto the device so callers can read them after false is returned.
-            int rc = lantaviaDrvOLEWrapper.GetSymbols(this.handle, (int)filter, symbolTableLevel, ref symbolNames, ref symbolBranchOrLeaf, ref symbolTypes, ref symbolAddresses, ref symbolFlags, ref symbolDBNos, ref numSymbols);
+            int rc = icsDrvOLEWrapper.GetSymbols(this.handle, (int)filter, symbolTableLevel, ref symbolNames, ref symbolBranchOrLeaf, ref symbolTypes, ref symbolAddresses, ref symbolFlags, ref symbolDBNos, ref numSymbols);
             if (rc != 0)
             {
-                this.lastHResult = lantaviaDrvOLEWrapper.Last_COM_HResult;
-                this.lastErrorString = lantaviaDrvOLEWrapper.LastErrorString;
+                this.lastHResult = icsDrvOLEWrapper.Last_COM_HResult;
+                this.lastErrorString = icsDrvOLEWrapper.LastErrorString;
                 return (false);
             }
             return (true);
@@ -440,12 +437,12 @@ namespace S7AClassLibrary
                     Trace.WriteLine(string.Format("{0}: Get Symbol Set from Device...", DateTime.Now));
                     // The wrapper is cast to CS7AOLEWrapper because only that type offers
                     // GetSymbolSetOfDevice. A nonzero rc means failure.
-                    int rc = (lantaviaDrvOLEWrapper as CS7AOLEWrapper).GetSymbolSetOfDevice(handle, ref jsonFileStream);
+                    int rc = (icsDrvOLEWrapper as CS7AOLEWrapper).GetSymbolSetOfDevice(handle, ref jsonFileStream);
                     if (rc != 0)
                     {
                         Trace.WriteLine(string.Format("{0}: Failed to get Symbol Set from Device", DateTime.Now));
-                        this.lastHResult = lantaviaDrvOLEWrapper.Last_COM_HResult;
-                        this.lastErrorString = lantaviaDrvOLEWrapper.LastErrorString;
+                        this.lastHResult = icsDrvOLEWrapper.Last_COM_HResult;
+                        this.lastErrorString = icsDrvOLEWrapper.LastErrorString;
                         _tiaSymbols = null;
                         result = false;
                     }
@@ -519,7 +516,7 @@ namespace S7AClassLibrary
                     case CObjectListChangedEventArgs.EListChangedAction.Changed:
                         break;
 
-                    case CObjectListChangedEventArgs.EListChangedAction.Deleted:
+                    case CObjectListChangedEventArgs.EListChangedAction.ItemDeleted:
                         tiaSymbols = null;
                         break;
 

@@ -672,13 +672,13 @@ namespace ICSDrvClassLibrary
                 {
                     // A bit number applies only to boolean data. Other types address whole units,
                     // so BitNo is hidden for them.
-                    if (this.dataType == (int)CICSDrv.EDataTypeNum_t.DBF_BOOLEAN)
+                    if (this.dataType == (int)CICSDrv.EDataTypeNum_t.DT_BIT)
                         retVal = true;
                 }
                 else if (propertyName == this.GetMemberName(C => C.StringLen))
                 {
                     // A string length applies only to the string data type.
-                    if (this.dataType == (int)CICSDrv.EDataTypeNum_t.DBF_STRING)
+                    if (this.dataType == (int)CICSDrv.EDataTypeNum_t.DT_STRING)
                         retVal = true;
                 }
             }

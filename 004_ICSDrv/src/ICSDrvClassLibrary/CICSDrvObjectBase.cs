@@ -1,0 +1,306 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
+
+namespace ICSDrvClassLibrary
+{
+  /// <summary>
+  /// Base of every driver object (driver, channel, device, data block, symbol). Property groups
+  /// ("Configuration", "Statistics", ...) are read and written by name through reflection over
+  /// the properties of the derived class; every value comes from or goes to the driver through
+  /// icsDrvOLEWrapper, and Last_COM_HResult / LastErrorString keep the driver's answer.
+  /// </summary>
+  public abstract class CICSDrvObjectBase : INotifyPropertyChanged
+  {
+    public enum EAdd_Positions
+    {
+      TOP = 0,
+      BOTTOM = 1,
+      INSERT_ABOVE = 2,
+      INSERT_BELOW = 3,
+    }
+
+    /// <summary>The wrapper around the driver's automation object, shared by all objects.</summary>
+    public static CICSDrvOLEWrapper icsDrvOLEWrapper;
+
+    private static uint nextDrvObjectID = 1;
+
+    protected int handle;
+    protected int lastHResult;
+    protected string lastErrorString = "";
+    protected string name = "";
+    protected string description = "";
+    private uint drvObjectID;
+    private readonly List<int> propertiesWithErrors = new List<int>();
+
+    public event PropertyChangedEventHandler PropertyChanged;
+    public event PropertyValueChangedEventHandler PropertyValueChanged;
+    public event ObjectsNameChangedEventHandler ObjectsNameChanged;
+
+    protected CICSDrvObjectBase()
+    {
+      drvObjectID = nextDrvObjectID++;
+    }
+
+    protected CICSDrvObjectBase(int handle) : this()
+    {
+      this.handle = handle;
+    }
+
+    [Category("Internal")]
+    public int Handle
+    {
+      get { return handle; }
+      set { handle = value; }
+    }
+
+    [Category("Configuration")]
+    [COpcUaAttribute("Root", UaDisplayName = "Name", IsVariable = false)]
+    public string Name
+    {
+      get { return name; }
+      set
+      {
+        if (name != value)
+        {
+          name = value;
+          OnPropertyChanged("Name");
+        }
+      }
+    }
+
+    [Category("Configuration")]
+    [COpcUaAttribute("Root", UaDisplayName = "Description")]
+    public string Description
+    {
+      get { return description; }
+      set { description = value; }
+    }
+
+    /// <summary>Identifier of this object in the object model (unique for the process lifetime).</summary>
+    [Category("Internal")]
+    public uint DrvObjectID { get { return drvObjectID; } }
+
+    internal void SetDrvObjectID(uint id)
+    {
+      drvObjectID = id;
+    }
+
+    [Category("Internal")]
+    public object Tag { get; set; }
+
+    [Category("Internal")]
+    public int Last_COM_HResult
+    {
+      get { return lastHResult; }
+      set { lastHResult = value; }
+    }
+
+    [Category("Internal")]
+    public string LastErrorString { get { return lastErrorString; } }
+
+    /// <summary>The driver's error codes of the last validation or write (empty when it was accepted).</summary>
+    [Category("Internal")]
+    public List<int> PropertiesWithErrors { get { return propertiesWithErrors; } }
+
+    protected void OnPropertyChanged(string propertyName)
+    {
+      PropertyChangedEventHandler handler = PropertyChanged;
+      if (handler != null) handler(this, new PropertyChangedEventArgs(propertyName));
+    }
+
+    /// <summary>Tells the listeners that a property of this object got a new value.</summary>
+    public void OnPropertyValueChanged<T>(Expression<Func<T>> property)
+    {
+      PropertyInfo pi = GetType().GetProperty(GetPropertyName(property), BindingFlags.Public | BindingFlags.Instance);
+      PropertyValueChanged?.Invoke(this, new CPropertyValueChangedEventArgs(pi, drvObjectID, name));
+    }
+
+    /// <summary>Tells the listeners that this object got a new name.</summary>
+    public void OnObjectNameChanged(string nameOld, string nameNew)
+    {
+      ObjectsNameChanged?.Invoke(this, new CObjectsNameChangedEventArgs(nameOld, nameNew));
+    }
+
+    /// <summary>Takes over the wrapper's last answer; true when the driver answered S_OK.</summary>
+    protected bool TakeResult(int hr)
+    {
+      lastHResult = hr;
+      lastErrorString = hr == 0 ? "" : icsDrvOLEWrapper.LastErrorString;
+      return hr == 0;
+    }
+
+    /// <summary>Reads all values of a property group from the driver into this object's properties.</summary>
+    public virtual bool GetPropertyValues(string propertyGroup)
+    {
+      if (icsDrvOLEWrapper == null) { lastHResult = (int)Constants.HRESULTS.E_FAIL; lastErrorString = CICSDrv_Errors.ErrorText(lastHResult); return false; }
+      string[] names;
+      object[] values;
+      if (!TakeResult(icsDrvOLEWrapper.GetPropertyValues(handle, propertyGroup, out names, out values))) return false;
+      for (int i = 0; i < names.Length; i++) ApplyValue(names[i], values[i]);
+      return true;
+    }
+
+    /// <summary>Reads one property from the driver into this object.</summary>
+    public bool GetPropertyValue<T>(Expression<Func<T>> property)
+    {
+      string propertyName = DrvPropertyName(GetPropertyName(property));
+      object value;
+      if (icsDrvOLEWrapper == null || !TakeResult(icsDrvOLEWrapper.GetPropertyValue(handle, propertyName, out value))) return false;
+      ApplyValue(propertyName, value);
+      return true;
+    }
+
+    /// <summary>Writes a value to the driver; on success this object's property takes it.</summary>
+    public bool SetPropertyValue<T>(Expression<Func<T>> property, T value)
+    {
+      return SetPropertyValue(GetPropertyName(property), (object)value);
+    }
+
+    public bool SetPropertyValue(string propertyName, object value)
+    {
+      string drvName = DrvPropertyName(propertyName);
+      bool ok = icsDrvOLEWrapper != null && TakeResult(icsDrvOLEWrapper.SetPropertyValue(handle, drvName, ToDriverValue(value)));
+      MarkError(propertyName, ok);
+      if (ok) ApplyValue(drvName, value);
+      return ok;
+    }
+
+    /// <summary>
+    /// Lets the driver check a value by its type and range. With setValue the valid value is
+    /// also written to the driver and to this object.
+    /// </summary>
+    public bool ValidatePropertyValue<T>(bool prop, Expression<Func<T>> property, T value)
+    {
+      string propertyName = GetPropertyName(property);
+      if (prop) return SetPropertyValue(propertyName, value);
+      bool ok = icsDrvOLEWrapper != null && TakeResult(icsDrvOLEWrapper.ValidatePropertyValue(handle, DrvPropertyName(propertyName), ToDriverValue(value)));
+      MarkError(propertyName, ok);
+      return ok;
+    }
+
+    /// <summary>Sets the counters of a group (normally "Statistics") back at the driver and reads them again.</summary>
+    public bool ResetPropertyValues(string propertyGroup)
+    {
+      if (icsDrvOLEWrapper == null || !TakeResult(icsDrvOLEWrapper.ResetPropertyValues(handle, propertyGroup))) return false;
+      return GetPropertyValues(propertyGroup);
+    }
+
+    private void MarkError(string propertyName, bool ok)
+    {
+      propertiesWithErrors.Clear();
+      if (!ok) propertiesWithErrors.Add(lastHResult);
+    }
+
+    private static object ToDriverValue(object value)
+    {
+      if (value is Enum) return Convert.ToInt32(value);
+      return value;
+    }
+
+    /// <summary>The driver's name of a property: COpcUaAttribute.DrvPropName where given.</summary>
+    private string DrvPropertyName(string propertyName)
+    {
+      PropertyInfo pi = GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance);
+      COpcUaAttribute attr = pi == null ? null : pi.GetCustomAttributes(typeof(COpcUaAttribute), true).Cast<COpcUaAttribute>().FirstOrDefault(a => !string.IsNullOrEmpty(a.DrvPropName));
+      return attr != null ? attr.DrvPropName : propertyName;
+    }
+
+    /// <summary>Sets a property of this object from a driver value, converted to the property's type.</summary>
+    protected void ApplyValue(string propertyName, object value)
+    {
+      PropertyInfo pi = GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.FlattenHierarchy);
+      if (pi == null || !pi.CanWrite || pi.GetSetMethod() == null) return;
+      try
+      {
+        pi.SetValue(this, ConvertTo(value, pi.PropertyType), null);
+      }
+      catch (Exception)
+      {
+        // A value the property can't hold leaves the property as it was.
+      }
+    }
+
+    private static object ConvertTo(object value, Type type)
+    {
+      if (value == null) return type.IsValueType ? Activator.CreateInstance(type) : null;
+      if (type.IsInstanceOfType(value)) return value;
+      if (type.IsEnum) return value is string ? Enum.Parse(type, (string)value, true) : Enum.ToObject(type, Convert.ToInt64(value, CultureInfo.InvariantCulture));
+      if (type.IsArray && value is Array)
+      {
+        Array src = (Array)value;
+        Array dst = Array.CreateInstance(type.GetElementType(), src.Length);
+        for (int i = 0; i < src.Length; i++) dst.SetValue(ConvertTo(src.GetValue(i), type.GetElementType()), i);
+        return dst;
+      }
+      return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>The name of the property an expression such as () => obj.Name points to.</summary>
+    public static string GetPropertyName<T>(Expression<Func<T>> property)
+    {
+      Expression body = property.Body;
+      if (body is UnaryExpression) body = ((UnaryExpression)body).Operand;
+      return ((MemberExpression)body).Member.Name;
+    }
+
+    /// <summary>
+    /// The properties published in an OPC UA category (COpcUaAttribute.Category), as parallel
+    /// lists: property name, browse name, description, type, mandatory (not optional) and public
+    /// (a variable rather than a property node). False when the object has none.
+    /// </summary>
+    public bool GetPropertiesOfOpcUaCategory(string category, ref List<string> propertyNames, ref List<string> browseNames, ref List<string> descriptions,
+                                             ref List<Type> types, ref List<bool> mandatories, ref List<bool> isPublic)
+    {
+      propertyNames = new List<string>(); browseNames = new List<string>(); descriptions = new List<string>();
+      types = new List<Type>(); mandatories = new List<bool>(); isPublic = new List<bool>();
+      foreach (PropertyInfo pi in GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+        foreach (COpcUaAttribute attr in pi.GetCustomAttributes(typeof(COpcUaAttribute), true))
+          if (attr.Category == category)
+          {
+            propertyNames.Add(pi.Name);
+            browseNames.Add(string.IsNullOrEmpty(attr.UaDisplayName) ? pi.Name : attr.UaDisplayName);
+            DescriptionAttribute desc = (DescriptionAttribute)pi.GetCustomAttributes(typeof(DescriptionAttribute), true).FirstOrDefault();
+            descriptions.Add(desc != null ? desc.Description : (string.IsNullOrEmpty(attr.UaDisplayName) ? pi.Name : attr.UaDisplayName));
+            types.Add(pi.PropertyType);
+            mandatories.Add(!attr.IsOptional);
+            isPublic.Add(attr.IsVariable);
+          }
+      return propertyNames.Count > 0;
+    }
+
+    /// <summary>The value this object holds for a property (no driver call).</summary>
+    public object GetPropertyValueIntern(string propertyName)
+    {
+      PropertyInfo pi = GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance);
+      return pi != null && pi.CanRead ? pi.GetValue(this, null) : null;
+    }
+
+    /// <summary>Whether a property applies to this object in its current settings.</summary>
+    public virtual bool IsPropertyRequired(string propertyName)
+    {
+      return true;
+    }
+
+    /// <summary>Called when the driver reports a change of one of this object's lists.</summary>
+    public virtual void ProcessServerListChangedEvent(string nameOfList, CObjectListChangedEventArgs.EListChangedAction listAction)
+    {
+    }
+  }
+
+  /// <summary>Helpers on object model expressions.</summary>
+  public static class CICSDrvExtensions
+  {
+    /// <summary>The member name of an expression such as C => C.DataTypeEnum.</summary>
+    public static string GetMemberName<T, TProp>(this T obj, Expression<Func<T, TProp>> member)
+    {
+      Expression body = member.Body;
+      if (body is UnaryExpression) body = ((UnaryExpression)body).Operand;
+      return ((MemberExpression)body).Member.Name;
+    }
+  }
+}

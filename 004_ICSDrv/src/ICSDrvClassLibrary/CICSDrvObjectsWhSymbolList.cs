@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using ICSDrvInterfaceLib;
+
+namespace ICSDrvClassLibrary
+{
+  /// <summary>How an object's symbols are organised: a flat list or a hierarchy (TIA).</summary>
+  public enum ESymbolStruct
+  {
+    flat = 0,
+    hier = 1,
+  }
+
+  /// <summary>A driver object that owns symbols: the driver, a channel or a device.</summary>
+  public abstract class CICSDrvObjectsWhSymbolList : CICSDrvObjectBase
+  {
+    public event ObjectListChangedEventHandler ObjectListChanged;
+
+    protected CICSDrvObjectsWhSymbolList(int handle) : base(handle)
+    {
+    }
+
+    [Category("Configuration")]
+    public ESymbolStruct SymbolStructure { get; set; }
+
+    /// <summary>
+    /// Handles and names of the symbols below this object whose name starts with filter
+    /// (empty: all). With sorted the names come in alphabetical order.
+    /// </summary>
+    public bool GetSymbols(string filter, bool sorted, ref List<uint> symbolHandles, ref List<string> symbolNames)
+    {
+      int[] handles; string[] names; string[] kinds;
+      if (icsDrvOLEWrapper == null || !TakeResult(icsDrvOLEWrapper.GetObjectList(handle, EDrvObjType.Symbol, out handles, out names, out kinds))) return false;
+      var list = handles.Zip(names, (h, n) => new { h, n }).Where(x => string.IsNullOrEmpty(filter) || x.n.StartsWith(filter, StringComparison.OrdinalIgnoreCase));
+      if (sorted) list = list.OrderBy(x => x.n, StringComparer.OrdinalIgnoreCase);
+      symbolHandles = list.Select(x => (uint)x.h).ToList();
+      symbolNames = list.Select(x => x.n).ToList();
+      return true;
+    }
+
+    /// <summary>Adds a symbol behind linkBackward (or before linkForward, or at the end) at the driver.</summary>
+    public bool AddSymbol(string symbolName, uint linkBackward, uint linkForward, ref uint newSymbolHandle)
+    {
+      int newHandle;
+      EAdd_Positions position = linkBackward != 0 ? EAdd_Positions.INSERT_BELOW : linkForward != 0 ? EAdd_Positions.INSERT_ABOVE : EAdd_Positions.BOTTOM;
+      if (icsDrvOLEWrapper == null || !TakeResult(icsDrvOLEWrapper.AddObject(handle, EDrvObjType.Symbol, null, (int)position, (int)(linkBackward != 0 ? linkBackward : linkForward), out newHandle))) return false;
+      newSymbolHandle = (uint)newHandle;
+      if (!string.IsNullOrEmpty(symbolName) && !TakeResult(icsDrvOLEWrapper.SetPropertyValue(newHandle, "Name", symbolName)))
+      {
+        int hr = lastHResult; string text = lastErrorString;
+        icsDrvOLEWrapper.RemoveObject(newHandle);
+        lastHResult = hr; lastErrorString = text;
+        return false;
+      }
+      return true;
+    }
+
+    public bool GetSymbolHandleByName(string symbolName, ref uint symbolHandle)
+    {
+      List<uint> handles = null; List<string> names = null;
+      if (!GetSymbols("", false, ref handles, ref names)) return false;
+      int index = names.IndexOf(symbolName);
+      symbolHandle = index < 0 ? 0 : handles[index];
+      return true;
+    }
+
+    public bool RemoveSymbol(uint symbolHandle)
+    {
+      return icsDrvOLEWrapper != null && TakeResult(icsDrvOLEWrapper.RemoveObject((int)symbolHandle));
+    }
+
+    /// <summary>Tells the listeners that a child list of this object changed.</summary>
+    public void OnObjectListChanged(CObjectListChangedEventArgs.EListChangedAction listOperation, uint objectID, uint previousObjectID, uint nextObjectID)
+    {
+      ObjectListChanged?.Invoke(this, new CObjectListChangedEventArgs(listOperation, objectID, previousObjectID, nextObjectID));
+    }
+  }
+}
