@@ -41,10 +41,12 @@ namespace S7AClassLibrary
 
     /// <summary>1: the PLC is an S7-400H (fault tolerant) station.</summary>
     [Category("Configuration")]
+    [COpcUaAttribute("S7400H", UaDisplayName = "HSeries", IsVariable = false)]
     public short H_Series { get { return hSeries; } set { hSeries = value; } }
 
     /// <summary>1: S7-400H station reached through an adapter (ASB).</summary>
     [Category("Configuration")]
+    [COpcUaAttribute("S7400H", UaDisplayName = "HSeries", IsVariable = false)]
     public short H_SeriesASB { get { return hSeriesASB; } set { hSeriesASB = value; } }
 
     public override bool GetDataBlockList()

@@ -82,7 +82,7 @@ namespace S7AClassLibrary
     public static bool FillSymbolFromAddress(IICSDrvServer server, string address, ref CICSDrvSymbol symbol, out int hr)
     {
       int dataBlockHandle, index, bitNo, dataType, addressId;
-      hr = server.ParseAddress(address, out dataBlockHandle, out index, out bitNo, out dataType, out addressId);
+      hr = server.ParseIOAddress(address, out dataBlockHandle, out index, out bitNo, out dataType, out addressId);
       if (hr != 0) return false;
       object memArea, dbNo;
       server.GetPropertyValue(dataBlockHandle, "MemArea", out memArea);

@@ -28,6 +28,8 @@ namespace ICSDrvInterfaceLib
     public const int DISP_E_TYPEMISMATCH = unchecked((int)0x80020005);
     public const int DISP_E_OVERFLOW = unchecked((int)0x8002000A);
     public const int DISP_E_UNKNOWNNAME = unchecked((int)0x80020006);
+    /// <summary>Address of a symbol that is a control tag (no PLC memory).</summary>
+    public const string CONTROLTAG_ADDRESS = "CTRL";
     /// <summary>Property-change operation "symbols of an object changed".</summary>
     public const uint PROPERTY_CHANGE_SYMBOLS = 1;
 
@@ -69,6 +71,7 @@ namespace ICSDrvInterfaceLib
       Def(D, "Options", "SharedMemMaxSize", (short)16, 1, 1024); Def(D, "Options", "Language", "English");
       Def(D, "Special", "SigCondList", new[] { "0;None;No signal conditioning;0;1,2,3,4,8,16,32,64,128", "1;LIN;Linear scaling of the raw range to the EGU range;1;1,2,8,16,32", "2;SQRT;Square root scaling to the EGU range;1;1,2,8,16,32" }, readOnly: true);
       Def(D, "Special", "HardwareOptionList", new[] { "0;None;1,2,3,4,8,16,32,64,128", "1;BCD;2,16", "2;S7 string;128" }, readOnly: true);
+      Def(D, "Special", "UnresIOAddresses", new string[0]);
       Def(D, "Runtime", "IsStarted", false, readOnly: true); Def(D, "Runtime", "DrvRuntime", "", readOnly: true); Def(D, "Runtime", "RuntimeModeCur", 0, readOnly: true);
       Def(D, "License", "LicenseInfoValid", true, readOnly: true); Def(D, "License", "LicenseForOPCUA", false, readOnly: true);
       Def(D, "License", "LicenseDemoMode", true, readOnly: true); Def(D, "License", "LicenseOptionsStr", "", readOnly: true);
@@ -77,19 +80,22 @@ namespace ICSDrvInterfaceLib
       foreach (EDrvObjType t in new[] { C, V, B, S }) { Def(t, "Configuration", "Name", ""); Def(t, "Configuration", "Description", ""); }
       foreach (EDrvObjType t in new[] { C, V, B }) Def(t, "Configuration", "EnabledNum", (short)1, 0, 1);
       Def(C, "Configuration", "CommWay", 0, 0, 100); Def(C, "License", "LicensedNum", (short)0, readOnly: true);
-      foreach (string s in new[] { "TransmitCount", "ReceiveCount", "ErrorCount", "TimeoutCount" }) { Def(C, "Statistics", s, 0); Def(V, "Statistics", s, 0); }
+      foreach (string s in new[] { "MsgTransmitCount", "MsgReceiveCount", "MsgErrorCount", "MsgTimeoutCount", "MsgRetryCount", "PollOverrunCount" })
+        foreach (EDrvObjType t in new[] { D, C, V, B }) Def(t, "Statistics", s, 0);
+      Def(V, "OnlineState", "ConnStateNum", 0, readOnly: true); Def(V, "OnlineState", "ConnStateText", "Not connected", readOnly: true);
       Def(V, "Configuration", "PrimaryIPAddr", "127.0.0.1"); Def(V, "Configuration", "PrimaryPortNum", 102, 1, 65535);
       Def(V, "Configuration", "BackupIPAddr", ""); Def(V, "Configuration", "BackupPortNum", 102, 1, 65535);
       Def(V, "Configuration", "Rack", 0, 0, 7); Def(V, "Configuration", "Slot", 2, 0, 31);
       Def(V, "Configuration", "PrimaryReplyTimeout", "1000"); Def(V, "Configuration", "PrimaryRetries", (short)3, 0, 10);
       Def(V, "Configuration", "BackupReplyTimeout", "1000"); Def(V, "Configuration", "BackupRetries", (short)3, 0, 10);
       Def(V, "Configuration", "BackupEnabledNum", (short)0, 0, 1);
+      Def(V, "Configuration", "H_Series", (short)0, 0, 1); Def(V, "Configuration", "H_SeriesASB", (short)0, 0, 1);
       Def(B, "Configuration", "PrimaryPollTime", 1000, 0, 86400000); Def(B, "Configuration", "SecondaryPollTime", 0, 0, 86400000);
       Def(B, "Configuration", "DeadBand", 0.0, 0, 100); Def(B, "Configuration", "MemArea", 6, 0, 100);
       Def(B, "Configuration", "DBNo", 1, 1, 65535); Def(B, "Configuration", "StartIndex", 0, 0, 65535);
       Def(B, "Configuration", "Length", 10, 1, 65535); Def(B, "Configuration", "DataTypeNum", 2, 0, 0xFFFF);
-      foreach (string s in new[] { "ReadCount", "WriteCount", "ErrorCount" }) Def(B, "Statistics", s, 0);
-      Def(B, "Statistics", "LastReadTime", "");
+      Def(B, "Statistics", "ReadTime", ""); Def(B, "Statistics", "AccessTime", 0); Def(B, "Statistics", "PollTimeActual", 0);
+      Def(B, "Statistics", "QualityString", "Bad, out of service"); Def(B, "OnlineState", "LastErrorNum", 0, readOnly: true);
       Def(S, "Configuration", "FullAddress", "");
     }
 
@@ -108,14 +114,19 @@ namespace ICSDrvInterfaceLib
     private readonly Dictionary<string, DateTime> simFileTimes = new Dictionary<string, DateTime>();
     private System.Threading.Timer pollTimer;
 
-    /// <summary>Folder of the simulated PLC files and the last configuration (S7A_DRV_DIR or the common app data folder).</summary>
+    /// <summary>
+    /// Folder of the simulated PLC files and of the last configuration's name: S7A_DRV_DIR, else
+    /// the common application data folder (S7A/Driver), else the user's one where that can't be made.
+    /// </summary>
     public static string DataDir
     {
       get
       {
         string dir = Environment.GetEnvironmentVariable("S7A_DRV_DIR");
-        if (string.IsNullOrEmpty(dir)) dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "S7A", "Driver");
-        return dir;
+        if (!string.IsNullOrEmpty(dir)) return dir;
+        dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "S7A", "Driver");
+        try { Directory.CreateDirectory(dir); return dir; }
+        catch (Exception) { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "S7A", "Driver"); }
       }
     }
 
@@ -207,7 +218,6 @@ namespace ICSDrvInterfaceLib
         names = new string[0]; values = new object[0];
         CDrvObject obj = root;
         if (handle != 0 && !TryGet(handle, out obj)) return E_HANDLE;
-        if (group == "Statistics" || group == "Runtime") Poll();
         List<string> list = obj.Props.Keys.Where(n => GroupOf(obj.Type, n) == group).ToList();
         names = list.ToArray(); values = list.Select(n => obj.Props[n]).ToArray();
         return Ok();
@@ -232,17 +242,6 @@ namespace ICSDrvInterfaceLib
       }
     }
 
-    public int ValidatePropertyValue(int handle, string propertyName, object value)
-    {
-      lock (sync)
-      {
-        CDrvObject obj = root;
-        if (handle != 0 && !TryGet(handle, out obj)) return E_HANDLE;
-        object converted;
-        return Validate(obj, propertyName, value, out converted);
-      }
-    }
-
     /// <summary>Checks a value by the type of the property and its range; answers the converted value.</summary>
     private int Validate(CDrvObject obj, string name, object value, out object converted)
     {
@@ -254,7 +253,9 @@ namespace ICSDrvInterfaceLib
       Type type = def != null ? def.Default.GetType() : current?.GetType();
       try
       {
-        if (type != null && value != null && type != typeof(string) && !type.IsInstanceOfType(value))
+        if (type == typeof(string[]) && value is System.Collections.IEnumerable && !(value is string))
+          converted = Flatten((System.Collections.IEnumerable)value).ToArray();
+        else if (type != null && value != null && type != typeof(string) && !type.IsInstanceOfType(value))
           converted = Convert.ChangeType(value is string && type == typeof(bool) ? ((string)value).Trim() : value, type, CultureInfo.InvariantCulture);
         else if (type == typeof(string)) converted = Convert.ToString(value, CultureInfo.InvariantCulture) ?? "";
       }
@@ -262,7 +263,7 @@ namespace ICSDrvInterfaceLib
       {
         return Fail(DISP_E_TYPEMISMATCH, string.Format("Value '{0}' is no valid {1} for property '{2}'!", value, type.Name, name));
       }
-      if (def != null && converted != null && type != typeof(string) && type != typeof(bool))
+      if (def != null && converted is IConvertible && !(converted is string) && !(converted is bool))
       {
         double d = Convert.ToDouble(converted, CultureInfo.InvariantCulture);
         if (d < def.Min || d > def.Max)
@@ -276,6 +277,12 @@ namespace ICSDrvInterfaceLib
         if (obj.Type != EDrvObjType.Driver && All(obj.Type).Any(o => o != obj && string.Equals(o.Name, n, StringComparison.OrdinalIgnoreCase)))
           return Fail(E_INVALIDARG, string.Format("The name '{0}' is already in use!", n));
       }
+      if (obj.Type == EDrvObjType.Symbol && name == "FullAddress" && ((string)converted).Length > 0 && (string)converted != CONTROLTAG_ADDRESS)
+      {
+        int db, index, bit, dataType, id;
+        int hr = ParseAddress((string)converted, out db, out index, out bit, out dataType, out id);
+        if (hr != S_OK) return hr;
+      }
       if (name.EndsWith("IPAddr") && ((string)converted).Length > 0)
       {
         IPAddress ip;
@@ -283,6 +290,13 @@ namespace ICSDrvInterfaceLib
           return Fail(E_INVALIDARG, string.Format("'{0}' is no valid IP address!", converted));
       }
       return Ok();
+    }
+
+    private static IEnumerable<string> Flatten(System.Collections.IEnumerable items)
+    {
+      foreach (object item in items)
+        if (item is System.Collections.IEnumerable && !(item is string)) { foreach (string s in Flatten((System.Collections.IEnumerable)item)) yield return s; }
+        else yield return Convert.ToString(item, CultureInfo.InvariantCulture);
     }
 
     public int SetPropertyValue(int handle, string propertyName, object value)
@@ -299,12 +313,32 @@ namespace ICSDrvInterfaceLib
         obj.Props[propertyName] = converted;
         if (obj.Type == EDrvObjType.Channel && propertyName == "CommWay") obj.Kind = Convert.ToString(converted, CultureInfo.InvariantCulture);
         if (obj.Type == EDrvObjType.DataBlock && propertyName == "Length") Array.Resize(ref obj.Memory, Math.Max(1, Convert.ToInt32(converted)));
+        if (obj.Type == EDrvObjType.Symbol && propertyName == "FullAddress") SetAddressInfo(obj);
         sinks = logSinks.Values.ToArray();
         objectName = obj.Name; text = Convert.ToString(converted, CultureInfo.InvariantCulture);
         if (obj.Type == EDrvObjType.Symbol) NotifyPropertyChange(PROPERTY_CHANGE_SYMBOLS, obj.Owner.Name);
       }
       foreach (ILogViewerSink sink in sinks) sink.SendPropValueChangedMessage(objectName, propertyName, text);
       return S_OK;
+    }
+
+    /// <summary>A symbol's address as the driver parses it: data block, area, DB, index, bit, data and EGU type.</summary>
+    private void SetAddressInfo(CDrvObject symbol)
+    {
+      int db, index, bit, type, id;
+      if (ParseAddress(Convert.ToString(symbol.Props["FullAddress"]), out db, out index, out bit, out type, out id) != S_OK) { symbol.Props["IsValid"] = false; lastError = ""; return; }
+      CDrvObject block = objects[db];
+      symbol.Props["IsValid"] = true;
+      symbol.Props["DriverObjectHandle"] = (uint)db;
+      symbol.Props["DriverObjectType"] = (int)EDrvObjType.DataBlock;
+      symbol.Props["DeviceHandle"] = (uint)block.Owner.Handle;
+      symbol.Props["DataBlockName"] = block.Name;
+      symbol.Props["MemArea"] = Convert.ToInt32(block.Props["MemArea"]);
+      symbol.Props["DBNo"] = Convert.ToUInt32(block.Props["DBNo"]);
+      symbol.Props["Index"] = (uint)index;
+      symbol.Props["BitNo"] = (uint)Math.Max(bit, 0);
+      symbol.Props["DataType"] = bit >= 0 ? 4 : 0x40;      // bit, else real
+      symbol.Props["EguType"] = bit >= 0 ? 2 : 1;          // digital, else analog
     }
 
     public int ResetPropertyValues(int handle, string group)
@@ -437,7 +471,7 @@ namespace ICSDrvInterfaceLib
     {
       try
       {
-        CDrvObject loaded = JsonConvert.DeserializeObject<CDrvObject>(File.ReadAllText(fileName));
+        CDrvObject loaded = IsCsv(fileName) ? ReadCsv(fileName) : JsonConvert.DeserializeObject<CDrvObject>(File.ReadAllText(fileName));
         if (loaded == null || loaded.Type != EDrvObjType.Driver) return Fail(E_FAIL, string.Format("'{0}' is no S7A configuration file!", fileName));
         lock (sync)
         {
@@ -454,6 +488,7 @@ namespace ICSDrvInterfaceLib
       }
       catch (Exception ex)
       {
+        Log(string.Format("Open of '{0}' failed: {1}", fileName, ex.Message), LOG_ERROR);
         return Fail(E_FAIL, string.Format("Open of '{0}' failed: {1}", fileName, ex.Message));
       }
     }
@@ -484,7 +519,7 @@ namespace ICSDrvInterfaceLib
       try
       {
         string text;
-        lock (sync) { text = JsonConvert.SerializeObject(root, Formatting.Indented); }
+        lock (sync) { text = IsCsv(fileName) ? ToCsv() : JsonConvert.SerializeObject(root, Formatting.Indented); }
         File.WriteAllText(fileName, text);
         CurrentConfigFile = Path.GetFullPath(fileName);
         RememberConfig();
@@ -493,9 +528,64 @@ namespace ICSDrvInterfaceLib
       }
       catch (Exception ex)
       {
+        Log(string.Format("Save to '{0}' failed: {1}", fileName, ex.Message), LOG_ERROR);
         return Fail(E_FAIL, string.Format("Save to '{0}' failed: {1}", fileName, ex.Message));
       }
     }
+
+    #region CSV form of the configuration: one line per object "type;kind;owner line;name=value;..." (values as JSON)
+    private static bool IsCsv(string fileName) { return string.Equals(Path.GetExtension(fileName), ".csv", StringComparison.OrdinalIgnoreCase); }
+
+    private string ToCsv()
+    {
+      List<CDrvObject> list = new[] { root }.Concat(Descendants(root)).ToList();
+      return string.Join(Environment.NewLine, list.Select(o =>
+        string.Join(";", new[] { ((int)o.Type).ToString(), o.Kind, o.Owner == null ? "-1" : list.IndexOf(o.Owner).ToString() }
+          .Concat(o.Props.Select(p => p.Key + "=" + JsonConvert.SerializeObject(p.Value))).Select(CsvField)))) + Environment.NewLine;
+    }
+
+    private static string CsvField(string field)
+    {
+      return field.IndexOfAny(new[] { ';', '"', '\r', '\n' }) < 0 ? field : "\"" + field.Replace("\"", "\"\"") + "\"";
+    }
+
+    private static List<string> CsvFields(string line)
+    {
+      List<string> fields = new List<string>();
+      System.Text.StringBuilder field = new System.Text.StringBuilder();
+      bool quoted = false;
+      for (int i = 0; i < line.Length; i++)
+      {
+        char c = line[i];
+        if (quoted && c == '"' && i + 1 < line.Length && line[i + 1] == '"') { field.Append('"'); i++; }
+        else if (c == '"') quoted = !quoted;
+        else if (c == ';' && !quoted) { fields.Add(field.ToString()); field.Clear(); }
+        else field.Append(c);
+      }
+      fields.Add(field.ToString());
+      return fields;
+    }
+
+    private static CDrvObject ReadCsv(string fileName)
+    {
+      List<CDrvObject> list = new List<CDrvObject>();
+      foreach (string line in File.ReadAllLines(fileName).Where(l => l.Trim().Length > 0))
+      {
+        List<string> f = CsvFields(line);
+        CDrvObject obj = new CDrvObject { Type = (EDrvObjType)int.Parse(f[0]), Kind = f[1] };
+        foreach (string prop in f.Skip(3))
+        {
+          int eq = prop.IndexOf('=');
+          object value = JsonConvert.DeserializeObject(prop.Substring(eq + 1));
+          obj.Props[prop.Substring(0, eq)] = value is Newtonsoft.Json.Linq.JToken ? ((Newtonsoft.Json.Linq.JToken)value).ToObject<string[]>() : value;
+        }
+        int owner = int.Parse(f[2]);
+        if (owner >= 0) list[owner].Children.Add(obj);
+        list.Add(obj);
+      }
+      return list.FirstOrDefault();
+    }
+    #endregion
 
     private void RememberConfig()
     {
@@ -510,6 +600,7 @@ namespace ICSDrvInterfaceLib
         root.Props["IsStarted"] = true;
         root.Props["DrvRuntime"] = DateTime.Now.ToString("s");
         if (pollTimer == null) pollTimer = new System.Threading.Timer(_ => { lock (sync) Poll(); }, null, 1000, 1000);
+        Poll();
       }
       foreach (CDrvObject c in root.Children.Where(c => Convert.ToInt32(c.Props["LicensedNum"]) == 0))
         Log(string.Format("Channel '{0}' is not licensed; it runs in demo mode.", c.Name), LOG_WARNING);
@@ -574,6 +665,17 @@ namespace ICSDrvInterfaceLib
         if (addressId < 0) { addresses.Add(Tuple.Create(db, i, b)); addressId = addresses.Count - 1; }
         index = plcIndex;
         return Ok();
+      }
+    }
+
+    public int ParseIOAddress(string address, out int dataBlockHandle, out int index, out int bitNo, out int dataType, out int addressId)
+    {
+      lock (sync)
+      {
+        int hr = ParseAddress(address, out dataBlockHandle, out index, out bitNo, out dataType, out addressId);
+        string[] unresolved = (string[])root.Props["UnresIOAddresses"];
+        if (hr != S_OK && !unresolved.Contains(address)) root.Props["UnresIOAddresses"] = unresolved.Concat(new[] { address }).ToArray();
+        return hr;
       }
     }
 
@@ -683,12 +785,23 @@ namespace ICSDrvInterfaceLib
         }
         catch (IOException) { }
       }
-      if (Convert.ToBoolean(root.Props["IsStarted"]))
-        foreach (CDrvObject db in All(EDrvObjType.DataBlock).Where(o => Convert.ToInt32(o.Props["EnabledNum"]) != 0))
+      bool started = Convert.ToBoolean(root.Props["IsStarted"]);
+      foreach (CDrvObject dev in All(EDrvObjType.Device))
+      {
+        bool connected = started && Convert.ToInt32(dev.Props["EnabledNum"]) != 0 && Convert.ToInt32(dev.Owner.Props["EnabledNum"]) != 0;
+        dev.Props["ConnStateNum"] = connected ? 1 : 0;
+        dev.Props["ConnStateText"] = connected ? "Connected (simulated)" : "Not connected";
+        if (!connected) continue;
+        foreach (CDrvObject db in dev.Children.Where(o => o.Type == EDrvObjType.DataBlock && Convert.ToInt32(o.Props["EnabledNum"]) != 0))
         {
-          db.Props["ReadCount"] = Convert.ToInt32(db.Props["ReadCount"]) + 1;
-          db.Props["LastReadTime"] = DateTime.Now.ToString("HH:mm:ss.fff");
+          // one simulated request and reply per poll, counted at the block, its device, channel and the driver
+          foreach (CDrvObject o in new[] { db, dev, dev.Owner, root })
+            foreach (string counter in new[] { "MsgTransmitCount", "MsgReceiveCount" }) o.Props[counter] = Convert.ToInt32(o.Props[counter]) + 1;
+          db.Props["ReadTime"] = DateTime.Now.ToString("HH:mm:ss.fff");
+          db.Props["QualityString"] = "Good";
+          db.Props["PollTimeActual"] = Convert.ToInt32(db.Props["PrimaryPollTime"]);
         }
+      }
       foreach (var reg in registrations.Where(r => r.Value.Count > 0))
       {
         object value = ValueOf(addresses[reg.Key]);

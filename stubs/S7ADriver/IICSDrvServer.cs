@@ -35,7 +35,6 @@ namespace ICSDrvInterfaceLib
     int GetPropertyValues(int handle, string group, out string[] names, out object[] values);
     int GetPropertyValue(int handle, string propertyName, out object value);
     int SetPropertyValue(int handle, string propertyName, object value);
-    int ValidatePropertyValue(int handle, string propertyName, object value);
     int ResetPropertyValues(int handle, string group);
     int AddObject(int ownerHandle, EDrvObjType type, string kind, int position, int refHandle, out int newHandle);
     int RemoveObject(int handle);
@@ -50,6 +49,8 @@ namespace ICSDrvInterfaceLib
     int GetOptionValues(out string[] names, out object[] values);
     int SetOptionValues(string[] names, object[] values);
     int ParseAddress(string address, out int dataBlockHandle, out int index, out int bitNo, out int dataType, out int addressId);
+    /// <summary>ParseAddress for a runtime client (iFIX through NIO, the OPC UA server): an address no data block holds is kept in UnresIOAddresses.</summary>
+    int ParseIOAddress(string address, out int dataBlockHandle, out int index, out int bitNo, out int dataType, out int addressId);
     int RegisterException(int processId, int queue, bool register, int addressId, long cookie);
     int FetchExceptions(int queue, int maxEntries, out long[] cookies, out ushort[] causes);
     int ReadAddress(int addressId, out object value, out ushort quality);

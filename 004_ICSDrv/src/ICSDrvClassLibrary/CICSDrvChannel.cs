@@ -256,12 +256,12 @@ namespace ICSDrvClassLibrary
     {
     }
 
-    [Category("Statistics")] [CResetable] public int MsgTransmitCount { get; set; }
-    [Category("Statistics")] [CResetable] public int MsgReceiveCount { get; set; }
-    [Category("Statistics")] [CResetable] public int MsgErrorCount { get; set; }
-    [Category("Statistics")] [CResetable] public int MsgTimeoutCount { get; set; }
-    [Category("Statistics")] [CResetable] public int MsgRetryCount { get; set; }
-    [Category("Statistics")] [CResetable] public int PollOverrunCount { get; set; }
+    [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "TransmitCount")] public int MsgTransmitCount { get; set; }
+    [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "ReceiveCount")] public int MsgReceiveCount { get; set; }
+    [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "ErrorCount")] public int MsgErrorCount { get; set; }
+    [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "TimeoutCount")] public int MsgTimeoutCount { get; set; }
+    [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "RetryCount")] public int MsgRetryCount { get; set; }
+    [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "PollOverrunCount")] public int PollOverrunCount { get; set; }
     [Category("Statistics")] public double BytesPerSecond { get; set; }
     [Category("Statistics")] public double TelesPerSecond { get; set; }
     [Category("Statistics")] [CResetable] public int CurrReqBytes { get; set; }

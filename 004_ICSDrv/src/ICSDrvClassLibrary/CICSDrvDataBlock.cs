@@ -93,21 +93,22 @@ namespace ICSDrvClassLibrary
     public short SimulatedNum { get { return simulatedNum; } set { simulatedNum = value; } }
 
     [Category("Configuration")]
+    [COpcUaAttribute("AddressSettings", UaDisplayName = "MemoryArea")]
     public EMemArea_t MemArea { get { return memArea; } set { memArea = value; } }
 
     [Category("Internal")]
-    [COpcUaAttribute("Root", UaDisplayName = "MemoryArea", DrvPropName = "MemArea")]
     public string MemAreaName { get { string n; return MemArea_Name2EnumDictionary.TryGetKey(memArea, out n) ? n : ""; } }
 
     [Category("Configuration")]
-    [COpcUaAttribute("Root", UaDisplayName = "Length")]
+    [COpcUaAttribute("AddressSettings", UaDisplayName = "Length")]
     public int Length { get { return length; } set { length = value; } }
 
     [Category("Configuration")]
-    [COpcUaAttribute("Root", UaDisplayName = "Deadband", IsOptional = true)]
+    [COpcUaAttribute("PollSettings", UaDisplayName = "Deadband")]
     public float DeadBand { get { return deadBand; } set { deadBand = value; } }
 
     [Category("OnlineState")]
+    [COpcUaAttribute("Status", UaDisplayName = "LastError")]
     public int LastErrorNum { get { return lastErrorNum; } set { lastErrorNum = value; } }
 
     [Category("OnlineState")]
@@ -150,8 +151,13 @@ namespace ICSDrvClassLibrary
     }
 
     [Category("Configuration")]
-    [COpcUaAttribute("Root", UaDisplayName = "StartIndex")]
+    [COpcUaAttribute("AddressSettings", UaDisplayName = "StartIndex")]
     public int StartIndex { get { return startIndex; } set { startIndex = value; } }
+
+    /// <summary>Number of the PLC data block (memory area DB).</summary>
+    [Category("Configuration")]
+    [COpcUaAttribute("AddressSettings", UaDisplayName = "DbNo")]
+    public int DBNo { get; set; }
 
     /// <summary>Start and end of the block as I/O address texts, answered by the driver.</summary>
     [Category("Configuration")] public string StartAddress { get; set; } = "";
@@ -164,6 +170,7 @@ namespace ICSDrvClassLibrary
     public int EndIndex { get { return startIndex + Math.Max(Length, 1) - 1; } }
 
     [Category("Configuration")]
+    [COpcUaAttribute("AddressSettings", UaDisplayName = "DataType")]
     public EDataTypeNum_t DataTypeNum { get { return dataTypeNum; } set { dataTypeNum = value; } }
 
   }
@@ -234,7 +241,7 @@ namespace ICSDrvClassLibrary
 
     /// <summary>Primary poll time in milliseconds (0: disabled).</summary>
     [Category("Configuration")]
-    [COpcUaAttribute("Root", UaDisplayName = "PrimaryRate")]
+    [COpcUaAttribute("PollSettings", UaDisplayName = "PrimaryRate")]
     public int PrimaryPollTime { get { return primaryPollTime; } set { primaryPollTime = value; } }
 
     [Category("Internal")] public uint PrimaryPollTimeAsMilliseconds { get { return (uint)primaryPollTime; } set { primaryPollTime = (int)value; } }
@@ -244,7 +251,7 @@ namespace ICSDrvClassLibrary
 
     /// <summary>Secondary poll time in milliseconds (0: disabled).</summary>
     [Category("Configuration")]
-    [COpcUaAttribute("Root", UaDisplayName = "SecondaryRate", IsOptional = true)]
+    [COpcUaAttribute("PollSettings", UaDisplayName = "SecondaryRate")]
     public int SecondaryPollTime { get { return secondaryPollTime; } set { secondaryPollTime = value; } }
 
     [Category("Internal")] public uint SecondaryPollTimeAsMilliseconds { get { return (uint)secondaryPollTime; } set { secondaryPollTime = (int)value; } }
@@ -253,38 +260,38 @@ namespace ICSDrvClassLibrary
 
     /// <summary>Time of the last read in milliseconds.</summary>
     [Category("Statistics")]
-    [COpcUaAttribute("Performance", UaDisplayName = "AccessTime", IsOptional = true)]
+    [COpcUaAttribute("Performance", UaDisplayName = "AccessTime")]
     public int AccessTime { get { return accessTime; } set { accessTime = value; } }
 
     [Category("Internal")] public uint AccessTimeAsMilliseconds { get { return (uint)accessTime; } }
     [Category("Internal")] public decimal? AccessTimeInSeconds { get { return accessTime == 0 ? (decimal?)null : accessTime / 1000m; } }
     [Category("Internal")] public bool AccessTimeDisabled { get { return accessTime == 0; } }
 
-    [Category("Configuration")] public short OutputDisabledNum { get { return outputDisabledNum; } set { outputDisabledNum = value; } }
-    [Category("Configuration")] public short LatchDataNum { get { return latchDataNum; } set { latchDataNum = value; } }
-    [Category("Configuration")] public short CommAlarmingNum { get { return commAlarmingNum; } set { commAlarmingNum = value; } }
-    [Category("Configuration")] public EBlockWriteModeNum_t BlockWriteModeNum { get { return blockWriteModeNum; } set { blockWriteModeNum = value; } }
+    [Category("Configuration")] [COpcUaAttribute("Others", UaDisplayName = "OutputDisabled")] public short OutputDisabledNum { get { return outputDisabledNum; } set { outputDisabledNum = value; } }
+    [Category("Configuration")] [COpcUaAttribute("Others", UaDisplayName = "LatchData")] public short LatchDataNum { get { return latchDataNum; } set { latchDataNum = value; } }
+    [Category("Configuration")] [COpcUaAttribute("Others", UaDisplayName = "CommAlarming")] public short CommAlarmingNum { get { return commAlarmingNum; } set { commAlarmingNum = value; } }
+    [Category("Configuration")] [COpcUaAttribute("PollSettings", UaDisplayName = "BlockWriteMode")] public EBlockWriteModeNum_t BlockWriteModeNum { get { return blockWriteModeNum; } set { blockWriteModeNum = value; } }
 
     [Category("Internal")]
     public EBlockWriteModeFlags_t BlockWriteModeFlag { get { EBlockWriteModeFlags_t f; BlockWriteMode_Num2FlagDictionary.TryGetValue(blockWriteModeNum, out f); return f; } }
 
-    [Category("Configuration")] public ELog2FileNum_t Log2FileNum { get; set; }
+    [Category("Configuration")] [COpcUaAttribute("Logging", UaDisplayName = "LogToFile")] public ELog2FileNum_t Log2FileNum { get; set; }
 
-    [Category("Statistics")] public string ReadTime { get; set; } = "";
-    [Category("Statistics")] public string WriteTime { get; set; } = "";
-    [Category("Statistics")] public string ErrorTime { get; set; } = "";
+    [Category("Statistics")] [COpcUaAttribute("Status", UaDisplayName = "LastReadTime")] public string ReadTime { get; set; } = "";
+    [Category("Statistics")] [COpcUaAttribute("Status", UaDisplayName = "LastWriteTime")] public string WriteTime { get; set; } = "";
+    [Category("Statistics")] [COpcUaAttribute("Status", UaDisplayName = "LastErrorTime")] public string ErrorTime { get; set; } = "";
     [Category("Statistics")] public string PollTimeSet { get; set; } = "";
-    [Category("Statistics")] public int PollTimeActual { get; set; }
-    [Category("Statistics")] public int RuntimeLast { get; set; }
-    [Category("Statistics")] public int RuntimeMax { get; set; }
+    [Category("Statistics")] [COpcUaAttribute("Performance", UaDisplayName = "PollTimeActual")] public int PollTimeActual { get; set; }
+    [Category("Statistics")] [COpcUaAttribute("Performance", UaDisplayName = "RuntimeLast")] public int RuntimeLast { get; set; }
+    [Category("Statistics")] [COpcUaAttribute("Performance", UaDisplayName = "RuntimeMax")] public int RuntimeMax { get; set; }
     [Category("Statistics")] public int ScansPerSecond { get; set; }
-    [Category("Statistics")] public string QualityString { get; set; } = "";
-    [Category("Statistics")] [CResetable] public int MsgTransmitCount { get; set; }
-    [Category("Statistics")] [CResetable] public int MsgReceiveCount { get; set; }
-    [Category("Statistics")] [CResetable] public int MsgErrorCount { get; set; }
-    [Category("Statistics")] [CResetable] public int MsgTimeoutCount { get; set; }
-    [Category("Statistics")] [CResetable] public int MsgRetryCount { get; set; }
-    [Category("Statistics")] [CResetable] public int PollOverrunCount { get; set; }
+    [Category("Statistics")] [COpcUaAttribute("Status", UaDisplayName = "Quality")] public string QualityString { get; set; } = "";
+    [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "TransmitCount")] public int MsgTransmitCount { get; set; }
+    [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "ReceiveCount")] public int MsgReceiveCount { get; set; }
+    [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "ErrorCount")] public int MsgErrorCount { get; set; }
+    [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "TimeoutCount")] public int MsgTimeoutCount { get; set; }
+    [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "RetryCount")] public int MsgRetryCount { get; set; }
+    [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "PollOverrunCount")] public int PollOverrunCount { get; set; }
     [Category("Statistics")] [CResetable] public int CurrReqBytes { get; set; }
     [Category("Statistics")] [CResetable] public int PendingWritesCurr { get; set; }
     [Category("Statistics")] [CResetable] public int PendingWritesMax { get; set; }

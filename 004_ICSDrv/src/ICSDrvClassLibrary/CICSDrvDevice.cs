@@ -65,7 +65,7 @@ namespace ICSDrvClassLibrary
     }
 
     [Category("OnlineState")]
-    [COpcUaAttribute("Root", UaDisplayName = "ConnectionState", IsOptional = true)]
+    [COpcUaAttribute("ConnectionErrorInfo", UaDisplayName = "ConnectionState")]
     public int ConnStateNum
     {
       get { return connStateNum; }
@@ -73,7 +73,7 @@ namespace ICSDrvClassLibrary
     }
 
     [Category("OnlineState")] public int ConnStateClass { get; set; }
-    [Category("OnlineState")] public string ConnStateText { get; set; } = "";
+    [Category("OnlineState")] [COpcUaAttribute("ConnectionErrorInfo", UaDisplayName = "ConnectionStateText")] public string ConnStateText { get; set; } = "";
     [Category("OnlineState")] public string DeviceInUseStr { get; set; } = "";
     [Category("OnlineState")] public short SwitchedDueToCommError { get; set; }
     [Category("Statistics")] public int PendingWritesCurr { get; set; }
@@ -99,6 +99,7 @@ namespace ICSDrvClassLibrary
     public List<CICSDrvDataBlock> DataBlockList { get { return dataBlockList; } }
 
     [Category("Internal")]
+    [COpcUaAttribute("ConfigurationTotals", UaDisplayName = "DataBlocks")]
     public int DataBlockCount { get { return dataBlockList.Count; } }
 
     /// <summary>Called when a property of the owning channel changed.</summary>
@@ -209,12 +210,12 @@ namespace ICSDrvClassLibrary
     [Category("Internal")]
     public override bool HasBackupParams { get { return true; } }
 
-    [Category("Statistics")] [CResetable] public int MsgTransmitCount { get; set; }
-    [Category("Statistics")] [CResetable] public int MsgReceiveCount { get; set; }
-    [Category("Statistics")] [CResetable] public int MsgErrorCount { get; set; }
-    [Category("Statistics")] [CResetable] public int MsgTimeoutCount { get; set; }
-    [Category("Statistics")] [CResetable] public int MsgRetryCount { get; set; }
-    [Category("Statistics")] [CResetable] public int PollOverrunCount { get; set; }
+    [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "TransmitCount")] public int MsgTransmitCount { get; set; }
+    [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "ReceiveCount")] public int MsgReceiveCount { get; set; }
+    [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "ErrorCount")] public int MsgErrorCount { get; set; }
+    [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "TimeoutCount")] public int MsgTimeoutCount { get; set; }
+    [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "RetryCount")] public int MsgRetryCount { get; set; }
+    [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "PollOverrunCount")] public int PollOverrunCount { get; set; }
     [Category("Statistics")] public double BytesPerSecond { get; set; }
     [Category("Statistics")] public double TelesPerSecond { get; set; }
     [Category("Statistics")] [CResetable] public int ReqBytesCurr { get; set; }

@@ -106,12 +106,6 @@ namespace ICSDrvClassLibrary
       return Result(drvServer.SetPropertyValue(handle, propertyName, value));
     }
 
-    public int ValidatePropertyValue(int handle, string propertyName, object value)
-    {
-      if (drvServer == null) return NotConnected();
-      return Result(drvServer.ValidatePropertyValue(handle, propertyName, value));
-    }
-
     public int ResetPropertyValues(int handle, string group)
     {
       if (drvServer == null) return NotConnected();

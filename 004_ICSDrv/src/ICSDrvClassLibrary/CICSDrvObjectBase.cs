@@ -158,28 +158,44 @@ namespace ICSDrvClassLibrary
     /// <summary>Writes a value to the driver; on success this object's property takes it.</summary>
     public bool SetPropertyValue<T>(Expression<Func<T>> property, T value)
     {
-      return SetPropertyValue(GetPropertyName(property), (object)value);
+      return ValidatePropertyValue(true, property, value);
     }
 
-    public bool SetPropertyValue(string propertyName, object value)
+    /// <summary>Takes a value the driver answered for one of its properties into this object (no driver call).</summary>
+    public bool SetPropertyValue(string drvPropertyName, object value)
     {
-      string drvName = DrvPropertyName(propertyName);
-      bool ok = icsDrvOLEWrapper != null && TakeResult(icsDrvOLEWrapper.SetPropertyValue(handle, drvName, ToDriverValue(value)));
-      MarkError(propertyName, ok);
-      if (ok) ApplyValue(drvName, value);
-      return ok;
+      return ApplyValue(drvPropertyName, value);
     }
 
     /// <summary>
-    /// Lets the driver check a value by its type and range. With setValue the valid value is
-    /// also written to the driver and to this object.
+    /// Reads the named driver properties: their values, and per property the driver's answer
+    /// (HRESULT) in propertyStates (an int[]). False when the driver can't be reached.
     /// </summary>
-    public bool ValidatePropertyValue<T>(bool prop, Expression<Func<T>> property, T value)
+    public bool GetPropertyValues(object[] propertyNames, ref object[] propertyValues, ref object propertyStates)
+    {
+      if (icsDrvOLEWrapper == null || !icsDrvOLEWrapper.IsConnected) { lastHResult = (int)Constants.HRESULTS.E_FAIL; lastErrorString = CICSDrv_Errors.ErrorText(lastHResult); return false; }
+      propertyValues = new object[propertyNames.Length];
+      int[] states = new int[propertyNames.Length];
+      for (int i = 0; i < propertyNames.Length; i++)
+        states[i] = icsDrvOLEWrapper.GetPropertyValue(handle, Convert.ToString(propertyNames[i]), out propertyValues[i]);
+      propertyStates = states;
+      lastHResult = 0;
+      lastErrorString = "";
+      return true;
+    }
+
+    /// <summary>
+    /// Hands a value to the driver, which checks it by its type and range and keeps it when it is
+    /// valid; with prop the valid value is also set in this object (otherwise the caller reads it
+    /// back). On refusal PropertiesWithErrors holds the driver's error code.
+    /// </summary>
+    public bool ValidatePropertyValue<T>(bool prop, Expression<Func<T>> property, object value)
     {
       string propertyName = GetPropertyName(property);
-      if (prop) return SetPropertyValue(propertyName, value);
-      bool ok = icsDrvOLEWrapper != null && TakeResult(icsDrvOLEWrapper.ValidatePropertyValue(handle, DrvPropertyName(propertyName), ToDriverValue(value)));
+      string drvName = DrvPropertyName(propertyName);
+      bool ok = icsDrvOLEWrapper != null && TakeResult(icsDrvOLEWrapper.SetPropertyValue(handle, drvName, ToDriverValue(value)));
       MarkError(propertyName, ok);
+      if (ok && prop) ApplyValue(drvName, value);
       return ok;
     }
 
@@ -211,17 +227,19 @@ namespace ICSDrvClassLibrary
     }
 
     /// <summary>Sets a property of this object from a driver value, converted to the property's type.</summary>
-    protected void ApplyValue(string propertyName, object value)
+    protected bool ApplyValue(string propertyName, object value)
     {
       PropertyInfo pi = GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.FlattenHierarchy);
-      if (pi == null || !pi.CanWrite || pi.GetSetMethod() == null) return;
+      if (pi == null || !pi.CanWrite || pi.GetSetMethod() == null) return false;
       try
       {
         pi.SetValue(this, ConvertTo(value, pi.PropertyType), null);
+        return true;
       }
       catch (Exception)
       {
         // A value the property can't hold leaves the property as it was.
+        return false;
       }
     }
 

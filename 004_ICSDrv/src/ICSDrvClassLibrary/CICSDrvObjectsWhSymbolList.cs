@@ -46,7 +46,6 @@ namespace ICSDrvClassLibrary
       int newHandle;
       EAdd_Positions position = linkBackward != 0 ? EAdd_Positions.INSERT_BELOW : linkForward != 0 ? EAdd_Positions.INSERT_ABOVE : EAdd_Positions.BOTTOM;
       if (icsDrvOLEWrapper == null || !TakeResult(icsDrvOLEWrapper.AddObject(handle, EDrvObjType.Symbol, null, (int)position, (int)(linkBackward != 0 ? linkBackward : linkForward), out newHandle))) return false;
-      newSymbolHandle = (uint)newHandle;
       if (!string.IsNullOrEmpty(symbolName) && !TakeResult(icsDrvOLEWrapper.SetPropertyValue(newHandle, "Name", symbolName)))
       {
         int hr = lastHResult; string text = lastErrorString;
@@ -54,6 +53,7 @@ namespace ICSDrvClassLibrary
         lastHResult = hr; lastErrorString = text;
         return false;
       }
+      newSymbolHandle = (uint)newHandle;
       return true;
     }
 
