@@ -781,13 +781,13 @@ namespace NormeTra.UaServer
             IHistoryUpdateDataManager updateManager = null;
 
             // check if variable can read history
-            if ((accessLevel & AccessLevel.HistoryRead) != 0)
+            if ((accessLevel & AccessLevels.HistoryRead) != 0)
             {
                 readManager = this;
             }
 
             // check if variable can update history
-            if ((accessLevel & AccessLevel.HistoryWrite) != 0)
+            if ((accessLevel & AccessLevels.HistoryWrite) != 0)
             {
                 updateManager = this;
             }
@@ -845,13 +845,13 @@ namespace NormeTra.UaServer
             IHistoryUpdateEventManager updateManager = null;
 
             // check if notifier can read history.
-            if ((eventNotifier & EventNotifier.HistoryRead) != 0)
+            if ((eventNotifier & EventNotifiers.HistoryRead) != 0)
             {
                 readManager = this;
             }
 
             // check if notifier can update history.
-            if ((eventNotifier & EventNotifier.HistoryWrite) != 0)
+            if ((eventNotifier & EventNotifiers.HistoryWrite) != 0)
             {
                 updateManager = this;
             }

@@ -109,7 +109,7 @@ namespace NormeTra.UaServer
                 // collide with other nodes in that namespace.
                 variable.RequestedNodeId = new NodeId("SdkLicenseOwner", 1);
                 variable.BrowseName = new NormeTra.UaBase.QualifiedName("SdkLicenseOwner", 1);
-                variable.AccessLevel = AccessLevel.CurrentRead;
+                variable.AccessLevel = AccessLevels.CurrentRead;
                 variable.DataType = DataTypeIds.String;
                 variable.ValueRank = ValueRanks.Scalar;
                 variable.MinimumSamplingInterval = 0;
@@ -124,7 +124,7 @@ namespace NormeTra.UaServer
                 variable.ReferenceTypeId = ReferenceTypeIds.HasProperty;
                 variable.RequestedNodeId = new NodeId("SdkLicenseStatus", 1);
                 variable.BrowseName = new NormeTra.UaBase.QualifiedName("SdkLicenseStatus", 1);
-                variable.AccessLevel = AccessLevel.CurrentRead;
+                variable.AccessLevel = AccessLevels.CurrentRead;
                 variable.DataType = DataTypeIds.String;
                 variable.ValueRank = ValueRanks.Scalar;
                 variable.MinimumSamplingInterval = 0;
@@ -313,7 +313,7 @@ namespace NormeTra.UaServer
             List<uint> scopeId = new List<uint>();
             scopeId.Add(context.Session.SessionScopeId);
             scopeId.AddRange(context.ScopeIds);
-            return node.Permissions.HasAccess(accessMasks, scopeId, context.SecurityMode);
+            return node.Permissions.HasAccess((PermissionType)accessMasks, scopeId, context.SecurityMode);
         }
         protected override CallMethodEventHandler GetMethodDispatcher(RequestContext context, MethodHandle methodHandle)
         {

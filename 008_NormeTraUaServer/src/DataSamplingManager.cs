@@ -562,7 +562,7 @@ namespace NormeTra.UaServer
                         }
                         catch (Exception e)
                         {
-                            TraceServerInternalModule.Error(e, "Unexpected reading group.");
+                            TraceServerInternalModuleInfo.Error(e, "Unexpected reading group.");
                         }
                     }
 
@@ -601,7 +601,7 @@ namespace NormeTra.UaServer
             }
             catch (Exception e)
             {
-                TraceServerInternalModule.Error(e, "Unexpected error in polling thread.");
+                TraceServerInternalModuleInfo.Error(e, "Unexpected error in polling thread.");
             }
         }
 
@@ -702,7 +702,7 @@ namespace NormeTra.UaServer
             }
             catch (Exception e)
             {
-                TraceServerInternalModule.Error(e, "Unexpected error in on ReportItem.");
+                TraceServerInternalModuleInfo.Error(e, "Unexpected error in on ReportItem.");
             }
         }
         

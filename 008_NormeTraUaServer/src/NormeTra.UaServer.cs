@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using NormeTra.UaBase;
+using NormeTra.UaServer.Opc.Ua;
 
 
 #region MonitoredItemOperationHandle Class

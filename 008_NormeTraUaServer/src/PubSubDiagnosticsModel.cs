@@ -107,11 +107,11 @@ namespace NormeTra.UaServer
 		/// <summary>
 		/// Get the method handler for the specified method. 
 		/// </summary>
-		public virtual NormeTra.UaBase.CallMethodEventHandler GetMethodDispatcher(RequestContext context, NormeTra.UaBase.NodeId objectId, NormeTra.UaBase.NodeId methodId)
+		public virtual CallMethodEventHandler GetMethodDispatcher(RequestContext context, NormeTra.UaBase.NodeId objectId, NormeTra.UaBase.NodeId methodId)
 		{ 
 			// Every method on this object goes to DispatchMethod, which picks the method by its
 			// declaration id.
-			return new NormeTra.UaBase.CallMethodEventHandler(this.DispatchMethod); 		
+			return new CallMethodEventHandler(this.DispatchMethod); 		
 		} 
 		
 		/// <summary>

@@ -13,7 +13,7 @@ namespace NormeTra.UaServer
     /// <summary>
     /// A dispatcher for multiple node managers.
     /// </summary>
-    public class RootNodeManager :
+    public partial class RootNodeManager :
 		INodeManagerEx,
 		IEventManagerEx,
 		IViewManager,

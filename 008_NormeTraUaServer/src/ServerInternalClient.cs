@@ -11,7 +11,7 @@ namespace NormeTra.UaServer
 	/// <summary>
 	/// Provides methods to allow an application to access it's own address space.
 	/// </summary>
-	public class ServerInternalClient
+	public partial class ServerInternalClient
 	{
 		#region Public Methods
 
@@ -895,7 +895,7 @@ namespace NormeTra.UaServer
 					handle,
 					initialContinuationPoint,
 					false,
-					OnBrowseComplete,
+					new BrowseCompletedEventHandler(OnBrowseComplete),
 					requestData);
 
 				if (StatusCode.IsBad(result))
@@ -1020,7 +1020,7 @@ namespace NormeTra.UaServer
 					handle,
 					continuationPoint,
 					releaseContinuationPoint,
-					OnBrowseNextComplete,
+					new BrowseCompletedEventHandler(OnBrowseNextComplete),
 					requestData);
 
 				if (StatusCode.IsBad(result))
@@ -1138,7 +1138,7 @@ namespace NormeTra.UaServer
 					handle,
 					relativePath,
 					index,
-					OnTranslateComplete,
+					new TranslateCompletedEventHandler(OnTranslateComplete),
 					requestData);
 
 				if (StatusCode.IsBad(operationResult))

@@ -569,9 +569,9 @@ namespace NormeTra.UaServer
                     // Access denied on a subscription of another session is reported with the same
                     // code as an unknown subscription id, keeping the original diagnostics. Every
                     // other status is rethrown unchanged.
-                    if (invalidSubscriptionIdError.Code == StatusCodes.BadUserAccessDenied.Code)
+                    if (invalidSubscriptionIdError.Code == StatusCodes.BadUserAccessDenied)
                     {
-                        throw new StatusException(new StatusCode(StatusCodes.BadSubscriptionIdInvalid.Code, new Diagnostics(e.SymbolicId, e.NamespaceUri, e.LocalizedText, e.AdditionalInfo, e.InnerStatus)));
+                        throw new StatusException(new StatusCode(StatusCodes.BadSubscriptionIdInvalid, new Diagnostics(e.SymbolicId, e.NamespaceUri, e.LocalizedText, e.AdditionalInfo, e.InnerStatus)));
                     }
 
                     throw;
@@ -608,7 +608,7 @@ namespace NormeTra.UaServer
 
                     // Only DataItem goes to the I/O manager; every other item type is sent to the
                     // event manager.
-                    if (item.ItemType == ItemType.DataItem)
+                    if (item.ItemType == MonitoredItemType.Data)
                     {
                         TransactionHandle transaction = null;
 

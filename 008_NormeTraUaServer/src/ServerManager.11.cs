@@ -191,7 +191,7 @@ namespace NormeTra.UaServer
                         continue;
                     }
 
-                    if (monitoredItem.ItemType == ObjectTypes.DataMonitoring)
+                    if (monitoredItem.ItemType == MonitoredItemType.Data)
                     {
                         TransactionHandle transaction = null;
 

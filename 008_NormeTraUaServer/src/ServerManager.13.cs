@@ -6,6 +6,7 @@ using System.IO;
 using System.Security.Cryptography;
 using NormeTra.UaBase;
 using NormeTra.UaServer.Model;
+using ObjectIds = NormeTra.UaBase.ObjectIds;
 
 namespace NormeTra.UaServer
 {

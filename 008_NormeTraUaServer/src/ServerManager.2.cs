@@ -6,6 +6,8 @@ using System.Net.NetworkInformation;
 
 using NormeTra.UaBase;
 using NormeTra.UaServer.Model;
+using DataTypeIds = NormeTra.UaBase.DataTypeIds;
+using ObjectIds = NormeTra.UaBase.ObjectIds;
 using System.Reflection;
 
 namespace NormeTra.UaServer

@@ -890,7 +890,7 @@ namespace NormeTra.UaServer
 							operation,
 							continuationPoint,
 							false,
-							OnBrowseComplete,
+							new BrowseCompletedEventHandler(OnBrowseComplete),
 							data);
 
 						// check for error.

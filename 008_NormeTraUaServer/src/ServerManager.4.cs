@@ -232,7 +232,7 @@ namespace NormeTra.UaServer
                             operationHandle,
                             continuationPoint,
                             request.ReleaseContinuationPoints,
-                            OnBrowseNextComplete,
+                            new BrowseCompletedEventHandler(OnBrowseNextComplete),
                             callbackData);
 
                         // save error and mark as completed.
@@ -586,7 +586,7 @@ namespace NormeTra.UaServer
                             operationHandle,
                             request.BrowsePaths[operationHandle.Index].RelativePath,
                             0,
-                            OnTranslateComplete,
+                            new TranslateCompletedEventHandler(OnTranslateComplete),
                             callbackData);
 
                         // save error and mark as completed.

@@ -6,6 +6,9 @@ namespace NormeTra.UaServer
   
     using NormeTra.UaBase;
     using NormeTra.UaServer.Model;
+    using MethodIds = NormeTra.UaBase.MethodIds;
+    using ObjectIds = NormeTra.UaBase.ObjectIds;
+    using VariableIds = NormeTra.UaBase.VariableIds;
     using NormeTra.UaSchema;
 
     /// <summary>

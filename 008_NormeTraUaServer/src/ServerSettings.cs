@@ -6,7 +6,6 @@ using NormeTra.UaSchema;
 using NormeTra.UaBase;
 using System.IO;
 using System.Xml.Schema;
-using NormeTra.Info;
 
 namespace NormeTra.UaServer
 {

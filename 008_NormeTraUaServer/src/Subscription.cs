@@ -331,7 +331,7 @@ namespace NormeTra.UaServer
 					}
 
 					// use a transaction so the number of delete calls can be kept to a minimum.
-					if(handle.ItemType == MonitoredNodeType.DataVariable)
+					if(handle.ItemType == MonitoredItemType.Data)
 					{
 						TransactionHandle transaction = null;
 
@@ -1977,7 +1977,7 @@ namespace NormeTra.UaServer
 
 				// The local mode has already changed, and the prior mode sits in UserData so both
 				// this call and SetMonitoringModeComplete can roll back.
-				if (itemHandle.ItemType == MonitoredNodeType.DataVariable)
+				if (itemHandle.ItemType == MonitoredItemType.Data)
 				{
 					MonitoringParameters parameters = monitoredItemNode.Value.GetMonitoringParameters();
 					result = itemHandle.IOManager.BeginSetDataMonitoringMode(itemHandle, monitoringMode, parameters);

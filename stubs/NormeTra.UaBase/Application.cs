@@ -141,7 +141,7 @@ namespace NormeTra.UaBase
 
         public ApplicationInstanceBase()
         {
-            SecurityProvider = new SecurityProvider();
+            SecurityProvider = new DefaultSecurityProvider();
             CertificateValidator = new CertificateValidator(this);
             CertificateValidator.UntrustedCertificate += (s, e) => UntrustedCertificate?.Invoke(this, e);
         }
@@ -149,7 +149,7 @@ namespace NormeTra.UaBase
         public ApplicationSettings ApplicationSettings { get; protected set; } = new ApplicationSettings();
         public ISecurityProvider SecurityProvider { get; }
         public CertificateValidator CertificateValidator { get; }
-        public ICertificate ApplicationCertificate { get; protected set; }
+        public ICertificate ApplicationCertificate { get; set; }
         public List<EndpointDescription> Endpoints { get; } = new List<EndpointDescription>();
         public List<CertificateGroup> CertificateGroups { get; } = new List<CertificateGroup>();
         public bool AutoCreateCertificate { get; set; }
@@ -323,12 +323,39 @@ namespace NormeTra.UaBase
             CertificateGroups.Add(group);
         }
 
+        /// <summary>Good when the server listens on the endpoint's port, else BadServerHalted / BadNotConnected.</summary>
+        public StatusCode GetEndpointStatus(EndpointDescription endpoint)
+        {
+            if (Server == null || !Server.IsRunning) return StatusCodes.BadServerHalted;
+            try
+            {
+                using (System.Net.Sockets.TcpClient client = new System.Net.Sockets.TcpClient())
+                {
+                    client.Connect(System.Net.IPAddress.Loopback, TransportFrame.GetPort(endpoint.EndpointUrl));
+                    return StatusCodes.Good;
+                }
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+                return StatusCodes.BadNotConnected;
+            }
+        }
+
         /// <summary>Loads the settings (if not done), makes sure the certificate exists, builds the endpoints and starts the server.</summary>
         public void Start(ServerBase server, object callback, object callbackData, bool background)
         {
             if (server == null) throw new ArgumentNullException(nameof(server));
             if (ApplicationSettings.FilePath == null) LoadConfiguration(true, true);
             EnsureApplicationCertificate();
+            UpdateCertificateGroups();
+            BuildEndpoints();
+            Server = server;
+            server.Start(this);
+        }
+
+        /// <summary>Starts a server whose certificate the caller has set already.</summary>
+        public void StartWithoutCertificateCheck(ServerBase server)
+        {
             UpdateCertificateGroups();
             BuildEndpoints();
             Server = server;

@@ -209,6 +209,19 @@ namespace NormeTra.UaBase
 
         public static NodeId ToNodeId(ExpandedNodeId nodeId, NamespaceTable table) => NodeId.ToNodeId(nodeId, table);
 
+        /// <summary>Parses an id whose namespace index refers to the source table and maps it to the target table.</summary>
+        public static ExpandedNodeId Parse(string text, NamespaceTable sourceTable, NamespaceTable targetTable)
+        {
+            ExpandedNodeId parsed = Parse(text);
+            if (parsed.NamespaceUri != null || sourceTable == null || targetTable == null) return parsed;
+            string uri = sourceTable.GetString(parsed.NamespaceIndex);
+            if (uri == null) return parsed;
+            int index = targetTable.GetIndex(uri);
+            if (index < 0) return new ExpandedNodeId(parsed.InnerNodeId.Identifier, 0, uri, parsed.ServerIndex);
+            return new ExpandedNodeId(new NodeId(parsed.InnerNodeId.IdType, parsed.InnerNodeId.Identifier, (ushort)index));
+        }
+        public NodeId ToNodeId(NamespaceTable table) => NodeId.ToNodeId(this, table);
+
         public static implicit operator ExpandedNodeId(NodeId nodeId) => (object)nodeId == null ? null : new ExpandedNodeId(nodeId);
         public static explicit operator NodeId(ExpandedNodeId nodeId) => (object)nodeId == null ? null : nodeId.InnerNodeId;
 
@@ -269,6 +282,13 @@ namespace NormeTra.UaBase
         public LocalizedText() { }
         public LocalizedText(string text) : this(null, text) { }
         public LocalizedText(string locale, string text) { Locale = locale; Text = text; }
+        /// <summary>A text made from a format; the key names the text for translation.</summary>
+        public LocalizedText(string key, string locale, string format, params object[] args)
+        {
+            Key = key; Locale = locale;
+            Text = args == null || args.Length == 0 ? format : String.Format(CultureInfo.InvariantCulture, format, args);
+        }
+        public string Key { get; set; }
         public string Locale { get; set; }
         public string Text { get; set; }
         public static bool IsNullOrEmpty(LocalizedText text) => (object)text == null || String.IsNullOrEmpty(text.Text);
@@ -277,6 +297,7 @@ namespace NormeTra.UaBase
         public override int GetHashCode() => Text?.GetHashCode() ?? 0;
         public static bool operator ==(LocalizedText a, LocalizedText b) => (object)a == null ? (object)b == null : a.Equals(b);
         public static bool operator !=(LocalizedText a, LocalizedText b) => !(a == b);
+        public object Clone() => new LocalizedText(Locale, Text);
         public override string ToString() => Text ?? String.Empty;
     }
 
@@ -290,19 +311,28 @@ namespace NormeTra.UaBase
 
         private uint m_code;
         private string m_message;
+        private Diagnostics m_diagnostics;
 
-        public StatusCode(uint code) { m_code = code; m_message = null; }
-        public StatusCode(uint code, string message) { m_code = code; m_message = message; }
+        public StatusCode(uint code) { m_code = code; m_message = null; m_diagnostics = null; }
+        public StatusCode(uint code, string message) { m_code = code; m_message = message; m_diagnostics = null; }
+        public StatusCode(uint code, string format, params object[] args) : this(code, String.Format(CultureInfo.InvariantCulture, format, args)) { }
+        public StatusCode(uint code, Diagnostics diagnostics) { m_code = code; m_diagnostics = diagnostics; m_message = diagnostics?.AdditionalInfo; }
+        public StatusCode(uint code, string symbolicId, string namespaceUri, LocalizedText localizedText, string additionalInfo, StatusCode innerStatus)
+            : this(code, new Diagnostics(symbolicId, namespaceUri, localizedText, additionalInfo, innerStatus)) { }
         public StatusCode(Exception e) : this(e, StatusCodes.BadUnexpectedError) { }
-        public StatusCode(Exception e, uint defaultCode)
+        public StatusCode(Exception e, uint defaultCode) : this(e, defaultCode, null) { }
+        public StatusCode(Exception e, uint defaultCode, string message)
         {
-            if (e is StatusException se) { m_code = se.StatusCode.Code; m_message = se.Message; }
-            else { m_code = defaultCode; m_message = e?.Message; }
+            m_diagnostics = null;
+            if (e is StatusException se) { m_code = se.StatusCode.Code; m_message = se.Message; m_diagnostics = se.StatusCode.Diagnostics; }
+            else { m_code = defaultCode; m_message = message ?? e?.Message; }
         }
+
+        public Diagnostics Diagnostics => m_diagnostics;
 
         public uint Code { get => m_code; set => m_code = value; }
         public string Message => m_message;
-        public ushort CodeBits => (ushort)(m_code >> 16);
+        public uint CodeBits => m_code & 0xFFFF0000;
         public ushort FlagBits => (ushort)(m_code & 0xFFFF);
         public bool IsGood() => (m_code & SeverityMask) == 0;
         public bool IsBad() => (m_code & 0x80000000) != 0;
@@ -324,15 +354,14 @@ namespace NormeTra.UaBase
         public static bool IsBadCode(uint code) => (code & 0x80000000) != 0;
 
         public static implicit operator StatusCode(uint code) => new StatusCode(code);
-        public static explicit operator uint(StatusCode code) => code.m_code;
+        public static implicit operator uint(StatusCode code) => code.m_code;
         public static bool operator ==(StatusCode a, StatusCode b) => a.m_code == b.m_code;
         public static bool operator !=(StatusCode a, StatusCode b) => a.m_code != b.m_code;
-        public static bool operator ==(StatusCode a, uint b) => a.m_code == b;
-        public static bool operator !=(StatusCode a, uint b) => a.m_code != b;
         public override bool Equals(object obj) => obj is StatusCode s ? s.m_code == m_code : obj is uint u && u == m_code;
         public override int GetHashCode() => (int)m_code;
 
         public string ToString(string format, IFormatProvider provider) => ToString();
+        public string ToString(bool includeDetails) => includeDetails && m_message != null ? ToString() + " " + m_message : ToString();
         public override string ToString()
         {
             string name = StatusCodes.GetName(m_code & 0xFFFF0000);
@@ -356,6 +385,11 @@ namespace NormeTra.UaBase
         { base.GetObjectData(info, context); info.AddValue("Code", StatusCode.Code); }
         public StatusCode StatusCode { get; }
         public DiagnosticInfo DiagnosticInfo { get; set; }
+        public string SymbolicId => StatusCode.Diagnostics?.SymbolicId;
+        public string NamespaceUri => StatusCode.Diagnostics?.NamespaceUri;
+        public LocalizedText LocalizedText => StatusCode.Diagnostics?.LocalizedText;
+        public string AdditionalInfo => StatusCode.Diagnostics?.AdditionalInfo ?? Message;
+        public StatusCode InnerStatus => StatusCode.Diagnostics != null ? StatusCode.Diagnostics.InnerStatus : new StatusCode(0);
     }
 
     [Flags]
@@ -409,6 +443,7 @@ namespace NormeTra.UaBase
         public object Body { get; set; }
         public static bool IsNull(ExtensionObject e) => e == null || e.Body == null;
         public T GetObject<T>() where T : class => Body as T;
+        public static T GetObject<T>(ExtensionObject e) where T : class => e?.Body as T;
         public object GetObject() => Body;
     }
 

@@ -7,6 +7,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class BuildInfo : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public string ProductUri { get; set; }
         public string ManufacturerName { get; set; }
@@ -19,11 +20,12 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class ServerStatusDataType : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public DateTime StartTime { get; set; }
         public DateTime CurrentTime { get; set; }
         public ServerState State { get; set; }
-        public BuildInfo BuildInfo { get; set; }
+        public BuildInfo BuildInfo { get; set; } = new BuildInfo();
         public uint SecondsTillShutdown { get; set; }
         public LocalizedText ShutdownReason { get; set; }
     }
@@ -31,6 +33,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class ServiceCounterDataType : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public uint TotalCount { get; set; }
         public uint ErrorCount { get; set; }
@@ -39,6 +42,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class ServerDiagnosticsSummaryDataType : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public uint ServerViewCount { get; set; }
         public uint CurrentSessionCount { get; set; }
@@ -65,13 +69,14 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class SessionDiagnosticsDataType : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public NodeId SessionId { get; set; }
         public string SessionName { get; set; }
         public ApplicationDescription ClientDescription { get; set; }
         public string ServerUri { get; set; }
         public string EndpointUrl { get; set; }
-        public StringCollection LocaleIds { get; set; }
+        public StringCollection LocaleIds { get; set; } = new StringCollection();
         public double ActualSessionTimeout { get; set; }
         public uint MaxResponseMessageSize { get; set; }
         public DateTime ClientConnectionTime { get; set; }
@@ -79,36 +84,36 @@ namespace NormeTra.UaBase
         public uint CurrentSubscriptionsCount { get; set; }
         public uint CurrentMonitoredItemsCount { get; set; }
         public uint CurrentPublishRequestsInQueue { get; set; }
-        public ServiceCounterDataType TotalRequestCount { get; set; }
+        public ServiceCounterDataType TotalRequestCount { get; set; } = new ServiceCounterDataType();
         public uint UnauthorizedRequestCount { get; set; }
-        public ServiceCounterDataType ReadCount { get; set; }
-        public ServiceCounterDataType HistoryReadCount { get; set; }
-        public ServiceCounterDataType WriteCount { get; set; }
-        public ServiceCounterDataType HistoryUpdateCount { get; set; }
-        public ServiceCounterDataType CallCount { get; set; }
-        public ServiceCounterDataType CreateMonitoredItemsCount { get; set; }
-        public ServiceCounterDataType ModifyMonitoredItemsCount { get; set; }
-        public ServiceCounterDataType SetMonitoringModeCount { get; set; }
-        public ServiceCounterDataType SetTriggeringCount { get; set; }
-        public ServiceCounterDataType DeleteMonitoredItemsCount { get; set; }
-        public ServiceCounterDataType CreateSubscriptionCount { get; set; }
-        public ServiceCounterDataType ModifySubscriptionCount { get; set; }
-        public ServiceCounterDataType SetPublishingModeCount { get; set; }
-        public ServiceCounterDataType PublishCount { get; set; }
-        public ServiceCounterDataType RepublishCount { get; set; }
-        public ServiceCounterDataType TransferSubscriptionsCount { get; set; }
-        public ServiceCounterDataType DeleteSubscriptionsCount { get; set; }
-        public ServiceCounterDataType AddNodesCount { get; set; }
-        public ServiceCounterDataType AddReferencesCount { get; set; }
-        public ServiceCounterDataType DeleteNodesCount { get; set; }
-        public ServiceCounterDataType DeleteReferencesCount { get; set; }
-        public ServiceCounterDataType BrowseCount { get; set; }
-        public ServiceCounterDataType BrowseNextCount { get; set; }
-        public ServiceCounterDataType TranslateBrowsePathsToNodeIdsCount { get; set; }
-        public ServiceCounterDataType QueryFirstCount { get; set; }
-        public ServiceCounterDataType QueryNextCount { get; set; }
-        public ServiceCounterDataType RegisterNodesCount { get; set; }
-        public ServiceCounterDataType UnregisterNodesCount { get; set; }
+        public ServiceCounterDataType ReadCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType HistoryReadCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType WriteCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType HistoryUpdateCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType CallCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType CreateMonitoredItemsCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType ModifyMonitoredItemsCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType SetMonitoringModeCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType SetTriggeringCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType DeleteMonitoredItemsCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType CreateSubscriptionCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType ModifySubscriptionCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType SetPublishingModeCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType PublishCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType RepublishCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType TransferSubscriptionsCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType DeleteSubscriptionsCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType AddNodesCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType AddReferencesCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType DeleteNodesCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType DeleteReferencesCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType BrowseCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType BrowseNextCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType TranslateBrowsePathsToNodeIdsCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType QueryFirstCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType QueryNextCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType RegisterNodesCount { get; set; } = new ServiceCounterDataType();
+        public ServiceCounterDataType UnregisterNodesCount { get; set; } = new ServiceCounterDataType();
     }
 
     [Serializable]
@@ -122,10 +127,11 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class SessionSecurityDiagnosticsDataType : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public NodeId SessionId { get; set; }
         public string ClientUserIdOfSession { get; set; }
-        public StringCollection ClientUserIdHistory { get; set; }
+        public StringCollection ClientUserIdHistory { get; set; } = new StringCollection();
         public string AuthenticationMechanism { get; set; }
         public string Encoding { get; set; }
         public string TransportProtocol { get; set; }
@@ -145,6 +151,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class SubscriptionDiagnosticsDataType : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public NodeId SessionId { get; set; }
         public uint SubscriptionId { get; set; }
@@ -190,6 +197,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class SamplingIntervalDiagnosticsDataType : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public double SamplingInterval { get; set; }
         public uint MonitoredItemCount { get; set; }
@@ -200,12 +208,13 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class TrustListDataType : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public uint SpecifiedLists { get; set; }
-        public ByteStringCollection TrustedCertificates { get; set; }
-        public ByteStringCollection TrustedCrls { get; set; }
-        public ByteStringCollection IssuerCertificates { get; set; }
-        public ByteStringCollection IssuerCrls { get; set; }
+        public ByteStringCollection TrustedCertificates { get; set; } = new ByteStringCollection();
+        public ByteStringCollection TrustedCrls { get; set; } = new ByteStringCollection();
+        public ByteStringCollection IssuerCertificates { get; set; } = new ByteStringCollection();
+        public ByteStringCollection IssuerCrls { get; set; } = new ByteStringCollection();
     }
 
     [Serializable]
@@ -219,6 +228,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class RedundantServerDataType : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public string ServerId { get; set; }
         public byte ServiceLevel { get; set; }
@@ -228,6 +238,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class EUInformation : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public string NamespaceUri { get; set; }
         public int UnitId { get; set; }
@@ -238,6 +249,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class Range : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public double Low { get; set; }
         public double High { get; set; }
@@ -254,6 +266,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class KeyValuePair : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public QualifiedName Key { get; set; }
         public Variant Value { get; set; }
@@ -270,6 +283,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class RolePermissionType : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public NodeId RoleId { get; set; }
         public uint Permissions { get; set; }

@@ -221,6 +221,24 @@ namespace NormeTra.UaBase
             Executable = 21, UserExecutable = 22, DataTypeDefinition = 23, RolePermissions = 24, UserRolePermissions = 25,
             AccessRestrictions = 26, AccessLevelEx = 27;
         public static bool IsValid(uint attributeId) => attributeId >= NodeId && attributeId <= AccessLevelEx;
+
+        /// <summary>True when nodes of the class have the attribute.</summary>
+        public static bool IsValid(UaBase.NodeClass nodeClass, uint attributeId)
+        {
+            if (attributeId >= NodeId && attributeId <= UserWriteMask || attributeId >= RolePermissions && attributeId <= AccessRestrictions) return true;
+            switch (nodeClass)
+            {
+                case UaBase.NodeClass.Object: return attributeId == EventNotifier;
+                case UaBase.NodeClass.Variable: return attributeId >= Value && attributeId <= Historizing || attributeId == AccessLevelEx;
+                case UaBase.NodeClass.Method: return attributeId == Executable || attributeId == UserExecutable;
+                case UaBase.NodeClass.ObjectType: return attributeId == IsAbstract;
+                case UaBase.NodeClass.VariableType: return attributeId == IsAbstract || attributeId >= Value && attributeId <= ArrayDimensions;
+                case UaBase.NodeClass.ReferenceType: return attributeId >= IsAbstract && attributeId <= InverseName;
+                case UaBase.NodeClass.DataType: return attributeId == IsAbstract || attributeId == DataTypeDefinition;
+                case UaBase.NodeClass.View: return attributeId == ContainsNoLoops || attributeId == EventNotifier;
+            }
+            return false;
+        }
     }
 
     public static class AccessLevels

@@ -22,6 +22,8 @@ namespace NormeTra.UaBase
         public NodeId ReferenceTypeId { get; set; }
         public bool IsInverse { get; set; }
         public ExpandedNodeId TargetId { get; set; }
+        [NonSerialized] private object m_userData;
+        public object UserData { get => m_userData; set => m_userData = value; }
         public override string ToString() => (IsInverse ? "<-" : "->") + ReferenceTypeId + " " + TargetId;
     }
 
@@ -63,6 +65,9 @@ namespace NormeTra.UaBase
         public IList<ReferenceNode> FindReferences(NodeId referenceTypeId, bool isInverse)
             => References.FindAll(r => r.ReferenceTypeId == referenceTypeId && r.IsInverse == isInverse);
 
+        public IList<ReferenceNode> FindReferences(NodeId referenceTypeId, bool isInverse, bool includeSubtypes, ITypeTree typeTree)
+            => References.FindAll(r => r.IsInverse == isInverse && (r.ReferenceTypeId == referenceTypeId || includeSubtypes && typeTree != null && typeTree.IsTypeOf(r.ReferenceTypeId, referenceTypeId)));
+
         public ExpandedNodeId FindTarget(NodeId referenceTypeId, bool isInverse)
         {
             ReferenceNode reference = References.Find(r => r.ReferenceTypeId == referenceTypeId && r.IsInverse == isInverse);
@@ -100,6 +105,8 @@ namespace NormeTra.UaBase
             return WriteAttribute(attributeId, value) ? (StatusCode)StatusCodes.Good : (StatusCode)StatusCodes.BadAttributeIdInvalid;
         }
 
+        public StatusCode Write(uint attributeId, object value) => Write(attributeId, value is Variant v ? v : new Variant(value));
+
         protected virtual bool ReadAttribute(uint attributeId, ref Variant value) => false;
         protected virtual bool WriteAttribute(uint attributeId, Variant value) => false;
 
@@ -110,6 +117,9 @@ namespace NormeTra.UaBase
     [Serializable]
     public class InstanceNode : Node
     {
+        /// <summary>All references of the node (a copy).</summary>
+        public List<ReferenceNode> FindAllReferences() => new List<ReferenceNode>(References);
+
         public NodeId ParentNodeId { get; set; }
         public NodeId TypeDefinitionId { get; set; }
         public NodeId ModellingRuleId { get; set; }
@@ -165,7 +175,9 @@ namespace NormeTra.UaBase
         public DateTime Timestamp { get; set; }
         public NodeId DataType { get; set; }
         public int ValueRank { get; set; }
-        public UInt32Collection ArrayDimensions { get; set; }
+        private UInt32Collection m_arrayDimensions = new UInt32Collection();
+        /// <summary>Never null; a node keeps its own copy of what is set.</summary>
+        public UInt32Collection ArrayDimensions { get => m_arrayDimensions; set => m_arrayDimensions = value == null ? new UInt32Collection() : new UInt32Collection(value); }
         public byte AccessLevel { get; set; }
         public byte UserAccessLevel { get; set; }
         public uint AccessLevelEx { get; set; }
@@ -179,7 +191,7 @@ namespace NormeTra.UaBase
                 case Attributes.Value: value = Value; return true;
                 case Attributes.DataType: value = new Variant(DataType); return true;
                 case Attributes.ValueRank: value = new Variant(ValueRank); return true;
-                case Attributes.ArrayDimensions: value = ArrayDimensions == null ? Variant.Null : new Variant(ArrayDimensions.ToArray()); return true;
+                case Attributes.ArrayDimensions: value = ArrayDimensions == null || ArrayDimensions.Count == 0 ? Variant.Null : new Variant(ArrayDimensions.ToArray()); return true;
                 case Attributes.AccessLevel: value = new Variant(AccessLevel); return true;
                 case Attributes.UserAccessLevel: value = new Variant(AccessLevel); return true;
                 case Attributes.AccessLevelEx: value = new Variant(AccessLevelEx | AccessLevel); return true;
@@ -211,6 +223,7 @@ namespace NormeTra.UaBase
     public class MethodNode : InstanceNode
     {
         public MethodNode() { NodeClass = NodeClass.Method; Executable = true; UserExecutable = true; }
+        public ExpandedNodeId MethodDeclarationId { get; set; }
         public bool Executable { get; set; }
         public bool UserExecutable { get; set; }
         protected override bool ReadAttribute(uint attributeId, ref Variant value)
@@ -254,7 +267,9 @@ namespace NormeTra.UaBase
         public Variant Value { get; set; }
         public NodeId DataType { get; set; }
         public int ValueRank { get; set; }
-        public UInt32Collection ArrayDimensions { get; set; }
+        private UInt32Collection m_arrayDimensions = new UInt32Collection();
+        /// <summary>Never null; a node keeps its own copy of what is set.</summary>
+        public UInt32Collection ArrayDimensions { get => m_arrayDimensions; set => m_arrayDimensions = value == null ? new UInt32Collection() : new UInt32Collection(value); }
         protected override bool ReadAttribute(uint attributeId, ref Variant value)
         {
             switch (attributeId)
@@ -262,7 +277,7 @@ namespace NormeTra.UaBase
                 case Attributes.Value: value = Value; return true;
                 case Attributes.DataType: value = new Variant(DataType); return true;
                 case Attributes.ValueRank: value = new Variant(ValueRank); return true;
-                case Attributes.ArrayDimensions: value = ArrayDimensions == null ? Variant.Null : new Variant(ArrayDimensions.ToArray()); return true;
+                case Attributes.ArrayDimensions: value = ArrayDimensions == null || ArrayDimensions.Count == 0 ? Variant.Null : new Variant(ArrayDimensions.ToArray()); return true;
             }
             return base.ReadAttribute(attributeId, ref value);
         }
@@ -412,8 +427,9 @@ namespace NormeTra.UaBase
     }
 
     [Serializable]
-    public class StructureFieldDataTypeCollection : List<StructureFieldDataType>
+    public partial class StructureFieldDataTypeCollection : List<StructureFieldDataType>
     {
+        public object Clone() => new StructureFieldDataTypeCollection(this);
         public StructureFieldDataTypeCollection() { }
         public StructureFieldDataTypeCollection(IEnumerable<StructureFieldDataType> items) : base(items) { }
     }

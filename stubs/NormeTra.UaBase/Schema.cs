@@ -20,7 +20,7 @@ namespace NormeTra.UaSchema
         public bool MasterTraceEnabled { get; set; }
         public TraceLevel DefaultTraceLevel { get; set; } = TraceLevel.Error;
         public string TraceFile { get; set; }
-        public int MaxEntriesPerLog { get; set; } = 100000;
+        public uint MaxEntriesPerLog { get; set; } = 100000;
         public int MaxLogFileBackups { get; set; } = 3;
         public bool FastTrace { get; set; }
     }

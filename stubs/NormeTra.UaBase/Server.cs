@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -57,6 +58,8 @@ namespace NormeTra.UaBase
     {
         public string SecureChannelId { get; set; }
         public string EndpointUrl { get; set; }
+        /// <summary>The security policy of the endpoint the client chose (None when not given).</summary>
+        public string SecurityPolicyUri { get; set; }
         public IServiceRequest Request { get; set; }
     }
 
@@ -105,6 +108,32 @@ namespace NormeTra.UaBase
     {
         public NamespaceTable NamespaceUris { get; } = new NamespaceTable();
         public StringCollection ServerUris { get; } = new StringCollection();
+        public int MaxStringLength { get; set; } = 65535;
+        public int MaxByteStringLength { get; set; } = 1048576;
+        public int MaxArrayLength { get; set; } = 65535;
+        public int MaxMessageSize { get; set; } = 4194304;
+        public EncodeableFactory Factory { get; } = new EncodeableFactory();
+    }
+
+    /// <summary>The structure types known to a message context (BinaryFormatter carries any serializable type).</summary>
+    public class EncodeableFactory
+    {
+        private readonly List<Type> m_types = new List<Type>();
+        public void AddEncodeableType(Type type) { lock (m_types) if (!m_types.Contains(type)) m_types.Add(type); }
+        public IList<Type> EncodeableTypes { get { lock (m_types) return m_types.ToArray(); } }
+    }
+
+    /// <summary>Runs callbacks on pool threads.</summary>
+    public class ServerThreadPool
+    {
+        public void Queue(object state, Action<object, StatusCode> callback)
+        {
+            System.Threading.ThreadPool.QueueUserWorkItem(s =>
+            {
+                try { callback(state, StatusCodes.Good); }
+                catch (Exception e) { TraceModuleInfo.Error(e, "Unexpected error in a thread pool callback."); }
+            });
+        }
     }
 
     /// <summary>A licence of the SDK; the stand-in never finds one.</summary>
@@ -137,6 +166,7 @@ namespace NormeTra.UaBase
         public ISecurityProvider SecurityProvider => Application?.SecurityProvider;
         public bool IsRunning => m_started;
         public ServiceMessageContext MessageContext { get; } = new ServiceMessageContext();
+        public ServerThreadPool ThreadPool { get; } = new ServerThreadPool();
 
         public ApplicationLicense GetProductLicense() => ApplicationLicenseManager.ProductLicense;
 
@@ -180,7 +210,7 @@ namespace NormeTra.UaBase
         /// <summary>Runs the callback on a pool thread.</summary>
         public void RunInThreadPool(Action<object, StatusCode> callback, object data)
         {
-            ThreadPool.QueueUserWorkItem(state =>
+            System.Threading.ThreadPool.QueueUserWorkItem(state =>
             {
                 try { callback(data, StatusCodes.Good); }
                 catch (Exception e) { TraceModuleInfo.Error(e, "Unexpected error in a thread pool callback."); }
@@ -195,7 +225,7 @@ namespace NormeTra.UaBase
                 try { client = listener.AcceptTcpClient(); }
                 catch (SocketException) { return; }
                 catch (ObjectDisposedException) { return; }
-                ThreadPool.QueueUserWorkItem(state => Serve(client));
+                System.Threading.ThreadPool.QueueUserWorkItem(state => Serve(client));
             }
         }
 
@@ -207,11 +237,11 @@ namespace NormeTra.UaBase
                 {
                     NetworkStream stream = client.GetStream();
                     TransportRequest frame = (TransportRequest)TransportFrame.Read(stream);
-                    EndpointDescription endpoint = null;
-                    foreach (EndpointDescription e in Application.Endpoints)
-                    {
-                        if (endpoint == null || String.Equals(e.EndpointUrl, frame.EndpointUrl, StringComparison.OrdinalIgnoreCase)) endpoint = e;
-                    }
+                    // the endpoint with the client's URL (port) and security policy; the first one as fallback.
+                    string policy = frame.SecurityPolicyUri ?? SecurityPolicies.None;
+                    int port = TransportFrame.GetPort(frame.EndpointUrl);
+                    EndpointDescription endpoint = Application.Endpoints.Find(e => TransportFrame.GetPort(e.EndpointUrl) == port && e.SecurityPolicyUri == policy)
+                        ?? Application.Endpoints.Find(e => TransportFrame.GetPort(e.EndpointUrl) == port) ?? Application.Endpoints.FirstOrDefault();
                     SecureChannelContext channel = new SecureChannelContext { SecureChannelId = frame.SecureChannelId, EndpointDescription = endpoint };
                     IServiceResponse response = Process(frame.Request, channel);
                     TransportFrame.Write(stream, response);
@@ -299,6 +329,46 @@ namespace NormeTra.UaBase
 
         /// <summary>Called for each request; the default runs the synchronous service method.</summary>
         protected virtual void DispatchRequest(IEndpointIncomingRequest request) => request.CallSynchronously();
+
+        /// <summary>Completes a request on a pool thread.</summary>
+        protected void ScheduleIncomingRequest(IEndpointIncomingRequest incoming)
+        {
+            ThreadPool.Queue(incoming, (state, error) => incoming.OperationCompleted(incoming.Response, StatusCodes.Good));
+        }
+
+        /// <summary>A response header for a request.</summary>
+        protected virtual ResponseHeader CreateResponse(RequestHeader requestHeader, StatusCode serviceResult)
+        {
+            return new ResponseHeader { Timestamp = DateTime.UtcNow, RequestHandle = requestHeader?.RequestHandle ?? 0, ServiceResult = serviceResult, StringTable = new StringCollection() };
+        }
+
+        /// <summary>The application description with discovery URLs matching the URL the client used.</summary>
+        protected virtual ApplicationDescription GetApplicationDescription(Uri endpointUrl, ApplicationDescription server, LocalizedText applicationName)
+        {
+            List<string> urls = new List<string>();
+            foreach (EndpointDescription endpoint in Application.Endpoints)
+            {
+                if (!urls.Contains(endpoint.EndpointUrl)) urls.Add(endpoint.EndpointUrl);
+            }
+            return new ApplicationDescription
+            {
+                ApplicationUri = server.ApplicationUri, ProductUri = server.ProductUri, ApplicationName = applicationName ?? server.ApplicationName,
+                ApplicationType = server.ApplicationType, GatewayServerUri = server.GatewayServerUri, DiscoveryProfileUri = server.DiscoveryProfileUri,
+                DiscoveryUrls = new StringCollection(urls)
+            };
+        }
+
+        /// <summary>The endpoints of the application (for the given profiles; all when none are given).</summary>
+        protected virtual EndpointDescriptionCollection GetEndpointDescriptions(Uri endpointUrl, IList<string> profileUris)
+        {
+            EndpointDescriptionCollection endpoints = new EndpointDescriptionCollection();
+            foreach (EndpointDescription endpoint in Application.Endpoints)
+            {
+                if (profileUris != null && profileUris.Count > 0 && !profileUris.Contains(endpoint.TransportProfileUri)) continue;
+                endpoints.Add(endpoint);
+            }
+            return endpoints;
+        }
 
         /// <summary>Checks the request header.</summary>
         protected virtual void ValidateRequest(RequestHeader requestHeader)

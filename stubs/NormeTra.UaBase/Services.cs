@@ -7,6 +7,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class RequestHeader
     {
+        public object Clone() => MemberwiseClone();
         public NodeId AuthenticationToken { get; set; }
         public DateTime Timestamp { get; set; }
         public uint RequestHandle { get; set; }
@@ -19,19 +20,21 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class ResponseHeader
     {
+        public object Clone() => MemberwiseClone();
         public DateTime Timestamp { get; set; }
         public uint RequestHandle { get; set; }
         public StatusCode ServiceResult { get; set; }
         public DiagnosticInfo ServiceDiagnostics { get; set; }
-        public StringCollection StringTable { get; set; }
+        public StringCollection StringTable { get; set; } = new StringCollection();
         public ExtensionObject AdditionalHeader { get; set; }
     }
 
     [Serializable]
     public partial class ServiceFault : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(395u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
     }
 
     [Serializable]
@@ -45,6 +48,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class ApplicationDescription : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public string ApplicationUri { get; set; }
         public string ProductUri { get; set; }
@@ -52,7 +56,7 @@ namespace NormeTra.UaBase
         public ApplicationType ApplicationType { get; set; }
         public string GatewayServerUri { get; set; }
         public string DiscoveryProfileUri { get; set; }
-        public StringCollection DiscoveryUrls { get; set; }
+        public StringCollection DiscoveryUrls { get; set; } = new StringCollection();
     }
 
     [Serializable]
@@ -66,6 +70,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class UserTokenPolicy : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public string PolicyId { get; set; }
         public UserTokenType TokenType { get; set; }
@@ -85,13 +90,14 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class EndpointDescription : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public string EndpointUrl { get; set; }
-        public ApplicationDescription Server { get; set; }
+        public ApplicationDescription Server { get; set; } = new ApplicationDescription();
         public byte[] ServerCertificate { get; set; }
         public MessageSecurityMode SecurityMode { get; set; }
         public string SecurityPolicyUri { get; set; }
-        public UserTokenPolicyCollection UserIdentityTokens { get; set; }
+        public UserTokenPolicyCollection UserIdentityTokens { get; set; } = new UserTokenPolicyCollection();
         public string TransportProfileUri { get; set; }
         public byte SecurityLevel { get; set; }
     }
@@ -99,6 +105,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class SignatureData : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public string Algorithm { get; set; }
         public byte[] Signature { get; set; }
@@ -115,6 +122,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class SignedSoftwareCertificate : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public byte[] CertificateData { get; set; }
         public byte[] Signature { get; set; }
@@ -123,6 +131,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class UserIdentityToken : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public string PolicyId { get; set; }
     }
@@ -156,45 +165,50 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class FindServersRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(420u, 0);
-        public RequestHeader RequestHeader { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
         public string EndpointUrl { get; set; }
-        public StringCollection LocaleIds { get; set; }
-        public StringCollection ServerUris { get; set; }
+        public StringCollection LocaleIds { get; set; } = new StringCollection();
+        public StringCollection ServerUris { get; set; } = new StringCollection();
     }
 
     [Serializable]
     public partial class FindServersResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(423u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public ApplicationDescriptionCollection Servers { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public ApplicationDescriptionCollection Servers { get; set; } = new ApplicationDescriptionCollection();
     }
 
     [Serializable]
     public partial class GetEndpointsRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(426u, 0);
-        public RequestHeader RequestHeader { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
         public string EndpointUrl { get; set; }
-        public StringCollection LocaleIds { get; set; }
-        public StringCollection ProfileUris { get; set; }
+        public StringCollection LocaleIds { get; set; } = new StringCollection();
+        public StringCollection ProfileUris { get; set; } = new StringCollection();
     }
 
     [Serializable]
     public partial class GetEndpointsResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(429u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public EndpointDescriptionCollection Endpoints { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public EndpointDescriptionCollection Endpoints { get; set; } = new EndpointDescriptionCollection();
     }
 
     [Serializable]
     public partial class CreateSessionRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(459u, 0);
-        public RequestHeader RequestHeader { get; set; }
-        public ApplicationDescription ClientDescription { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
+        public ApplicationDescription ClientDescription { get; set; } = new ApplicationDescription();
         public string ServerUri { get; set; }
         public string EndpointUrl { get; set; }
         public string SessionName { get; set; }
@@ -207,69 +221,76 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class CreateSessionResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(462u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
         public NodeId SessionId { get; set; }
         public NodeId AuthenticationToken { get; set; }
         public double RevisedSessionTimeout { get; set; }
         public byte[] ServerNonce { get; set; }
         public byte[] ServerCertificate { get; set; }
-        public EndpointDescriptionCollection ServerEndpoints { get; set; }
-        public SignedSoftwareCertificateCollection ServerSoftwareCertificates { get; set; }
-        public SignatureData ServerSignature { get; set; }
+        public EndpointDescriptionCollection ServerEndpoints { get; set; } = new EndpointDescriptionCollection();
+        public SignedSoftwareCertificateCollection ServerSoftwareCertificates { get; set; } = new SignedSoftwareCertificateCollection();
+        public SignatureData ServerSignature { get; set; } = new SignatureData();
         public uint MaxRequestMessageSize { get; set; }
     }
 
     [Serializable]
     public partial class ActivateSessionRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(465u, 0);
-        public RequestHeader RequestHeader { get; set; }
-        public SignatureData ClientSignature { get; set; }
-        public SignedSoftwareCertificateCollection ClientSoftwareCertificates { get; set; }
-        public StringCollection LocaleIds { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
+        public SignatureData ClientSignature { get; set; } = new SignatureData();
+        public SignedSoftwareCertificateCollection ClientSoftwareCertificates { get; set; } = new SignedSoftwareCertificateCollection();
+        public StringCollection LocaleIds { get; set; } = new StringCollection();
         public ExtensionObject UserIdentityToken { get; set; }
-        public SignatureData UserTokenSignature { get; set; }
+        public SignatureData UserTokenSignature { get; set; } = new SignatureData();
     }
 
     [Serializable]
     public partial class ActivateSessionResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(468u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
         public byte[] ServerNonce { get; set; }
-        public StatusCodeCollection Results { get; set; }
+        public StatusCodeCollection Results { get; set; } = new StatusCodeCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
     [Serializable]
     public partial class CloseSessionRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(471u, 0);
-        public RequestHeader RequestHeader { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
         public bool DeleteSubscriptions { get; set; }
     }
 
     [Serializable]
     public partial class CloseSessionResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(474u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
     }
 
     [Serializable]
     public partial class CancelRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(477u, 0);
-        public RequestHeader RequestHeader { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
         public uint RequestHandle { get; set; }
     }
 
     [Serializable]
     public partial class CancelResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(480u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
         public uint CancelCount { get; set; }
     }
 
@@ -284,6 +305,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class AddNodesItem : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public ExpandedNodeId ParentNodeId { get; set; }
         public NodeId ReferenceTypeId { get; set; }
@@ -305,6 +327,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class AddNodesResult : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public StatusCode StatusCode { get; set; }
         public NodeId AddedNodeId { get; set; }
@@ -313,17 +336,19 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class AddNodesRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(486u, 0);
-        public RequestHeader RequestHeader { get; set; }
-        public AddNodesItemCollection NodesToAdd { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
+        public AddNodesItemCollection NodesToAdd { get; set; } = new AddNodesItemCollection();
     }
 
     [Serializable]
     public partial class AddNodesResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(489u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public AddNodesResultCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public AddNodesResultCollection Results { get; set; } = new AddNodesResultCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
@@ -338,6 +363,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class AddReferencesItem : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public NodeId SourceNodeId { get; set; }
         public NodeId ReferenceTypeId { get; set; }
@@ -350,17 +376,19 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class AddReferencesRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(492u, 0);
-        public RequestHeader RequestHeader { get; set; }
-        public AddReferencesItemCollection ReferencesToAdd { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
+        public AddReferencesItemCollection ReferencesToAdd { get; set; } = new AddReferencesItemCollection();
     }
 
     [Serializable]
     public partial class AddReferencesResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(495u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public StatusCodeCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public StatusCodeCollection Results { get; set; } = new StatusCodeCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
@@ -375,6 +403,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class DeleteNodesItem : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public NodeId NodeId { get; set; }
         public bool DeleteTargetReferences { get; set; }
@@ -383,17 +412,19 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class DeleteNodesRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(498u, 0);
-        public RequestHeader RequestHeader { get; set; }
-        public DeleteNodesItemCollection NodesToDelete { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
+        public DeleteNodesItemCollection NodesToDelete { get; set; } = new DeleteNodesItemCollection();
     }
 
     [Serializable]
     public partial class DeleteNodesResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(501u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public StatusCodeCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public StatusCodeCollection Results { get; set; } = new StatusCodeCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
@@ -408,6 +439,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class DeleteReferencesItem : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public NodeId SourceNodeId { get; set; }
         public NodeId ReferenceTypeId { get; set; }
@@ -419,23 +451,26 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class DeleteReferencesRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(504u, 0);
-        public RequestHeader RequestHeader { get; set; }
-        public DeleteReferencesItemCollection ReferencesToDelete { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
+        public DeleteReferencesItemCollection ReferencesToDelete { get; set; } = new DeleteReferencesItemCollection();
     }
 
     [Serializable]
     public partial class DeleteReferencesResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(507u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public StatusCodeCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public StatusCodeCollection Results { get; set; } = new StatusCodeCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
     [Serializable]
     public partial class ViewDescription : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public NodeId ViewId { get; set; }
         public DateTime Timestamp { get; set; }
@@ -453,6 +488,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class BrowseDescription : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public NodeId NodeId { get; set; }
         public BrowseDirection BrowseDirection { get; set; }
@@ -473,6 +509,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class ReferenceDescription : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public NodeId ReferenceTypeId { get; set; }
         public bool IsForward { get; set; }
@@ -494,46 +531,51 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class BrowseResult : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public StatusCode StatusCode { get; set; }
         public byte[] ContinuationPoint { get; set; }
-        public ReferenceDescriptionCollection References { get; set; }
+        public ReferenceDescriptionCollection References { get; set; } = new ReferenceDescriptionCollection();
     }
 
     [Serializable]
     public partial class BrowseRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(525u, 0);
-        public RequestHeader RequestHeader { get; set; }
-        public ViewDescription View { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
+        public ViewDescription View { get; set; } = new ViewDescription();
         public uint RequestedMaxReferencesPerNode { get; set; }
-        public BrowseDescriptionCollection NodesToBrowse { get; set; }
+        public BrowseDescriptionCollection NodesToBrowse { get; set; } = new BrowseDescriptionCollection();
     }
 
     [Serializable]
     public partial class BrowseResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(528u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public BrowseResultCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public BrowseResultCollection Results { get; set; } = new BrowseResultCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
     [Serializable]
     public partial class BrowseNextRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(531u, 0);
-        public RequestHeader RequestHeader { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
         public bool ReleaseContinuationPoints { get; set; }
-        public ByteStringCollection ContinuationPoints { get; set; }
+        public ByteStringCollection ContinuationPoints { get; set; } = new ByteStringCollection();
     }
 
     [Serializable]
     public partial class BrowseNextResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(534u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public BrowseResultCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public BrowseResultCollection Results { get; set; } = new BrowseResultCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
@@ -548,6 +590,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class RelativePathElement : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public NodeId ReferenceTypeId { get; set; }
         public bool IsInverse { get; set; }
@@ -558,8 +601,9 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class RelativePath : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
-        public RelativePathElementCollection Elements { get; set; }
+        public RelativePathElementCollection Elements { get; set; } = new RelativePathElementCollection();
     }
 
     [Serializable]
@@ -573,9 +617,10 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class BrowsePath : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public NodeId StartingNode { get; set; }
-        public RelativePath RelativePath { get; set; }
+        public RelativePath RelativePath { get; set; } = new RelativePath();
     }
 
     [Serializable]
@@ -589,6 +634,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class BrowsePathTarget : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public ExpandedNodeId TargetId { get; set; }
         public uint RemainingPathIndex { get; set; }
@@ -605,57 +651,64 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class BrowsePathResult : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public StatusCode StatusCode { get; set; }
-        public BrowsePathTargetCollection Targets { get; set; }
+        public BrowsePathTargetCollection Targets { get; set; } = new BrowsePathTargetCollection();
     }
 
     [Serializable]
     public partial class TranslateBrowsePathsToNodeIdsRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(552u, 0);
-        public RequestHeader RequestHeader { get; set; }
-        public BrowsePathCollection BrowsePaths { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
+        public BrowsePathCollection BrowsePaths { get; set; } = new BrowsePathCollection();
     }
 
     [Serializable]
     public partial class TranslateBrowsePathsToNodeIdsResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(555u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public BrowsePathResultCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public BrowsePathResultCollection Results { get; set; } = new BrowsePathResultCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
     [Serializable]
     public partial class RegisterNodesRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(558u, 0);
-        public RequestHeader RequestHeader { get; set; }
-        public NodeIdCollection NodesToRegister { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
+        public NodeIdCollection NodesToRegister { get; set; } = new NodeIdCollection();
     }
 
     [Serializable]
     public partial class RegisterNodesResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(561u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public NodeIdCollection RegisteredNodeIds { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public NodeIdCollection RegisteredNodeIds { get; set; } = new NodeIdCollection();
     }
 
     [Serializable]
     public partial class UnregisterNodesRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(564u, 0);
-        public RequestHeader RequestHeader { get; set; }
-        public NodeIdCollection NodesToUnregister { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
+        public NodeIdCollection NodesToUnregister { get; set; } = new NodeIdCollection();
     }
 
     [Serializable]
     public partial class UnregisterNodesResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(567u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
     }
 
     [Serializable]
@@ -669,10 +722,11 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class QueryDataSet : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public ExpandedNodeId NodeId { get; set; }
         public ExpandedNodeId TypeDefinitionNode { get; set; }
-        public VariantCollection Values { get; set; }
+        public VariantCollection Values { get; set; } = new VariantCollection();
     }
 
     [Serializable]
@@ -686,9 +740,10 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class ParsingResult : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public StatusCode StatusCode { get; set; }
-        public StatusCodeCollection DataStatusCodes { get; set; }
+        public StatusCodeCollection DataStatusCodes { get; set; } = new StatusCodeCollection();
         public DiagnosticInfoCollection DataDiagnosticInfos { get; set; }
     }
 
@@ -703,10 +758,11 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class NodeTypeDescription : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public ExpandedNodeId TypeDefinitionNode { get; set; }
         public bool IncludeSubTypes { get; set; }
-        public QueryDataDescriptionCollection DataToReturn { get; set; }
+        public QueryDataDescriptionCollection DataToReturn { get; set; } = new QueryDataDescriptionCollection();
     }
 
     [Serializable]
@@ -720,8 +776,9 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class QueryDataDescription : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
-        public RelativePath RelativePath { get; set; }
+        public RelativePath RelativePath { get; set; } = new RelativePath();
         public uint AttributeId { get; set; }
         public string IndexRange { get; set; }
     }
@@ -729,11 +786,12 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class QueryFirstRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(613u, 0);
-        public RequestHeader RequestHeader { get; set; }
-        public ViewDescription View { get; set; }
-        public NodeTypeDescriptionCollection NodeTypes { get; set; }
-        public ContentFilter Filter { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
+        public ViewDescription View { get; set; } = new ViewDescription();
+        public NodeTypeDescriptionCollection NodeTypes { get; set; } = new NodeTypeDescriptionCollection();
+        public ContentFilter Filter { get; set; } = new ContentFilter();
         public uint MaxDataSetsToReturn { get; set; }
         public uint MaxReferencesToReturn { get; set; }
     }
@@ -741,20 +799,22 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class QueryFirstResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(616u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public QueryDataSetCollection QueryDataSets { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public QueryDataSetCollection QueryDataSets { get; set; } = new QueryDataSetCollection();
         public byte[] ContinuationPoint { get; set; }
-        public ParsingResultCollection ParsingResults { get; set; }
+        public ParsingResultCollection ParsingResults { get; set; } = new ParsingResultCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
-        public ContentFilterResult FilterResult { get; set; }
+        public ContentFilterResult FilterResult { get; set; } = new ContentFilterResult();
     }
 
     [Serializable]
     public partial class QueryNextRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(619u, 0);
-        public RequestHeader RequestHeader { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
         public bool ReleaseContinuationPoint { get; set; }
         public byte[] ContinuationPoint { get; set; }
     }
@@ -762,9 +822,10 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class QueryNextResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(622u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public QueryDataSetCollection QueryDataSets { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public QueryDataSetCollection QueryDataSets { get; set; } = new QueryDataSetCollection();
         public byte[] RevisedContinuationPoint { get; set; }
     }
 
@@ -779,6 +840,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class ReadValueId : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public NodeId NodeId { get; set; }
         public uint AttributeId { get; set; }
@@ -789,19 +851,21 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class ReadRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(629u, 0);
-        public RequestHeader RequestHeader { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
         public double MaxAge { get; set; }
         public TimestampsToReturn TimestampsToReturn { get; set; }
-        public ReadValueIdCollection NodesToRead { get; set; }
+        public ReadValueIdCollection NodesToRead { get; set; } = new ReadValueIdCollection();
     }
 
     [Serializable]
     public partial class ReadResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(632u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public DataValueCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public DataValueCollection Results { get; set; } = new DataValueCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
@@ -816,6 +880,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class HistoryReadValueId : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public NodeId NodeId { get; set; }
         public string IndexRange { get; set; }
@@ -834,6 +899,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class HistoryReadResult : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public StatusCode StatusCode { get; set; }
         public byte[] ContinuationPoint { get; set; }
@@ -843,6 +909,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class HistoryReadDetails : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
     }
 
@@ -852,7 +919,7 @@ namespace NormeTra.UaBase
         public uint NumValuesPerNode { get; set; }
         public DateTime StartTime { get; set; }
         public DateTime EndTime { get; set; }
-        public EventFilter Filter { get; set; }
+        public EventFilter Filter { get; set; } = new EventFilter();
     }
 
     [Serializable]
@@ -871,22 +938,23 @@ namespace NormeTra.UaBase
         public DateTime StartTime { get; set; }
         public DateTime EndTime { get; set; }
         public double ProcessingInterval { get; set; }
-        public NodeIdCollection AggregateType { get; set; }
-        public AggregateConfiguration AggregateConfiguration { get; set; }
+        public NodeIdCollection AggregateType { get; set; } = new NodeIdCollection();
+        public AggregateConfiguration AggregateConfiguration { get; set; } = new AggregateConfiguration();
     }
 
     [Serializable]
     public partial class ReadAtTimeDetails : HistoryReadDetails
     {
-        public DateTimeCollection ReqTimes { get; set; }
+        public DateTimeCollection ReqTimes { get; set; } = new DateTimeCollection();
         public bool UseSimpleBounds { get; set; }
     }
 
     [Serializable]
     public partial class HistoryData : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
-        public DataValueCollection DataValues { get; set; }
+        public DataValueCollection DataValues { get; set; } = new DataValueCollection();
     }
 
     [Serializable]
@@ -900,6 +968,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class ModificationInfo : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public DateTime ModificationTime { get; set; }
         public HistoryUpdateType UpdateType { get; set; }
@@ -909,14 +978,15 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class HistoryModifiedData : HistoryData
     {
-        public ModificationInfoCollection ModificationInfos { get; set; }
+        public ModificationInfoCollection ModificationInfos { get; set; } = new ModificationInfoCollection();
     }
 
     [Serializable]
     public partial class HistoryEvent : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
-        public HistoryEventFieldListCollection Events { get; set; }
+        public HistoryEventFieldListCollection Events { get; set; } = new HistoryEventFieldListCollection();
     }
 
     [Serializable]
@@ -930,27 +1000,30 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class HistoryEventFieldList : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
-        public VariantCollection EventFields { get; set; }
+        public VariantCollection EventFields { get; set; } = new VariantCollection();
     }
 
     [Serializable]
     public partial class HistoryReadRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(662u, 0);
-        public RequestHeader RequestHeader { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
         public ExtensionObject HistoryReadDetails { get; set; }
         public TimestampsToReturn TimestampsToReturn { get; set; }
         public bool ReleaseContinuationPoints { get; set; }
-        public HistoryReadValueIdCollection NodesToRead { get; set; }
+        public HistoryReadValueIdCollection NodesToRead { get; set; } = new HistoryReadValueIdCollection();
     }
 
     [Serializable]
     public partial class HistoryReadResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(665u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public HistoryReadResultCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public HistoryReadResultCollection Results { get; set; } = new HistoryReadResultCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
@@ -965,6 +1038,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class WriteValue : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public NodeId NodeId { get; set; }
         public uint AttributeId { get; set; }
@@ -975,23 +1049,26 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class WriteRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(671u, 0);
-        public RequestHeader RequestHeader { get; set; }
-        public WriteValueCollection NodesToWrite { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
+        public WriteValueCollection NodesToWrite { get; set; } = new WriteValueCollection();
     }
 
     [Serializable]
     public partial class WriteResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(674u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public StatusCodeCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public StatusCodeCollection Results { get; set; } = new StatusCodeCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
     [Serializable]
     public partial class HistoryUpdateDetails : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public NodeId NodeId { get; set; }
     }
@@ -1000,22 +1077,22 @@ namespace NormeTra.UaBase
     public partial class UpdateDataDetails : HistoryUpdateDetails
     {
         public PerformUpdateType PerformInsertReplace { get; set; }
-        public DataValueCollection UpdateValues { get; set; }
+        public DataValueCollection UpdateValues { get; set; } = new DataValueCollection();
     }
 
     [Serializable]
     public partial class UpdateStructureDataDetails : HistoryUpdateDetails
     {
         public PerformUpdateType PerformInsertReplace { get; set; }
-        public DataValueCollection UpdateValues { get; set; }
+        public DataValueCollection UpdateValues { get; set; } = new DataValueCollection();
     }
 
     [Serializable]
     public partial class UpdateEventDetails : HistoryUpdateDetails
     {
         public PerformUpdateType PerformInsertReplace { get; set; }
-        public EventFilter Filter { get; set; }
-        public HistoryEventFieldListCollection EventData { get; set; }
+        public EventFilter Filter { get; set; } = new EventFilter();
+        public HistoryEventFieldListCollection EventData { get; set; } = new HistoryEventFieldListCollection();
     }
 
     [Serializable]
@@ -1029,13 +1106,13 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class DeleteAtTimeDetails : HistoryUpdateDetails
     {
-        public DateTimeCollection ReqTimes { get; set; }
+        public DateTimeCollection ReqTimes { get; set; } = new DateTimeCollection();
     }
 
     [Serializable]
     public partial class DeleteEventDetails : HistoryUpdateDetails
     {
-        public ByteStringCollection EventIds { get; set; }
+        public ByteStringCollection EventIds { get; set; } = new ByteStringCollection();
     }
 
     [Serializable]
@@ -1049,26 +1126,29 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class HistoryUpdateResult : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public StatusCode StatusCode { get; set; }
-        public StatusCodeCollection OperationResults { get; set; }
+        public StatusCodeCollection OperationResults { get; set; } = new StatusCodeCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
     [Serializable]
     public partial class HistoryUpdateRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(698u, 0);
-        public RequestHeader RequestHeader { get; set; }
-        public ExtensionObjectCollection HistoryUpdateDetails { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
+        public ExtensionObjectCollection HistoryUpdateDetails { get; set; } = new ExtensionObjectCollection();
     }
 
     [Serializable]
     public partial class HistoryUpdateResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(701u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public HistoryUpdateResultCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public HistoryUpdateResultCollection Results { get; set; } = new HistoryUpdateResultCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
@@ -1083,10 +1163,11 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class CallMethodRequest : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public NodeId ObjectId { get; set; }
         public NodeId MethodId { get; set; }
-        public VariantCollection InputArguments { get; set; }
+        public VariantCollection InputArguments { get; set; } = new VariantCollection();
     }
 
     [Serializable]
@@ -1100,39 +1181,44 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class CallMethodResult : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public StatusCode StatusCode { get; set; }
-        public StatusCodeCollection InputArgumentResults { get; set; }
+        public StatusCodeCollection InputArgumentResults { get; set; } = new StatusCodeCollection();
         public DiagnosticInfoCollection InputArgumentDiagnosticInfos { get; set; }
-        public VariantCollection OutputArguments { get; set; }
+        public VariantCollection OutputArguments { get; set; } = new VariantCollection();
     }
 
     [Serializable]
     public partial class CallRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(710u, 0);
-        public RequestHeader RequestHeader { get; set; }
-        public CallMethodRequestCollection MethodsToCall { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
+        public CallMethodRequestCollection MethodsToCall { get; set; } = new CallMethodRequestCollection();
     }
 
     [Serializable]
     public partial class CallResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(713u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public CallMethodResultCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public CallMethodResultCollection Results { get; set; } = new CallMethodResultCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
     [Serializable]
     public partial class MonitoringFilter : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
     }
 
     [Serializable]
     public partial class MonitoringFilterResult : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
     }
 
@@ -1147,6 +1233,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class AggregateConfiguration : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public bool UseServerCapabilitiesDefaults { get; set; }
         public bool TreatUncertainAsBad { get; set; }
@@ -1161,7 +1248,7 @@ namespace NormeTra.UaBase
         public DateTime StartTime { get; set; }
         public NodeId AggregateType { get; set; }
         public double ProcessingInterval { get; set; }
-        public AggregateConfiguration AggregateConfiguration { get; set; }
+        public AggregateConfiguration AggregateConfiguration { get; set; } = new AggregateConfiguration();
     }
 
     [Serializable]
@@ -1169,12 +1256,13 @@ namespace NormeTra.UaBase
     {
         public DateTime RevisedStartTime { get; set; }
         public double RevisedProcessingInterval { get; set; }
-        public AggregateConfiguration RevisedAggregateConfiguration { get; set; }
+        public AggregateConfiguration RevisedAggregateConfiguration { get; set; } = new AggregateConfiguration();
     }
 
     [Serializable]
     public partial class FilterOperand : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
     }
 
@@ -1195,7 +1283,7 @@ namespace NormeTra.UaBase
     {
         public NodeId NodeId { get; set; }
         public string Alias { get; set; }
-        public RelativePath BrowsePath { get; set; }
+        public RelativePath BrowsePath { get; set; } = new RelativePath();
         public uint AttributeId { get; set; }
         public string IndexRange { get; set; }
     }
@@ -1212,7 +1300,7 @@ namespace NormeTra.UaBase
     public partial class SimpleAttributeOperand : FilterOperand
     {
         public NodeId TypeDefinitionId { get; set; }
-        public QualifiedNameCollection BrowsePath { get; set; }
+        public QualifiedNameCollection BrowsePath { get; set; } = new QualifiedNameCollection();
         public uint AttributeId { get; set; }
         public string IndexRange { get; set; }
     }
@@ -1228,16 +1316,18 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class ContentFilterElement : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public FilterOperator FilterOperator { get; set; }
-        public ExtensionObjectCollection FilterOperands { get; set; }
+        public ExtensionObjectCollection FilterOperands { get; set; } = new ExtensionObjectCollection();
     }
 
     [Serializable]
     public partial class ContentFilter : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
-        public ContentFilterElementCollection Elements { get; set; }
+        public ContentFilterElementCollection Elements { get; set; } = new ContentFilterElementCollection();
     }
 
     [Serializable]
@@ -1251,38 +1341,41 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class ContentFilterElementResult : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public StatusCode StatusCode { get; set; }
-        public StatusCodeCollection OperandStatusCodes { get; set; }
+        public StatusCodeCollection OperandStatusCodes { get; set; } = new StatusCodeCollection();
         public DiagnosticInfoCollection OperandDiagnosticInfos { get; set; }
     }
 
     [Serializable]
     public partial class ContentFilterResult : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
-        public ContentFilterElementResultCollection ElementResults { get; set; }
+        public ContentFilterElementResultCollection ElementResults { get; set; } = new ContentFilterElementResultCollection();
         public DiagnosticInfoCollection ElementDiagnosticInfos { get; set; }
     }
 
     [Serializable]
     public partial class EventFilter : MonitoringFilter
     {
-        public SimpleAttributeOperandCollection SelectClauses { get; set; }
-        public ContentFilter WhereClause { get; set; }
+        public SimpleAttributeOperandCollection SelectClauses { get; set; } = new SimpleAttributeOperandCollection();
+        public ContentFilter WhereClause { get; set; } = new ContentFilter();
     }
 
     [Serializable]
     public partial class EventFilterResult : MonitoringFilterResult
     {
-        public StatusCodeCollection SelectClauseResults { get; set; }
+        public StatusCodeCollection SelectClauseResults { get; set; } = new StatusCodeCollection();
         public DiagnosticInfoCollection SelectClauseDiagnosticInfos { get; set; }
-        public ContentFilterResult WhereClauseResult { get; set; }
+        public ContentFilterResult WhereClauseResult { get; set; } = new ContentFilterResult();
     }
 
     [Serializable]
     public partial class MonitoringParameters : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public uint ClientHandle { get; set; }
         public double SamplingInterval { get; set; }
@@ -1302,10 +1395,11 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class MonitoredItemCreateRequest : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
-        public ReadValueId ItemToMonitor { get; set; }
+        public ReadValueId ItemToMonitor { get; set; } = new ReadValueId();
         public MonitoringMode MonitoringMode { get; set; }
-        public MonitoringParameters RequestedParameters { get; set; }
+        public MonitoringParameters RequestedParameters { get; set; } = new MonitoringParameters();
     }
 
     [Serializable]
@@ -1319,6 +1413,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class MonitoredItemCreateResult : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public StatusCode StatusCode { get; set; }
         public uint MonitoredItemId { get; set; }
@@ -1330,19 +1425,21 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class CreateMonitoredItemsRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(749u, 0);
-        public RequestHeader RequestHeader { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
         public uint SubscriptionId { get; set; }
         public TimestampsToReturn TimestampsToReturn { get; set; }
-        public MonitoredItemCreateRequestCollection ItemsToCreate { get; set; }
+        public MonitoredItemCreateRequestCollection ItemsToCreate { get; set; } = new MonitoredItemCreateRequestCollection();
     }
 
     [Serializable]
     public partial class CreateMonitoredItemsResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(752u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public MonitoredItemCreateResultCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public MonitoredItemCreateResultCollection Results { get; set; } = new MonitoredItemCreateResultCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
@@ -1357,9 +1454,10 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class MonitoredItemModifyRequest : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public uint MonitoredItemId { get; set; }
-        public MonitoringParameters RequestedParameters { get; set; }
+        public MonitoringParameters RequestedParameters { get; set; } = new MonitoringParameters();
     }
 
     [Serializable]
@@ -1373,6 +1471,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class MonitoredItemModifyResult : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public StatusCode StatusCode { get; set; }
         public double RevisedSamplingInterval { get; set; }
@@ -1383,86 +1482,95 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class ModifyMonitoredItemsRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(761u, 0);
-        public RequestHeader RequestHeader { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
         public uint SubscriptionId { get; set; }
         public TimestampsToReturn TimestampsToReturn { get; set; }
-        public MonitoredItemModifyRequestCollection ItemsToModify { get; set; }
+        public MonitoredItemModifyRequestCollection ItemsToModify { get; set; } = new MonitoredItemModifyRequestCollection();
     }
 
     [Serializable]
     public partial class ModifyMonitoredItemsResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(764u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public MonitoredItemModifyResultCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public MonitoredItemModifyResultCollection Results { get; set; } = new MonitoredItemModifyResultCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
     [Serializable]
     public partial class SetMonitoringModeRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(767u, 0);
-        public RequestHeader RequestHeader { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
         public uint SubscriptionId { get; set; }
         public MonitoringMode MonitoringMode { get; set; }
-        public UInt32Collection MonitoredItemIds { get; set; }
+        public UInt32Collection MonitoredItemIds { get; set; } = new UInt32Collection();
     }
 
     [Serializable]
     public partial class SetMonitoringModeResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(770u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public StatusCodeCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public StatusCodeCollection Results { get; set; } = new StatusCodeCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
     [Serializable]
     public partial class SetTriggeringRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(773u, 0);
-        public RequestHeader RequestHeader { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
         public uint SubscriptionId { get; set; }
         public uint TriggeringItemId { get; set; }
-        public UInt32Collection LinksToAdd { get; set; }
-        public UInt32Collection LinksToRemove { get; set; }
+        public UInt32Collection LinksToAdd { get; set; } = new UInt32Collection();
+        public UInt32Collection LinksToRemove { get; set; } = new UInt32Collection();
     }
 
     [Serializable]
     public partial class SetTriggeringResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(776u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public StatusCodeCollection AddResults { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public StatusCodeCollection AddResults { get; set; } = new StatusCodeCollection();
         public DiagnosticInfoCollection AddDiagnosticInfos { get; set; }
-        public StatusCodeCollection RemoveResults { get; set; }
+        public StatusCodeCollection RemoveResults { get; set; } = new StatusCodeCollection();
         public DiagnosticInfoCollection RemoveDiagnosticInfos { get; set; }
     }
 
     [Serializable]
     public partial class DeleteMonitoredItemsRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(779u, 0);
-        public RequestHeader RequestHeader { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
         public uint SubscriptionId { get; set; }
-        public UInt32Collection MonitoredItemIds { get; set; }
+        public UInt32Collection MonitoredItemIds { get; set; } = new UInt32Collection();
     }
 
     [Serializable]
     public partial class DeleteMonitoredItemsResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(782u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public StatusCodeCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public StatusCodeCollection Results { get; set; } = new StatusCodeCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
     [Serializable]
     public partial class CreateSubscriptionRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(785u, 0);
-        public RequestHeader RequestHeader { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
         public double RequestedPublishingInterval { get; set; }
         public uint RequestedLifetimeCount { get; set; }
         public uint RequestedMaxKeepAliveCount { get; set; }
@@ -1474,8 +1582,9 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class CreateSubscriptionResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(788u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
         public uint SubscriptionId { get; set; }
         public double RevisedPublishingInterval { get; set; }
         public uint RevisedLifetimeCount { get; set; }
@@ -1485,8 +1594,9 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class ModifySubscriptionRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(791u, 0);
-        public RequestHeader RequestHeader { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
         public uint SubscriptionId { get; set; }
         public double RequestedPublishingInterval { get; set; }
         public uint RequestedLifetimeCount { get; set; }
@@ -1498,8 +1608,9 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class ModifySubscriptionResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(794u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
         public double RevisedPublishingInterval { get; set; }
         public uint RevisedLifetimeCount { get; set; }
         public uint RevisedMaxKeepAliveCount { get; set; }
@@ -1508,33 +1619,37 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class SetPublishingModeRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(797u, 0);
-        public RequestHeader RequestHeader { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
         public bool PublishingEnabled { get; set; }
-        public UInt32Collection SubscriptionIds { get; set; }
+        public UInt32Collection SubscriptionIds { get; set; } = new UInt32Collection();
     }
 
     [Serializable]
     public partial class SetPublishingModeResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(800u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public StatusCodeCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public StatusCodeCollection Results { get; set; } = new StatusCodeCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
     [Serializable]
     public partial class NotificationMessage : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public uint SequenceNumber { get; set; }
         public DateTime PublishTime { get; set; }
-        public ExtensionObjectCollection NotificationData { get; set; }
+        public ExtensionObjectCollection NotificationData { get; set; } = new ExtensionObjectCollection();
     }
 
     [Serializable]
     public partial class NotificationData : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
     }
 
@@ -1549,6 +1664,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class MonitoredItemNotification : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public uint ClientHandle { get; set; }
         public DataValue Value { get; set; }
@@ -1557,7 +1673,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class DataChangeNotification : NotificationData
     {
-        public MonitoredItemNotificationCollection MonitoredItems { get; set; }
+        public MonitoredItemNotificationCollection MonitoredItems { get; set; } = new MonitoredItemNotificationCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
@@ -1572,15 +1688,16 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class EventFieldList : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public uint ClientHandle { get; set; }
-        public VariantCollection EventFields { get; set; }
+        public VariantCollection EventFields { get; set; } = new VariantCollection();
     }
 
     [Serializable]
     public partial class EventNotificationList : NotificationData
     {
-        public EventFieldListCollection Events { get; set; }
+        public EventFieldListCollection Events { get; set; } = new EventFieldListCollection();
     }
 
     [Serializable]
@@ -1601,6 +1718,7 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class SubscriptionAcknowledgement : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public uint SubscriptionId { get; set; }
         public uint SequenceNumber { get; set; }
@@ -1609,29 +1727,32 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class PublishRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(824u, 0);
-        public RequestHeader RequestHeader { get; set; }
-        public SubscriptionAcknowledgementCollection SubscriptionAcknowledgements { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
+        public SubscriptionAcknowledgementCollection SubscriptionAcknowledgements { get; set; } = new SubscriptionAcknowledgementCollection();
     }
 
     [Serializable]
     public partial class PublishResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(827u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
         public uint SubscriptionId { get; set; }
-        public UInt32Collection AvailableSequenceNumbers { get; set; }
+        public UInt32Collection AvailableSequenceNumbers { get; set; } = new UInt32Collection();
         public bool MoreNotifications { get; set; }
-        public NotificationMessage NotificationMessage { get; set; }
-        public StatusCodeCollection Results { get; set; }
+        public NotificationMessage NotificationMessage { get; set; } = new NotificationMessage();
+        public StatusCodeCollection Results { get; set; } = new StatusCodeCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
     [Serializable]
     public partial class RepublishRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(830u, 0);
-        public RequestHeader RequestHeader { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
         public uint SubscriptionId { get; set; }
         public uint RetransmitSequenceNumber { get; set; }
     }
@@ -1639,9 +1760,10 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class RepublishResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(833u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public NotificationMessage NotificationMessage { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public NotificationMessage NotificationMessage { get; set; } = new NotificationMessage();
     }
 
     [Serializable]
@@ -1655,43 +1777,48 @@ namespace NormeTra.UaBase
     [Serializable]
     public partial class TransferResult : IEncodeable
     {
+        public object Clone() => MemberwiseClone();
         public virtual ExpandedNodeId TypeId => NormeTra.UaBase.NodeId.Null;
         public StatusCode StatusCode { get; set; }
-        public UInt32Collection AvailableSequenceNumbers { get; set; }
+        public UInt32Collection AvailableSequenceNumbers { get; set; } = new UInt32Collection();
     }
 
     [Serializable]
     public partial class TransferSubscriptionsRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(839u, 0);
-        public RequestHeader RequestHeader { get; set; }
-        public UInt32Collection SubscriptionIds { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
+        public UInt32Collection SubscriptionIds { get; set; } = new UInt32Collection();
         public bool SendInitialValues { get; set; }
     }
 
     [Serializable]
     public partial class TransferSubscriptionsResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(842u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public TransferResultCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public TransferResultCollection Results { get; set; } = new TransferResultCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 
     [Serializable]
     public partial class DeleteSubscriptionsRequest : IServiceRequest
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(845u, 0);
-        public RequestHeader RequestHeader { get; set; }
-        public UInt32Collection SubscriptionIds { get; set; }
+        public RequestHeader RequestHeader { get; set; } = new RequestHeader();
+        public UInt32Collection SubscriptionIds { get; set; } = new UInt32Collection();
     }
 
     [Serializable]
     public partial class DeleteSubscriptionsResponse : IServiceResponse
     {
+        public object Clone() => MemberwiseClone();
         public ExpandedNodeId TypeId => new NodeId(848u, 0);
-        public ResponseHeader ResponseHeader { get; set; }
-        public StatusCodeCollection Results { get; set; }
+        public ResponseHeader ResponseHeader { get; set; } = new ResponseHeader();
+        public StatusCodeCollection Results { get; set; } = new StatusCodeCollection();
         public DiagnosticInfoCollection DiagnosticInfos { get; set; }
     }
 

@@ -177,6 +177,8 @@ namespace NormeTra.UaBase
         public const uint BadAggregateNotSupported = 0x80D50000;
         public const uint BadAggregateInvalidInputs = 0x80D60000;
         public const uint BadBoundNotFound = 0x80D70000;
+        public const uint BadTooManyArguments = 0x80E50000;
+        public const uint BadFilterOperatorUnsupported = 0x80C20000;
 
         /// <summary>Returns the symbolic name of a code, or null.</summary>
         public static string GetName(uint code)

@@ -52,6 +52,11 @@ namespace NormeTra.UaBase
         public static void ApplyGlobalSettings(UaSchema.TraceSettings settings) => TraceLog.Apply(settings);
     }
 
+    /// <summary>Traces under the generic module name; applies the global trace settings.</summary>
+    public class TraceBase : TraceBase<TraceModuleInfo>
+    {
+    }
+
     /// <summary>The trace sink shared by all modules: a text file named in the TraceSettings.</summary>
     public static class TraceLog
     {
@@ -70,7 +75,7 @@ namespace NormeTra.UaBase
                 s_enabled = settings.MasterTraceEnabled;
                 s_level = settings.DefaultTraceLevel;
                 s_file = String.IsNullOrEmpty(settings.TraceFile) ? null : Environment.ExpandEnvironmentVariables(settings.TraceFile);
-                s_maxEntries = settings.MaxEntriesPerLog > 0 ? settings.MaxEntriesPerLog : 100000;
+                s_maxEntries = settings.MaxEntriesPerLog > 0 ? (int)Math.Min(settings.MaxEntriesPerLog, int.MaxValue) : 100000;
                 s_entries = 0;
             }
         }

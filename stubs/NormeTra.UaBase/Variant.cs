@@ -193,6 +193,22 @@ namespace NormeTra.UaBase
         public bool IsArray => TypeInfo.IsArray;
         public int[] ArrayDimensions => m_value is Array a && IsArray ? new int[] { a.Length } : null;
 
+        /// <summary>Makes the variant a byte string.</summary>
+        public void setByteArray(byte[] value)
+        {
+            m_value = value;
+            m_typeInfo = TypeInfo.Scalars.ByteString;
+        }
+
+        public T GetValue<T>(T defaultValue)
+        {
+            object value = m_value is ExtensionObject e && !(typeof(T) == typeof(ExtensionObject)) ? e.Body : m_value;
+            if (value is T t) return t;
+            if (value == null) return defaultValue;
+            try { return (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture); }
+            catch (Exception ex) when (ex is InvalidCastException || ex is FormatException || ex is OverflowException) { return defaultValue; }
+        }
+        public ushort[] ToUInt16Array() => ToArrayOf<ushort>();
         public T ToType<T>() => m_value is T t ? t : (T)Convert.ChangeType(m_value, typeof(T), CultureInfo.InvariantCulture);
         public bool ToBoolean() => Convert.ToBoolean(m_value, CultureInfo.InvariantCulture);
         public sbyte ToSByte() => Convert.ToSByte(m_value, CultureInfo.InvariantCulture);
@@ -253,6 +269,8 @@ namespace NormeTra.UaBase
         public static implicit operator Variant(LocalizedText value) => new Variant(value);
         public static implicit operator Variant(StatusCode value) => new Variant(value);
         public static implicit operator Variant(ExtensionObject value) => new Variant(value);
+        public static implicit operator Variant(LocalizedText[] value) => new Variant(value);
+        public static implicit operator Variant(string[] value) => new Variant(value);
 
         public static bool operator ==(Variant a, Variant b) => a.Equals(b);
         public static bool operator !=(Variant a, Variant b) => !a.Equals(b);
@@ -299,6 +317,15 @@ namespace NormeTra.UaBase
         public DateTime ServerTimestamp { get; set; }
         public ushort SourcePicoseconds { get; set; }
         public ushort ServerPicoseconds { get; set; }
+
+        public T GetValue<T>(T defaultValue) => StatusCode.IsBad() ? defaultValue : WrappedValue.GetValue(defaultValue);
+
+        /// <summary>Drops the timestamps the client did not ask for.</summary>
+        public void ApplyTimestampFilter(TimestampsToReturn timestampsToReturn)
+        {
+            if (timestampsToReturn == TimestampsToReturn.Server || timestampsToReturn == TimestampsToReturn.Neither) { SourceTimestamp = DateTime.MinValue; SourcePicoseconds = 0; }
+            if (timestampsToReturn == TimestampsToReturn.Source || timestampsToReturn == TimestampsToReturn.Neither) { ServerTimestamp = DateTime.MinValue; ServerPicoseconds = 0; }
+        }
 
         public static bool IsGood(DataValue value) => value != null && value.StatusCode.IsGood();
         public static bool IsBad(DataValue value) => value == null || value.StatusCode.IsBad();
