@@ -234,7 +234,7 @@ namespace LanbeVio
 								{
 									// log the error
 									CErrorLogger.LogException(ex, string.Empty);
-									CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LT_ERROR, string.Format("Online Thread: Exception! See Log File for detailed information"), null, false, false);
+									CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, string.Format("Online Thread: Exception! See Log File for detailed information"), null, false, false);
 									ost = EOnlineThreadStates.OS_Fehler;
 								}
 								break;
@@ -292,7 +292,7 @@ namespace LanbeVio
 								{
 									// log the error
 									CErrorLogger.LogException(ex, string.Empty);
-									CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LT_ERROR, string.Format("Online Thread: Exception! See Log File for detailed information"), null, false, false);
+									CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, string.Format("Online Thread: Exception! See Log File for detailed information"), null, false, false);
 									ost = EOnlineThreadStates.OS_Fehler;
 								}
 								break;
@@ -314,7 +314,7 @@ namespace LanbeVio
 								{
 									// log the error
 									CErrorLogger.LogException(ex, string.Empty);
-									CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LT_ERROR, string.Format("Online Thread: Exception! See Log File for detailed information"), null, false, false);
+									CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, string.Format("Online Thread: Exception! See Log File for detailed information"), null, false, false);
 									ost = EOnlineThreadStates.OS_Fehler;
 								}
 								break;
@@ -336,7 +336,7 @@ namespace LanbeVio
 								{
 									// log the error
 									CErrorLogger.LogException(ex, string.Empty);
-									CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LT_ERROR, string.Format("Online Thread: Exception! See Log File for detailed information"), null, false, false);
+									CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, string.Format("Online Thread: Exception! See Log File for detailed information"), null, false, false);
 									ost = EOnlineThreadStates.OS_Fehler;
 								}
 								break;
@@ -358,7 +358,7 @@ namespace LanbeVio
 								{
 									// log the error
 									CErrorLogger.LogException(ex, string.Empty);
-									CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LT_ERROR, string.Format("Online Thread: Exception! See Log File for detailed information"), null, false, false);
+									CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, string.Format("Online Thread: Exception! See Log File for detailed information"), null, false, false);
 									ost = EOnlineThreadStates.OS_Fehler;
 								}
 								break;
@@ -387,7 +387,7 @@ namespace LanbeVio
 								{
 									// log the error
 									CErrorLogger.LogException(ex, string.Empty);
-									CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LT_ERROR, string.Format("Online Thread: Exception! See Log File for detailed information"), null, false, false);
+									CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, string.Format("Online Thread: Exception! See Log File for detailed information"), null, false, false);
 									ost = EOnlineThreadStates.OS_Fehler;
 								}
 								break;
@@ -397,7 +397,7 @@ namespace LanbeVio
 								// names statistics even when a configuration load or another read
 								// is what failed.
 								errorText = string.Format("Online Thread: Statistics request failed! See Log File for detailed information");
-								CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LT_ERROR, errorText, null, false, false);
+								CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, errorText, null, false, false);
                                 ost = EOnlineThreadStates.OS_WarteAufNaechstenRequest;
 								break;
 						}
@@ -415,18 +415,18 @@ namespace LanbeVio
 					catch (Exception ex)
 					{
 						// log the error
-						CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LT_ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+						CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
 						ost = EOnlineThreadStates.OS_WarteAufNaechstenRequest;
 					}
 				}
 
                 CErrorLogger.LogDebug1("ICSDrvThread_RequestClient_Fnc() State Loop ended");
 				stoppedEvent_RequestClient.Set();
-				CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LT_MESSAGE, Strings.OnlineThreadTerminated, null, false, false);
+				CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Info, Strings.OnlineThreadTerminated, null, false, false);
 			}
 			catch (Exception ex)
 			{
-				CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LT_ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+				CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
 			}
 
 			CErrorLogger.LogDebug1("ICSDrvThread_RequestClient_Fnc() Thread ended");
@@ -487,7 +487,7 @@ namespace LanbeVio
 											{
 												foreach (string sMsg1 in sMsg)
 												{
-													LOG_ENTRY_TYPES let = LOG_ENTRY_TYPES.LT_MESSAGE;
+													LOG_ENTRY_TYPES let = LOG_ENTRY_TYPES.Info;
 													string sDesc = "";
 													string[] sMt = sMsg1.Split(new char[] { ';' });
 													// Only entries with exactly three fields are parsed.
@@ -500,25 +500,25 @@ namespace LanbeVio
 														switch (sMt[0])
 														{
 															case "0":
-																let = LOG_ENTRY_TYPES.LT_MESSAGE;
+																let = LOG_ENTRY_TYPES.Info;
 																break;
 															case "1":
-																let = LOG_ENTRY_TYPES.LT_WARNING;
+																let = LOG_ENTRY_TYPES.Warning;
 																break;
 															case "2":
-																let = LOG_ENTRY_TYPES.LT_ERROR;
+																let = LOG_ENTRY_TYPES.Error;
 																break;
 															case "3":
-																let = LOG_ENTRY_TYPES.LT_DEBUG1;
+																let = LOG_ENTRY_TYPES.Debug1;
 																break;
 															case "4":
-																let = LOG_ENTRY_TYPES.LT_EXCEPTION;
+																let = LOG_ENTRY_TYPES.Error;
 																break;
 															case "5":
-																let = LOG_ENTRY_TYPES.LT_STARTFAILED;
+																let = LOG_ENTRY_TYPES.Error;
 																break;
 															case "6":
-																let = LOG_ENTRY_TYPES.LT_STARTSUCCESS;
+																let = LOG_ENTRY_TYPES.Info;
 																break;
 															default:
 																break;
@@ -550,7 +550,7 @@ namespace LanbeVio
 							// return the loop to OSMTS_Wait through the catch block below.
 							case EOLEServerMessageThreadStates.OSMTS_Error:
 								sErr = string.Format("OLE Server Message Thread: Failed! See Log File for detailed information");
-								CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LT_ERROR, sErr, null, false, false);
+								CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, sErr, null, false, false);
 								osmts = EOLEServerMessageThreadStates.OSMTS_Wait;
 								break;
 						}
@@ -565,17 +565,17 @@ namespace LanbeVio
 					}
 					catch (Exception ex)
 					{
-						CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LT_ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+						CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
 						osmts = EOLEServerMessageThreadStates.OSMTS_Wait;
 					}
 				}
 
 				stoppedEvent_MessageServer.Set();
-				CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LT_MESSAGE, "OLE Server Message Thread terminated", null, false, false);
+				CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Info, "OLE Server Message Thread terminated", null, false, false);
 			}
 			catch (Exception ex)
 			{
-				CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LT_ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+				CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
 			}
 		}
 

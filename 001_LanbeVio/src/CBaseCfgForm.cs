@@ -474,7 +474,7 @@ namespace LanbeVio
             catch(Exception ex)
             {
                 // Eintrag in den Errorlogger
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -611,7 +611,7 @@ namespace LanbeVio
             catch (Exception ex)
             {
                 // Eintrag in den Errorlogger
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -631,7 +631,7 @@ namespace LanbeVio
             catch (Exception ex)
             {
                 // Eintrag in den Errorlogger
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -647,7 +647,7 @@ namespace LanbeVio
             catch (Exception ex)
             {
                 // Eintrag in den Errorlogger
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -662,7 +662,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -677,7 +677,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -692,7 +692,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -711,7 +711,7 @@ namespace LanbeVio
         {
             switch (e.ListOperation)
             {
-                case CObjectListChangedEventArgs.EListChangedAction.REMOVED:
+                case CObjectListChangedEventArgs.EListChangedAction.ItemDeleted:
                     GridViewRowInfo rowToDelete = null;
                     foreach (GridViewRowInfo row in this.ChildObjectListGridView.Rows)
                     {
@@ -727,7 +727,7 @@ namespace LanbeVio
                     }
                     break;
 
-                case CObjectListChangedEventArgs.EListChangedAction.INSERTED:
+                case CObjectListChangedEventArgs.EListChangedAction.ItemAdded:
                     // The object is read through GetObjectByIDStatic and its configuration
                     // properties are loaded before the row is built, so InitializeChildObjectRow
                     // sees current values.
@@ -791,7 +791,7 @@ namespace LanbeVio
                     break;
 
                 // Rebuilds every row from ChildObjectList.
-                case CObjectListChangedEventArgs.EListChangedAction.RESET:
+                case CObjectListChangedEventArgs.EListChangedAction.Reset:
                     this.ChildObjectListGridView.Rows.Clear();
                     foreach (CICSDrvObjectBase device in this.ChildObjectList)
                     {
@@ -837,7 +837,7 @@ namespace LanbeVio
             catch (Exception ex)
             {
                 // Eintrag in den Errorlogger
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -854,7 +854,7 @@ namespace LanbeVio
             catch (Exception ex)
             {
                 // Eintrag in den Errorlogger
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -871,7 +871,7 @@ namespace LanbeVio
             catch (Exception ex)
             {
                 // Eintrag in den Errorlogger
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -888,7 +888,7 @@ namespace LanbeVio
             catch (Exception ex)
             {
                 // Eintrag in den Errorlogger
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -905,7 +905,7 @@ namespace LanbeVio
             catch (Exception ex)
             {
                 // Eintrag in den Errorlogger
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -927,7 +927,7 @@ namespace LanbeVio
             catch (Exception ex)
             {
                 // Eintrag in den Errorlogger
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -949,7 +949,7 @@ namespace LanbeVio
             catch (Exception ex)
             {
                 // Eintrag in den Errorlogger
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -1074,7 +1074,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -1128,7 +1128,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -1173,7 +1173,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
         

@@ -4,8 +4,8 @@ namespace LanbeVio
    using System.Drawing;
    using System.Collections.Generic;
    using System.Windows.Forms;
-   using LANTAVIAClassLibrary;
-   using LANTAVIADrvClassLibrary;
+   using ICSClassLibrary;
+   using ICSDrvClassLibrary;
    using Telerik.WinControls;
    using Telerik.WinControls.UI.Data;
    using Telerik.WinControls.UI;

@@ -140,8 +140,8 @@ namespace LanbeVio
 
                 // Removing before adding keeps exactly one subscription when Initialize runs more
                 // than once for the same block.
-                this.dataBlock.PropertyValueChanged -= new PropertyValueChangedEventHandler(this.DataBlock_PropertyValueChanged);
-                this.dataBlock.PropertyValueChanged += new PropertyValueChangedEventHandler(this.DataBlock_PropertyValueChanged);
+                this.dataBlock.PropertyValueChanged -= new ICSDrvClassLibrary.PropertyValueChangedEventHandler(this.DataBlock_PropertyValueChanged);
+                this.dataBlock.PropertyValueChanged += new ICSDrvClassLibrary.PropertyValueChangedEventHandler(this.DataBlock_PropertyValueChanged);
 
                 this.lblObjectID.Text = this.dataBlock.DrvObjectID.ToString();
                 
@@ -154,7 +154,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
             finally
             {
@@ -224,7 +224,7 @@ namespace LanbeVio
         private void FormDataBlockCfg_Common_FormClosed(object sender, FormClosedEventArgs e)
         {
             // Unsubscribing keeps the data block from calling into a closed form.
-            this.dataBlock.PropertyValueChanged -= new PropertyValueChangedEventHandler(this.DataBlock_PropertyValueChanged);
+            this.dataBlock.PropertyValueChanged -= new ICSDrvClassLibrary.PropertyValueChangedEventHandler(this.DataBlock_PropertyValueChanged);
         }
 
         /// <summary>

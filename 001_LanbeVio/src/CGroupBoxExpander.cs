@@ -11,7 +11,10 @@ namespace LanbeVio
     {
         public RadGroupBox GroupBox { get; set; } = null;
         public RadCollapsiblePanel CollapsiblePanel { get; set; } = null;
-        public RadGridView GridView { get; set; } = null;
+        /// <summary>
+        /// The control inside the panel whose size the box follows (a grid, a panel or a user control).
+        /// </summary>
+        public System.Windows.Forms.Control GridView { get; set; } = null;
         /// <summary>
         /// Marks the section whose expansion starts and stops the statistics timer.
         /// </summary>
@@ -20,5 +23,13 @@ namespace LanbeVio
         /// When set, AddGroupBoxExpander forces the group box to its collapsed height.
         /// </summary>
         public bool SetInitialHeight { get; set; } = false;
+
+        public CGroupBoxExpander(RadGroupBox groupBox, RadCollapsiblePanel collapsiblePanel, System.Windows.Forms.Control gridView = null, bool setInitialHeight = false)
+        {
+            GroupBox = groupBox;
+            CollapsiblePanel = collapsiblePanel;
+            GridView = gridView;
+            SetInitialHeight = setInitialHeight;
+        }
     }
 }

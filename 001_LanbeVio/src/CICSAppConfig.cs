@@ -464,7 +464,7 @@ namespace LanbeVio
             {
                 // Only a generic error goes to the log viewer. The actual exception is kept in
                 // LastException.
-                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(true));
+                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true));
                 lastException = e;
                 result = false;
             }

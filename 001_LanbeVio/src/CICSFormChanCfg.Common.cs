@@ -77,7 +77,7 @@ namespace LanbeVio
 
         protected uint channelID = 0; // created new channel: shall be 0
         protected string channelName = string.Empty;
-        private CICSDrvChannel.ECommWay_t currentCommWay = CICSDrvChannel.ECommWay_t.CommWayInvalid;
+        private CICSDrvChannel.ECommWay_t currentCommWay = CICSDrvChannel.ECommWay_t.UNKNOWN;
 
         private int collapsedHeightGBDeviceList = 0;
         private int expandedHeightGBDeviceList = 0;
@@ -200,7 +200,7 @@ namespace LanbeVio
                 {
                     // Used when the comm way has no entry in the name dictionary, which
                     // distinguishes a comm way that is not yet chosen from one that is unknown.
-                    if (channel.CommWay == CICSDrvChannel.ECommWay_t.CommWayInvalid) dropDownListCommWay.SelectedText = Properties.Strings.NotYetSpecified;
+                    if (channel.CommWay == CICSDrvChannel.ECommWay_t.UNKNOWN) dropDownListCommWay.SelectedText = Properties.Strings.NotYetSpecified;
                     else dropDownListCommWay.SelectedText = Properties.Strings.NotSupported;
                 }
 
@@ -226,9 +226,9 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
-            finally { initialization = ourStack.Pop(); }
+            finally { initialization = (bool)ourStack.Pop(); }
         }
 
         public virtual void UnsubscribeEvents()
@@ -278,7 +278,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
         }
 
@@ -295,7 +295,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
         }
 
@@ -330,7 +330,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
 
             return deviceRow;
@@ -422,7 +422,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
         }
 
@@ -513,7 +513,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
         }
 
@@ -546,7 +546,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
         }
 
@@ -602,9 +602,9 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
-            finally { initialization = ourStack.Pop(); }
+            finally { initialization = (bool)ourStack.Pop(); }
 
             return gridViewDataChanged;
         }
@@ -625,7 +625,7 @@ namespace LanbeVio
                 }
             }
 
-            initialization = ourStack.Pop();
+            initialization = (bool)ourStack.Pop();
             return true; // changes to grid cell values -> re-sort grid
         }
 
@@ -719,10 +719,10 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
 
-            initialization = ourStack.Pop();
+            initialization = (bool)ourStack.Pop();
 
             return dataGridChanged;
         }
@@ -809,7 +809,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
         }
 
@@ -909,7 +909,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
         }
 
@@ -969,7 +969,7 @@ namespace LanbeVio
 
             if (template != null)
             {
-                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.DEBUG_INFO, "Device List has to be re-sorted!");
+                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Debug1, "Device List has to be re-sorted!");
 
                 // The array is sized by Rows.Count and filled from ChildRows, which is the
                 // displayed order after sorting.
@@ -1142,15 +1142,14 @@ namespace LanbeVio
                 Properties.Strings.DuplicateDeviceDataBlock, String.Empty, MessageBoxButtons.YesNoCancel,
                     RadMessageIcon.Question, MessageBoxDefaultButton.Button1);
 
-                // Yes duplicates the device with its primary parameters and No without them.
-                // Backup parameters are never copied. Cancel does nothing.
+                // Yes duplicates the device with its data blocks and No without them.
                 switch (result)
                 {
                     case System.Windows.Forms.DialogResult.Yes:
-                        parent.DuplicateDevice((gridViewDevices.SelectedRows[0].Tag as CICSDrvObjectBase).DrvObjectID, withPrimParams: true, withBackParams: false);
+                        parent.DuplicateDevice((gridViewDevices.SelectedRows[0].Tag as CICSDrvObjectBase).DrvObjectID, withChilds: true);
                         break;
                     case System.Windows.Forms.DialogResult.No:
-                        parent.DuplicateDevice((gridViewDevices.SelectedRows[0].Tag as CICSDrvObjectBase).DrvObjectID, withPrimParams: false, withBackParams: false);
+                        parent.DuplicateDevice((gridViewDevices.SelectedRows[0].Tag as CICSDrvObjectBase).DrvObjectID, withChilds: false);
                         break;
                 }
             }
@@ -1231,8 +1230,8 @@ namespace LanbeVio
         private void SubscribeEvents()
         {
             // unsubscribe first to avoid duplicate event subscriptions
-            this.channel.PropertyValueChanged -= new PropertyValueChangedEventHandler(Channel_PropertyValueChanged);
-            this.channel.PropertyValueChanged += new PropertyValueChangedEventHandler(Channel_PropertyValueChanged);
+            this.channel.PropertyValueChanged -= new ICSDrvClassLibrary.PropertyValueChangedEventHandler(Channel_PropertyValueChanged);
+            this.channel.PropertyValueChanged += new ICSDrvClassLibrary.PropertyValueChangedEventHandler(Channel_PropertyValueChanged);
 
             this.channel.ObjectListChanged -= new ObjectListChangedEventHandler(DriverObject_ChildListChanged);
             this.channel.ObjectListChanged += new ObjectListChangedEventHandler(DriverObject_ChildListChanged);

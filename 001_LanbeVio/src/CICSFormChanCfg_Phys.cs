@@ -2,8 +2,8 @@ using System;
 using System.Windows.Forms;
 using Telerik.WinControls.Enumerations;
 using Telerik.WinControls.UI;
-using LANTAVIADrvClassLibrary;
-using LANTAVIAErrorLogger;
+using ICSDrvClassLibrary;
+using ICSErrorLogger;
 
 namespace LanbeVio
 {

@@ -118,7 +118,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
             finally
             {
@@ -200,7 +200,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
         }
 
@@ -260,7 +260,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
         }
 
@@ -408,7 +408,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
         }
         //--------------------------------------------------------------------------------------------------------
@@ -447,7 +447,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
         }
 
@@ -477,7 +477,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
         }
 
@@ -514,7 +514,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
         }
 

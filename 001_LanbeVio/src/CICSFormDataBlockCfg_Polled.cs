@@ -6,7 +6,6 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 using ICSClassLibrary;
-using ICSClassLibrary.Misc;
 using ICSDrvClassLibrary;
 using LanbeVio.Properties;
 using ICSErrorLogger;
@@ -138,7 +137,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
             finally
             {
@@ -639,7 +638,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -702,7 +701,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -724,7 +723,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -762,7 +761,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -782,7 +781,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -820,7 +819,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -842,7 +841,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -861,7 +860,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -894,7 +893,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -916,7 +915,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -936,7 +935,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -956,7 +955,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -984,7 +983,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -1012,7 +1011,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 

@@ -383,7 +383,7 @@ namespace LanbeVio
             }
             catch (Exception exc)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), exc);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), exc);
             }
             finally
             {
@@ -401,7 +401,7 @@ namespace LanbeVio
         {
             if (device != null)
             {
-                device.PropertyValueChanged -= new PropertyValueChangedEventHandler(Device_PropertyValueChanged);
+                device.PropertyValueChanged -= new ICSDrvClassLibrary.PropertyValueChangedEventHandler(Device_PropertyValueChanged);
                 device.ObjectListChanged -= new ObjectListChangedEventHandler(DriverObject_ChildListChanged);
             }
         }
@@ -463,13 +463,13 @@ namespace LanbeVio
                 CICSDrvDataBlock db = (CICSDrvDataBlock)CICSFormMain.GetObjectByIDStatic(dbID);
                 if (db != null)
                 {
-                    db.PropertyValueChanged -= new PropertyValueChangedEventHandler(DataBlock_PropertyValueChanged);
+                    db.PropertyValueChanged -= new ICSDrvClassLibrary.PropertyValueChangedEventHandler(DataBlock_PropertyValueChanged);
                     db.ObjectsNameChanged -= DataBlock_NameChanged;
                 }
             }
             catch (Exception exc)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), exc);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), exc);
             }
         }
 
@@ -496,7 +496,7 @@ namespace LanbeVio
                 CICSDrvDataBlock cdb = (CICSDrvDataBlock)(CICSFormMain.GetObjectByIDStatic(dataBlock.DrvObjectID));
                 if (cdb != null)
                 {
-                    cdb.PropertyValueChanged += new PropertyValueChangedEventHandler(DataBlock_PropertyValueChanged);
+                    cdb.PropertyValueChanged += new ICSDrvClassLibrary.PropertyValueChangedEventHandler(DataBlock_PropertyValueChanged);
                     cdb.ObjectsNameChanged += new ObjectsNameChangedEventHandler(DataBlock_NameChanged);
                 }
                 #endregion
@@ -505,7 +505,7 @@ namespace LanbeVio
             }
             catch (Exception exc)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), exc);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), exc);
             }
             return dataBlockRow;
         }
@@ -915,13 +915,13 @@ namespace LanbeVio
                     }
                     else
                     {
-                        CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(false) + Strings.DeviceObjInvalid_Error, null);
+                        CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(false) + Strings.DeviceObjInvalid_Error, null);
                     }
                 }
             }
             catch (Exception exc)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), exc);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), exc);
             }
         }
 
@@ -966,7 +966,7 @@ namespace LanbeVio
             }
             catch (Exception exc)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), exc);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), exc);
             }
         }
 
@@ -987,7 +987,7 @@ namespace LanbeVio
             
             if (template != null)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.RV_INFO, Strings.ResortDataBlockList);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Info, Strings.ResortDataBlockList);
                 string[] dataBlockNames = new string[template.Rows.Count];
 
                 int dataBlockIndex = 0;
@@ -1163,8 +1163,8 @@ namespace LanbeVio
         /// </summary>
         private void SubscribeEvents()
         {
-            device.PropertyValueChanged -= new PropertyValueChangedEventHandler(Device_PropertyValueChanged);
-            device.PropertyValueChanged += new PropertyValueChangedEventHandler(Device_PropertyValueChanged);
+            device.PropertyValueChanged -= new ICSDrvClassLibrary.PropertyValueChangedEventHandler(Device_PropertyValueChanged);
+            device.PropertyValueChanged += new ICSDrvClassLibrary.PropertyValueChangedEventHandler(Device_PropertyValueChanged);
             device.ObjectListChanged -= new ObjectListChangedEventHandler(DriverObject_ChildListChanged);
             device.ObjectListChanged += new ObjectListChangedEventHandler(DriverObject_ChildListChanged);
         }

@@ -10,8 +10,8 @@ using Telerik.WinControls.UI.Data;
 using Telerik.WinControls.UI.Docking;
 using Telerik.WinControls.Data;
 
-using LANTAVIADrvClassLibrary;
-using LANTAVIAForms;
+using ICSDrvClassLibrary;
+using ICSForms;
 using L = LanbeVio.Properties.Strings;
 using EstLinq = System.Linq.Expressions;
 
@@ -107,11 +107,11 @@ namespace LanbeVio
 			}
 			catch(Exception e)
 			{
-				CICSFormMain.Write2LogViewer(LANTAVIAErrorLogger.LOG_ENTRY_TYPES.ERROR, LANTAVIAErrorLogger.CErrorLogger.GetGenericError(true), e);
+				CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), e);
 			}
 			finally
 			{
-				initialization = ourStack.Pop();
+				initialization = (bool)ourStack.Pop();
 			}
 		}
 
@@ -177,7 +177,7 @@ namespace LanbeVio
       }
       catch(Exception ex)
       {
-        CICSFormMain.Write2LogViewer(LANTAVIAErrorLogger.LOG_ENTRY_TYPES.ERROR, LANTAVIAErrorLogger.CErrorLogger.GetGenericError(true), ex);
+        CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), ex);
       }
 		}			// protected override void gridViewDataBlocks_CellEditorInitialized(object sender, GridViewCellEventArgs e)
 
@@ -376,7 +376,7 @@ namespace LanbeVio
         }
       }
 
-      initialization = ourStack.Pop();
+      initialization = (bool)ourStack.Pop();
 
       return handled;
     }			// protected override bool DataBlock_PropertyValueChanged(object sender, CPropertyValueChangedEventArgs e)
@@ -456,7 +456,7 @@ namespace LanbeVio
       }
       catch(Exception ex)
       {
-        CICSFormMain.Write2LogViewer(LANTAVIAErrorLogger.LOG_ENTRY_TYPES.ERROR, LANTAVIAErrorLogger.CErrorLogger.GetGenericError(true), ex);
+        CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), ex);
       }
     }		// protected override void gridViewDataBlocks_CellBeginEdit(object sender, GridViewCellCancelEventArgs e)
 
@@ -683,14 +683,14 @@ namespace LanbeVio
             }
             else
             {
-              CICSFormMain.Write2LogViewer(LANTAVIAErrorLogger.LOG_ENTRY_TYPES.ERROR, LANTAVIAErrorLogger.CErrorLogger.GetGenericError(false) + L.DataBlockObjInvalid_Error);
+              CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(false) + L.DataBlockObjInvalid_Error);
             }
           }
         }			// if(initialization == false)
       }
       catch(Exception ex)
       {
-        CICSFormMain.Write2LogViewer(LANTAVIAErrorLogger.LOG_ENTRY_TYPES.ERROR, LANTAVIAErrorLogger.CErrorLogger.GetGenericError(true), ex);
+        CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), ex);
       }
     }			// protected override void gridViewDataBlocks_ValueChanging(object sender, ValueChangingEventArgs e)
 
@@ -741,13 +741,13 @@ namespace LanbeVio
 					}
 					else
 					{
-						CICSFormMain.Write2LogViewer(LANTAVIAErrorLogger.LOG_ENTRY_TYPES.ERROR, LANTAVIAErrorLogger.CErrorLogger.GetGenericError(false) + L.ChannelObjInvalid_Error);
+						CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(false) + L.ChannelObjInvalid_Error);
 					}
         }
       }
       catch(Exception ex)
       {
-        CICSFormMain.Write2LogViewer(LANTAVIAErrorLogger.LOG_ENTRY_TYPES.ERROR, LANTAVIAErrorLogger.CErrorLogger.GetGenericError(true), ex);
+        CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), ex);
       }
     }			// protected override void gridViewDataBlocks_SelectedIndexChanging(object sender, PositionChangingCancelEventArgs e)
 

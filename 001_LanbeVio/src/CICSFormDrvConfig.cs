@@ -60,6 +60,7 @@ namespace LanbeVio {
         private GridViewTextBoxColumn gridViewTextBoxColumnDescription;
         private GridViewCheckBoxColumn gridViewCheckBoxColumnEnabled;
         private GridViewComboBoxColumn gridViewComboBoxColumnCommWay;
+        private CICSDrv driverObject;
 
         /// <summary>
         /// Simple constructor.
@@ -312,19 +313,19 @@ namespace LanbeVio {
 
         protected override void InsertObjectAbove(uint objectID) {
             if (gridViewChannels.SelectedRows != null && gridViewChannels.SelectedRows.Count > 0) {
-                parent.InsertChannel(CICSDrvObjectBase.EAdd_Positions.Above, (gridViewChannels.SelectedRows[0].Tag as CICSDrvObjectBase).DrvObjectID, false);
+                parent.InsertChannel(CICSDrvObjectBase.EAdd_Positions.INSERT_ABOVE, (gridViewChannels.SelectedRows[0].Tag as CICSDrvObjectBase).DrvObjectID, false);
             }
             else {
-                parent.InsertChannel(CICSDrvObjectBase.EAdd_Positions.Above, 0, false);
+                parent.InsertChannel(CICSDrvObjectBase.EAdd_Positions.INSERT_ABOVE, 0, false);
             }
         }
 
         protected override void InsertObjectBelow(uint objectID) {
             if (gridViewChannels.SelectedRows != null && gridViewChannels.SelectedRows.Count > 0) {
-                parent.InsertChannel(CICSDrvObjectBase.EAdd_Positions.Below, (gridViewChannels.SelectedRows[0].Tag as CICSDrvObjectBase).DrvObjectID, false);
+                parent.InsertChannel(CICSDrvObjectBase.EAdd_Positions.INSERT_BELOW, (gridViewChannels.SelectedRows[0].Tag as CICSDrvObjectBase).DrvObjectID, false);
             }
             else {
-                parent.InsertChannel(CICSDrvObjectBase.EAdd_Positions.Below, 0, false);
+                parent.InsertChannel(CICSDrvObjectBase.EAdd_Positions.INSERT_BELOW, 0, false);
             }
         }
 
@@ -614,7 +615,7 @@ namespace LanbeVio {
         private void gridViewChannels_SortChanged(object sender, GridViewCollectionChangedEventArgs e) {
             GridViewTemplate template = e.GridViewTemplate;
             if (template != null) {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Information, Properties.Strings.ChannelListResorted, null, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Info, Properties.Strings.ChannelListResorted, null, false, false);
                 // The array has one slot per row. When Rows and ChildRows differ in count, some
                 // rows are not shown, and no partial order is sent to the driver.
                 string[] sortedChannelNames = new string[template.Rows.Count];
@@ -649,7 +650,7 @@ namespace LanbeVio {
                 GridViewCellInfo c = e.CellElement.RowInfo.Cells[e.CellElement.ColumnInfo.Name];
                 // The grid reuses cell elements. The editable branch therefore clears local
                 // colours that the locked branch may have set on the same element for another row.
-                if ((e.Row.Tag as CICSDrvChannel).CommWaySupported || (e.Row.Tag as CICSDrvChannel).CommWay == CICSDrvChannel.ECommWay_t.undefined) {
+                if ((e.Row.Tag as CICSDrvChannel).CommWaySupported || (e.Row.Tag as CICSDrvChannel).CommWay == CICSDrvChannel.ECommWay_t.UNKNOWN) {
                     c.ReadOnly = false;
                     e.CellElement.ResetValue(VisualElement.BackColorProperty, ValueResetFlags.Local);
                     e.CellElement.ResetValue(LightVisualElement.NumberOfColorsProperty, ValueResetFlags.Local);

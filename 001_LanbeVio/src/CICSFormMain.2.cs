@@ -41,7 +41,7 @@ namespace LanbeVio
 								dockWindow.Close();
 							}
 							this.icsDrv.ObjectNameDictionary.Remove(dataBlockObject.Name);
-							this.icsDrv.RemoveObjectFromIdDictionary(dataBlockObject.DrvObjectID, CICSDrv.EObjectTypes_t.ot_DataBlock);
+							this.icsDrv.RemoveObjectFromIdDictionary(dataBlockObject.DrvObjectID, CICSDrv.EObjectTypes_t.DataBlock);
 						}
 						// The list is cleared before the driver removes the device, and it is not
 						// refilled if RemoveDevice fails.
@@ -62,7 +62,7 @@ namespace LanbeVio
 							// list entry are removed, so handlers still find the device by ID.
 							channelObject.OnObjectListChanged(CObjectListChangedEventArgs.EListChangedAction.ItemDeleted, deviceObject.DrvObjectID, 0u, 0u);
 							this.icsDrv.ObjectNameDictionary.Remove(deviceObject.Name);
-							this.icsDrv.RemoveObjectFromIdDictionary(deviceObject.DrvObjectID, CICSDrv.EObjectTypes_t.ot_Device);
+							this.icsDrv.RemoveObjectFromIdDictionary(deviceObject.DrvObjectID, CICSDrv.EObjectTypes_t.Device);
 							channelObject.DeviceList.Remove(deviceObject);
 						}
 						else
@@ -74,19 +74,19 @@ namespace LanbeVio
 					}
 					else
 					{
-						this.Write2LogViewer(LOG_ENTRY_TYPES.Err, CErrorLogger.GetGenericError(false) + Strings.ChannelObjInvalid_Error, null, false, false);
+						Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(false) + Strings.ChannelObjInvalid_Error, null, false, false);
 						result = false;
 					}
 				}
 				else
 				{
-					this.Write2LogViewer(LOG_ENTRY_TYPES.Err, CErrorLogger.GetGenericError(false) + Strings.DeviceChannelObjInvalid_Error, null, false, false);
+					Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(false) + Strings.DeviceChannelObjInvalid_Error, null, false, false);
 					result = false;
 				}
 			}
 			catch (Exception ex)
 			{
-				this.Write2LogViewer(LOG_ENTRY_TYPES.Err, CErrorLogger.GetGenericError(true), ex, false, false);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
 				result = false;
 			}
 			return result;
@@ -110,7 +110,7 @@ namespace LanbeVio
 				{
 					// The driver appends the new device, so the tree is synced afterwards by name
 					// rather than by the index of the new object.
-					if (channelObject.AddDevice(CICSDrvObjectBase.EAdd_Positions.AfterObject, 0))
+					if (channelObject.AddDevice(CICSDrvObjectBase.EAdd_Positions.BOTTOM, 0))
 					{
 						// The parent collection depends on the selection depth: with no selection
 						// the channel node is looked up by name, level 1 is taken as a channel
@@ -181,13 +181,13 @@ namespace LanbeVio
 				}
 				else
 				{
-					this.Write2LogViewer(LOG_ENTRY_TYPES.Err, CErrorLogger.GetGenericError(false) + Strings.ChannelObjInvalid_Error, null, false, false);
+					Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(false) + Strings.ChannelObjInvalid_Error, null, false, false);
 					result = false;
 				}
 			}
 			catch (Exception ex)
 			{
-				this.Write2LogViewer(LOG_ENTRY_TYPES.Err, CErrorLogger.GetGenericError(true), ex, false, false);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
 				result = false;
 			}
 			return result;
@@ -259,7 +259,7 @@ namespace LanbeVio
 			}
 			catch (Exception ex)
 			{
-				this.Write2LogViewer(LOG_ENTRY_TYPES.Err, CErrorLogger.GetGenericError(true), ex, false, false);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
 				result = false;
 			}
 			return result;
@@ -331,19 +331,19 @@ namespace LanbeVio
 					}
 					else
 					{
-						this.Write2LogViewer(LOG_ENTRY_TYPES.Err, CErrorLogger.GetGenericError(false) + Strings.ChannelObjInvalid_Error, null, false, false);
+						Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(false) + Strings.ChannelObjInvalid_Error, null, false, false);
 						result = false;
 					}
 				}
 				else
 				{
-					this.Write2LogViewer(LOG_ENTRY_TYPES.Err, CErrorLogger.GetGenericError(false) + Strings.DeviceChannelObjInvalid_Error, null, false, false);
+					Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(false) + Strings.DeviceChannelObjInvalid_Error, null, false, false);
 					result = false;
 				}
 			}
 			catch (Exception ex)
 			{
-				this.Write2LogViewer(LOG_ENTRY_TYPES.Err, CErrorLogger.GetGenericError(true), ex, false, false);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
 				result = false;
 			}
 			return result;
@@ -371,7 +371,7 @@ namespace LanbeVio
 			}
 			catch (Exception ex)
 			{
-				this.Write2LogViewer(LOG_ENTRY_TYPES.Err, CErrorLogger.GetGenericError(true), ex, false, false);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
 				result = false;
 			}
 			return result;
@@ -417,19 +417,19 @@ namespace LanbeVio
 					}
 					else
 					{
-						this.Write2LogViewer(LOG_ENTRY_TYPES.Err, CErrorLogger.GetGenericError(false) + Strings.DeviceObjInvalid_Error, null, false, false);
+						Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(false) + Strings.DeviceObjInvalid_Error, null, false, false);
 						result = false;
 					}
 				}
 				else
 				{
-					this.Write2LogViewer(LOG_ENTRY_TYPES.Err, CErrorLogger.GetGenericError(false) + Strings.DataBlockDeviceobjInvalid_Error, null, false, false);
+					Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(false) + Strings.DataBlockDeviceobjInvalid_Error, null, false, false);
 					result = false;
 				}
 			}
 			catch (Exception ex)
 			{
-				this.Write2LogViewer(LOG_ENTRY_TYPES.Err, CErrorLogger.GetGenericError(true), ex, false, false);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
 				result = false;
 			}
 			return result;
@@ -492,19 +492,19 @@ namespace LanbeVio
 					}
 					else
 					{
-						this.Write2LogViewer(LOG_ENTRY_TYPES.Err, CErrorLogger.GetGenericError(false) + Strings.DeviceObjInvalid_Error, null, false, false);
+						Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(false) + Strings.DeviceObjInvalid_Error, null, false, false);
 						result = false;
 					}
 				}
 				else
 				{
-					this.Write2LogViewer(LOG_ENTRY_TYPES.Err, CErrorLogger.GetGenericError(false) + Strings.DataBlockDeviceobjInvalid_Error, null, false, false);
+					Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(false) + Strings.DataBlockDeviceobjInvalid_Error, null, false, false);
 					result = false;
 				}
 			}
 			catch (Exception ex)
 			{
-				this.Write2LogViewer(LOG_ENTRY_TYPES.Err, CErrorLogger.GetGenericError(true), ex, false, false);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
 				result = false;
 			}
 			return result;
@@ -528,7 +528,7 @@ namespace LanbeVio
 					if (deviceObject is CICSDrvDevice)
 					{
 						int newDataBlockIndex = -1;
-						if ((deviceObject as CICSDrvDevice).AddDataBlock(CICSDrvObjectBase.EAdd_Positions.AfterObject, 0, ref newDataBlockIndex))
+						if ((deviceObject as CICSDrvDevice).AddDataBlock(CICSDrvObjectBase.EAdd_Positions.BOTTOM, 0, ref newDataBlockIndex))
 						{
 							// For data blocks the levels are shifted by one: level 2 is taken as a
 							// device node and level 3 as a data block node. Any other selection
@@ -596,7 +596,7 @@ namespace LanbeVio
 			}
 			catch (Exception ex)
 			{
-				this.Write2LogViewer(LOG_ENTRY_TYPES.Err, CErrorLogger.GetGenericError(true), ex, false, false);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
 				result = false;
 			}
 			return result;

@@ -2,7 +2,6 @@
 
 using ICSDrvClassLibrary;
 using ICSErrorLogger;
-using JalveRia.Dependencies;
 using ICSForms;
 using ICSOPCUAClassLibrary;
 using System;
@@ -172,12 +171,12 @@ namespace LanbeVio
             }
         }
 
-        public void ShowPropertyError()
+        public void ShowPropertyErrorMessage(System.Collections.Generic.List<int> propertiesWithErrors)
         {
             // Only the first property with an error is reported; any others stay in the list.
-            if (icsDrv.PropertiesWithErrors.Count > 0)
+            if (propertiesWithErrors.Count > 0)
             {
-                string msgText = GetICSDrvErrorMessage(icsDrv.PropertiesWithErrors[0]);
+                string msgText = GetICSDrvErrorMessage(propertiesWithErrors[0]);
                 RadMessageBox.Show(
                     this,
                     msgText,

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using ICSErrorLogger;
 using ICSClassLibrary;
-using ICSDrvInterfaceLib;
 using System.Collections.Generic;
 using Telerik.WinControls.UI;
 using Telerik.WinControls.UI.Docking;
@@ -108,7 +107,7 @@ namespace LanbeVio
                             CUAObjectBase.ICSDrvOPCUAWrapper.OPCUAClientThread.ConnectionStateChanged += OnOPCUAConnectionStateChanged;
                             // Called once by hand with "disconnected" so the UI shows a defined
                             // state before the first real state change event arrives.
-                            OnOPCUAConnectionStateChanged(this, COPCUAClientThread.EUAConnectionState.disconnected);
+                            OnOPCUAConnectionStateChanged(this, COPCUAClientThread.EUAConnectionState.Discconnected);
                         }
 
                         // init cyclic status bits scanner
@@ -343,7 +342,7 @@ namespace LanbeVio
                 this.logViewerButtonPausePlay.Image = IconsFormMain.Pause;
                 this.logViewerButtonPausePlay.Text = Properties.Strings.Pause;
                 // update screen
-                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.IE_MT_INFORMATION, String.Empty, null, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Info, String.Empty, null, false, false);
             }
         }
         private void gridViewUnresIOAddresses_DataBindingComplete(object sender, GridViewBindingCompleteEventArgs e)
@@ -378,7 +377,7 @@ namespace LanbeVio
             }
             catch (Exception e)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.IE_MT_ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(), e);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(), e);
             }
         }
         #region Background/Status Update handling
@@ -393,7 +392,7 @@ namespace LanbeVio
             }
             catch (Exception e)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.IE_MT_ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(), e);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(), e);
             }
         }
         #endregion

@@ -15,10 +15,8 @@ using System.Resources;
 //
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
-using Telerik.WinControls.Interfaces;
 using Telerik.WinControls.Enumerations;
 using Telerik.WinControls.Data;
-using Telerik.WinControls.Layouts;
 using Telerik.WinControls.Primitives;
 
 
@@ -298,7 +296,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR_MESSAGE, ICSErrorLogger.CErrorLogger.GetGenericError(true), ex);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), ex);
             }
 
             if (startAgain == true)
@@ -624,7 +622,7 @@ namespace LanbeVio
                         // executable base name also used elsewhere in this class.
                         stringBuf = string.Format("Failed to connect to " + ICSDrvClassLibrary.CICSDrv.DrvAcronym + "Drv log viewer interface! Error = {0:X}", lastError);
                         ICSErrorLogger.CErrorLogger.LogError(stringBuf);
-                        Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR_MESSAGE, stringBuf);
+                        Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, stringBuf);
                     }
                     else
                     {
@@ -636,13 +634,13 @@ namespace LanbeVio
                 {
                     stringBuf = string.Format("Failed to connect to " + ICSDrvClassLibrary.CICSDrv.DrvAcronym + "Drv! Last COM error = {0:X}", icsDrv.Last_COM_HResult);
                     ICSErrorLogger.CErrorLogger.LogError(stringBuf);
-                    Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR_MESSAGE, stringBuf);
+                    Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, stringBuf);
                 }
             }
             catch (Exception ex)
             {
                 ICSErrorLogger.CErrorLogger.LogException(ex, System.String.Empty);
-                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR_MESSAGE, " Exception in FormMain:ConnectToDriverBackground!\nSee Log File for detailed information");
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, " Exception in FormMain:ConnectToDriverBackground!\nSee Log File for detailed information");
             }
             return (rtn);
         }
@@ -677,7 +675,7 @@ namespace LanbeVio
             catch (Exception ex)
             {
                 ICSErrorLogger.CErrorLogger.LogException(ex, System.String.Empty);
-                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR_MESSAGE, " Exception in FormMain:DisconnectFromDriverBackground!\nSee Log File for detailed information");
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, " Exception in FormMain:DisconnectFromDriverBackground!\nSee Log File for detailed information");
             }
         }
         #endregion
@@ -737,7 +735,7 @@ namespace LanbeVio
             catch (Exception ex1)
             {
                 ICSErrorLogger.CErrorLogger.LogException(ex1, string.Empty);
-                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR_MESSAGE, " Exception in FormMain:DriverProcessKill!\nSee Log File for detailed information");
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, " Exception in FormMain:DriverProcessKill!\nSee Log File for detailed information");
             }
             return (rtn);
         }
@@ -788,7 +786,7 @@ namespace LanbeVio
             catch (Exception ex1)
             {
                 ICSErrorLogger.CErrorLogger.LogException(ex1, string.Empty);
-                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR_MESSAGE, " Exception in FormMain:DriverServiceStop!\nSee Log File for detailed information");
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, " Exception in FormMain:DriverServiceStop!\nSee Log File for detailed information");
             }
             return (rtn);
         }
@@ -818,7 +816,7 @@ namespace LanbeVio
             catch (Exception ex)
             {
                 ICSErrorLogger.CErrorLogger.LogException(ex, System.String.Empty);
-                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR_MESSAGE, " Exception in FormMain:DriverServiceStart!\nSee Log File for detailed information");
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, " Exception in FormMain:DriverServiceStart!\nSee Log File for detailed information");
             }
             return (rtn);
         }
@@ -874,7 +872,7 @@ namespace LanbeVio
             catch (Exception ex)
             {
                 ICSErrorLogger.CErrorLogger.LogException(ex, System.String.Empty);
-                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR_MESSAGE, " Exception in FormMain:OPCUAServiceStop!\nSee Log File for detailed information");
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, " Exception in FormMain:OPCUAServiceStop!\nSee Log File for detailed information");
             }
             return (rtn);
         }
@@ -902,7 +900,7 @@ namespace LanbeVio
             catch (Exception ex)
             {
                 ICSErrorLogger.CErrorLogger.LogException(ex, System.String.Empty);
-                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR_MESSAGE, " Exception in FormMain:OPCUAServiceStart!\nSee Log File for detailed information");
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, " Exception in FormMain:OPCUAServiceStart!\nSee Log File for detailed information");
             }
             return (rtn);
         }
@@ -922,7 +920,7 @@ namespace LanbeVio
                 if (opcUASrv != null)
                 {
                     serviceError = opcUASrv.ReloadServer();
-                    if (serviceError.Status == OPCUAClassLibrary.OPCUAErrors.EBaseStatusCode.NoError)
+                    if (serviceError.Status == OPCUAClassLibrary.OPCUAErrors.EBaseStatusCode.Success)
                     {
                         rtn = true;
                     }
@@ -930,7 +928,7 @@ namespace LanbeVio
                     {
                         string errorString = ICSForms.CGuiUtils.GetOPCUAErrorText(serviceError);
                         ICSErrorLogger.CErrorLogger.LogError(errorString);
-                        Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR_MESSAGE, errorString, null, true);
+                        Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, errorString, null, true);
                         rtn = false;
                     }
                 }
@@ -938,7 +936,7 @@ namespace LanbeVio
             catch (Exception ex)
             {
                 ICSErrorLogger.CErrorLogger.LogException(ex, System.String.Empty);
-                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR_MESSAGE, " Exception in FormMain:OPCUAServiceRestart!\nSee Log File for detailed information");
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, " Exception in FormMain:OPCUAServiceRestart!\nSee Log File for detailed information");
             }
             return (rtn);
         }
@@ -982,7 +980,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.ERROR_MESSAGE, ICSErrorLogger.CErrorLogger.GetGenericError(true), ex);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), ex);
                 // On failure backgroundThreads stays null, and the timer then posts no online
                 // requests.
                 backgroundThreads = null;

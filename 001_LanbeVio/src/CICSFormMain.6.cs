@@ -8,21 +8,18 @@ namespace LanbeVio
     using System.Threading;
     using System.Runtime.InteropServices.ComTypes;
 
-    using LANTAVIADrvClassLibrary;
+    using ICSDrvClassLibrary;
 
     using Telerik.WinControls;
     using Telerik.WinControls.UI;
-    using Telerik.WinControls.Themes;
-    using Telerik.WinControls.Layouts;
     using Telerik.WinControls.Data;
-    using Telerik.Data;
     using Telerik.WinControls.Primitives;
     using Telerik.WinControls.UI.Docking;
 
     /// <summary>
     /// Class for LANTAVIA driver Configuration 
     /// </summary>
-    public partial class CICSFormMain : RadForm, IFormUpdate, LANTAVIAForms.IParentInterface, OPCUAClassLibrary.IParentInterface
+    public partial class CICSFormMain : RadForm, IFormUpdate, ICSForms.IParentInterface, OPCUAClassLibrary.IParentInterface
     {
         /// <summary>
         /// Shows, updates or clears the wait or confirmation box for several senders at once. Only
@@ -142,9 +139,9 @@ namespace LanbeVio
         /// Forwards server wait-state changes to the message box and always reports them as
         /// handled.
         /// </summary>
-        bool LogViewerServer_ServerWaitStateChanged(object sender, CServerDisplayStateChangedEventArgs e)
+        bool LogViewerServer_ServerWaitStateChanged(object sender, CServerWaitStateChangedEventArgs e)
         {
-            DisplayWaitMessageBox(e.WaitState, e.Sender, e.WaitText);
+            DisplayWaitMessageBox((CLogViewerServer.EDisplayActions)e.WaitState, e.Sender, e.WaitText);
             return true;
         }
 
@@ -165,47 +162,47 @@ namespace LanbeVio
                 {
                     // Any answer other than Yes, including Cancel, goes on to discard the unsaved
                     // configuration without saving it.
-                    if (lantaviaDrv.FileSaved == false)
+                    if (icsDrv.FileSaved == false)
                     {
                         DialogResult result = RadMessageBox.Show(this, Properties.Strings.IODrvConfNotSaved, "", MessageBoxButtons.YesNoCancel, RadMessageIcon.Question, MessageBoxDefaultButton.Button1);
                         if (result == System.Windows.Forms.DialogResult.Yes)
                         {
-                            lantaviaDrv.SaveConfigurationOnline();
+                            icsDrv.SaveConfigurationOnline();
                         }
                     }
                     // This wait message and the clear below form a pair under the same sender, so
                     // the clear removes exactly this entry.
-                    LogViewerServer_ServerWaitStateChanged(this, new CServerDisplayStateChangedEventArgs(CLogViewerServer.EDisplayActions.displayWaitMsg, Properties.Strings.ClosingOldConf));
+                    LogViewerServer_ServerWaitStateChanged(this, new CServerWaitStateChangedEventArgs((int)CLogViewerServer.EDisplayActions.displayWaitMsg, Properties.Strings.ClosingOldConf));
 
                     // The tree, the dock windows and the cached lookup lists are reset before the
                     // new configuration is created, so nothing refers to objects of the old one.
-                    TreeView_ClearAndLoadRootEntry(lantaviaDrv);
+                    TreeView_ClearAndLoadRootEntry(icsDrv);
 
                     CloseAllDockWindows();
 
                     ClearDictionariesAndLists();
 
-                    lantaviaDrv.NewConfigurationOnline();
+                    icsDrv.NewConfigurationOnline();
 
                     SetConfigFilePathInWindowHeader();
 
                     // Property values are loaded before the configuration dialog is opened, so the
                     // dialog shows the new configuration.
-                    lantaviaDrv.GetPropertyValues("Configuration");
-                    ShowDrvConfigDialog(lantaviaDrv);
+                    icsDrv.GetPropertyValues("Configuration");
+                    ShowDrvConfigDialog(icsDrv);
 
-                    LogViewerServer_ServerWaitStateChanged(this, new CServerDisplayStateChangedEventArgs(CLogViewerServer.EDisplayActions.clearWaitMsg, ""));
+                    LogViewerServer_ServerWaitStateChanged(this, new CServerWaitStateChangedEventArgs((int)CLogViewerServer.EDisplayActions.clearWaitMsg, ""));
                     ribbonBar.BackstageControl.Hide();
                     ribbonTab1.IsSelected = true;
                 }
                 else
                 {
-                    RadMessageBox.Show(this, string.Format(Properties.Strings.LANTAVIADrvConnect_Error, CICSDrv.DrvAcronym, lantaviaDrv.Last_COM_HResult), "", MessageBoxButtons.OK, RadMessageIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1);
+                    RadMessageBox.Show(this, string.Format(Properties.Strings.LANTAVIADrvConnect_Error, CICSDrv.DrvAcronym, icsDrv.Last_COM_HResult), "", MessageBoxButtons.OK, RadMessageIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1);
                 }
             }
             catch (Exception ex)
             {
-                Write2LogViewer(LANTAVIAErrorLogger.LOG_ENTRY_TYPES.Err, LANTAVIAErrorLogger.CErrorLogger.GetGenericError(true), ex, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), ex, false, false);
             }
             finally
             {
@@ -241,17 +238,17 @@ namespace LanbeVio
 
                 SetConfigFilePathInWindowHeader();
 
-                TreeView_LoadChannelList(lantaviaDrv);
+                TreeView_LoadChannelList(icsDrv);
 
-                lantaviaDrv.GetPropertyValues("Configuration");
-                ShowDrvConfigDialog(lantaviaDrv);
+                icsDrv.GetPropertyValues("Configuration");
+                ShowDrvConfigDialog(icsDrv);
                 ribbonBar.BackstageControl.Hide();
                 ribbonTab1.IsSelected = true;
                 Cursor = (Cursor)ourStack.Pop();
             }
             catch (Exception ex)
             {
-                Write2LogViewer(LANTAVIAErrorLogger.LOG_ENTRY_TYPES.Err, LANTAVIAErrorLogger.CErrorLogger.GetGenericError(true), ex, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -278,7 +275,7 @@ namespace LanbeVio
                     openFileDialog.FileName = "*." + CICSDrv.DrvAcronym.ToUpper();
                     openFileDialog.CheckFileExists = true;
                     openFileDialog.CheckPathExists = true;
-                    openFileDialog.InitialDirectory = lantaviaDrv.CurrentDefaultConfigFilePath;
+                    openFileDialog.InitialDirectory = icsDrv.CurrentDefaultConfigFilePath;
                     openFileDialog.ShowHelp = true;
                     openFileDialog.SupportMultiDottedExtensions = false;
 
@@ -290,9 +287,9 @@ namespace LanbeVio
                             Cursor = Cursors.WaitCursor;
 
                             // Reloading is allowed only when the last driver call returned 0.
-                            if (lantaviaDrv != null && lantaviaDrv.Last_COM_HResult == 0)
+                            if (icsDrv != null && icsDrv.Last_COM_HResult == 0)
                             {
-                                TreeView_ClearAndLoadRootEntry(lantaviaDrv);
+                                TreeView_ClearAndLoadRootEntry(icsDrv);
 
                                 DockWindow[] dockWindows = dock.DockWindows.DocumentWindows.ToArray();
                                 foreach (DockWindow item in dockWindows)
@@ -312,12 +309,12 @@ namespace LanbeVio
                                 // file is loaded.
                                 CICSDrvThreadMsgQueueRequests.COnlineRequest onlineRequest = new CICSDrvThreadMsgQueueRequests.COnlineRequest(
                                     CICSDrvThreadMsgQueueRequests.COnlineRequest.EOnlineRequestType.OpenConfigurationFile,
-                                    this.lantaviaDrv,
+                                    this.icsDrv,
                                     this,
                                     null,
                                     openFileDialog.FileName
                                 );
-                                this.backgroundThreads.LANTAVIADrvThreadMsgQueueRequests.Add(onlineRequest);
+                                this.backgroundThreads.ICSDrvThreadMsgQueueRequests.Add(onlineRequest);
                             }
                             else
                             {
@@ -326,7 +323,7 @@ namespace LanbeVio
                         }
                         catch (Exception ex)
                         {
-                            Write2LogViewer(LANTAVIAErrorLogger.LOG_ENTRY_TYPES.Err, LANTAVIAErrorLogger.CErrorLogger.GetGenericError(true), ex, false, false);
+                            Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), ex, false, false);
                         }
                         finally
                         {
@@ -338,13 +335,13 @@ namespace LanbeVio
                 }
                 else
                 {
-                    RadMessageBox.Show(this, string.Format(Properties.Strings.LANTAVIADrvConnect_Error, CICSDrv.DrvAcronym, lantaviaDrv.Last_COM_HResult), "", MessageBoxButtons.OK, RadMessageIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1);
+                    RadMessageBox.Show(this, string.Format(Properties.Strings.LANTAVIADrvConnect_Error, CICSDrv.DrvAcronym, icsDrv.Last_COM_HResult), "", MessageBoxButtons.OK, RadMessageIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1);
                 }
 
             }
             catch (Exception ex)
             {
-                Write2LogViewer(LANTAVIAErrorLogger.LOG_ENTRY_TYPES.Err, LANTAVIAErrorLogger.CErrorLogger.GetGenericError(true), ex, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -357,11 +354,11 @@ namespace LanbeVio
         {
             try
             {
-                if (lantaviaDrv != null)
+                if (icsDrv != null)
                 {
                     // Only this specific return value counts as a failed save. Every other value
                     // goes on to the offer to restart the OPC UA server.
-                    int retVal = lantaviaDrv.SaveConfigurationOnline();
+                    int retVal = icsDrv.SaveConfigurationOnline();
                     if (retVal == -2146232828)
                     {
                         RadMessageBox.Show(this, String.Format(Properties.Strings.SaveConfFailed_Error, CICSDrv.DrvAcronym));
@@ -387,7 +384,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                Write2LogViewer(LANTAVIAErrorLogger.LOG_ENTRY_TYPES.Err, LANTAVIAErrorLogger.CErrorLogger.GetGenericError(true), ex, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -417,7 +414,7 @@ namespace LanbeVio
                     saveFileDialog.FileName = "*." + CICSDrv.DrvAcronym.ToUpper();
                     saveFileDialog.CheckFileExists = false;
                     saveFileDialog.CheckPathExists = true;
-                    saveFileDialog.InitialDirectory = lantaviaDrv.CurrentDefaultConfigFilePath;
+                    saveFileDialog.InitialDirectory = icsDrv.CurrentDefaultConfigFilePath;
                     saveFileDialog.ShowHelp = true;
                     // The dialog result is not checked here. The save itself runs in
                     // saveFileDialog_FileOk, which fires only when the user confirms a file name.
@@ -429,12 +426,12 @@ namespace LanbeVio
                 }
                 else
                 {
-                    RadMessageBox.Show(this, string.Format(Properties.Strings.LANTAVIADrvConnect_Error, CICSDrv.DrvAcronym, lantaviaDrv.Last_COM_HResult), "", MessageBoxButtons.OK, RadMessageIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1);
+                    RadMessageBox.Show(this, string.Format(Properties.Strings.LANTAVIADrvConnect_Error, CICSDrv.DrvAcronym, icsDrv.Last_COM_HResult), "", MessageBoxButtons.OK, RadMessageIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1);
                 }
             }
             catch (Exception ex)
             {
-                Write2LogViewer(LANTAVIAErrorLogger.LOG_ENTRY_TYPES.Err, LANTAVIAErrorLogger.CErrorLogger.GetGenericError(true), ex, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
 
@@ -450,11 +447,11 @@ namespace LanbeVio
                 ourStack.Push(Cursor);
                 Cursor = Cursors.WaitCursor;
 
-                if (lantaviaDrv != null && lantaviaDrv.IsConnected == true)
+                if (icsDrv != null && icsDrv.IsConnected == true)
                 {
-                    lantaviaDrv.SaveConfigurationAsOnline(saveFileDialog.FileName);
+                    icsDrv.SaveConfigurationAsOnline(saveFileDialog.FileName);
                     // The window title changes only when the driver reports 0 for the save.
-                    if (lantaviaDrv.Last_COM_HResult == 0)
+                    if (icsDrv.Last_COM_HResult == 0)
                     {
                         SetConfigFilePathInWindowHeader();
                     }
@@ -470,7 +467,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                Write2LogViewer(LANTAVIAErrorLogger.LOG_ENTRY_TYPES.Err, LANTAVIAErrorLogger.CErrorLogger.GetGenericError(true), ex, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), ex, false, false);
             }
             finally
             {
@@ -487,13 +484,13 @@ namespace LanbeVio
         {
             try
             {
-                if (lantaviaDrv != null)
+                if (icsDrv != null)
                 {
                 }
             }
             catch (Exception ex)
             {
-                Write2LogViewer(LANTAVIAErrorLogger.LOG_ENTRY_TYPES.Err, LANTAVIAErrorLogger.CErrorLogger.GetGenericError(true), ex, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), ex, false, false);
             }
 
         }
@@ -649,7 +646,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                Write2LogViewer(LANTAVIAErrorLogger.LOG_ENTRY_TYPES.Err, LANTAVIAErrorLogger.CErrorLogger.GetGenericError(true), ex, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }
     }

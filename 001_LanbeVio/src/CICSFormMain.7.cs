@@ -158,7 +158,7 @@ namespace LanbeVio
             }
             catch (Exception xe)
             {
-                Write2LogViewer(LOG_ENTRY_TYPES.EXCEPTION, CErrorLogger.GetGenericError(true), xe, false, false);
+                Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), xe, false, false);
             }
         }
 
@@ -213,12 +213,12 @@ namespace LanbeVio
                 {
                     // A missing object is only logged here, not shown in a message box, so
                     // expanding does not interrupt the user.
-                    Write2LogViewer(LOG_ENTRY_TYPES.LOG_WARNING, string.Format("Driver Object with ID {0} not found!", e.Node.Tag), null, false, false);
+                    Write2LogViewer(LOG_ENTRY_TYPES.Warning, string.Format("Driver Object with ID {0} not found!", e.Node.Tag), null, false, false);
                 }
             }
             catch (Exception xc)
             {
-                Write2LogViewer(LOG_ENTRY_TYPES.EXCEPTION, CErrorLogger.GetGenericError(true), xc, false, false);
+                Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), xc, false, false);
             }
         }
 
@@ -311,7 +311,7 @@ namespace LanbeVio
             }
             catch (Exception xc)
             {
-                Write2LogViewer(LOG_ENTRY_TYPES.EXCEPTION, CErrorLogger.GetGenericError(true), xc, false, false);
+                Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), xc, false, false);
             }
         }
 
@@ -342,7 +342,7 @@ namespace LanbeVio
             }
             catch (Exception xe)
             {
-                Write2LogViewer(LOG_ENTRY_TYPES.EXCEPTION, CErrorLogger.GetGenericError(true), xe, false, false);
+                Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), xe, false, false);
             }
         }
 
@@ -369,7 +369,7 @@ namespace LanbeVio
                 // this means the target's parent holds the reordered list.
                 if ((targetNode.Level == 1) && (treeViewDragNode.Level == 1))
                 {
-                    Write2LogViewer(LOG_ENTRY_TYPES.LOG_INFORMATION, Strings.ChannelListResorted, null, false, false);
+                    Write2LogViewer(LOG_ENTRY_TYPES.Info, Strings.ChannelListResorted, null, false, false);
                     // Node texts are sent as sort keys in their on-screen order. For example,
                     // channels A, B, C dragged into B, A, C send {"B","A","C"}. This relies on the
                     // names being unique among siblings.
@@ -385,7 +385,7 @@ namespace LanbeVio
                     else
                     {
                         msg = Strings.SortReqRejected_Error;
-                        Write2LogViewer(LOG_ENTRY_TYPES.EXCEPTION, msg, null, false, false);
+                        Write2LogViewer(LOG_ENTRY_TYPES.Error, msg, null, false, false);
                         DialogResult dr = RadMessageBox.Show(this, msg, "", MessageBoxButtons.OK, Telerik.WinControls.RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
                     }
                 }
@@ -396,7 +396,7 @@ namespace LanbeVio
                     CICSDrvChannel channelX = (CICSDrvChannel)GetObjectByID(Convert.ToUInt32(targetNode.Parent.Tag));
                     if (channelX != null)
                     {
-                        Write2LogViewer(LOG_ENTRY_TYPES.LOG_INFORMATION, Strings.ResortDeviceList, null, false, false);
+                        Write2LogViewer(LOG_ENTRY_TYPES.Info, Strings.ResortDeviceList, null, false, false);
                         string[] deviceSortIDs = new string[targetNode.Parent.Nodes.Count];
                         int i = 0;
                         foreach (RadTreeNode node in targetNode.Parent.Nodes)
@@ -409,14 +409,14 @@ namespace LanbeVio
                         else
                         {
                             msg = Strings.SortReqRejected_Error;
-                            Write2LogViewer(LOG_ENTRY_TYPES.EXCEPTION, msg, null, false, false);
+                            Write2LogViewer(LOG_ENTRY_TYPES.Error, msg, null, false, false);
                             DialogResult dr = RadMessageBox.Show(this, msg, "", MessageBoxButtons.OK, Telerik.WinControls.RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
                         }
                     }
                     else
                     {
                         msg = Strings.ParChannelNotFound;
-                        Write2LogViewer(LOG_ENTRY_TYPES.EXCEPTION, msg, null, false, false);
+                        Write2LogViewer(LOG_ENTRY_TYPES.Error, msg, null, false, false);
                         DialogResult dr = RadMessageBox.Show(this, msg, "", MessageBoxButtons.OK, Telerik.WinControls.RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
                     }
                 }
@@ -427,7 +427,7 @@ namespace LanbeVio
                     CICSDrvDevice deviceX = (CICSDrvDevice)GetObjectByID(Convert.ToUInt32(targetNode.Parent.Tag));
                     if (deviceX != null)
                     {
-                        Write2LogViewer(LOG_ENTRY_TYPES.LOG_INFORMATION, Strings.ResortDataBlockList, null, false, false);
+                        Write2LogViewer(LOG_ENTRY_TYPES.Info, Strings.ResortDataBlockList, null, false, false);
                         string[] sortIDs = new string[targetNode.Parent.Nodes.Count];
                         int i = 0;
                         foreach (RadTreeNode node in targetNode.Parent.Nodes)
@@ -440,14 +440,14 @@ namespace LanbeVio
                         else
                         {
                             msg = Strings.SortReqRejected_Error;
-                            Write2LogViewer(LOG_ENTRY_TYPES.EXCEPTION, msg, null, false, false);
+                            Write2LogViewer(LOG_ENTRY_TYPES.Error, msg, null, false, false);
                             DialogResult dr = RadMessageBox.Show(this, msg, "", MessageBoxButtons.OK, Telerik.WinControls.RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
                         }
                     }
                     else
                     {
                         msg = "Parent Device not found!";
-                        Write2LogViewer(LOG_ENTRY_TYPES.EXCEPTION, msg, null, false, false);
+                        Write2LogViewer(LOG_ENTRY_TYPES.Error, msg, null, false, false);
                         DialogResult dr = RadMessageBox.Show(this, msg, "", MessageBoxButtons.OK, Telerik.WinControls.RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
                     }
                 }
@@ -460,7 +460,7 @@ namespace LanbeVio
             }
             catch (Exception xe)
             {
-                Write2LogViewer(LOG_ENTRY_TYPES.EXCEPTION, CErrorLogger.GetGenericError(true), xe, false, false);
+                Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), xe, false, false);
             }
         }
 
@@ -520,7 +520,7 @@ namespace LanbeVio
             }
             catch (Exception xe)
             {
-                Write2LogViewer(LOG_ENTRY_TYPES.EXCEPTION, CErrorLogger.GetGenericError(true), xe, false, false);
+                Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), xe, false, false);
             }
         }
 
@@ -546,7 +546,7 @@ namespace LanbeVio
             }
             catch (Exception xc)
             {
-                Write2LogViewer(LOG_ENTRY_TYPES.EXCEPTION, CErrorLogger.GetGenericError(true), xc, false, false);
+                Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), xc, false, false);
             }
         }
 
@@ -593,7 +593,7 @@ namespace LanbeVio
             }
             catch (Exception xc)
             {
-                Write2LogViewer(LOG_ENTRY_TYPES.EXCEPTION, CErrorLogger.GetGenericError(true), xc, false, false);
+                Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), xc, false, false);
             }
         }
         #endregion "Tree View"

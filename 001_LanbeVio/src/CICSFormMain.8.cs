@@ -14,12 +14,9 @@ using ICSForms;
 using LanbeVio.Properties;
 using System.Security.Policy;
 using Microsoft.Win32;
-using GalvaVan.ICSContextHelp;
 using System.Drawing;
 using System.Runtime.InteropServices.ComTypes;
 using System.Linq;
-using Telerik.WinControls.UI.Cells.CellElements;
-using Telerik.WinControls.Styles;
 using GalvaVan.Utilities.UI;
 using GalvaVan.Utilities;
 using System.ServiceProcess;
@@ -149,7 +146,7 @@ namespace LanbeVio
 			}
 			catch (Exception x)
 			{
-				Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), x);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), x);
 			}
 		}
 
@@ -199,7 +196,7 @@ namespace LanbeVio
 			}
 			catch (Exception x)
 			{
-				Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), x);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), x);
 			}
 		}
 
@@ -332,7 +329,7 @@ namespace LanbeVio
 			}
 			catch (Exception ex)
 			{
-				Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), ex);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
 			}
 		}
 
@@ -389,7 +386,7 @@ namespace LanbeVio
 			}
 			catch (Exception ex)
 			{
-				Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), ex);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
 			}
 		}
 
@@ -438,7 +435,7 @@ namespace LanbeVio
 			}
 			catch (Exception ex)
 			{
-				Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), ex);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
 			}
 		}
 
@@ -472,7 +469,7 @@ namespace LanbeVio
 			}
 			catch (Exception ex)
 			{
-				Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), ex);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
 			}
 		}
 
@@ -517,7 +514,7 @@ namespace LanbeVio
 			}
 			catch (Exception ex)
 			{
-				Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), ex);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
 			}
 		}
 
@@ -537,7 +534,7 @@ namespace LanbeVio
 
 							#region insert channel above
 
-							InsertChannel(CICSDrvObjectBase.EAdd_Positions.Insert_Above, Convert.ToUInt32(treeViewObjects.SelectedNode.Tag),
+							InsertChannel(CICSDrvObjectBase.EAdd_Positions.INSERT_ABOVE, Convert.ToUInt32(treeViewObjects.SelectedNode.Tag),
 							              true);
 
 							#endregion
@@ -548,7 +545,7 @@ namespace LanbeVio
 
 							// Insert passes both the parent id and the reference sibling id, so
 							// the new object is placed relative to the selected one.
-							InsertDevice(CICSDrvObjectBase.EAdd_Positions.Insert_Above, Convert.ToUInt32(treeViewObjects.SelectedNode.Parent.Tag),
+							InsertDevice(CICSDrvObjectBase.EAdd_Positions.INSERT_ABOVE, Convert.ToUInt32(treeViewObjects.SelectedNode.Parent.Tag),
 							             Convert.ToUInt32(treeViewObjects.SelectedNode.Tag), true);
 
 							#endregion
@@ -557,7 +554,7 @@ namespace LanbeVio
 
 							#region insert data block above
 
-							InsertDataBlock(CICSDrvObjectBase.EAdd_Positions.Insert_Above, Convert.ToUInt32(treeViewObjects.SelectedNode.Parent.Tag),
+							InsertDataBlock(CICSDrvObjectBase.EAdd_Positions.INSERT_ABOVE, Convert.ToUInt32(treeViewObjects.SelectedNode.Parent.Tag),
 							                Convert.ToUInt32(treeViewObjects.SelectedNode.Tag), true);
 
 							#endregion
@@ -567,7 +564,7 @@ namespace LanbeVio
 			}
 			catch (Exception ex)
 			{
-				Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), ex);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
 			}
 		}
 
@@ -587,7 +584,7 @@ namespace LanbeVio
 
 							#region insert channel below
 
-							InsertChannel(CICSDrvObjectBase.EAdd_Positions.Insert_Below, Convert.ToUInt32(treeViewObjects.SelectedNode.Tag),
+							InsertChannel(CICSDrvObjectBase.EAdd_Positions.INSERT_BELOW, Convert.ToUInt32(treeViewObjects.SelectedNode.Tag),
 							              true);
 
 							#endregion
@@ -596,7 +593,7 @@ namespace LanbeVio
 
 							#region insert device below
 
-							InsertDevice(CICSDrvObjectBase.EAdd_Positions.Insert_Below, Convert.ToUInt32(treeViewObjects.SelectedNode.Parent.Tag),
+							InsertDevice(CICSDrvObjectBase.EAdd_Positions.INSERT_BELOW, Convert.ToUInt32(treeViewObjects.SelectedNode.Parent.Tag),
 							             Convert.ToUInt32(treeViewObjects.SelectedNode.Tag), true);
 
 							#endregion
@@ -605,7 +602,7 @@ namespace LanbeVio
 
 							#region insert data block below
 
-							InsertDataBlock(CICSDrvObjectBase.EAdd_Positions.Insert_Below, Convert.ToUInt32(treeViewObjects.SelectedNode.Parent.Tag),
+							InsertDataBlock(CICSDrvObjectBase.EAdd_Positions.INSERT_BELOW, Convert.ToUInt32(treeViewObjects.SelectedNode.Parent.Tag),
 							                Convert.ToUInt32(treeViewObjects.SelectedNode.Tag), true);
 
 							#endregion
@@ -615,7 +612,7 @@ namespace LanbeVio
 			}
 			catch (Exception ex)
 			{
-				Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), ex);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
 			}
 		}
 
@@ -665,7 +662,7 @@ namespace LanbeVio
 			}
 			catch (Exception ex)
 			{
-				Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), ex);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
 			}
 		}
 
@@ -680,7 +677,7 @@ namespace LanbeVio
 			}
 			catch (Exception ex)
 			{
-				Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), ex);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
 			}
 		}
 
@@ -695,7 +692,7 @@ namespace LanbeVio
 			}
 			catch (Exception ex)
 			{
-				Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), ex);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
 			}
 		}
 
@@ -726,7 +723,7 @@ namespace LanbeVio
 			}
 			catch (Exception ex)
 			{
-				Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), ex);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
 			}
 		}
 
@@ -751,7 +748,7 @@ namespace LanbeVio
 			}
 			catch (Exception ex)
 			{
-				Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), ex);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
 			}
 		}
 
@@ -763,7 +760,7 @@ namespace LanbeVio
 			}
 			catch (Exception ex)
 			{
-				Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), ex);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
 			}
 		}
 
@@ -821,7 +818,7 @@ namespace LanbeVio
 			}
 			catch (Exception ex)
 			{
-				Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), ex);
+				Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
 			}
 		}
 

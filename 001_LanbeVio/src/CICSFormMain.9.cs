@@ -113,7 +113,7 @@ namespace LanbeVio
                 {
                     if (ServerWaitStateChanged != null)
                     {
-                        ServerWaitStateChanged(this, new CServerDisplayStateChangedEventArgs(displayAction, sender, waitText));
+                        ServerWaitStateChanged(this, new CServerWaitStateChangedEventArgs((int)displayAction, sender, waitText));
                     }
                 }
                 catch(Exception ex)
@@ -242,9 +242,7 @@ namespace LanbeVio
 
         private delegate void DeinitICSDrvConnectionHelper();
         private delegate void InitICSDrvConnectionHelper();
-        private delegate void InitializeTreeViewAndStartDialogHelper();
         private delegate void RemoveOldestMessageFromLogViewerHelper();
-        private delegate void TreeViewNodeUpdateHelper(RadTreeNode node, Image image);
         /// <summary>
         /// The parameter list and defaults must match Write2LogViewer so the helper can be used to
         /// marshal that call onto the UI thread.
@@ -384,7 +382,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LE_ERROR, CErrorLogger.GetGenericError(true), ex);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -396,7 +394,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LE_ERROR, CErrorLogger.GetGenericError(true), ex);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -408,7 +406,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LE_ERROR, CErrorLogger.GetGenericError(true), ex);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -420,7 +418,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LE_ERROR, CErrorLogger.GetGenericError(true), ex);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -432,7 +430,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LE_ERROR, CErrorLogger.GetGenericError(true), ex);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -493,7 +491,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LE_ERROR, CErrorLogger.GetGenericError(true), ex);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 

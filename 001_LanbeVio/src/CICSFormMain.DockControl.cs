@@ -5,10 +5,9 @@ using Telerik.WinControls.UI;
 using Telerik.WinControls;
 using Telerik.WinControls.UI.Docking;
 using Telerik.WinControls.Primitives;
-using Telerik.WinControls.Styles;
 
-using LANTAVIAErrorLogger;
-using LANTAVIADrvClassLibrary;
+using ICSErrorLogger;
+using ICSDrvClassLibrary;
 
 namespace LanbeVio
 {

@@ -6,10 +6,9 @@ using Telerik.WinControls.UI;
 using Telerik.WinControls;
 using Telerik.WinControls.UI.Docking;
 using Telerik.WinControls.Primitives;
-using Telerik.WinControls.Styles;
 
-using LANTAVIAErrorLogger;
-using LANTAVIADrvClassLibrary;
+using ICSErrorLogger;
+using ICSDrvClassLibrary;
 using LanbeVio.Properties;
 
 namespace LanbeVio
@@ -120,7 +119,7 @@ namespace LanbeVio
             {
                 // Errors are logged and swallowed, so a failure part-way leaves the tree partially
                 // updated.
-                Write2LogViewer(LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, CErrorLogger.GetGenericError(true), ex);
+                Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
 
             return isDone;
@@ -207,7 +206,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                Write2LogViewer(LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, CErrorLogger.GetGenericError(true), ex);
+                Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
 
             return isDone;
@@ -274,7 +273,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                Write2LogViewer(LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, CErrorLogger.GetGenericError(true), ex);
+                Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -298,7 +297,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                Write2LogViewer(LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, CErrorLogger.GetGenericError(true), ex);
+                Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -317,7 +316,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                Write2LogViewer(LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, CErrorLogger.GetGenericError(true), ex);
+                Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -420,7 +419,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                Write2LogViewer(LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, CErrorLogger.GetGenericError(true), ex);
+                Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 
@@ -476,7 +475,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                Write2LogViewer(LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, CErrorLogger.GetGenericError(true), ex);
+                Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
 
         }
@@ -508,7 +507,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                Write2LogViewer(LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, CErrorLogger.GetGenericError(true), ex);
+                Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
         #endregion
@@ -583,7 +582,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                Write2LogViewer(LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, CErrorLogger.GetGenericError(true), ex);
+                Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
         private void DeviceCfgForm_ReloadDockWindow(object sender, CReloadDockWindowEventArgs e)
@@ -636,7 +635,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                Write2LogViewer(LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, CErrorLogger.GetGenericError(true), ex);
+                Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
         }
 

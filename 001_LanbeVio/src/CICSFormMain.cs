@@ -49,7 +49,7 @@ namespace LanbeVio
             }
             catch (Exception exc)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
             }
         }
 
@@ -68,7 +68,7 @@ namespace LanbeVio
             }
             catch (Exception exc)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
             }
 
             return chanItemObject;
@@ -76,7 +76,7 @@ namespace LanbeVio
 
         public void UpdateChannelNameInDictionary(string nameOld, string nameNew)
         {
-            icsDrv.UpdateObjectNameInDictionary(CICSDrv.EObjectTypes_t.OBJECT_CHANNEL, nameOld, nameNew);
+            icsDrv.UpdateObjectNameInDictionary(CICSDrv.EObjectTypes_t.Channel, nameOld, nameNew);
         }
 
         public void ReloadDeviceList(uint channelID)
@@ -98,7 +98,7 @@ namespace LanbeVio
             }
             catch (Exception exc)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
             }
         }
 
@@ -122,7 +122,7 @@ namespace LanbeVio
             }
             catch (Exception exc)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
             }
 
             return deviceObject;
@@ -150,7 +150,7 @@ namespace LanbeVio
             }
             catch (Exception exc)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
             }
 
             return deviceObject;
@@ -158,7 +158,7 @@ namespace LanbeVio
 
         public void UpdateDeviceNameInDictionary(string nameOld, string nameNew)
         {
-            icsDrv.UpdateObjectNameInDictionary(CICSDrv.EObjectTypes_t.OBJECT_DEVICE, nameOld, nameNew);
+            icsDrv.UpdateObjectNameInDictionary(CICSDrv.EObjectTypes_t.Device, nameOld, nameNew);
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace LanbeVio
             }
             catch (Exception exc)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
             }
 
             return dataBlockObject;
@@ -193,7 +193,7 @@ namespace LanbeVio
 
         public void UpdateDataBlockNameInDictionary(string nameOld, string nameNew)
         {
-            icsDrv.UpdateObjectNameInDictionary(CICSDrv.EObjectTypes_t.OBJECT_DATABLOCK, nameOld, nameNew);
+            icsDrv.UpdateObjectNameInDictionary(CICSDrv.EObjectTypes_t.DataBlock, nameOld, nameNew);
         }
         #endregion
 
@@ -258,7 +258,7 @@ namespace LanbeVio
             }
             catch (Exception exc)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
                 res = false;
             }
             // ---
@@ -290,7 +290,7 @@ namespace LanbeVio
                                 rmDockWindow.Close();
                             }
                             icsDrv.ObjectNameDictionary.Remove(dataBlockObject.Name);
-                            icsDrv.RemoveObjectFromIdDictionary(dataBlockObject.DrvObjectID, CICSDrv.EObjectTypes_t.OBJECT_DATABLOCK);
+                            icsDrv.RemoveObjectFromIdDictionary(dataBlockObject.DrvObjectID, CICSDrv.EObjectTypes_t.DataBlock);
                         }
                         //Alle Datenblöcke löschen
                         deviceObject.DataBlockList.Clear();
@@ -300,11 +300,11 @@ namespace LanbeVio
                             rmDockWindow.Close();
                         }
                         icsDrv.ObjectNameDictionary.Remove(deviceObject.Name);
-                        icsDrv.RemoveObjectFromIdDictionary(deviceObject.DrvObjectID, CICSDrv.EObjectTypes_t.OBJECT_DEVICE);
+                        icsDrv.RemoveObjectFromIdDictionary(deviceObject.DrvObjectID, CICSDrv.EObjectTypes_t.Device);
                     }
                     channelObject.DeviceList.Clear();
                     //alle Geräte löschen
-                    channelObject.OnObjectListChanged(CObjectListChangedEventArgs.EListChangedAction.eRemove, channelObject.DrvObjectID, 0, 0);
+                    channelObject.OnObjectListChanged(CObjectListChangedEventArgs.EListChangedAction.ItemDeleted, channelObject.DrvObjectID, 0, 0);
 
                     treeObject_ICS_Driver = treeViewObjects.Nodes[0];
                     if (treeObject_ICS_Driver != null)
@@ -323,13 +323,13 @@ namespace LanbeVio
                 }
                 else
                 {
-                    this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(false) + Strings.ChannelObjInvalid_Error, null, false, false);
+                    Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(false) + Strings.ChannelObjInvalid_Error, null, false, false);
                     res = false;
                 }
             }
             catch (Exception exc)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
                 res = false;
             }
             // ---
@@ -347,7 +347,7 @@ namespace LanbeVio
             {
                 //aus der Objektliste in der ICS-Driverbibliothek entfernen
                 icsDrv.ObjectNameDictionary.Remove(channelObject.Name);
-                icsDrv.RemoveObjectFromIdDictionary(channelObject.DrvObjectID, CICSDrv.EObjectTypes_t.OBJECT_CHANNEL);
+                icsDrv.RemoveObjectFromIdDictionary(channelObject.DrvObjectID, CICSDrv.EObjectTypes_t.Channel);
                 icsDrv.ChannelList.Remove(channelObject);
             }
             else
@@ -381,20 +381,20 @@ namespace LanbeVio
                 {
                     if (channelObject is CICSDrvChannel)
                     {
-                        suc = icsDrv.AddChannel(((CICSDrvChannel)channelObject).CommWay, CICSDrvObjectBase.EAdd_Positions.TOP, 0);
+                        suc = icsDrv.AddChannel(((CICSDrvChannel)channelObject).CommWay, CICSDrvObjectBase.EAdd_Positions.BOTTOM, 0);
 
                     }
                     else
                     {
                         //anlegen ohne Komm-Schnittstelle
-                        suc = icsDrv.AddChannel(CICSDrvChannel.ECommWay_t.UNKNOWN, CICSDrvObjectBase.EAdd_Positions.TOP, 0);
+                        suc = icsDrv.AddChannel(CICSDrvChannel.ECommWay_t.UNKNOWN, CICSDrvObjectBase.EAdd_Positions.BOTTOM, 0);
                     }
 
                 }
                 else
                 {
                     //Unbekannt, aber rechts geklickt (evtl. noch Channels vorhanden)
-                    suc = icsDrv.AddChannel(CICSDrvChannel.ECommWay_t.UNKNOWN, CICSDrvObjectBase.EAdd_Positions.TOP, 0);
+                    suc = icsDrv.AddChannel(CICSDrvChannel.ECommWay_t.UNKNOWN, CICSDrvObjectBase.EAdd_Positions.BOTTOM, 0);
                 }
 
                 if (suc)
@@ -413,7 +413,7 @@ namespace LanbeVio
             }
             catch (Exception exc)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
                 res = false;
             }
 
@@ -516,7 +516,7 @@ namespace LanbeVio
             }
             catch (Exception exc)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
                 res = false;
             }
             // ---
@@ -557,7 +557,7 @@ namespace LanbeVio
             }
             catch (Exception exc)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
                 res = false;
             }
 
@@ -621,7 +621,7 @@ namespace LanbeVio
             }
             catch (Exception exc)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
                 res = false;
             }
 
@@ -726,13 +726,13 @@ namespace LanbeVio
                 else
                 {
                     //falsches Objekt
-                    this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(false) + Strings.ChannelObjInvalid_Error, null, false, false);
+                    Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(false) + Strings.ChannelObjInvalid_Error, null, false, false);
                     res = false;
                 }
             }
             catch (Exception exc)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
                 res = false;
             }
             
@@ -765,7 +765,7 @@ namespace LanbeVio
             }
             catch (Exception exc)
             {
-                this.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
+                Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, ICSErrorLogger.CErrorLogger.GetGenericError(true), exc, false, false);
                 res = false;
             }
             // ---

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
-using LANTAVIAClassLibrary;
-using LANTAVIAErrorLogger;
-using LANTAVIAForms;
+using ICSClassLibrary;
+using ICSErrorLogger;
+using ICSForms;
 
 namespace LanbeVio
 {
@@ -61,7 +61,7 @@ namespace LanbeVio
             }
 
             // Called from base class when new target device statistics object is available
-            public override void ProcessStatisticsObject(LANTAVIADrvClassLibrary.CICSDrvObjectBase lantaviaDrvObject, CICSDrvThreadMsgQueueRequests.COnlineRequest.EOnlineRequestType requestType)
+            public override void ProcessStatisticsObject(ICSDrvClassLibrary.CICSDrvObjectBase lantaviaDrvObject, CICSDrvThreadMsgQueueRequests.COnlineRequest.EOnlineRequestType requestType)
             {
                 // call base class
                 base.ProcessStatisticsObject(lantaviaDrvObject, requestType);
@@ -73,28 +73,28 @@ namespace LanbeVio
                 if (requestType == CICSDrvThreadMsgQueueRequests.COnlineRequest.EOnlineRequestType.ReadStatistics)
                 {
                     // update control properties (need to cast object to type object)
-                    txtStatRequests.Text = (lantaviaDrvObject as LANTAVIADrvClassLibrary.CICSDrvDataBlockPolled).MsgTransmitCount.ToString();
+                    txtStatRequests.Text = (lantaviaDrvObject as ICSDrvClassLibrary.CICSDrvDataBlockPolled).MsgTransmitCount.ToString();
                     // Each field is read through its own cast of the same object, so all values
                     // reflect the object at the moment of this call.
-                    txtStatResponses.Text = (lantaviaDrvObject as LANTAVIADrvClassLibrary.CICSDrvDataBlockPolled).MsgReceiveCount.ToString();
-                    txtStatTimeouts.Text = (lantaviaDrvObject as LANTAVIADrvClassLibrary.CICSDrvDataBlockPolled).MsgTimeoutCount.ToString();
-                    txtStatRetries.Text = (lantaviaDrvObject as LANTAVIADrvClassLibrary.CICSDrvDataBlockPolled).MsgRetryCount.ToString();
-                    txtStatErrors.Text = (lantaviaDrvObject as LANTAVIADrvClassLibrary.CICSDrvDataBlockPolled).MsgErrorCount.ToString();
-                    txtStatOverruns.Text = (lantaviaDrvObject as LANTAVIADrvClassLibrary.CICSDrvDataBlockPolled).PollOverrunCount.ToString();
+                    txtStatResponses.Text = (lantaviaDrvObject as ICSDrvClassLibrary.CICSDrvDataBlockPolled).MsgReceiveCount.ToString();
+                    txtStatTimeouts.Text = (lantaviaDrvObject as ICSDrvClassLibrary.CICSDrvDataBlockPolled).MsgTimeoutCount.ToString();
+                    txtStatRetries.Text = (lantaviaDrvObject as ICSDrvClassLibrary.CICSDrvDataBlockPolled).MsgRetryCount.ToString();
+                    txtStatErrors.Text = (lantaviaDrvObject as ICSDrvClassLibrary.CICSDrvDataBlockPolled).MsgErrorCount.ToString();
+                    txtStatOverruns.Text = (lantaviaDrvObject as ICSDrvClassLibrary.CICSDrvDataBlockPolled).PollOverrunCount.ToString();
                     // The times, the quality, and the set poll time are assigned as-is with no
                     // ToString, so these members have to be strings.
-                    txtStatLastReadTime.Text = (lantaviaDrvObject as LANTAVIADrvClassLibrary.CICSDrvDataBlockPolled).ReadTime;
-                    txtStatLastWriteTime.Text = (lantaviaDrvObject as LANTAVIADrvClassLibrary.CICSDrvDataBlockPolled).WriteTime;
-                    txtStatLastErrorTime.Text = (lantaviaDrvObject as LANTAVIADrvClassLibrary.CICSDrvDataBlockPolled).ErrorTime;
-                    txtStatDataQuality.Text = (lantaviaDrvObject as LANTAVIADrvClassLibrary.CICSDrvDataBlockPolled).QualityString;
-                    txtStatPollTimeSet.Text = (lantaviaDrvObject as LANTAVIADrvClassLibrary.CICSDrvDataBlockPolled).PollTimeSet;
-                    txtStatPollTimeActual.Text = (lantaviaDrvObject as LANTAVIADrvClassLibrary.CICSDrvDataBlockPolled).PollTimeActual.ToString();
-                    txtStatDemandedBytes.Text = (lantaviaDrvObject as LANTAVIADrvClassLibrary.CICSDrvDataBlockPolled).CurrReqBytes.ToString();
-                    txtStatScanPerSec.Text = (lantaviaDrvObject as LANTAVIADrvClassLibrary.CICSDrvDataBlockPolled).ScansPerSecond.ToString();
-                    txtStatRuntimeLast.Text = (lantaviaDrvObject as LANTAVIADrvClassLibrary.CICSDrvDataBlockPolled).RuntimeLast.ToString();
-                    txtStatRuntimeMax.Text = (lantaviaDrvObject as LANTAVIADrvClassLibrary.CICSDrvDataBlockPolled).RuntimeMax.ToString();
-                    txtStatPendWriteReqCur.Text = (lantaviaDrvObject as LANTAVIADrvClassLibrary.CICSDrvDataBlockPolled).PendingWritesCurr.ToString();
-                    txtStatPendWriteReqMax.Text = (lantaviaDrvObject as LANTAVIADrvClassLibrary.CICSDrvDataBlockPolled).PendingWritesMax.ToString();
+                    txtStatLastReadTime.Text = (lantaviaDrvObject as ICSDrvClassLibrary.CICSDrvDataBlockPolled).ReadTime;
+                    txtStatLastWriteTime.Text = (lantaviaDrvObject as ICSDrvClassLibrary.CICSDrvDataBlockPolled).WriteTime;
+                    txtStatLastErrorTime.Text = (lantaviaDrvObject as ICSDrvClassLibrary.CICSDrvDataBlockPolled).ErrorTime;
+                    txtStatDataQuality.Text = (lantaviaDrvObject as ICSDrvClassLibrary.CICSDrvDataBlockPolled).QualityString;
+                    txtStatPollTimeSet.Text = (lantaviaDrvObject as ICSDrvClassLibrary.CICSDrvDataBlockPolled).PollTimeSet;
+                    txtStatPollTimeActual.Text = (lantaviaDrvObject as ICSDrvClassLibrary.CICSDrvDataBlockPolled).PollTimeActual.ToString();
+                    txtStatDemandedBytes.Text = (lantaviaDrvObject as ICSDrvClassLibrary.CICSDrvDataBlockPolled).CurrReqBytes.ToString();
+                    txtStatScanPerSec.Text = (lantaviaDrvObject as ICSDrvClassLibrary.CICSDrvDataBlockPolled).ScansPerSecond.ToString();
+                    txtStatRuntimeLast.Text = (lantaviaDrvObject as ICSDrvClassLibrary.CICSDrvDataBlockPolled).RuntimeLast.ToString();
+                    txtStatRuntimeMax.Text = (lantaviaDrvObject as ICSDrvClassLibrary.CICSDrvDataBlockPolled).RuntimeMax.ToString();
+                    txtStatPendWriteReqCur.Text = (lantaviaDrvObject as ICSDrvClassLibrary.CICSDrvDataBlockPolled).PendingWritesCurr.ToString();
+                    txtStatPendWriteReqMax.Text = (lantaviaDrvObject as ICSDrvClassLibrary.CICSDrvDataBlockPolled).PendingWritesMax.ToString();
                 }
             }
 

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq.Expressions;
 using System.Windows.Forms;
-using LANTAVIAForms;
+using ICSForms;
 using OPCUAClassLibrary;
-using OPCUAClassLibrary.OPCUAErrors;
+using static OPCUAClassLibrary.OPCUAErrors;
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
 
@@ -76,7 +76,7 @@ namespace LanbeVio
         /// </summary>
         /// <param name="parentInterface">Our parent interface.</param>
         /// <param name="sharedSettings">We need the settings interface of the foundation system.</param>
-        public CICSUserControlOPCUASettingsPanel(IParentInterface parentInterface, ISharedSettings sharedSettings)
+        public CICSUserControlOPCUASettingsPanel(ICSForms.IParentInterface parentInterface, ISharedSettings sharedSettings)
             : base(parentInterface, true)
         {
             // This call is required by the Windows Form Designer.
@@ -1031,14 +1031,14 @@ namespace LanbeVio
         protected override void btnSave_Click(object sender, EventArgs e)
         {
             // Save all changes of the OPC UA settings
-            CServiceError serviceResult = parentInterface.OpcUASrv.SaveConfiguration(EUAConfigPropertiesGroupId.Application);
+            CServiceError serviceResult = parentInterface.OpcUASrv.SaveConfiguration(EUAConfigPropertiesGroupId.GrpApplication);
 
             if (serviceResult.Status != EBaseStatusCode.Success)
             {
                 CGuiUtils.HandleOPCUAError(serviceResult, parentInterface.OurParentForm);
             }
 
-            serviceResult = parentInterface.OpcUASrv.SaveConfiguration(EUAConfigPropertiesGroupId.SecurityProfile);
+            serviceResult = parentInterface.OpcUASrv.SaveConfiguration(EUAConfigPropertiesGroupId.GrpSecurity);
 
             if (serviceResult.Status != EBaseStatusCode.Success)
             {

@@ -296,7 +296,7 @@ namespace LanbeVio
             else
             {
                 // The message text comes from the localized Strings resource.
-                parentInterface.WriteToLogViewerFromICSForms(LOG_ENTRY_TYPES.LOG_ERROR, Strings.OptionSetupAdvanced_Failed_Save, null, false, false);
+                parentInterface.WriteToLogViewerFromICSForms(LOG_ENTRY_TYPES.Error, Strings.OptionSetupAdvanced_Failed_Save, null, false, false);
             }
         }
 

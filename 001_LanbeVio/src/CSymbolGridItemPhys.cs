@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 
 using ICSDrvClassLibrary;
+using static ICSDrvClassLibrary.CICSDrvSymbolBase;
 using ICSErrorLogger;
 
 namespace LanbeVio
@@ -82,7 +83,7 @@ namespace LanbeVio
         public CSymbolGridItemPhys(CICSDrv driver, CICSFormMain parent, CICSDrvObjectBase parentObject)
             : base(driver, parent)
         {
-            this.eguType = EEguType.EGU_TYPE_UNDEFINED;
+            this.eguType = EEguType.egu_0;
 
             // A driver parent gives no device or channel. A device parent fills in deviceName and
             // marks the device as defined. A channel parent only sets the channel.
@@ -401,7 +402,7 @@ namespace LanbeVio
                 String temp = String.Empty;
 
                 if (isControlTagAddress)
-                    temp = ICSDrv.CONTROLTAG_ADDRESS_IDENTIFIER;
+                    temp = CICSDrv.CONTROLTAG_ADDRESS_IDENTIFIER;
                 else
                     temp = deviceName + ":" + physAddress;
 
@@ -588,7 +589,7 @@ namespace LanbeVio
                 String tempStr = "";
                 dataTypeNum = value;
 
-                if (this.eguType == EEguType.EGU_TYPE_STRING)
+                if (this.eguType == EEguType.egu_X)
                 {
                     CICSDrv.StringDataType_Name2NumDictionary.TryGetKey(dataTypeNum, out tempStr);
                     if (tempStr != null)
@@ -600,9 +601,9 @@ namespace LanbeVio
                     }
 
                 }
-                else if (this.eguType == EEguType.EGU_TYPE_BINARY || (this.eguType == EEguType.EGU_TYPE_UNDEFINED && (((UInt32)dataTypeNum & 0x00000004) > 0))) //bool or Bit in EDataTypeNum_t
+                else if (this.eguType == EEguType.egu_D || (this.eguType == EEguType.egu_0 && (((UInt32)dataTypeNum & 0x00000004) > 0))) //bool or Bit in EDataTypeNum_t
                 {                   
-                    if (this.valueType == EValueType.VALUE_TYPE_ARRAY)
+                    if (this.valueType == EValueType.isArray)
                     {
                         // Array variants of the digital types are looked up with 0x0100 ORed into
                         // the type number. The name that comes back is a format string, and it
@@ -618,13 +619,13 @@ namespace LanbeVio
                     }
 
                 }
-                else if (this.eguType == EEguType.EGU_TYPE_ANALOG || (this.eguType == EEguType.EGU_TYPE_UNDEFINED && CICSDrv.IsAnalogType(dataTypeNum)))
+                else if (this.eguType == EEguType.egu_A || (this.eguType == EEguType.egu_0 && CICSDrv.IsAnalogType(dataTypeNum)))
                 {
-                    if (this.valueType == EValueType.VALUE_TYPE_SCALAR)
+                    if (this.valueType == EValueType.single)
                     {
                         CICSDrv.AnalogScalarDataType_Name2NumDictionary.TryGetKey(dataTypeNum, out tempStr);
                     }
-                    else if (this.valueType == EValueType.VALUE_TYPE_ARRAY)
+                    else if (this.valueType == EValueType.isArray)
                     {
                         CICSDrv.AnalogArrayDataType_Name2NumDictionary.TryGetKey(dataTypeNum, out tempStr);
                         tempStr = String.Format(tempStr, this.arraySize - 1);
@@ -665,7 +666,7 @@ namespace LanbeVio
         {
             get
             {
-                if(this.valueType == EValueType.VALUE_TYPE_SCALAR)
+                if(this.valueType == EValueType.single)
                 {
                     return this.dataTypeString;
                 }
@@ -769,7 +770,7 @@ namespace LanbeVio
             try
             {
                 CICSDrvSymbol symbol = new CICSDrvSymbol();
-                symbol.Handle = this.Handle; 
+                symbol.Handle = (int)this.Handle; 
 
                 if (symbol.GetPropertyValues("Configuration")) //configuration also provided by: HardwareOption, SigCond
                 {
@@ -777,7 +778,7 @@ namespace LanbeVio
                     // few lines earlier.
                     this.Handle = Handle;
                     
-                    if (symbol.AddressType != EAddressType.ADDRESS_TYPE_INVALID)
+                    if (symbol.AddressType != EAddressType.unknown)
                     {
                         this.IsValid = symbol.IsValid;
                         this.ValueType = symbol.ValueType;
@@ -785,7 +786,7 @@ namespace LanbeVio
                         // it. ArraySize and StringLen are assigned further down, and their setters
                         // rebuild the text again.
                         this.DataTypeNum = (CICSDrv.EDataTypeNum_t)symbol.DataType;
-                        if (symbol.AddressType == EAddressType.ADDRESS_TYPE_REQUEST_DATA_AREA)
+                        if (symbol.AddressType == EAddressType.standard)
                         {
                             this.DeviceHandle = symbol.DeviceHandle;
 
@@ -821,12 +822,12 @@ namespace LanbeVio
                             this.BitNoMax = symbol.BitNoMax;
 
 
-                            if (symbol.ValueType == EValueType.VALUE_TYPE_ARRAY)
+                            if (symbol.ValueType == EValueType.isArray)
                                 this.ArraySize = symbol.ArraySize;
                             // The string length is read here only for scalar DT_STRING. The
                             // hardware option branch below overwrites it whenever a known option
                             // is found.
-                            if (symbol.ValueType == EValueType.VALUE_TYPE_SCALAR && symbol.DataType == (byte)CICSDrv.EDataTypeNum_t.DT_STRING)    //plc only, pc and simulator use DT_STRING256
+                            if (symbol.ValueType == EValueType.single && symbol.DataType == (byte)CICSDrv.EDataTypeNum_t.DT_STRING)    //plc only, pc and simulator use DT_STRING256
                                 this.StringLen = symbol.StringLen;
 
                             //Signal condition
@@ -918,7 +919,7 @@ namespace LanbeVio
             }
             catch (Exception e)
             {
-                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.TYPE_ERROR, CErrorLogger.GetGenericError(true), e);
+                CICSFormMain.Write2LogViewer(ICSErrorLogger.LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), e);
             }
 
             return success;

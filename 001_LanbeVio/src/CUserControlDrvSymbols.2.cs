@@ -9,8 +9,6 @@ using System.Threading;
 using System.ComponentModel;
 using System.Diagnostics;
 using Telerik.WinControls.UI;
-using ICSAnalyticsClass;
-using OpcUaServer;
 
 
 namespace LanbeVio

@@ -1,5 +1,6 @@
 using ICSClassLibrary;
 using ICSDrvClassLibrary;
+using static ICSDrvClassLibrary.CICSDrvSymbolBase;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +11,6 @@ using Telerik.WinControls.UI;
 using Telerik.WinControls;
 using Telerik.WinControls.Primitives;
 using ICSErrorLogger;
-using ICSCommonUI;
 using ICSForms;
 using System.Linq.Expressions;
 using LanbeVio;
@@ -294,7 +294,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
                 retVal = false;
             }
             return retVal;
@@ -383,7 +383,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
                 retVal = false;;
             }
             return retVal;
@@ -459,8 +459,8 @@ namespace LanbeVio
                         // whether the value is an array.
                         switch (selectedItem.EguType)
                         {
-                            case EEguType.eguAnalog:
-                                if (selectedItem.ValueType == EValueType.Array)
+                            case EEguType.egu_A:
+                                if (selectedItem.ValueType == EValueType.isArray)
                                 {
                                     LoadDropDownListWithAnalogArrayDataTypes(editorElement);
                                 }
@@ -471,12 +471,12 @@ namespace LanbeVio
                                 AddOrRemoveArrayPopup(selectedItem);
                                 break;
 
-                            case EEguType.eguDigital:
+                            case EEguType.egu_D:
                                 LoadDropDownListWithDigitalDataTypes(editorElement);
                                 AddOrRemoveArrayPopup(selectedItem);
                                 break;
 
-                            case EEguType.eguString:
+                            case EEguType.egu_X:
                                 LoadDropDownListWithStringDataTypes(editorElement);
                                 AddOrRemoveStringPopup(selectedItem.DataTypeNum);
                                 break;
@@ -525,7 +525,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
             }
         }   // void gridViewSymbols_CellBeginEdit(object sender, GridViewCellCancelEventArgs e)
 

@@ -1,5 +1,6 @@
 using ICSClassLibrary;
 using ICSDrvClassLibrary;
+using static ICSDrvClassLibrary.CICSDrvSymbolBase;
 using ICSErrorLogger;
 using ICSForms;
 using LanbeVio.Properties;
@@ -119,11 +120,11 @@ namespace LanbeVio
                     // default arguments that their own code chooses.
                     if (gridViewSymbols.CurrentCell.Children.Count == 1)
                     {
-                        if (symbolEntry.ValueType == EValueType.Array)
+                        if (symbolEntry.ValueType == EValueType.isArray)
                         {
                             AddOrRemoveArrayPopup();
                         }
-                        else if (symbolEntry.DataTypeNum == CICSDrv.EDataTypeNum_t.STRING)
+                        else if (symbolEntry.DataTypeNum == CICSDrv.EDataTypeNum_t.DT_STRING)
                         {
                             AddOrRemoveStringPopup();
                         }
@@ -198,7 +199,7 @@ namespace LanbeVio
             {
                 // Errors are logged instead of rethrown, so a failure here does not break the
                 // grid's edit cycle.
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
         }
 
@@ -330,7 +331,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
         }
 
@@ -368,7 +369,7 @@ namespace LanbeVio
                                 if (typeNumNew == CICSDrv.EDataTypeNum_t.ARRAY)
                                 {
 
-                                    ValidateValueType(symbolEntry, EValueType.Array, ref errMsg);
+                                    ValidateValueType(symbolEntry, EValueType.isArray, ref errMsg);
                                     // Switching to an array reloads the same dropdown with the
                                     // analog array types, so the next selection is handled by the
                                     // ARRAYS branch. ValidateValueType's result is not checked
@@ -402,7 +403,7 @@ namespace LanbeVio
                             {
                                 if (typeNumNew == CICSDrv.EDataTypeNum_t.DISCRETE_ARRAY)
                                 {
-                                    ValidateValueType(symbolEntry, EValueType.Array, ref errMsg);
+                                    ValidateValueType(symbolEntry, EValueType.isArray, ref errMsg);
 
                                     // Discrete arrays also reload the analog array type list, the
                                     // same as the analog branch.
@@ -434,7 +435,7 @@ namespace LanbeVio
                                 // bit with ARRAY is treated as an array value type, and all others
                                 // as scalar.
                                 EValueType newValueType = ((typeNumNew & CICSDrv.EDataTypeNum_t.ARRAY) > 0) ?
-                                                EValueType.Array : EValueType.Scalar;//not really correct but should work
+                                                EValueType.isArray : EValueType.single;//not really correct but should work
                                 // When the value type is unchanged, e.Cancel is left untouched, so
                                 // the selection goes through without validation or a popup change.
                                 if ((newValueType) != symbolEntry.ValueType)
@@ -475,7 +476,7 @@ namespace LanbeVio
             }
             catch (Exception ex)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
             }
         }
 
@@ -548,7 +549,7 @@ namespace LanbeVio
         private void AddOrRemoveStringPopup(CICSDrv.EDataTypeNum_t dataTypeIdNew = CICSDrv.EDataTypeNum_t.INVALID)
         {
             RadPopupEditorElement popupContainer = popUpEditors.PopupEditor.PopupEditorElement;
-            if (dataTypeIdNew == CICSDrv.EDataTypeNum_t.STRING)
+            if (dataTypeIdNew == CICSDrv.EDataTypeNum_t.DT_STRING)
             {
                 if (this.gridViewSymbols.CurrentCell.Children.Contains(popupContainer) == false)
                 {

@@ -8,6 +8,7 @@ using Telerik.WinControls.UI;
 
 using ICSForms;
 using ICSDrvClassLibrary;
+using static ICSDrvClassLibrary.CICSDrvSymbolBase;
 using ICSErrorLogger;
 using LanbeVio.Properties;
 
@@ -155,7 +156,7 @@ namespace LanbeVio
                 }
                 else if (driverOrChannelOrDevice.Last_COM_HResult == -1056767045)
                 {
-                    CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, Strings.SymbolEditorSymbolAlreadyDefined, null, false, false);
+                    CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, Strings.SymbolEditorSymbolAlreadyDefined, null, false, false);
                     symbolEntry.TooltipText = Strings.SymbolEditorSymbolAlreadyDefined;
                     symbolEntry.IsValid = false;
                     bResult = false;
@@ -164,7 +165,7 @@ namespace LanbeVio
                 {
                     // Any other failure code gets the generic validation message in both the log
                     // and the tooltip.
-                    CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, Strings.SymbolEditorValidationFailed, null, false, false);
+                    CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, Strings.SymbolEditorValidationFailed, null, false, false);
                     symbolEntry.TooltipText = Strings.SymbolEditorValidationFailed;
                     symbolEntry.IsValid = false;
                     bResult = false;
@@ -223,7 +224,7 @@ namespace LanbeVio
                             }
                             else
                             {
-                                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, Strings.SymbolEditorValidationFailed, null, false, false);
+                                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, Strings.SymbolEditorValidationFailed, null, false, false);
                                 symbolEntry.TooltipText = Strings.SymbolEditorValidationFailed;
                             }
                             bResult = false;
@@ -284,7 +285,7 @@ namespace LanbeVio
                         }
                         else
                         {
-                            CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, Strings.SymbolEditorValidationFailed, null, false, false);
+                            CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, Strings.SymbolEditorValidationFailed, null, false, false);
                             symbolEntry.TooltipText = Strings.SymbolEditorValidationFailed;
                         }
                         // True is returned even on failure, so the editor closes. The problem
@@ -338,7 +339,7 @@ namespace LanbeVio
 
                         if (!symbol.ValidatePropertyValue<uint>(false, () => symbol.DeviceHandle, tmpSymbolEntry.DeviceHandle))
                         {
-                            CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, Strings.SymbolEditorValidationFailed, null, false, false);
+                            CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, Strings.SymbolEditorValidationFailed, null, false, false);
                             symbolEntry.TooltipText = Strings.SymbolEditorValidationFailed;
                             symbolEntry.IsValid = false;
 
@@ -398,7 +399,7 @@ namespace LanbeVio
                             {
                                 logText = Strings.SymbolEditorDeviceNameValidationFailed;
                             }
-                            CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LOG_ENTRY_TYPE_ERROR, logText, null, false, false);
+                            CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, logText, null, false, false);
                             symbolEntry.TooltipText = logText;
                             symbolEntry.IsValid = false;
 

@@ -10,8 +10,6 @@ using Telerik.WinControls.UI;
 using Telerik.WinControls.UI.Localization;
 using Telerik.WinControls.Enumerations;
 using Telerik.WinControls.Data;
-using Telerik.WinControls.Themes;
-using GridViewRowFormatting;
 using LanbeVio.Properties;
 
 namespace LanbeVio { 
@@ -45,6 +43,7 @@ namespace LanbeVio {
 
         private ICSDrvClassLibrary.CICSDrvObjectsWhSymbolList driverOrChannelOrDevice;
         private CICSFormMain parent;
+        private ICSDrvClassLibrary.CICSDrv driver;
 
         public Telerik.WinControls.UI.RadGridView gridViewSymbols;
         private Telerik.WinControls.UI.RadDropDownList dropDownList1;
@@ -369,7 +368,7 @@ namespace LanbeVio {
                 gridViewSymbols.CurrentRow = null;
             }
             catch (Exception ex) {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.ERROR, CErrorLogger.GetGenericError(true), ex);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex);
             }
             finally {
                 Initialization = false;

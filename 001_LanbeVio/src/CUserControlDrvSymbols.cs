@@ -1,7 +1,7 @@
-using LANTAVIAClassLibrary;
-using LANTAVIADrvClassLibrary;
-using LANTAVIAErrorLogger;
-using LANTAVIAForms;
+using ICSClassLibrary;
+using ICSDrvClassLibrary;
+using ICSErrorLogger;
+using ICSForms;
 using ICSOPCUAClassLibrary;
 using System;
 using System.Collections.Generic;
@@ -160,7 +160,7 @@ namespace LanbeVio
             }
             catch (Exception E)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), E, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), E, false, false);
             }
         }
 
@@ -177,7 +177,7 @@ namespace LanbeVio
             }
             catch (Exception E)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), E, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), E, false, false);
             }
             // It returns true even when an exception was logged.
             return true;
@@ -248,11 +248,11 @@ namespace LanbeVio
                     {
                         // After a size change, the cell's type list is reloaded for digital or
                         // analog arrays. Other EGU types keep their list.
-                        if (symbolEntry.EguType == EEguType.EGU_DIG)
+                        if (symbolEntry.EguType == EEguType.egu_D)
                         {
                             LoadDropDownListWithDigitalDataTypes((gridViewSymbols.CurrentCell.Editor as RadDropDownListEditor).EditorElement as RadDropDownListEditorElement);
                         }
-                        else if (symbolEntry.EguType == EEguType.EGU_ANA)
+                        else if (symbolEntry.EguType == EEguType.egu_A)
                         {
                             LoadDropDownListWithAnalogArrayDataTypes((gridViewSymbols.CurrentCell.Editor as RadDropDownListEditor).EditorElement as RadDropDownListEditorElement);
                         }
@@ -293,7 +293,7 @@ namespace LanbeVio
 
                 switch (symbolEntry.EguType)
                 {
-                    case EEguType.EGU_ANA:
+                    case EEguType.egu_A:
                         popUpEditors.dropDownListArrayPopupDataType.Items.Clear();
                         // Initialization stays set while the list and spin editor are filled, so
                         // the changing handlers skip validation. It is cleared only after the max
@@ -340,7 +340,7 @@ namespace LanbeVio
                         break;
 
                     // Digital arrays always use DT_BYTE_BOOL4, and the list is locked.
-                    case EEguType.EGU_DIG:
+                    case EEguType.egu_D:
                         popUpEditors.dropDownListArrayPopupDataType.Items.Clear();
                         Initialization = true;
 
@@ -441,7 +441,7 @@ namespace LanbeVio
                             string hexString = Convert.ToString((UInt16)symbolEntry.HwoParam2, 16).PadLeft(4, '0');
                             string binString = Convert.ToString((UInt16)symbolEntry.HwoParam2, 2).PadLeft(16, '0');
 
-                            popUpEditors.spinEditorShift.Value = symbolEntry.HwoParam1;
+                            popUpEditors.spinEditorShift.Value = (decimal)symbolEntry.HwoParam1;
 
                             popUpEditors.txtMaskHex4.Text = hexString.Substring(0, 1);
                             popUpEditors.txtMaskBin4.Text = binString.Substring(0, 4);
@@ -467,7 +467,7 @@ namespace LanbeVio
                             {
                                 popUpEditors.radioButtonDeadbandRel.CheckState = CheckState.Checked;
                             }
-                            popUpEditors.spinEditorDeadbandValue.Value = symbolEntry.HwoParam2;
+                            popUpEditors.spinEditorDeadbandValue.Value = (decimal)symbolEntry.HwoParam2;
                             break;
                     }
 
@@ -476,7 +476,7 @@ namespace LanbeVio
             }
             catch (Exception E)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), E, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), E, false, false);
             }
         }
  
@@ -575,7 +575,7 @@ namespace LanbeVio
             }
             catch (Exception E)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), E, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), E, false, false);
             }
         }
 
@@ -719,7 +719,7 @@ namespace LanbeVio
             }
             catch (System.Exception E)
             {
-                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.LOG_ERROR, CErrorLogger.GetGenericError(true), E, false, false);
+                CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), E, false, false);
             }
         }
 

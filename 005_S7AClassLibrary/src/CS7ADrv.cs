@@ -33,12 +33,13 @@ namespace S7AClassLibrary
         case CICSDrvChannel.ECommWay_t.TCP_TIA_ALARM: return new CS7AChannel_TIA_Alarm(this, channelHandle);
         case CICSDrvChannel.ECommWay_t.PG_PC_INTERFACE: return new CS7AChannel_PG_PC(this, channelHandle);
         case CICSDrvChannel.ECommWay_t.SIMOTION: return new CS7AChannel_SIMO(this, channelHandle);
+        case CICSDrvChannel.ECommWay_t.UNKNOWN: return new CICSDrvChannelPolled(this, channelHandle);   // no communication way chosen yet: an S7A channel addresses physically
         default: return new CICSDrvChannel(this, channelHandle);
       }
     }
 
     /// <summary>Reads the devices of a channel, creating the device class of its communication way.</summary>
-    public bool GetDeviceListOfChannel(CICSDrvChannel channel)
+    public override bool GetDeviceListOfChannel(CICSDrvChannel channel)
     {
       bool ok = channel.ReadDeviceList(h =>
       {
@@ -52,7 +53,7 @@ namespace S7AClassLibrary
     }
 
     /// <summary>Reads the data blocks of a device, creating the data block class of its channel.</summary>
-    public bool GetDataBlockListOfDevice(CICSDrvDevice device)
+    public override bool GetDataBlockListOfDevice(CICSDrvDevice device)
     {
       bool ok = device.ReadDataBlockList(h =>
       {

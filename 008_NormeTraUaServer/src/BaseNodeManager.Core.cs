@@ -206,7 +206,7 @@ namespace NormeTra.UaServer
 
                 NodeId requested = settings.RequestedNodeId;
                 if (!NodeId.IsNull(requested) && FindInMemoryNode(requested) != null) return StatusCodes.BadNodeIdExists;
-                ushort ns = !NodeId.IsNull(requested) ? requested.NamespaceIndex : DefaultNamespaceIndex;
+                ushort ns = requested != null ? requested.NamespaceIndex : DefaultNamespaceIndex;
                 if (NodeId.IsNull(requested)) requested = CreateNodeId(settings.ParentNodeId, settings.BrowseName, NodeClassFromAttributes(settings.Attributes), ns);
                 NodeId referenceTypeId = NodeId.IsNull(settings.ReferenceTypeId) ? ReferenceTypeIds.HasComponent : settings.ReferenceTypeId;
 

@@ -55,7 +55,7 @@ namespace NormeTra.UaBase
             {
                 switch (m_idType)
                 {
-                    case IdType.Numeric: return (uint)m_identifier == 0 && m_namespaceIndex == 0;
+                    case IdType.Numeric: return (uint)m_identifier == 0;
                     case IdType.String: return String.IsNullOrEmpty((string)m_identifier);
                     case IdType.Guid: return (Guid)m_identifier == Guid.Empty;
                     default: return ((byte[])m_identifier).Length == 0;

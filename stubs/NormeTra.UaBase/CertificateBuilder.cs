@@ -1,6 +1,6 @@
 // Stand-in for the OPC UA stack base library: builds self-signed X.509 v3 application certificates
 // (DER encoding written here, RSA/SHA-256 from System.Security.Cryptography), so that certificates
-// can be created on runtimes without CertificateRequest.
+// can be created on runtimes without CertificateRequest; also CA signing, PKCS#10 requests and PKCS#12 files.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -24,6 +24,72 @@ namespace NormeTra.UaBase
             byte[] name = EncodeName(subject);
             byte[] der = Build(name, PublicKeyInfo(rsa), name, rsa, applicationUri, domainNames, notBefore, notAfter, isAuthority);
             return new Certificate(new X509Certificate2(der), rsa);
+        }
+
+        /// <summary>A PKCS#12 file holding a certificate and its RSA key (key bag shrouded with
+        /// pbeWithSHAAnd3-KeyTripleDES-CBC, HMAC-SHA1 MAC), for runtimes where a key cannot be attached to
+        /// an X509Certificate2 to export it.</summary>
+        public static byte[] Pkcs12(byte[] certificate, RSA key, string password)
+        {
+            const int iterations = 2048;
+            RSAParameters p = key.ExportParameters(true);
+            byte[] rsaKey = Sequence(Integer(new byte[] { 0 }), Integer(p.Modulus), Integer(p.Exponent), Integer(p.D), Integer(p.P), Integer(p.Q), Integer(p.DP), Integer(p.DQ), Integer(p.InverseQ));
+            byte[] keyInfo = Sequence(Integer(new byte[] { 0 }), Sequence(Oid("1.2.840.113549.1.1.1"), new byte[] { 0x05, 0x00 }), Tlv(0x04, rsaKey));
+            byte[] secret = (password ?? String.Empty).SelectMany(c => new[] { (byte)(c >> 8), (byte)c }).Concat(new byte[] { 0, 0 }).ToArray();
+            byte[] salt = Random(8);
+            byte[] encrypted;
+            using (TripleDES des = TripleDES.Create())
+            using (ICryptoTransform transform = des.CreateEncryptor(Pkcs12Derive(secret, salt, 1, 24, iterations), Pkcs12Derive(secret, salt, 2, 8, iterations)))
+                encrypted = transform.TransformFinalBlock(keyInfo, 0, keyInfo.Length);
+            byte[] shrouded = Sequence(Sequence(Oid("1.2.840.113549.1.12.1.3"), Sequence(Tlv(0x04, salt), Integer(BitConverter.GetBytes(iterations).Reverse().ToArray()))), Tlv(0x04, encrypted));
+            byte[] localKeyId;
+            using (SHA1 sha1 = SHA1.Create()) localKeyId = Tlv(0x31, Sequence(Oid("1.2.840.113549.1.9.21"), Tlv(0x31, Tlv(0x04, sha1.ComputeHash(certificate)))));
+            byte[] keyBag = Sequence(Oid("1.2.840.113549.1.12.10.1.2"), Tlv(0xA0, shrouded), localKeyId);
+            byte[] certBag = Sequence(Oid("1.2.840.113549.1.12.10.1.3"), Tlv(0xA0, Sequence(Oid("1.2.840.113549.1.9.22.1"), Tlv(0xA0, Tlv(0x04, certificate)))), localKeyId);
+            Func<byte[], byte[]> data = content => Sequence(Oid("1.2.840.113549.1.7.1"), Tlv(0xA0, Tlv(0x04, content)));
+            byte[] authSafe = Sequence(data(Sequence(certBag)), data(Sequence(keyBag)));
+            byte[] macSalt = Random(8);
+            byte[] mac;
+            using (HMACSHA1 hmac = new HMACSHA1(Pkcs12Derive(secret, macSalt, 3, 20, iterations))) mac = hmac.ComputeHash(authSafe);
+            byte[] macData = Sequence(Sequence(Sequence(Oid("1.3.14.3.2.26"), new byte[] { 0x05, 0x00 }), Tlv(0x04, mac)), Tlv(0x04, macSalt), Integer(BitConverter.GetBytes(iterations).Reverse().ToArray()));
+            return Sequence(Integer(new byte[] { 3 }), data(authSafe), macData);
+        }
+
+        private static byte[] Random(int length)
+        {
+            byte[] bytes = new byte[length];
+            using (RandomNumberGenerator random = RandomNumberGenerator.Create()) random.GetBytes(bytes);
+            return bytes;
+        }
+
+        /// <summary>The PKCS#12 key derivation with SHA-1 (id 1 key, 2 IV, 3 MAC key).</summary>
+        private static byte[] Pkcs12Derive(byte[] password, byte[] salt, byte id, int length, int iterations)
+        {
+            const int v = 64;
+            Func<byte[], byte[]> fill = bytes => Enumerable.Range(0, bytes.Length == 0 ? 0 : v * ((bytes.Length + v - 1) / v)).Select(i => bytes[i % bytes.Length]).ToArray();
+            byte[] input = fill(salt).Concat(fill(password)).ToArray();
+            List<byte> output = new List<byte>();
+            using (SHA1 sha1 = SHA1.Create())
+            {
+                while (output.Count < length)
+                {
+                    byte[] a = Enumerable.Repeat(id, v).Concat(input).ToArray();
+                    for (int ii = 0; ii < iterations; ii++) a = sha1.ComputeHash(a);
+                    output.AddRange(a);
+                    byte[] b = Enumerable.Range(0, v).Select(i => a[i % a.Length]).ToArray();
+                    for (int block = 0; block < input.Length; block += v)
+                    {
+                        int carry = 1;
+                        for (int ii = v - 1; ii >= 0; ii--)
+                        {
+                            carry += input[block + ii] + b[ii];
+                            input[block + ii] = (byte)carry;
+                            carry >>= 8;
+                        }
+                    }
+                }
+            }
+            return output.Take(length).ToArray();
         }
 
         /// <summary>Signs a PKCS#10 request with an issuer's key (the issuer is a CA certificate with its key).</summary>

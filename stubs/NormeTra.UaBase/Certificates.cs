@@ -184,15 +184,7 @@ namespace NormeTra.UaBase
                 try
                 {
                     string pfx = Path.Combine(Private, Path.GetFileNameWithoutExtension(file) + ".pfx");
-                    string keyFile = Path.Combine(Private, Path.GetFileNameWithoutExtension(file) + ".key");
-                    ICertificate certificate;
-                    if (File.Exists(keyFile) && !NoPrivateKeys)
-                    {
-                        RSACryptoServiceProvider key = new RSACryptoServiceProvider();
-                        key.ImportCspBlob(File.ReadAllBytes(keyFile));
-                        certificate = new Certificate(new X509Certificate2(File.ReadAllBytes(file)), key);
-                    }
-                    else certificate = File.Exists(pfx) && !NoPrivateKeys ? new Certificate(File.ReadAllBytes(pfx), String.Empty) : new Certificate(File.ReadAllBytes(file));
+                    ICertificate certificate = File.Exists(pfx) && !NoPrivateKeys ? new Certificate(File.ReadAllBytes(pfx), String.Empty) : new Certificate(File.ReadAllBytes(file));
                     certificate.StorePath = StorePath;
                     list.Add(certificate);
                 }
@@ -229,16 +221,15 @@ namespace NormeTra.UaBase
             if (includePrivateKey && certificate.HasPrivateKey && !NoPrivateKeys) WritePrivateKey(certificate, name, password);
         }
 
-        /// <summary>Saves the private key: as a key blob file when it is kept beside the certificate, else as PFX.</summary>
+        /// <summary>Saves the certificate with its private key as private/name.pfx (a key kept beside the
+        /// certificate goes into a PKCS#12 file written here).</summary>
         private void WritePrivateKey(ICertificate certificate, string name, string password)
         {
             Directory.CreateDirectory(Private);
-            if (!certificate.InternalCertificate.HasPrivateKey && certificate.GetPrivateKey() is RSACryptoServiceProvider key)
-            {
-                File.WriteAllBytes(Path.Combine(Private, name + ".key"), key.ExportCspBlob(true));
-                return;
-            }
-            File.WriteAllBytes(Path.Combine(Private, name + ".pfx"), certificate.InternalCertificate.Export(X509ContentType.Pfx, password ?? String.Empty));
+            byte[] pfx = !certificate.InternalCertificate.HasPrivateKey && certificate.GetPrivateKey() is RSA key
+                ? CertificateBuilder.Pkcs12(certificate.GetRawData(), key, password)
+                : certificate.InternalCertificate.Export(X509ContentType.Pfx, password ?? String.Empty);
+            File.WriteAllBytes(Path.Combine(Private, name + ".pfx"), pfx);
         }
 
         public void Add(ICertificate certificate)
@@ -258,7 +249,7 @@ namespace NormeTra.UaBase
             {
                 if (!file.EndsWith("[" + thumbprint + "].der", StringComparison.OrdinalIgnoreCase)) continue;
                 File.Delete(file);
-                foreach (string extension in new[] { ".pfx", ".key" })
+                foreach (string extension in new[] { ".pfx" })
                 {
                     string keyFile = Path.Combine(Private, Path.GetFileNameWithoutExtension(file) + extension);
                     if (File.Exists(keyFile)) File.Delete(keyFile);

@@ -223,7 +223,7 @@ namespace NormeTra.UaClient
             {
                 CreateSessionResponse created = (CreateSessionResponse)Send(new CreateSessionRequest
                 {
-                    ClientDescription = new ApplicationDescription { ApplicationUri = Application?.ApplicationUri ?? "urn:NormeTra:Client", ApplicationName = new LocalizedText(Application?.ApplicationName ?? SessionName), ApplicationType = ApplicationType.Client },
+                    ClientDescription = new ApplicationDescription { ApplicationUri = Application?.ApplicationUri ?? Certificate?.ApplicationUri ?? "urn:NormeTra:Client", ApplicationName = new LocalizedText(Application?.ApplicationName ?? SessionName), ApplicationType = ApplicationType.Client },
                     EndpointUrl = endpoint.EndpointUrl,
                     SessionName = SessionName,
                     ClientNonce = Guid.NewGuid().ToByteArray().Concat(Guid.NewGuid().ToByteArray()).ToArray(),
@@ -236,7 +236,10 @@ namespace NormeTra.UaClient
 
                 Send(new ActivateSessionRequest
                 {
-                    ClientSignature = new SignatureData(),
+                    // a client with a certificate signs the server certificate and nonce (policies other than None).
+                    ClientSignature = Certificate != null && Certificate.HasPrivateKey
+                        ? SecurityUtils.Sign(new DefaultSecurityProvider(), endpoint.SecurityPolicyUri, Certificate, SecurityUtils.Concat(created.ServerCertificate, created.ServerNonce))
+                        : new SignatureData(),
                     UserIdentityToken = new ExtensionObject(CreateIdentityToken(endpoint)),
                     UserTokenSignature = new SignatureData(),
                     LocaleIds = new StringCollection(DefaultRequestSettings.LocaleIds ?? new[] { "en-US" })

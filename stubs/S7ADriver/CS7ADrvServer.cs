@@ -79,6 +79,7 @@ namespace ICSDrvInterfaceLib
       foreach (string s in new[] { "TotalWriteRequests", "RefsPoll", "RefsOPC", "RefsNIO", "RefsFIXSAC", "RefsCIMDev", "WriteQueuePoolCurr", "WriteQueueQueueNumCurr" }) Def(D, "Statistics", s, 0);
       foreach (EDrvObjType t in new[] { C, V, B, S }) { Def(t, "Configuration", "Name", ""); Def(t, "Configuration", "Description", ""); }
       foreach (EDrvObjType t in new[] { C, V, B }) Def(t, "Configuration", "EnabledNum", (short)1, 0, 1);
+      foreach (EDrvObjType t in new[] { D, C, V }) Def(t, "Configuration", "SymbolStructure", 0, 0, 1);   // symbol owners: 0 flat list, 1 hierarchy
       Def(C, "Configuration", "CommWay", 0, 0, 100); Def(C, "License", "LicensedNum", (short)0, readOnly: true);
       foreach (string s in new[] { "MsgTransmitCount", "MsgReceiveCount", "MsgErrorCount", "MsgTimeoutCount", "MsgRetryCount", "PollOverrunCount" })
         foreach (EDrvObjType t in new[] { D, C, V, B }) Def(t, "Statistics", s, 0);

@@ -422,8 +422,10 @@ namespace Telerik.WinControls.UI
     }
 
     /// <summary>The panel holding a collapsible panel's controls.</summary>
-    public class CollapsiblePanelControlsContainer : Panel
+    public class CollapsiblePanelControlsContainer : Panel, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         public CollapsiblePanelControlsContainer() { PanelElement = new RadScrollablePanelElement().Bind(this); }
         public RadScrollablePanelElement PanelElement { get; }
         public CollapsiblePanelControlsContainer PanelContainer => this;
@@ -617,6 +619,8 @@ namespace Telerik.WinControls.UI
             set => base.DropDownStyle = value == RadDropDownStyle.DropDownList ? ComboBoxStyle.DropDownList : ComboBoxStyle.DropDown;
         }
         public bool DropDownAnimationEnabled { get; set; }
+        /// <summary>0 or less leaves the list its default height.</summary>
+        public new int DropDownHeight { get => base.DropDownHeight; set => base.DropDownHeight = value > 0 ? value : 106; }
         public Size DropDownMinSize { get; set; }
         public string NullText { get; set; }
         public new RadListDataItem SelectedItem
@@ -667,8 +671,10 @@ namespace Telerik.WinControls.UI
     }
 
     /// <summary>Vertical scroll bar with the Telerik step methods; each step raises Scroll and ValueChanged.</summary>
-    public class RadVScrollBar : VScrollBar
+    public class RadVScrollBar : VScrollBar, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         public string ThemeName { get; set; }
         public RadScrollBarElementOfBar ScrollBarElement { get; } = new RadScrollBarElementOfBar(SystemInformation.VerticalScrollBarArrowHeight);
         public void PerformSmallIncrement(int count) => Step(SmallChange * count, ScrollEventType.SmallIncrement);

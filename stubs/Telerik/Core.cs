@@ -187,9 +187,6 @@ namespace Telerik.WinControls
             StartPosition = FormStartPosition.CenterParent;
             MinimizeBox = MaximizeBox = false;
             ShowInTaskbar = false;
-            AutoSize = true;
-            AutoSizeMode = AutoSizeMode.GrowAndShrink;
-            MinimumSize = new Size(280, 140);
             Controls.Add(label);
             Controls.Add(icon);
             Controls.Add(buttons);

@@ -41,6 +41,30 @@ namespace Telerik.WinControls.UI.Docking
         public Image Image { get => image; set { image = value; DockManager?.ShowImage(this); } }
         public string Caption { get => Text; set => Text = value; }
         public void Close() { if (DockManager != null) DockManager.CloseWindow(this); else Dispose(); }
+
+        /// <summary>Showing, selecting or bringing a dock window to the front activates its tab; tabs keep their order.</summary>
+        public new void Show() { Visible = true; Activate(); }
+        public new void BringToFront() => Activate();
+        public new void Select() { Activate(); base.Select(); }
+        private void Activate() { if (DockManager != null) DockManager.ActiveWindow = this; }
+
+        protected override ControlCollection CreateControlsInstance() => new DockWindowControls(this);
+
+        /// <summary>A form added to a dock window is shown inside it, filling it.</summary>
+        private class DockWindowControls : ControlCollection
+        {
+            public DockWindowControls(Control owner) : base(owner) { }
+            public override void Add(Control value)
+            {
+                if (value is Form form && form.TopLevel)
+                {
+                    form.TopLevel = false;
+                    form.FormBorderStyle = FormBorderStyle.None;
+                    form.Dock = DockStyle.Fill;
+                }
+                base.Add(value);
+            }
+        }
     }
 
     public class DocumentWindow : DockWindow

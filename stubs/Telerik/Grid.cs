@@ -209,7 +209,6 @@ namespace Telerik.WinControls.UI
                     CreateCell?.Invoke(this, cc);
                     if (cc.CellElement != null) { cc.CellElement.Parent = TableElement; headerCells[col] = cc.CellElement; }
                 }
-                if (groups != null) Host.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             }
             finally { syncing = false; }
             OnRowsChanged();
@@ -241,6 +240,12 @@ namespace Telerik.WinControls.UI
                 }
                 foreach (DataGridViewColumn c in Host.Columns)
                     if (c.Tag is GridViewColumn col && c.HeaderText != HeaderOf(col)) c.HeaderText = HeaderOf(col);
+                // Headers with a group caption take two lines.
+                if (Host.ColumnHeadersHeightSizeMode != DataGridViewColumnHeadersHeightSizeMode.AutoSize && Host.Columns.Cast<DataGridViewColumn>().Any(c => c.HeaderText.Contains("\n")))
+                {
+                    Host.ColumnHeadersDefaultCellStyle.WrapMode = DataGridViewTriState.True;
+                    Host.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+                }
                 Host.Invalidate();
                 // A current row that went away passes to the row now at its place.
                 IList<GridViewRowInfo> view = template.ChildRows;

@@ -431,8 +431,12 @@ namespace Telerik.WinControls.UI
     }
 
     /// <summary>The grid's template: columns, rows, bound data, filtering and sorting, and the options.</summary>
-    public class GridViewTemplate
+    public class GridViewTemplate : ISupportInitialize
     {
+        /// <summary>Designer initialization batches the grid's updates.</summary>
+        public void BeginInit() => Grid?.BeginUpdate();
+        public void EndInit() => Grid?.EndUpdate();
+
         private object dataSource;
         private IList boundList;
         private PropertyDescriptorCollection properties;

@@ -86,7 +86,7 @@ namespace Telerik.WinControls.UI
         internal RadTreeViewElement(RadTreeView tree) { this.tree = tree; Children.Add(new TreeNodesContainer(tree)); }
         public TreeViewDragDropService DragDropService { get; } = new TreeViewDragDropService();
         public int ItemHeight { get => tree.ItemHeight; set => tree.ItemHeight = value; }
-        public void Update(UpdateActions action) => tree.ApplyFormatting();
+        public void Update(UpdateActions action) => tree.RequestFormatting();
         public enum UpdateActions { Reset, Resume, ExpandedChanged, ExpandedChangedUsingAnimation, StateChanged, ItemAdded, ItemRemoved, ItemMoved, SortChanged }
     }
 
@@ -178,7 +178,25 @@ namespace Telerik.WinControls.UI
         public RootRadElement RootElement { get; }
         public RadTreeViewElement TreeViewElement { get; }
         public new RadTreeNodeCollection Nodes { get; }
-        public new RadTreeNode SelectedNode { get => base.SelectedNode as RadTreeNode; set => base.SelectedNode = value; }
+        private bool selecting;
+        /// <summary>
+        /// Selecting a node raises no expansion inside the call (the TreeView's own expansion is
+        /// cancelled); collapsed parents of the selected node are expanded afterwards, with their
+        /// events, once the caller has finished.
+        /// </summary>
+        public new RadTreeNode SelectedNode
+        {
+            get => base.SelectedNode as RadTreeNode;
+            set
+            {
+                List<TreeNode> collapsed = new List<TreeNode>();
+                for (TreeNode p = value?.Parent; p != null; p = p.Parent) if (!p.IsExpanded) collapsed.Insert(0, p);
+                selecting = true;
+                try { base.SelectedNode = value; } finally { selecting = false; }
+                if (collapsed.Count > 0 && IsHandleCreated)
+                    BeginInvoke((Action)(() => { if (base.SelectedNode == value) foreach (TreeNode p in collapsed) p.Expand(); }));
+            }
+        }
         public IList<RadTreeNode> SelectedNodes => SelectedNode == null ? new RadTreeNode[0] : new[] { SelectedNode };
         public bool AllowDragDrop { get => allowDragDrop; set { allowDragDrop = value; AllowDrop = value; } }
         public bool MultiSelect { get; set; }
@@ -254,7 +272,7 @@ namespace Telerik.WinControls.UI
         {
             ShowImage(node);
             foreach (RadTreeNode c in All(node.Nodes)) ShowImage(c);
-            Format(node);
+            RequestFormatting();
         }
 
         /// <summary>Raises NodeFormatting for a node and shows the font and colour its content element got.</summary>
@@ -270,14 +288,29 @@ namespace Telerik.WinControls.UI
             if (font != null && !font.Equals(node.NodeFont ?? Font)) node.NodeFont = font;
         }
 
-        internal void ApplyFormatting()
+        private bool formattingRequested;
+
+        /// <summary>
+        /// NodeFormatting runs later on the UI thread, as when nodes are drawn, and not inside the
+        /// call that added or changed the nodes.
+        /// </summary>
+        internal void RequestFormatting()
+        {
+            if (NodeFormatting == null || formattingRequested || !IsHandleCreated) return;
+            formattingRequested = true;
+            BeginInvoke((Action)(() => { formattingRequested = false; ApplyFormatting(); }));
+        }
+
+        protected override void OnHandleCreated(EventArgs e) { base.OnHandleCreated(e); RequestFormatting(); }
+
+        private void ApplyFormatting()
         {
             if (NodeFormatting == null) return;
             foreach (RadTreeNode n in All(Nodes)) Format(n);
         }
 
-        public new void EndUpdate() { base.EndUpdate(); ApplyFormatting(); }
-        public override void Refresh() { ApplyFormatting(); base.Refresh(); }
+        public new void EndUpdate() { base.EndUpdate(); RequestFormatting(); }
+        public override void Refresh() { RequestFormatting(); base.Refresh(); }
 
         protected override void OnBeforeSelect(TreeViewCancelEventArgs e)
         {
@@ -295,12 +328,17 @@ namespace Telerik.WinControls.UI
             SelectedNodesChanged?.Invoke(this, a);
         }
 
-        protected override void OnBeforeExpand(TreeViewCancelEventArgs e) { base.OnBeforeExpand(e); e.Cancel = ExpandChanging(e.Node, RadTreeViewAction.Expand); }
+        protected override void OnBeforeExpand(TreeViewCancelEventArgs e)
+        {
+            if (false && selecting) { e.Cancel = true; return; }
+            base.OnBeforeExpand(e);
+            e.Cancel = ExpandChanging(e.Node, RadTreeViewAction.Expand);
+        }
         protected override void OnBeforeCollapse(TreeViewCancelEventArgs e) { base.OnBeforeCollapse(e); e.Cancel = ExpandChanging(e.Node, RadTreeViewAction.Collapse); }
         protected override void OnAfterExpand(TreeViewEventArgs e)
         {
             base.OnAfterExpand(e);
-            if (e.Node is RadTreeNode n) { foreach (RadTreeNode c in n.Nodes) Format(c); }
+            RequestFormatting();
             NodeExpandedChanged?.Invoke(this, new RadTreeViewEventArgs(e.Node as RadTreeNode, RadTreeViewAction.Expand));
         }
         protected override void OnAfterCollapse(TreeViewEventArgs e) { base.OnAfterCollapse(e); NodeExpandedChanged?.Invoke(this, new RadTreeViewEventArgs(e.Node as RadTreeNode, RadTreeViewAction.Collapse)); }

@@ -101,6 +101,30 @@ namespace NormeTra.UaServer.Tests
         }
 
         [Fact]
+        public void MonitoredItemOfASecondSessionAlsoReports()
+        {
+            NodeId id = m_fixture.Server.TestNodes.VariableId;
+            m_session.CreateSubscription(100).CreateMonitoredItems(new[] { new Client.MonitoredItem(id) { SamplingInterval = 50 } });
+            Client.Session second = new Client.Session();
+            second.Connect(m_fixture.Url, Client.SecuritySelection.None);
+            try
+            {
+                Client.Subscription subscription = second.CreateSubscription(100);
+                ManualResetEvent changed = new ManualResetEvent(false);
+                subscription.DataChanged += (s, e) => { if (Equals(e.Value.Value, 4321)) changed.Set(); };
+                subscription.CreateMonitoredItems(new[] { new Client.MonitoredItem(id) { SamplingInterval = 50 } });
+
+                second.Write(new[] { new WriteValue { NodeId = id, AttributeId = Attributes.Value, Value = new DataValue(new Variant(4321)) } });
+
+                Assert.True(changed.WaitOne(10000), "no data change arrived in the second session");
+            }
+            finally
+            {
+                second.Disconnect();
+            }
+        }
+
+        [Fact]
         public void UnknownNodeIdAnswersBadNodeIdUnknown()
         {
             DataValue value = m_session.Read(new[] { new ReadValueId { NodeId = new NodeId("NoSuchNode", m_fixture.Server.TestNodes.DefaultNamespaceIndex), AttributeId = Attributes.Value } })[0];

@@ -50,6 +50,8 @@ namespace S7AClassLibrary.Tests
       Assert.Equal(new[] { "DB10", "MERKER" }, Plc1.DataBlockList.Select(d => d.Name));
       Assert.Equal(CICSDrvDataBlock.EMemArea_t.MA_DB, Db10.MemArea);
       Assert.Equal(CICSDrv.EObjectTypes_t.DataBlock, drv.ObjectIdDictionary[Db10.DrvObjectID].OwnType);
+      Assert.Equal(0u, drv.DrvObjectID);   // the GUI's tree root: ID 0 stands for the driver itself
+      Assert.DoesNotContain(0u, drv.ObjectIdDictionary.Keys);
     }
 
     [Fact]
@@ -111,14 +113,22 @@ namespace S7AClassLibrary.Tests
     [Fact]
     public void ChannelWithNewCommWay_GetsTheClassOfItsCommWay()
     {
+      uint[] ids = drv.ChannelList.Select(c => c.DrvObjectID).ToArray();
       Assert.True(drv.AddChannel(CICSDrvChannel.ECommWay_t.UNKNOWN, CICSDrvObjectBase.EAdd_Positions.TOP, 0));
       CICSDrvChannel channel = drv.ChannelList[0];
+      Assert.Equal(ids, drv.ChannelList.Skip(1).Select(c => c.DrvObjectID));   // the GUI's tree keeps the objects by their ids
+      Assert.Equal(CICSDrv.EObjectTypes_t.Channel, drv.ObjectIdDictionary[channel.DrvObjectID].OwnType);
+      uint id = channel.DrvObjectID;
       Assert.False(channel.CommWaySupported);
+      Assert.IsAssignableFrom<CICSDrvChannelPhys>(channel);   // the GUI opens every S7A channel in its physical-channel form
+      Assert.True(channel.AddDevice(CICSDrvObjectBase.EAdd_Positions.BOTTOM, 0));
+      Assert.IsAssignableFrom<CICSDrvDevicePolled>(channel.DeviceList.Single());   // ... and its devices in the polled-device form
 
       Assert.True(channel.SetPropertyValue(() => channel.CommWay, CICSDrvChannel.ECommWay_t.TCP_TIA));
       Assert.True(drv.GetChannelByNameAndCreateCommWaySpecInstance(channel.Name, ref channel));
       Assert.IsType<CS7AChannel_TIA>(channel);
       Assert.Same(channel, drv.ChannelList[0]);
+      Assert.Equal(id, channel.DrvObjectID);
       Assert.True(drv.GetChannelList());
       Assert.IsType<CS7AChannel_TIA>(drv.ChannelList[0]);
     }
@@ -167,8 +177,17 @@ namespace S7AClassLibrary.Tests
       Assert.Equal(EEguType.egu_A, symbol.EguType);
       Assert.Equal(4u, symbol.Index);
 
+      // the service finds the property behind each signal conditioning node by the node's field name
+      System.Collections.Generic.List<string> props = null, browseNames = null, fields = null;
+      System.Collections.Generic.List<Type> types = null;
+      System.Collections.Generic.List<bool> mandatory = null, isPublic = null;
+      Assert.True(symbol.GetPropertiesOfOpcUaCategory("SigCond", ref props, ref browseNames, ref fields, ref types, ref mandatory, ref isPublic));
+      Assert.Equal(new[] { "EGUMin", "EGUMax", "HwoParam1", "HwoParam2" }, new[] { "EGU_Min", "EGU_Max", "RawMin", "RawMax" }.Select(f => props[fields.IndexOf(f)]));
+
       System.Collections.Generic.List<uint> handles = null;
       System.Collections.Generic.List<string> names = null;
+      Assert.True(device.GetPropertyValue(() => device.SymbolStructure), device.LastErrorString);   // the service reads it before it lists the symbols
+      Assert.Equal(ESymbolStruct.flat, device.SymbolStructure);
       Assert.True(device.GetSymbols("", false, ref handles, ref names));
       Assert.Equal(new[] { "Temperature" }, names);
       Assert.Contains((uint)CICSDrv.EPropertyChangeId_t.ePropertyChangeSymbols + ":PLC1", changes.Changes);

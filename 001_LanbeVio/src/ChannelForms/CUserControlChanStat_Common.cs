@@ -3,12 +3,12 @@
 using System;
 using System.Collections.Generic;
 
-using LANTAVIAErrorLogger;
+using ICSErrorLogger;
 using Telerik.WinControls.UI;
 
-using LANTAVIAForms;
-using LANTAVIADrvClassLibrary;
-using LANTAVIAClassLibrary;
+using ICSForms;
+using ICSDrvClassLibrary;
+using ICSClassLibrary;
 using LanbeVio.BaseForms;
 
 #endregion

@@ -1,4 +1,4 @@
-using CICSDrvThreadMsgQueueRequests;
+using static LanbeVio.CICSDrvThreadMsgQueueRequests;
 using ICSClassLibrary;
 using ICSDrvClassLibrary;
 using ICSForms;

@@ -1,4 +1,4 @@
-using CICSDrvThreadMsgQueueRequests;
+using static LanbeVio.CICSDrvThreadMsgQueueRequests;
 using ICSClassLibrary;
 using ICSDrvClassLibrary;
 using ICSErrorLogger;
@@ -6,7 +6,7 @@ using ICSForms;
 using LanbeVio.BaseForms;
 using System.Collections.Generic;
 using Telerik.WinControls.UI;
-using static CICSDrvThreadMsgQueueRequests.COnlineRequest;
+using static LanbeVio.CICSDrvThreadMsgQueueRequests.COnlineRequest;
 
 namespace LanbeVio.DeviceForms
 {

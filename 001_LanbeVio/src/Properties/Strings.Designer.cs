@@ -2226,6 +2226,30 @@ namespace LanbeVio.Properties {
                 return ResourceManager.GetString("Write2LogViewerCaption_Error", resourceCulture);
             }
         }
+        
+        public static string AnaDatatypeValidationMsg {
+            get {
+                return ResourceManager.GetString("AnaDatatypeValidationMsg", resourceCulture);
+            }
+        }
+        
+        public static string DataTypeValidationCaption {
+            get {
+                return ResourceManager.GetString("DataTypeValidationCaption", resourceCulture);
+            }
+        }
+        
+        public static string SigCondAdjustmentMsg {
+            get {
+                return ResourceManager.GetString("SigCondAdjustmentMsg", resourceCulture);
+            }
+        }
+        
+        public static string StringValidationMsg {
+            get {
+                return ResourceManager.GetString("StringValidationMsg", resourceCulture);
+            }
+        }
     }
 }
 

@@ -150,8 +150,10 @@ namespace ICSDrvClassLibrary
     private object[] unresIOAddresses = new object[0];
     #endregion
 
+    /// <summary>The driver object always has DrvObjectID 0 (its channels, devices and data blocks get theirs from RebuildObjectDictionaries).</summary>
     public CICSDrv() : base(0)
     {
+      SetDrvObjectID(0);
     }
 
     #region properties
@@ -424,6 +426,18 @@ namespace ICSDrvClassLibrary
       return new CICSDrvChannel(this, channelHandle);
     }
 
+    /// <summary>Reads the devices of a channel; a driver-specific class creates its own device classes.</summary>
+    public virtual bool GetDeviceListOfChannel(CICSDrvChannel channel)
+    {
+      return channel.ReadDeviceList(h => new CICSDrvDevice(h, channel));
+    }
+
+    /// <summary>Reads the data blocks of a device; a driver-specific class creates its own data block classes.</summary>
+    public virtual bool GetDataBlockListOfDevice(CICSDrvDevice device)
+    {
+      return device.ReadDataBlockList(h => new CICSDrvDataBlock(h, device));
+    }
+
     /// <summary>Reads the channel list from the driver; known channels keep their objects.</summary>
     public bool GetChannelList()
     {
@@ -451,35 +465,55 @@ namespace ICSDrvClassLibrary
     }
 
     /// <summary>
-    /// Gives each object its id (channel n: n * 1,000,000; its device m: + m * 10,000; the
-    /// device's data block k: + k) and fills the id and name dictionaries.
+    /// Gives each new object its id, which it keeps for its lifetime (a channel a multiple of
+    /// 1,000,000; its devices the channel's id + m * 10,000; a device's data blocks the device's
+    /// id + k; new ones follow the last id given at their level), and fills the id and name
+    /// dictionaries.
     /// </summary>
     public void RebuildObjectDictionaries()
     {
       objectIdDictionary.Clear();
       objectNameDictionary.Clear();
-      uint channelId = 0;
+      HashSet<uint> channelIds = ModelIDs(channelList);
       foreach (CICSDrvChannel channel in channelList)
       {
-        channelId += CONST_CHANNEL_ID_STEP;
-        AddToDictionaries(channel, channelId, EObjectTypes_t.Channel);
-        uint deviceId = channelId;
+        if (!channel.HasModelID) channel.SetDrvObjectID(NewObjectID(this, 0, CONST_CHANNEL_ID_STEP, uint.MaxValue / CONST_CHANNEL_ID_STEP, channelIds));
+        AddToDictionaries(channel, EObjectTypes_t.Channel);
+        HashSet<uint> deviceIds = ModelIDs(channel.DeviceList);
         foreach (CICSDrvDevice device in channel.DeviceList)
         {
-          deviceId += 10000;
-          AddToDictionaries(device, deviceId, EObjectTypes_t.Device);
-          uint dataBlockId = deviceId;
+          if (!device.HasModelID) device.SetDrvObjectID(NewObjectID(channel, channel.DrvObjectID, 10000, 99, deviceIds));
+          AddToDictionaries(device, EObjectTypes_t.Device);
+          HashSet<uint> dataBlockIds = ModelIDs(device.DataBlockList);
           foreach (CICSDrvDataBlock dataBlock in device.DataBlockList)
-            AddToDictionaries(dataBlock, ++dataBlockId, EObjectTypes_t.DataBlock);
+          {
+            if (!dataBlock.HasModelID) dataBlock.SetDrvObjectID(NewObjectID(device, device.DrvObjectID, 1, 9999, dataBlockIds));
+            AddToDictionaries(dataBlock, EObjectTypes_t.DataBlock);
+          }
         }
       }
     }
 
-    private void AddToDictionaries(CICSDrvObjectBase obj, uint id, EObjectTypes_t type)
+    private static HashSet<uint> ModelIDs<T>(IEnumerable<T> objects) where T : CICSDrvObjectBase
     {
-      obj.SetDrvObjectID(id);
-      objectIdDictionary[id] = new CObjectIdEntry(type, obj.Name);
-      objectNameDictionary[obj.Name] = id;
+      return new HashSet<uint>(objects.Where(o => o.HasModelID).Select(o => o.DrvObjectID));
+    }
+
+    /// <summary>The id after the one the owner gave last, or the first free one of the owner's range of slots.</summary>
+    private static uint NewObjectID(CICSDrvObjectBase owner, uint baseID, uint step, uint slots, HashSet<uint> used)
+    {
+      uint id = Math.Max(owner.LastChildID, baseID) + step;
+      if (id > baseID + step * slots || used.Contains(id))
+        for (id = baseID + step; used.Contains(id); id += step) { }
+      owner.LastChildID = id;
+      used.Add(id);
+      return id;
+    }
+
+    private void AddToDictionaries(CICSDrvObjectBase obj, EObjectTypes_t type)
+    {
+      objectIdDictionary[obj.DrvObjectID] = new CObjectIdEntry(type, obj.Name);
+      objectNameDictionary[obj.Name] = obj.DrvObjectID;
     }
 
     public void UpdateObjectNameInDictionary(EObjectTypes_t objectType, string nameOld, string nameNew)
@@ -501,6 +535,7 @@ namespace ICSDrvClassLibrary
     public void ClearChannelList()
     {
       channelList.Clear();
+      LastChildID = 0;
       objectIdDictionary.Clear();
       objectNameDictionary.Clear();
     }
@@ -587,6 +622,7 @@ namespace ICSDrvClassLibrary
       CICSDrvChannel old = channelList[index];
       if (!old.GetPropertyValue(() => old.CommWay)) { lastHResult = old.Last_COM_HResult; lastErrorString = old.LastErrorString; return false; }
       CICSDrvChannel created = CreateChannel(old.CommWay, old.Handle);
+      created.SetDrvObjectID(old.DrvObjectID);   // the same driver channel: the GUI finds it under its id
       created.Name = old.Name;
       created.GetPropertyValues("Configuration");
       channelList[index] = created;

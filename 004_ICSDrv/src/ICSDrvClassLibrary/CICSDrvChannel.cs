@@ -111,7 +111,7 @@ namespace ICSDrvClassLibrary
 
     /// <summary>True when the driver has a channel class for the communication way.</summary>
     [Category("Internal")]
-    public bool CommWaySupported { get { return GetType() != typeof(CICSDrvChannel); } }
+    public bool CommWaySupported { get { return commWay != ECommWay_t.UNKNOWN && GetType() != typeof(CICSDrvChannel); } }
 
     [Category("Configuration")]
     [COpcUaAttribute("Root", UaDisplayName = "Enabled")]
@@ -148,10 +148,10 @@ namespace ICSDrvClassLibrary
     [Category("Internal")]
     public int DataBlockCount { get { return deviceList.Sum(d => d.DataBlockCount); } }
 
-    /// <summary>Reads the device list from the driver (a driver-specific channel lets its driver create the device classes).</summary>
+    /// <summary>Reads the device list from the driver; the driver object creates the device classes.</summary>
     public virtual bool GetDeviceList()
     {
-      return ReadDeviceList(h => new CICSDrvDevice(h, this));
+      return drv != null ? drv.GetDeviceListOfChannel(this) : ReadDeviceList(h => new CICSDrvDevice(h, this));
     }
 
     /// <summary>Reads the device list from the driver; new devices come from createDevice, known ones keep their objects.</summary>

@@ -7,7 +7,7 @@ using ICSDrvClassLibrary.Properties;
 namespace ICSDrvClassLibrary
 {
   /// <summary>A data block of a device: a memory area of the PLC that the driver reads.</summary>
-  public class CICSDrvDataBlock : CICSDrvObjectBase
+  public class CICSDrvDataBlock : CICSDrvObjectsWhSymbolList
   {
     /// <summary>PLC memory areas.</summary>
     public enum EMemArea_t

@@ -107,10 +107,10 @@ namespace ICSDrvClassLibrary
     {
     }
 
-    /// <summary>Reads the data block list (a driver-specific device lets its driver create the classes).</summary>
+    /// <summary>Reads the data block list; the driver object creates the data block classes.</summary>
     public virtual bool GetDataBlockList()
     {
-      return ReadDataBlockList(h => new CICSDrvDataBlock(h, this));
+      return channel != null && channel.DrvObject != null ? channel.DrvObject.GetDataBlockListOfDevice(this) : ReadDataBlockList(h => new CICSDrvDataBlock(h, this));
     }
 
     /// <summary>Reads the data block list from the driver; new blocks come from createDataBlock, known ones keep their objects.</summary>

@@ -88,7 +88,14 @@ namespace ICSDrvClassLibrary
     internal void SetDrvObjectID(uint id)
     {
       drvObjectID = id;
+      HasModelID = true;
     }
+
+    /// <summary>True once the object model gave this object its id (it keeps it for its lifetime).</summary>
+    internal bool HasModelID { get; private set; }
+
+    /// <summary>The id last given to a child of this object (ids of new children follow it).</summary>
+    internal uint LastChildID { get; set; }
 
     [Category("Internal")]
     public object Tag { get; set; }
@@ -269,7 +276,7 @@ namespace ICSDrvClassLibrary
     /// <summary>
     /// The properties published in an OPC UA category (COpcUaAttribute.Category), as parallel
     /// lists: property name, browse name, description, type, mandatory (not optional) and public
-    /// (a variable rather than a property node). False when the object has none.
+    /// (a variable rather than a property node); empty lists when the object has none in it.
     /// </summary>
     public bool GetPropertiesOfOpcUaCategory(string category, ref List<string> propertyNames, ref List<string> browseNames, ref List<string> descriptions,
                                              ref List<Type> types, ref List<bool> mandatories, ref List<bool> isPublic)
@@ -288,7 +295,7 @@ namespace ICSDrvClassLibrary
             mandatories.Add(!attr.IsOptional);
             isPublic.Add(attr.IsVariable);
           }
-      return propertyNames.Count > 0;
+      return true;
     }
 
     /// <summary>The value this object holds for a property (no driver call).</summary>

@@ -13,7 +13,7 @@ namespace ICSDrvClassLibrary
     hier = 1,
   }
 
-  /// <summary>A driver object that owns symbols: the driver, a channel or a device.</summary>
+  /// <summary>A driver object that owns symbols: the driver, a channel, a device or a data block.</summary>
   public abstract class CICSDrvObjectsWhSymbolList : CICSDrvObjectBase
   {
     public event ObjectListChangedEventHandler ObjectListChanged;

@@ -30,7 +30,7 @@ namespace ICSDrvClassLibrary
     }
 
     [Category("Configuration")]
-    [COpcUaAttribute("SigCond", UaDisplayName = "EGUMin", IsOptional = true, IsVariable = false)]
+    [COpcUaAttribute("SigCond", UaDisplayName = "EGU_Min", IsOptional = true, IsVariable = false)]
     public double EGUMin
     {
       get { return eguMin; }
@@ -38,7 +38,7 @@ namespace ICSDrvClassLibrary
     }
 
     [Category("Configuration")]
-    [COpcUaAttribute("SigCond", UaDisplayName = "EGUMax", IsOptional = true, IsVariable = false)]
+    [COpcUaAttribute("SigCond", UaDisplayName = "EGU_Max", IsOptional = true, IsVariable = false)]
     public double EGUMax
     {
       get { return eguMax; }
@@ -61,14 +61,18 @@ namespace ICSDrvClassLibrary
     [Category("Configuration")]
     public uint LinkForward { get; set; }
 
+    /// <summary>First parameter of the hardware option; the raw range's minimum of a signal conditioning.</summary>
     [Category("Configuration")]
+    [COpcUaAttribute("SigCond", UaDisplayName = "RawMin", IsOptional = true, IsVariable = false)]
     public double HwoParam1
     {
       get { return hwoParam1; }
       set { hwoParam1 = value; }
     }
 
+    /// <summary>Second parameter of the hardware option; the raw range's maximum of a signal conditioning.</summary>
     [Category("Configuration")]
+    [COpcUaAttribute("SigCond", UaDisplayName = "RawMax", IsOptional = true, IsVariable = false)]
     public double HwoParam2
     {
       get { return hwoParam2; }

@@ -1,0 +1,231 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using ICSDrvClassLibrary;
+using ICSDrvInterfaceLib;
+using ICSErrorLogger;
+using LanbeVio;
+using Telerik.WinControls.UI;
+using Telerik.WinControls.UI.Docking;
+using Xunit;
+
+namespace S7ADIDW.Tests
+{
+    /// <summary>
+    /// The configuration GUI as Program.Main starts it, against the in-process driver stand-in.
+    /// </summary>
+    [Collection("GUI")]
+    public class MainFormTests
+    {
+        private readonly GuiFixture gui;
+
+        public MainFormTests(GuiFixture gui)
+        {
+            this.gui = gui;
+        }
+
+        private RadTreeView Tree => gui.Field<RadTreeView>("treeViewObjects");
+        private CICSDrv Drv => gui.Form.ICSDrv;
+
+        private RadTreeNode Root => Tree.Nodes[0];
+
+        /// <summary>
+        /// The tree node of a driver object (its Tag is the object's id).
+        /// </summary>
+        private RadTreeNode NodeOf(CICSDrvObjectBase obj)
+        {
+            return gui.Ui(() => Find(Tree.Nodes, obj.DrvObjectID.ToString()));
+        }
+
+        private static RadTreeNode Find(RadTreeNodeCollection nodes, string tag)
+        {
+            foreach (RadTreeNode node in nodes)
+            {
+                if (node.Tag != null && node.Tag.ToString() == tag) return node;
+                RadTreeNode found = Find(node.Nodes, tag);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        private int ChildNodes(CICSDrvObjectBase obj)
+        {
+            return gui.Ui(() => NodeOf(obj).Nodes.Cast<RadTreeNode>().Count(x => x.Tag != null && x.Tag.ToString() != "-1"));
+        }
+
+        /// <summary>
+        /// Starts from an empty configuration through the "New" command (its save prompt answered No).
+        /// </summary>
+        private void NewConfiguration()
+        {
+            gui.NextAnswer = DialogResult.No;
+            gui.Call("backstageButtonItemNewOnline_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 0 && Root.Nodes.Count == 0), what: "an empty configuration");
+        }
+
+        private void Select(RadTreeNode node)
+        {
+            gui.Ui(() => { Tree.SelectedNode = node; });
+        }
+
+        private void AddChannelFromRibbon()
+        {
+            gui.Ui(() => Tree.SelectedNode = Root);
+            gui.Call("buttonElementRibbonActionChannelAdd_Click", null, EventArgs.Empty);
+        }
+
+        [Fact]
+        public void Start_ShowsTreeDriverTabAndLogAndConnects()
+        {
+            // G1: connected to the driver, the tree's root is the driver, its tab is open, the log has the start line.
+            Assert.NotNull(gui.Form.LogViewerServer);
+            Assert.True(gui.Ui(() => Drv.IsConnected));
+            Assert.Equal(CICSDrv.DrvAcronym, gui.Ui(() => Root.Text));
+            RadDock dock = gui.Field<RadDock>("dock");
+            Assert.Contains(gui.Ui(() => dock.DockWindows.Select(x => x.Name).ToList()), x => x == LanbeVio.Properties.Strings.DockWindowNameDriverConfig);
+            // The log grid's columns are built at the start.
+            RadGridView log = gui.Field<RadGridView>("gridViewMessageList");
+            Assert.Contains(gui.Ui(() => log.Columns.Select(x => x.Name).ToList()), x => x == "Message");
+            // The status timer shows the driver connected.
+            gui.WaitFor(() => gui.Ui(() => gui.Field<RadButtonElement>("buttonElementRibbonActionDriverConnected").Text) == LanbeVio.Properties.Strings.Connected, what: "connected state");
+        }
+
+        [Fact]
+        public void TreeEditing_AddAppendInsertDuplicateDelete_TreeAndDriverFollow()
+        {
+            // G3 through the ribbon and the tree's context menu handlers.
+            NewConfiguration();
+            AddChannelFromRibbon();
+            gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 1 && Root.Nodes.Count == 1), what: "the added channel");
+
+            // a device and a data block under it
+            CICSDrvChannel channel = gui.Ui(() => Drv.ChannelList[0]);
+            gui.Ui(() => Tree.SelectedNode = NodeOf(channel));
+            gui.Call("radContextMenuTreeView_ObjectAdd_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => gui.Ui(() => channel.DeviceList.Count == 1) && ChildNodes(channel) == 1, what: "the added device");
+            CICSDrvDevice device = gui.Ui(() => channel.DeviceList[0]);
+            gui.Ui(() => Tree.SelectedNode = NodeOf(device));
+            gui.Call("radContextMenuTreeView_ObjectAdd_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => gui.Ui(() => device.DataBlockList.Count == 1) && ChildNodes(device) == 1, what: "the added data block");
+
+            // append, insert above and below a channel
+            gui.Ui(() => Tree.SelectedNode = Root.Nodes[0]);
+            gui.Call("radContextMenuTreeView_ObjectAppend_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 2 && Root.Nodes.Count == 2), what: "the appended channel");
+            gui.Ui(() => Tree.SelectedNode = Root.Nodes[0]);
+            gui.Call("radContextMenuTreeView_ObjectInsertAbove_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 3 && Root.Nodes.Count == 3), what: "the channel inserted above");
+            gui.Ui(() => Tree.SelectedNode = Root.Nodes[2]);
+            gui.Call("radContextMenuTreeView_ObjectInsertBelow_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 4 && Root.Nodes.Count == 4), what: "the channel inserted below");
+            // the tree shows the driver's order
+            Assert.Equal(gui.Ui(() => Drv.ChannelList.Select(x => x.Name).ToList()), gui.Ui(() => Root.Nodes.Select(x => x.Text).ToList()));
+
+            // duplicate the channel with its children (answer Yes)
+            string original = gui.Ui(() => Root.Nodes[1].Text);
+            gui.NextAnswer = DialogResult.Yes;
+            gui.Ui(() => Tree.SelectedNode = Root.Nodes[1]);
+            gui.Call("radContextMenuTreeView_ObjectDuplicate_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 5 && Root.Nodes.Count == 5), what: "the duplicated channel");
+            Assert.Contains(gui.Ui(() => Drv.ChannelList.ToList()), c => c.Name != original && c.DeviceList.Count == 1);
+
+            // delete through the ribbon's delete action (the tree's context)
+            gui.Ui(() => Tree.SelectedNode = Root.Nodes[4]);
+            gui.NextAnswer = DialogResult.Yes;
+            gui.Ui(() => gui.Form.ActiveRibbonContext.RibbonActionButtonDelete_Click(null, EventArgs.Empty));
+            gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 4 && Root.Nodes.Count == 4), what: "the deleted channel");
+            Assert.Equal(gui.Ui(() => Drv.ChannelList.Select(x => x.Name).ToList()), gui.Ui(() => Root.Nodes.Select(x => x.Text).ToList()));
+        }
+
+        [Fact]
+        public void ConfigurationFile_SaveAsMarksUnsavedAndOpenReloads()
+        {
+            // G2: save as, '*' for unsaved changes, open reloads the tree from the file.
+            NewConfiguration();
+            AddChannelFromRibbon();
+            gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 1), what: "a channel");
+            string file = Path.Combine(Path.GetTempPath(), "S7ADIDW_Test_" + Guid.NewGuid().ToString("N") + ".S7A");
+            SaveFileDialog saveFileDialog = gui.Field<SaveFileDialog>("saveFileDialog");
+            gui.Ui(() => saveFileDialog.FileName = file);
+            gui.Call("saveFileDialog_FileOk", null, new CancelEventArgs());
+            Assert.True(File.Exists(file));
+            RadRibbonBar ribbon = gui.Field<RadRibbonBar>("ribbonBar");
+            gui.WaitFor(() => gui.Ui(() => ribbon.Text) == Drv.FullConfigurationFileName, what: "the file name in the title");
+
+            // a change marks the title
+            AddChannelFromRibbon();
+            gui.WaitFor(() => gui.Ui(() => ribbon.Text) == Drv.FullConfigurationFileName + "*", what: "the unsaved mark");
+
+            // open the saved file through the request thread, as the Open command does
+            gui.Ui(() => Tree.SelectedNode = null);
+            gui.Ui(() => gui.Form.BackgroundThreads.ICSDrvThreadMsgQueueRequests.Add(new CICSDrvThreadMsgQueueRequests.COnlineRequest(
+                CICSDrvThreadMsgQueueRequests.COnlineRequest.EOnlineRequestType.OpenConfigurationFile, Drv, gui.Form, null, file)));
+            gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 1 && Root.Nodes.Count == 1), what: "the reopened file");
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void LogViewer_DriverMessageFilterClearAndWaitBox()
+        {
+            // G8: a driver message reaches the grid; the level filter hides it; clear empties it; a wait request opens CFormWait.
+            RadGridView log = gui.Field<RadGridView>("gridViewMessageList");
+            string text = "test warning " + Guid.NewGuid().ToString("N");
+            CS7ADrvServer.Instance.Log(text, CS7ADrvServer.LOG_WARNING);
+            Func<bool> visible = () => gui.Ui(() => log.ChildRows.Any(r => Convert.ToString(r.Cells["Message"].Value).Contains(text)));
+            gui.WaitFor(visible, what: "the driver's message in the grid");
+
+            RadToggleButton warnings = gui.Field<RadToggleButton>("btnLogViewerWarning");
+            gui.Ui(() => warnings.ToggleState = Telerik.WinControls.Enumerations.ToggleState.Off);
+            gui.WaitFor(() => !visible(), what: "the warning filtered out");
+            gui.Ui(() => warnings.ToggleState = Telerik.WinControls.Enumerations.ToggleState.On);
+            gui.WaitFor(visible, what: "the warning shown again");
+
+            gui.Call("btnLogViewerClear_Click", null, EventArgs.Empty);
+            Assert.Equal(0, gui.Ui(() => log.Rows.Count));
+
+            gui.Form.LogViewerServer.SendWaitMessage("Test", "Please wait");
+            gui.WaitFor(() => gui.Ui(() => Application.OpenForms["FormWait"] != null), what: "the wait box");
+            gui.Form.LogViewerServer.SendWaitMessage("Test", "");
+            gui.WaitFor(() => gui.Ui(() => Application.OpenForms["FormWait"] == null), what: "the wait box closed");
+        }
+
+        [Fact]
+        public void RefusedOperation_ShowsDriverErrorTextAndKeepsTree()
+        {
+            // A device the driver refuses (unknown channel id) changes nothing and reports the driver's text.
+            NewConfiguration();
+            AddChannelFromRibbon();
+            gui.WaitFor(() => gui.Ui(() => Root.Nodes.Count == 1), what: "a channel");
+            lock (gui.MessageBoxTexts) gui.MessageBoxTexts.Clear();
+            gui.NextAnswer = DialogResult.OK;
+            CICSDrvChannel channel = gui.Ui(() => Drv.ChannelList[0]);
+            gui.Ui(() => channel.Handle = 987654);
+            bool added = gui.Ui(() => gui.Form.AddDevice(channel.DrvObjectID, false));
+            Assert.False(added);
+            Assert.Equal(0, ChildNodes(channel));
+            string expected = gui.Ui(() => gui.Form.GetICSDrvErrorMessage(channel.Last_COM_HResult));
+            Assert.False(string.IsNullOrEmpty(expected));
+            lock (gui.MessageBoxTexts) Assert.Contains(gui.MessageBoxTexts, x => x.Contains(expected));
+        }
+    
+        [Fact]
+        public void UnresolvedAddresses_PageListsAndClears()
+        {
+            // G9: an address the driver cannot resolve is listed when the page opens; Clear empties the list.
+            string address = "NOPLC" + Guid.NewGuid().ToString("N").Substring(0, 6) + ":DB1,0";
+            int dataBlockHandle, index, bitNo, dataType, addressId;
+            CS7ADrvServer.Instance.ParseIOAddress(address, out dataBlockHandle, out index, out bitNo, out dataType, out addressId);
+            RadPageView pages = gui.Field<RadPageView>("pageViewMessageLists");
+            RadPageViewPage unresolvedPage = gui.Field<RadPageViewPage>("pageViewPageUnresAddresses");
+            RadGridView grid = gui.Field<RadGridView>("gridViewUnresIOAddresses");
+            gui.Ui(() => pages.SelectedPage = gui.Field<RadPageViewPage>("pageViewPageLogViewer"));
+            gui.Ui(() => pages.SelectedPage = unresolvedPage);
+            gui.WaitFor(() => gui.Ui(() => grid.Rows.Any(r => Convert.ToString(r.Cells[0].Value) == address)), what: "the unresolved address listed");
+            gui.Call("btnUnresAddressListClear_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => gui.Ui(() => grid.Rows.Count == 0), what: "the cleared list");
+            Assert.Empty(gui.Ui(() => Drv.UnresIOAddressesAsStringList));
+        }
+    }
+}
