@@ -13,7 +13,7 @@ namespace ServerService
 
     using LANTAVIA.Background;
     using static LANTAVIA.Background.CBackgroundThreads;
-    using ICS.LogMessageBuffer;
+    using LANTAVIA.LogMessageBuffer;
     using LANTAVIA.Logger;
     using ICSSharedClassLibrary;
 
@@ -270,7 +270,7 @@ namespace ServerService
                 bool sssRtc = false;
 
 				// wait for thread to stop
-                Logger.LogInformation(String.Format("S7A OPC UA Server stop pending! sssRtc = {0}, LastError ? {1}", sssRtc, GetLastError()));
+                Logger.LogInformation(String.Format("S7A OPC UA Server stop pending! sssRtc = {0}, LastError ? {1}", sssRtc, Marshal.GetLastWin32Error()));
 
 				if (this.backgroundThreads != null)
 				{

@@ -2240,7 +2240,7 @@ namespace GalvaVan.GALSAREX
                                     NodeId requestId = client.StartSigningRequest(
                                         applicationId,
                                         null,
-                                        ObjectTypeIds.RsaSha256ApplicationCertificateType,
+                                        NormeTra.UaBase.ObjectTypeIds.RsaSha256ApplicationCertificateType,
                                         certificateRequest);
 
                                     m_configuration.CertificateAuthority.RequestId = requestId.ToString();

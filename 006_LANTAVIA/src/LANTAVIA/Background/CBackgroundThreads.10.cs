@@ -4,13 +4,14 @@ namespace LANTAVIA.Background
 	using System.Collections.Generic;
 	using System.Linq;
 	using System.Runtime.InteropServices;
-	using ICS.LogMessageBuffer;
+	using LANTAVIA.LogMessageBuffer;
 	using ICSDrvClassLibrary;
 	using GalvaVan.GALSAREX;
 	using NIOWrapper;
 	using ServerService;
 	using NormeTra.UaBase;
 	using NormeTra.UaServer;
+	using ObjectTypeIds = NormeTra.UaBase.ObjectTypeIds;
 
 	public partial class CBackgroundThreads
 	{
@@ -257,7 +258,7 @@ namespace LANTAVIA.Background
 																// other qualities send just a status.
 																if (valueStatusCode == StatusCodes.Good || valueStatusCode == StatusCodes.GoodLocalOverride)
 																{
-																	if (symbolInfo.SymbolInfo.EguType == EEguType.Integer || symbolInfo.SymbolInfo.EguType == EEguType.Float)
+																	if (symbolInfo.SymbolInfo.EguType == EEguType.egu_A || symbolInfo.SymbolInfo.EguType == EEguType.egu_D)
 																	{
 																		if (value != null)
 																		{
@@ -441,7 +442,7 @@ namespace LANTAVIA.Background
 																			}
 																		}
 																	}
-																	else if (symbolInfo.SymbolInfo.EguType == EEguType.String)
+																	else if (symbolInfo.SymbolInfo.EguType == EEguType.egu_X)
 																	{
 																		if (value != null)
 																		{

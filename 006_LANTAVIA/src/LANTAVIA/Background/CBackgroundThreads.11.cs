@@ -5,9 +5,7 @@ using System.Threading;
 using NormeTra.UaBase;
 using NormeTra.UaServer;
 using NormeTra.UaSchema;
-using ICSClassLibrary;
 using ICSDrvClassLibrary;
-using GalvaVan.ICSOPCUAClassLibrary;
 using S7AClassLibrary;
 using NIOWrapper;
 

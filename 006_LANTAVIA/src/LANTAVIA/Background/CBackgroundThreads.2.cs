@@ -88,7 +88,7 @@ namespace LANTAVIA.Background
             }
         }
 
-        private void StartUAStuff()
+        private bool StartUAStuff()
         {
             try
             {
@@ -155,11 +155,13 @@ namespace LANTAVIA.Background
                 m_server.SessionManager.SessionActivated += SessionManager_SessionActivated;
                 m_server.SessionManager.SessionCreated += SessionManager_SessionCreated;
                 m_server.SessionManager.SessionClosing += SessionManager_SessionClosing;
+                return true;
             }
             catch (Exception x)
             {
                 parent.Write2LogViewer(ServerService.ELOG_ENTRY_TYPES.error, "S7A UA Server failed to start: Exception!See the log file for a detailed fault description");
                 logger.LogException(x, x.StackTrace);
+                return false;
             }
         }
         /// <summary>

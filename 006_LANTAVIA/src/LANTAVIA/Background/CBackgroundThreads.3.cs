@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 
 using GalvaVan.GALSAREX;
-using LANTAVIADrvClassLibrary;
+using ICSDrvClassLibrary;
 
 using NormeTra.UaBase;
 using NormeTra.UaServer;
 using S7AClassLibrary;
 using S7ACallback;
+using GalvaVan.GALSAREX.Methods;
+using ICSDrvClassLibrary.Constants;
 using NIOWrapper;
 
 namespace LANTAVIA.Background
@@ -452,25 +454,25 @@ namespace LANTAVIA.Background
 				// object, folders or devices, and the method still returns true.
 				switch (channel.CommWay)
 				{
-					case CICSDrvChannel.ECommWay_t.eCommWayEthernetPLC:
+					case CICSDrvChannel.ECommWay_t.TCP_S7:
 						newNodeTypeId = new NodeId((uint)ICSOPCUAClassLibrary.CICSPlc.BrowserNodeIds.EthernetPlc, m_server.TypeNamespaceIndex);
 						break;
-					case CICSDrvChannel.ECommWay_t.eCommWayRfc1006:
+					case CICSDrvChannel.ECommWay_t.TCP_TIA:
 						newNodeTypeId = new NodeId((uint)ICSOPCUAClassLibrary.CICSPlc.BrowserNodeIds.Rfc1006Plc, m_server.TypeNamespaceIndex);
 						break;
-					case CICSDrvChannel.ECommWay_t.eCommWayMpi:
+					case CICSDrvChannel.ECommWay_t.MPI_PB_CIF_50:
 						newNodeTypeId = new NodeId((uint)ICSOPCUAClassLibrary.CICSPlc.BrowserNodeIds.MpiPlc, m_server.TypeNamespaceIndex);
 						break;
-					case CICSDrvChannel.ECommWay_t.eCommWayMpiRack0:
+					case CICSDrvChannel.ECommWay_t.PG_PC_INTERFACE:
 						newNodeTypeId = new NodeId((uint)ICSOPCUAClassLibrary.CICSPlc.BrowserNodeIds.MpiR0Plc, m_server.TypeNamespaceIndex);
 						break;
-					case CICSDrvChannel.ECommWay_t.eCommWayPtpLogItems:
+					case CICSDrvChannel.ECommWay_t.TCP_ALARM:
 						newNodeTypeId = new NodeId((uint)ICSOPCUAClassLibrary.CICSPlc.BrowserNodeIds.Pc_PlcTcpCom, m_server.TypeNamespaceIndex);
 						break;
-					case CICSDrvChannel.ECommWay_t.eCommWayPpi:
+					case CICSDrvChannel.ECommWay_t.SIMOTION:
 						newNodeTypeId = new NodeId((uint)ICSOPCUAClassLibrary.CICSPlc.BrowserNodeIds.PpiPlc, m_server.TypeNamespaceIndex);
 						break;
-					case CICSDrvChannel.ECommWay_t.eCommWayL3c:
+					case CICSDrvChannel.ECommWay_t.TCP_S5:
 						newNodeTypeId = new NodeId((uint)ICSOPCUAClassLibrary.CICSPlc.BrowserNodeIds.L3cPlc, m_server.TypeNamespaceIndex);
 						break;
 				}

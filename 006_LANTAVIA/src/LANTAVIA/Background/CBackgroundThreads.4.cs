@@ -8,6 +8,7 @@ using NormeTra.UaServer;
 
 using LANTAVIA.Logger;
 using GalvaVan.GALSAREX;
+using ObjectTypeIds = GalvaVan.GALSAREX.ObjectTypeIds;
 using System.Threading.Tasks;
 
 namespace LANTAVIA.Background
@@ -26,7 +27,7 @@ namespace LANTAVIA.Background
         /// <param name="device">given device</param>
         /// <param name="addNodesToNodeManager">flag to add or update nodes to nodemanager or not</param>
         /// <returns>routine status</returns>
-        private bool AddNodesOfSingleDevice(NodeId nodeIdDevicesFolder, LANTAVIADrvClassLibrary.CICSDrvDevice device, bool addNodesToNodeManager)
+        private bool AddNodesOfSingleDevice(NodeId nodeIdDevicesFolder, ICSDrvClassLibrary.CICSDrvDevice device, bool addNodesToNodeManager)
         {
             // Returns false only when an exception escapes the outer try. A BadNodeIdExists or
             // other StatusException from node creation is logged in the inner catch, and the
@@ -60,7 +61,7 @@ namespace LANTAVIA.Background
                 // already in m_ServerNodeList and in Tag.
                 switch (device.Channel.CommWay)
                 {
-                    case LANTAVIADrvClassLibrary.CICSDrvChannel.ECommWay_t.COMMWAY_TCPIP:
+                    case ICSDrvClassLibrary.CICSDrvChannel.ECommWay_t.TCP_S7:
                         // Need a more specific TypeInformation
                         typeDefinitionNodeId = new NodeId(1019u, m_server.TypeNamespaceIndex);
 
@@ -87,32 +88,32 @@ namespace LANTAVIA.Background
 
                         break;
 
-                    case LANTAVIADrvClassLibrary.CICSDrvChannel.ECommWay_t.COMMWAY_DEMO:
+                    case ICSDrvClassLibrary.CICSDrvChannel.ECommWay_t.TCP_TIA:
                         // Need a more specific TypeInformation
                         typeDefinitionNodeId = new NodeId(1021u, m_server.TypeNamespaceIndex);
                         break;
 
-                    case LANTAVIADrvClassLibrary.CICSDrvChannel.ECommWay_t.COMMWAY_MESSAGE:
+                    case ICSDrvClassLibrary.CICSDrvChannel.ECommWay_t.TCP_ALARM:
                         // Need a more specific TypeInformation
                         typeDefinitionNodeId = new NodeId(1022u, m_server.TypeNamespaceIndex);
                         break;
 
-                    case LANTAVIADrvClassLibrary.CICSDrvChannel.ECommWay_t.COMMWAY_ISO:
+                    case ICSDrvClassLibrary.CICSDrvChannel.ECommWay_t.TCP_S5:
                         // Need a more specific TypeInformation
                         typeDefinitionNodeId = new NodeId(1020u, m_server.TypeNamespaceIndex);
                         break;
 
-                    case LANTAVIADrvClassLibrary.CICSDrvChannel.ECommWay_t.COMMWAY_SERIAL:
+                    case ICSDrvClassLibrary.CICSDrvChannel.ECommWay_t.PG_PC_INTERFACE:
                         // Need a more specific TypeInformation
                         typeDefinitionNodeId = new NodeId(1036u, m_server.TypeNamespaceIndex);
                         break;
 
-                    case LANTAVIADrvClassLibrary.CICSDrvChannel.ECommWay_t.COMMWAY_CP:
+                    case ICSDrvClassLibrary.CICSDrvChannel.ECommWay_t.MPI_PB_CIF_50:
                         // Need a more specific TypeInformation
                         typeDefinitionNodeId = new NodeId(1085u, m_server.TypeNamespaceIndex);
                         break;
 
-                    case LANTAVIADrvClassLibrary.CICSDrvChannel.ECommWay_t.COMMWAY_OPC:
+                    case ICSDrvClassLibrary.CICSDrvChannel.ECommWay_t.SIMOTION:
                         // Need a more specific TypeInformation
                         typeDefinitionNodeId = new NodeId(1087u, m_server.TypeNamespaceIndex);
                         break;
@@ -237,7 +238,7 @@ namespace LANTAVIA.Background
                         this.m_ServerNodeList.Add(settingsPath);
                         nodeIdParentFolder= new NodeId(settingsPath, this.m_server.InstanceNamespaceIndex);
                         // Device symbols are added synchronously, unlike data block symbols.
-                        this.AddDriverObjectSymbolNodes((LANTAVIADrvClassLibrary.CICSDrvObjectBase) device, device.Name, string.Empty, true, nodeIdParentFolder, settingsPath, addNodesToNodeManager);
+                        this.AddDriverObjectSymbolNodes(device, device.Name, string.Empty, true, nodeIdParentFolder, settingsPath, addNodesToNodeManager);
 
                         // Data blocks are added last, under "<device>.DataBlocks". A
                         // StatusException raised earlier in this try skips them entirely.
@@ -278,7 +279,7 @@ namespace LANTAVIA.Background
         /// <param name="device">given device</param>
         /// <param name="addNodesToNodeManager">flag to add or update nodes to nodemanager or not</param>
         /// <returns>routine status</returns>
-        private bool AddDeviceRedundancyNode(string settings, string nodeIdString, NodeId nodeId, LANTAVIADrvClassLibrary.CICSDrvDevice device, bool addNodesToNodeManager)
+        private bool AddDeviceRedundancyNode(string settings, string nodeIdString, NodeId nodeId, ICSDrvClassLibrary.CICSDrvDevice device, bool addNodesToNodeManager)
         {
             bool functionReturnValue = false;
 
@@ -332,7 +333,7 @@ namespace LANTAVIA.Background
         /// <param name="device">given device</param>
         /// <param name="addNodesToNodeManager">flag to add or update nodes to nodemanager or not</param>
         /// <returns>routine status</returns>
-        private bool AddDeviceS7400HNodes(string settings, string nodeIdString, NodeId nodeId, LANTAVIADrvClassLibrary.CICSDrvDevice device, bool addNodesToNodeManager)
+        private bool AddDeviceS7400HNodes(string settings, string nodeIdString, NodeId nodeId, ICSDrvClassLibrary.CICSDrvDevice device, bool addNodesToNodeManager)
         {
             bool functionReturnValue = false;
 
@@ -385,7 +386,7 @@ namespace LANTAVIA.Background
         /// <param name="device">given device</param>
         /// <param name="addNodesToNodeManager">flag to add or update nodes to nodemanager or not</param>
         /// <returns>routine status</returns>
-        private bool AddDeviceSubNetNodes(string settings, string nodeIdString, NodeId nodeId, LANTAVIADrvClassLibrary.CICSDrvDevice device, bool addNodesToNodeManager)
+        private bool AddDeviceSubNetNodes(string settings, string nodeIdString, NodeId nodeId, ICSDrvClassLibrary.CICSDrvDevice device, bool addNodesToNodeManager)
         {
             bool functionReturnValue = false;
 
@@ -436,7 +437,7 @@ namespace LANTAVIA.Background
         /// <param name="device">given device</param>
         /// <param name="addNodesToNodeManager">flag to add or update nodes to nodemanager or not</param>
         /// <returns>routine status</returns>
-        private bool AddDataBlockNodes(string nodeIdStringDevice, LANTAVIADrvClassLibrary.CICSDrvDevice device, bool addNodesToNodeManager)
+        private bool AddDataBlockNodes(string nodeIdStringDevice, ICSDrvClassLibrary.CICSDrvDevice device, bool addNodesToNodeManager)
         {
             bool functionReturnValue = true;
 
@@ -454,7 +455,7 @@ namespace LANTAVIA.Background
 
                 // Create a datablock folder of a device
                 device.GetDataBlockList();
-                foreach (LANTAVIADrvClassLibrary.CICSDrvDataBlock dataBlock in device.DataBlockList)
+                foreach (ICSDrvClassLibrary.CICSDrvDataBlock dataBlock in device.DataBlockList)
                 {
                     // Blocks are keyed by name only, so a block with the same name on another
                     // device keeps the first entry in m_DrvObjectDict. Its nodes are still added.
@@ -483,7 +484,7 @@ namespace LANTAVIA.Background
         /// <param name="dataBlock">given datablock</param>
         /// <param name="addNodesToNodeManager">flag to add or update nodes to nodemanager or not</param>
         /// <returns>routine status</returns>
-        private bool AddNodesOfSingleDataBlock(NodeId nodeIdDataBlocksFolder, LANTAVIADrvClassLibrary.CICSDrvDataBlock dataBlock, bool addNodesToNodeManager)
+        private bool AddNodesOfSingleDataBlock(NodeId nodeIdDataBlocksFolder, ICSDrvClassLibrary.CICSDrvDataBlock dataBlock, bool addNodesToNodeManager)
         {
             bool functionReturnValue = true;
             NodeId nodeIdParentFolder = null;
@@ -503,37 +504,37 @@ namespace LANTAVIA.Background
                 // still set.
                 switch (dataBlock.Device.Channel.CommWay)
                 {
-                    case LANTAVIADrvClassLibrary.CICSDrvChannel.ECommWay_t.COMMWAY_TCPIP:
+                    case ICSDrvClassLibrary.CICSDrvChannel.ECommWay_t.TCP_S7:
                         // Need a more specific TypeInformation
                         typeDefinitionNodeId = new NodeId(1037u, m_server.TypeNamespaceIndex);
                         break;
 
-                    case LANTAVIADrvClassLibrary.CICSDrvChannel.ECommWay_t.COMMWAY_DEMO:
+                    case ICSDrvClassLibrary.CICSDrvChannel.ECommWay_t.TCP_TIA:
                         // Need a more specific TypeInformation
                         typeDefinitionNodeId = new NodeId(1037u, m_server.TypeNamespaceIndex);
                         break;
 
-                    case LANTAVIADrvClassLibrary.CICSDrvChannel.ECommWay_t.COMMWAY_MESSAGE:
+                    case ICSDrvClassLibrary.CICSDrvChannel.ECommWay_t.TCP_ALARM:
                         // Need a more specific TypeInformation
                         typeDefinitionNodeId = new NodeId(1037u, m_server.TypeNamespaceIndex);
                         break;
 
-                    case LANTAVIADrvClassLibrary.CICSDrvChannel.ECommWay_t.COMMWAY_SERIAL:
+                    case ICSDrvClassLibrary.CICSDrvChannel.ECommWay_t.PG_PC_INTERFACE:
                         // Need a more specific TypeInformation
                         typeDefinitionNodeId = new NodeId(1037u, m_server.TypeNamespaceIndex);
                         break;
 
-                    case LANTAVIADrvClassLibrary.CICSDrvChannel.ECommWay_t.COMMWAY_ISO:
+                    case ICSDrvClassLibrary.CICSDrvChannel.ECommWay_t.TCP_S5:
                         // Need a more specific TypeInformation
                         typeDefinitionNodeId = new NodeId(1024u, m_server.TypeNamespaceIndex);
                         break;
 
-                    case LANTAVIADrvClassLibrary.CICSDrvChannel.ECommWay_t.COMMWAY_CP:
+                    case ICSDrvClassLibrary.CICSDrvChannel.ECommWay_t.MPI_PB_CIF_50:
                         // Need a more specific TypeInformation
                         typeDefinitionNodeId = new NodeId(1038u, m_server.TypeNamespaceIndex);
                         break;
 
-                    case LANTAVIADrvClassLibrary.CICSDrvChannel.ECommWay_t.COMMWAY_OPC:
+                    case ICSDrvClassLibrary.CICSDrvChannel.ECommWay_t.SIMOTION:
                         break;
                 }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using System.Reflection;
 using System.Linq.Expressions;
 
 using System.Xml.Serialization;
@@ -15,9 +14,6 @@ using NormeTra.UaBase;
 using NormeTra.UaServer;
 
 
-using s7 = S7AClassLibrary.CS7ADrv;
-using s7drv = S7AClassLibrary.CS7ADrvBaseEntityObject;
-using s7Address = S7AClassLibrary.CS7ADrvBaseEntityObject.CDrvAddressInfo;
 using DataTypeIds = NormeTra.UaBase.DataTypeIds;
 using DataTypes = NormeTra.UaBase.DataTypes;
 
@@ -35,7 +31,7 @@ namespace LANTAVIA.Background
             /// and every node gets a data source handle. Otherwise only stored values are
             /// refreshed. Returns false only when an exception is caught.
             /// </summary>
-            private bool AddDriverObjectNodes(LANTAVIADrvClassLibrary.CICSDrvObjectBase drvobject, string driverObjectName, NodeId parentNodeId, string nodeIdBase, string category, bool addNodesToNodeManager)
+            private bool AddDriverObjectNodes(ICSDrvClassLibrary.CICSDrvObjectBase drvobject, string driverObjectName, NodeId parentNodeId, string nodeIdBase, string category, bool addNodesToNodeManager)
             {
                 bool retValue = true;
 
@@ -821,7 +817,7 @@ namespace LANTAVIA.Background
 
                     category = "AddressSettings";
 
-                    LANTAVIADrvClassLibrary.CICSDrvSymbol physAddressNode = addressInfoObject.SymbolInfo;
+                    ICSDrvClassLibrary.CICSDrvSymbol physAddressNode = addressInfoObject.SymbolInfo;
 
                     nodeIdString = nodeIdBase + "." + symbolName + "." + category;
                     // Recorded on every call, so repeated refreshes add duplicate entries to
@@ -832,7 +828,7 @@ namespace LANTAVIA.Background
 
                     DateTime dtime1 = DateTime.Now;
                     // The returned values are not used here. The call is only timed into cumRt1.
-                    var dataTypesList = ((LANTAVIADrvClassLibrary.CICSDrvObjectBase)physAddressNode).GetPropertyValues("Configuration");
+                    var dataTypesList = ((ICSDrvClassLibrary.CICSDrvObjectBase)physAddressNode).GetPropertyValues("Configuration");
 
                     DateTime dtime2 = DateTime.Now;
 
@@ -876,7 +872,7 @@ namespace LANTAVIA.Background
 
                 try
                 {
-                    LANTAVIADrvClassLibrary.CICSDrvSymbol symbol = addressInfoObject.SymbolInfo;
+                    ICSDrvClassLibrary.CICSDrvSymbol symbol = addressInfoObject.SymbolInfo;
 
                     category = "AddressInfo";
 
@@ -891,23 +887,23 @@ namespace LANTAVIA.Background
 
                     // The property name is taken from the lambda, so a rename of the member
                     // carries through to the lookup.
-                    string propertyName = LANTAVIADrvClassLibrary.CICSDrvObjectBase.GetPropertyName<uint>(() => addressInfoObject.SymbolInfo.TiaShMemOffset);
+                    string propertyName = ICSDrvClassLibrary.CICSDrvObjectBase.GetPropertyName<uint>(() => addressInfoObject.SymbolInfo.TiaShMemOffset);
                     SetSymbolChildNodeValue(symbolName, symbolEntryNodeIdString, "ShMemOffset", propertyName, addressInfoObject, DataTypeIds.UInt32, CS7ADrvPropertyValue.EPropertyType.driverObjectProp, symbol.TiaShMemOffset, addNodesToNodeManager);
 
-                    propertyName = LANTAVIADrvClassLibrary.CICSDrvObjectBase.GetPropertyName<uint>(() => addressInfoObject.SymbolInfo.TiaBlockInitIndex);
+                    propertyName = ICSDrvClassLibrary.CICSDrvObjectBase.GetPropertyName<uint>(() => addressInfoObject.SymbolInfo.TiaBlockInitIndex);
                     SetSymbolChildNodeValue(symbolName, symbolEntryNodeIdString, "DBLoadIndex", propertyName, addressInfoObject, DataTypeIds.UInt32, CS7ADrvPropertyValue.EPropertyType.driverObjectProp, symbol.TiaBlockInitIndex, addNodesToNodeManager);
 
                     // BitNo is published only for BOOL symbols whose address type is PII.
-                    if ((addressInfoObject.SymbolInfo.DataType == CS7ADrvProcessDataAddressInfo.EdataType.BOOL) && (addressInfoObject.SymbolInfo.AddressType == LANTAVIADrvClassLibrary.EAddressType.PII))
+                    if ((addressInfoObject.SymbolInfo.DataTypeEnum == ICSDrvClassLibrary.CICSDrv.EDataTypeNum_t.DT_BIT) && (addressInfoObject.SymbolInfo.AddressType == ICSDrvClassLibrary.EAddressType.bitNum))
                     {
-                        propertyName = LANTAVIADrvClassLibrary.CICSDrvObjectBase.GetPropertyName<uint>(() => addressInfoObject.SymbolInfo.BitNo);
+                        propertyName = ICSDrvClassLibrary.CICSDrvObjectBase.GetPropertyName<uint>(() => addressInfoObject.SymbolInfo.BitNo);
                         SetSymbolChildNodeValue(symbolName, symbolEntryNodeIdString, "BitNo", propertyName, addressInfoObject, DataTypeIds.UInt32, CS7ADrvPropertyValue.EPropertyType.driverObjectProp, symbol.BitNo, addNodesToNodeManager);
                     }
 
                     // Length is published only for CHAR symbols. It comes from StringLen.
-                    if (addressInfoObject.SymbolInfo.DataType == CS7ADrvProcessDataAddressInfo.EdataType.CHAR)
+                    if (addressInfoObject.SymbolInfo.DataTypeEnum == ICSDrvClassLibrary.CICSDrv.EDataTypeNum_t.DT_STRING)
                     {
-                        propertyName = LANTAVIADrvClassLibrary.CICSDrvObjectBase.GetPropertyName<uint>(() => addressInfoObject.SymbolInfo.StringLen);
+                        propertyName = ICSDrvClassLibrary.CICSDrvObjectBase.GetPropertyName<uint>(() => addressInfoObject.SymbolInfo.StringLen);
                         SetSymbolChildNodeValue(symbolName, symbolEntryNodeIdString, "Length", propertyName, addressInfoObject, DataTypeIds.UInt32, CS7ADrvPropertyValue.EPropertyType.driverObjectProp, symbol.StringLen, addNodesToNodeManager);
                     }
                     #endregion // Symbol Name

@@ -12,7 +12,7 @@ namespace LANTAVIA.Background
     using GalvaVan.GALSAREX;
     using NormeTra.UaBase;
     using NormeTra.UaServer;
-    using CBaseDriver = ICSDrvClassLibrary.CICSDrvBaseDrv;
+    using DataTypeIds = NormeTra.UaBase.DataTypeIds;
 
     using LANTAVIA.Logger;
 
@@ -99,8 +99,8 @@ namespace LANTAVIA.Background
 
                             // EGU_Min and EGU_Max belong to both the single-and-EGU and the
                             // raw-and-EGU parameter sets.
-                            if (sigCondEntry.ParamSetId == CSigCondEntry.EParamSetId.paramSetSingleAndEGU ||
-                                sigCondEntry.ParamSetId == CSigCondEntry.EParamSetId.paramSetRawAndEGU)
+                            if (sigCondEntry.ParamSetId == CSigCondEntry.EParamSetId.PAR_SET_DEFAULT ||
+                                sigCondEntry.ParamSetId == CSigCondEntry.EParamSetId.PAR_SET_RAW_AND_ENG_POINTS)
                             {
                                 fieldName = "EGU_Min";
 
@@ -184,7 +184,7 @@ namespace LANTAVIA.Background
                             InstanceNode testNode4 = m_server.NodeManager.FindInMemoryNode(propertyNodeId4) as InstanceNode;
 
                             // RawMin and RawMax exist only for the raw-and-EGU parameter set.
-                            if (sigCondEntry.ParamSetId == CSigCondEntry.EParamSetId.paramSetRawAndEGU)
+                            if (sigCondEntry.ParamSetId == CSigCondEntry.EParamSetId.PAR_SET_RAW_AND_ENG_POINTS)
                             {
                                 fieldName = "RawMin";
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalvaVan.GALSAREX;
-using LANTAVIADrvClassLibrary;
+using ICSDrvClassLibrary;
 using NormeTra.UaBase;
 
 namespace LANTAVIA.Background
@@ -19,10 +19,10 @@ namespace LANTAVIA.Background
             {
                 // The channels are copied into a separate dictionary first because m_DrvObjectDict
                 // is replaced further down.
-                Dictionary<string, LANTAVIADrvClassLibrary.CICSDrvObjectBase> channelDict = m_DrvObjectDict.Where(X => X.Value is LANTAVIADrvClassLibrary.CICSDrvChannel).ToDictionary((X => X.Key), (X => X.Value));
+                Dictionary<string, ICSDrvClassLibrary.CICSDrvObjectBase> channelDict = m_DrvObjectDict.Where(X => X.Value is ICSDrvClassLibrary.CICSDrvChannel).ToDictionary((X => X.Key), (X => X.Value));
                 List<InstanceNode> deletedNodes = new List<InstanceNode>();
 
-                foreach (LANTAVIADrvClassLibrary.CICSDrvObjectBase drvObject in channelDict.Values)
+                foreach (ICSDrvClassLibrary.CICSDrvObjectBase drvObject in channelDict.Values)
                 {
                     NodeId nodeIdOfDriverObject = new NodeId(string.Format("S7A-Server.Channels.{0}", drvObject.Name), m_server.InstanceNamespaceIndex);
                     InstanceNode instanceNode = m_server.NodeManager.FindInMemoryNode(nodeIdOfDriverObject) as InstanceNode;
@@ -76,7 +76,7 @@ namespace LANTAVIA.Background
                  // with the DisplayName of the node. First throws if nothing matches, so the else
                  // branch below is not reached for an unknown name; that case ends in the catch
                  // block instead.
-                 KeyValuePair<string, LANTAVIADrvClassLibrary.CICSDrvObjectBase> driverObject = m_DrvObjectDict.First(X => (LocalizedText)X.Key == (node as InstanceNode).DisplayName);
+                 KeyValuePair<string, ICSDrvClassLibrary.CICSDrvObjectBase> driverObject = m_DrvObjectDict.First(X => (LocalizedText)X.Key == (node as InstanceNode).DisplayName);
 
                 // KeyValuePair is a struct, so this check only catches an entry whose key is empty
                 // or whose value is null.
@@ -117,7 +117,7 @@ namespace LANTAVIA.Background
             {
                 CICSDrvObjectsWhSymbolList drvObject = null;
 
-                KeyValuePair<string, LANTAVIADrvClassLibrary.CICSDrvObjectBase> driverObject = m_DrvObjectDict.First(X => X.Key == driverObjectName);
+                KeyValuePair<string, ICSDrvClassLibrary.CICSDrvObjectBase> driverObject = m_DrvObjectDict.First(X => X.Key == driverObjectName);
 
                 if (!string.IsNullOrEmpty(driverObject.Key) && driverObject.Value != null)
                 {
@@ -180,7 +180,7 @@ namespace LANTAVIA.Background
                     {
                         // As in ReloadSymbols, the match is done on DisplayName, and First throws
                         // when no key matches.
-                        KeyValuePair<string, LANTAVIADrvClassLibrary.CICSDrvObjectBase> driverObject = m_DrvObjectDict.First(X => (LocalizedText)X.Key == (driverObjectNode as InstanceNode).DisplayName);
+                        KeyValuePair<string, ICSDrvClassLibrary.CICSDrvObjectBase> driverObject = m_DrvObjectDict.First(X => (LocalizedText)X.Key == (driverObjectNode as InstanceNode).DisplayName);
 
                         if (!string.IsNullOrEmpty(driverObject.Key) && driverObject.Value != null)
                         {
@@ -458,7 +458,7 @@ namespace LANTAVIA.Background
         /// Refreshes one symbol node. If the symbol's BrowseName is no longer in the driver's
         /// symbol list, the node is deleted together with its children.
         /// </summary>
-        private bool UpdateSingleSymbolNodeOfDriverObject(LANTAVIADrvClassLibrary.CICSDrvObjectsWhSymbolList drvObject, string driverObjectName, NodeId driverObjectNodeId, NodeId symbolNodeId)
+        private bool UpdateSingleSymbolNodeOfDriverObject(ICSDrvClassLibrary.CICSDrvObjectsWhSymbolList drvObject, string driverObjectName, NodeId driverObjectNodeId, NodeId symbolNodeId)
         {
             bool retVal = true;
 
@@ -515,7 +515,7 @@ namespace LANTAVIA.Background
         /// have a node are updated, missing ones are added, and child nodes whose BrowseName is no
         /// longer listed are deleted.
         /// </summary>
-        private bool UpdateAllSymbolNodesOfDriverObject(LANTAVIADrvClassLibrary.CICSDrvObjectsWhSymbolList drvObject, string driverObjectName, NodeId driverObjectNodeId)
+        private bool UpdateAllSymbolNodesOfDriverObject(ICSDrvClassLibrary.CICSDrvObjectsWhSymbolList drvObject, string driverObjectName, NodeId driverObjectNodeId)
         {
             bool retVal = true;
 

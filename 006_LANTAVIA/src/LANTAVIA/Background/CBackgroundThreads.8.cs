@@ -7,6 +7,7 @@ using NormeTra.UaBase;
 using NormeTra.UaServer;
 using S7AClassLibrary;
 using ICSDrvClassLibrary;
+using static ICSDrvClassLibrary.CICSDrvSymbolBase;
 using System.Threading.Tasks;
 using System.Diagnostics;
 
@@ -343,9 +344,9 @@ namespace LANTAVIA.Background
 				// Returns null when the address type is not one of standard, list, bitNum, freeCfg
 				// or symbolicAT, or when an exception occurs. Callers treat null as "type
 				// definition missing".
-				switch (addressInfoObject.SymbolInfo.DataType)
+				switch (addressInfoObject.SymbolInfo.DataTypeEnum)
 				{
-					case CICSDrv.EDataTypeNum_t.T_BIT:	// Boolean
+					case CICSDrv.EDataTypeNum_t.DT_BIT:	// Boolean
 						if(addressInfoObject.SymbolInfo.ValueType == EValueType.single)
 							switch (addressInfoObject.SymbolInfo.AddressType)
 							{
@@ -382,9 +383,9 @@ namespace LANTAVIA.Background
 					// array.
 					default:	// Master array types				
 					{
-						switch (addressInfoObject.SymbolInfo.DataType)
+						switch (addressInfoObject.SymbolInfo.DataTypeEnum)
 						{
-							case CICSDrv.EDataTypeNum_t.T_STRING:	// Special string type
+							case CICSDrv.EDataTypeNum_t.DT_STRING:	// Special string type
 
 								switch (addressInfoObject.SymbolInfo.AddressType)
 								{
@@ -556,17 +557,17 @@ namespace LANTAVIA.Background
 					// Setting Value
 					TypeInfo dataType = new TypeInfo(BuiltInType.Boolean, -1);
 
-					switch (addressInfoObject.SymbolInfo.DataType)	// Only process values!
+					switch (addressInfoObject.SymbolInfo.DataTypeEnum)	// Only process values!
 					{
 						// Master array types
-						case CICSDrv.EDataTypeNum_t.T_BIT:	// Boolean
+						case CICSDrv.EDataTypeNum_t.DT_BIT:	// Boolean
 
 							if (!ServerService.CS7AOPCUAServerService.IDO_App_GP.ValueNodesOnly)
 								SetSymbolPhysAddressInfoNodes(symbolsFolderIdentifier, symbolName, addressInfoObject, addNodesToNodeManager);
 
 							if (addNodesToNodeManager)
 							{
-								if (addressInfoObject.SymbolInfo.ValueType == EValueType.array)
+								if (addressInfoObject.SymbolInfo.ValueType == EValueType.isArray)
 									dataType = TypeInfo.Arrays.Boolean;
 								else
 									dataType = TypeInfo.Scalars.Boolean;
@@ -576,7 +577,7 @@ namespace LANTAVIA.Background
 								addressInfoObject.Value = CreateDrvProcessDataSourceObject(newSymbolNodeId, dataType, new Variant(), false);
 							}
 							break;
-						case CICSDrv.EDataTypeNum_t.T_STRING:	// Special string type
+						case CICSDrv.EDataTypeNum_t.DT_STRING:	// Special string type
 
 							if (!ServerService.CS7AOPCUAServerService.IDO_App_GP.ValueNodesOnly)
 							{
@@ -605,7 +606,7 @@ namespace LANTAVIA.Background
 
 							if (addNodesToNodeManager)
 							{
-								dataType = GalvaVan.GALSAREX.CTypeMapping.MapDriverDataTypeToUADataType(addressInfoObject.SymbolInfo.DataType ,addressInfoObject.SymbolInfo.ValueType);
+								dataType = GalvaVan.GALSAREX.CTypeMapping.MapDriverDataTypeToUADataType(addressInfoObject.SymbolInfo.DataTypeEnum ,addressInfoObject.SymbolInfo.ValueType);
 								addressInfoObject.Value = CreateDrvProcessDataSourceObject(newSymbolNodeId, dataType, new Variant(), false);
 							}
 							break;
@@ -624,17 +625,12 @@ namespace LANTAVIA.Background
 						valueVariableNode.DataType = TypeUtils.GetDataTypeId(dataType);
 						valueVariableNode.UserData = addressInfoObject;
 
-						// Input-like memory areas, such as inputs, timers, periphery and process
-						// image inputs and local temporary data, are exposed read-only. All other
+						// Input-like memory areas (inputs, timers and periphery inputs) are
+						// exposed read-only. All other
 						// areas get read and write access.
-						if (	addressInfoObject.SymbolInfo.MemArea == CICSDrvDataBlock.EMemArea_t.inputs ||
-								addressInfoObject.SymbolInfo.MemArea == CICSDrvDataBlock.EMemArea_t.timers ||
-								addressInfoObject.SymbolInfo.MemArea == CICSDrvDataBlock.EMemArea_t.dPperiphInp ||
-								addressInfoObject.SymbolInfo.MemArea == CICSDrvDataBlock.EMemArea_t.peripheryIn ||
-								addressInfoObject.SymbolInfo.MemArea == CICSDrvDataBlock.EMemArea_t.procImageInp ||
-								addressInfoObject.SymbolInfo.MemArea == CICSDrvDataBlock.EMemArea_t.proScImageSide ||
-								addressInfoObject.SymbolInfo.MemArea == CICSDrvDataBlock.EMemArea_t.localBlkTempInp ||
-								addressInfoObject.SymbolInfo.MemArea == CICSDrvDataBlock.EMemArea_t.tgLocBlkTmp)
+						if (	addressInfoObject.SymbolInfo.MemArea == CICSDrvDataBlock.EMemArea_t.MA_I ||
+								addressInfoObject.SymbolInfo.MemArea == CICSDrvDataBlock.EMemArea_t.MA_T ||
+								addressInfoObject.SymbolInfo.MemArea == CICSDrvDataBlock.EMemArea_t.MA_PI)
 							valueVariableNode.AccessLevel = (byte)EAttributeAccess.Read;
 						else
 							valueVariableNode.AccessLevel = (byte)(EAttributeAccess.Read | EAttributeAccess.Write);

@@ -1,4 +1,3 @@
-using LANTAVIA.Config;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,11 +6,10 @@ using System.ServiceProcess;
 using System.Threading;
 using NormeTra.UaBase;
 using NormeTra.UaServer;
-using LANTAVIA.ErrorAnalysis;
 using S7AClassLibrary;
-using LANTAVIADrvClassLibrary;
-using System.Reflection;
-using static LANTAVIADrvClassLibrary.CICSDrv;
+using ICSDrvClassLibrary;
+using static ICSDrvClassLibrary.CICSDrv;
+using static ICSDrvClassLibrary.CICSDrvSymbolBase;
 using GalvaVan.GALSAREX;
 
 namespace LANTAVIA.Background
@@ -73,22 +71,22 @@ namespace LANTAVIA.Background
             {
                /// Der wahre Kern der ganzen Methode: Der eigentliche, eigenständige Variablennode
                var dataType = new TypeInfo(BuiltInType.Boolean, ValueRanks.Scalar);
-               switch (addressInfoObject.SymbolInfo.DataType)
+               switch (addressInfoObject.SymbolInfo.DataTypeEnum)
                {
-                  case EDataTypeNum_t.BOOL:
+                  case EDataTypeNum_t.DT_BIT:
                      {
                         SetSymbolTiaAddressInfoNodes(symbolsFolderIdentifier, symbolName, addressInfoObject, addNodesToNodeManager);
 
                         /// Bei EDataTypeNum_t.BOOL gibt es keine weiteren Nodes
 
-                        if (addressInfoObject.SymbolInfo.ValueType == EValueType.ARRAY)
+                        if (addressInfoObject.SymbolInfo.ValueType == EValueType.isArray)
                         {
                            SetSymbolArraySizeNode(symbolsFolderIdentifier, symbolName, addressInfoObject, addNodesToNodeManager);
                         }
 
                         if ((addNode) && (addNodesToNodeManager))
                         {
-                           if (addressInfoObject.SymbolInfo.ValueType == EValueType.ARRAY)
+                           if (addressInfoObject.SymbolInfo.ValueType == EValueType.isArray)
                            {
                               dataType = TypeInfo.Arrays.Boolean;
                            }
@@ -103,7 +101,7 @@ namespace LANTAVIA.Background
                         }
                      }
                      break;
-                  case EDataTypeNum_t.CHAR:
+                  case EDataTypeNum_t.DT_STRING:
                      {
                         SetSymbolTiaAddressInfoNodes(symbolsFolderIdentifier, symbolName, addressInfoObject, addNodesToNodeManager);
                         if (addressInfoObject.SymbolInfo.HardwareOption != 0)
@@ -123,7 +121,7 @@ namespace LANTAVIA.Background
                   default:
                      {
                         SetSymbolTiaAddressInfoNodes(symbolsFolderIdentifier, symbolName, addressInfoObject, addNodesToNodeManager);
-                        if (addressInfoObject.SymbolInfo.ValueType == EValueType.ARRAY)
+                        if (addressInfoObject.SymbolInfo.ValueType == EValueType.isArray)
                         {
                            SetSymbolArraySizeNode(symbolsFolderIdentifier, symbolName, addressInfoObject, addNodesToNodeManager);
                         }
@@ -133,7 +131,7 @@ namespace LANTAVIA.Background
                         {
                            if (addNodesToNodeManager)
                            {
-                              dataType = CTypeMapping.MapDriverDataTypeToUADataType(addressInfoObject.SymbolInfo.DataType, addressInfoObject.SymbolInfo.ValueType);
+                              dataType = CTypeMapping.MapDriverDataTypeToUADataType(addressInfoObject.SymbolInfo.DataTypeEnum, addressInfoObject.SymbolInfo.ValueType);
 
                               addressInfoObject.Value = CreateDrvProcessDataSourceObject(newSymbolObjectNode.NodeId, dataType, NormeTra.UaBase.Variant.Null, false);
                            }
@@ -403,7 +401,7 @@ namespace LANTAVIA.Background
 
                if (propertyValueListDict.Count > 0)
                {
-                  LANTAVIADrvClassLibrary.CICSDrvObjectBase drvObject = null;
+                  ICSDrvClassLibrary.CICSDrvObjectBase drvObject = null;
                   List<object> propertyNameList = new List<object>();
                   object[] propertyValueList = null;
                   object propertyStateObject = null;

@@ -10,26 +10,20 @@ using System.Security.Principal;
 using System.Security.Cryptography.X509Certificates;
 using System.Diagnostics;
 
-using LANTAVIADrvClassLibrary;
+using ICSDrvClassLibrary;
 using NormeTra.UaBase;
 using NormeTra.UaServer;
 using System.Collections.Concurrent;
 
 using GalvaVan.GALSAREX;
-using LANTAVIA.Buffer.Fifo;
 using LANTAVIA.LogMessageBuffer;
 using S7AClassLibrary;
-using LANTAVIA.MessageQueue;
 using System.Runtime.CompilerServices;
 
 using S7ACallback;
-using LANTAVIA.License;
 using System.Runtime.Remoting.Messaging;
 using LANTAVIA.Logger;
-using GalvaVan.GALSAREX.Methods;
 using LANTAVIA.GCHelper;
-using LANTAVIA.Resources.License;
-using LANTAVIADrvClassLibrary.Constants;
 
 
 namespace LANTAVIA.Background
@@ -58,7 +52,7 @@ namespace LANTAVIA.Background
         private string m_ApplicationUriFromAppConfig;
         public string ApplicationUriFromAppConfig { get { return m_ApplicationUriFromAppConfig; } }
 
-        private GALSAREX.CICSServerManager m_server;
+        private GalvaVan.GALSAREX.CICSServerManager m_server;
         private List<int> m_fieldHandles;
         private NormeTra.UaBase.EventFilter m_filter;
 
@@ -76,7 +70,7 @@ namespace LANTAVIA.Background
         private List<CLogMessageBufferElement> m_logViewerEventRingBuffer;
         private List<string>   m_ServerNodeList;
         private List<string>   m_ServerNodeListCopy;
-        private Dictionary<string, LANTAVIADrvClassLibrary.CICSDrvObjectBase> m_DrvObjectDict;
+        private Dictionary<string, ICSDrvClassLibrary.CICSDrvObjectBase> m_DrvObjectDict;
         private Dictionary<string, CS7ADrvPropertyValue> m_DrvVariablesDict;
         private Dictionary<string, CS7ADrvPropertyValue> m_DrvPropertiesDict;
         private Process m_ourProcess;
@@ -168,9 +162,9 @@ namespace LANTAVIA.Background
                     // The process id from the start of Server_Thread and the OPC UA exception
                     // queue identify this process at the driver. The cookie is passed through
                     // unchanged.
-                    ret = m_s7aDrv.RegisterException(m_ourProcess.Id, LANTAVIADrvClassLibrary.CICSDrv.CONST_EXCEPTION_QUEUE_OPCUA, true, 
+                    ret = m_s7aDrv.RegisterException(m_ourProcess.Id, ICSDrvClassLibrary.CICSDrv.CONST_EXCEPTION_QUEUE_OPCUA, true, 
                         dataBlockHandle, exceptionAddressParam1, exceptionAddressParam2, exceptionAddressParam3, exceptionAddressParam4,
-                        (LANTAVIADrvClassLibrary.CICSDrv.EFIXBlockTyp_t)fixBlockType, cookie, (LANTAVIADrvClassLibrary.CICSDrv.EEguTyp_t)eguType, noOfElements
+                        (ICSDrvClassLibrary.CICSDrv.EFIXBlockTyp_t)fixBlockType, cookie, (ICSDrvClassLibrary.CICSDrv.EEguTyp_t)eguType, noOfElements
                         );
                     if (!ret)
                     {
@@ -188,9 +182,9 @@ namespace LANTAVIA.Background
                     }
                     // Deregistration uses the same driver call and the same arguments, with the
                     // register flag set to false.
-                    ret = m_s7aDrv.RegisterException(m_ourProcess.Id, LANTAVIADrvClassLibrary.CICSDrv.CONST_EXCEPTION_QUEUE_OPCUA, false,
+                    ret = m_s7aDrv.RegisterException(m_ourProcess.Id, ICSDrvClassLibrary.CICSDrv.CONST_EXCEPTION_QUEUE_OPCUA, false,
                         dataBlockHandle, exceptionAddressParam1, exceptionAddressParam2, exceptionAddressParam3, exceptionAddressParam4,
-                        (LANTAVIADrvClassLibrary.CICSDrv.EFIXBlockTyp_t)fixBlockType, cookie, (LANTAVIADrvClassLibrary.CICSDrv.EEguTyp_t)eguType, noOfElements);
+                        (ICSDrvClassLibrary.CICSDrv.EFIXBlockTyp_t)fixBlockType, cookie, (ICSDrvClassLibrary.CICSDrv.EEguTyp_t)eguType, noOfElements);
                     if (!ret)
                     {
                         text = string.Format("S7A UA Server Thread::RegisterException failed! Last hr = {0}", m_s7aDrv.Last_COM_HResult);
@@ -420,11 +414,11 @@ namespace LANTAVIA.Background
 
                             case EServerThreadStates.StartUAStuff:
                                 //////////////////////////////////////////////////////////////////
-                                StartUAStuff();
+                                // A failed start returns to the stopped state; otherwise the thread
+                                // now waits in CheckMessageQueue for nodeManagerStarted or
+                                // nodeManagerStartException.
+                                opState = StartUAStuff() ? EMainOperations.waitForNodeManagerStarted : EMainOperations.serverStopped;
                                 //////////////////////////////////////////////////////////////////
-                                opState = EMainOperations.waitForNodeManagerStarted;
-                                // The thread now waits in CheckMessageQueue for nodeManagerStarted
-                                // or nodeManagerStartException.
                                 threadState = EServerThreadStates.CheckMessageQueue;
                                 break;
 
