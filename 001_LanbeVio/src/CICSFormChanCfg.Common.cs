@@ -781,7 +781,7 @@ namespace LanbeVio
                             case CN_DEV_NAME:
                                 if (!device.ValidatePropertyValue(false, () => device.Name, e.Value))
                                 {
-                                    parent.ShowPropertyErrorMessage(channel.PropertiesWithErrors);
+                                    parent.ShowPropertyErrorMessage(device.PropertiesWithErrors);
                                     // On rejection, the cell goes back to the device's current
                                     // name.
                                     gridViewDevices.CurrentCell.Value = device.Name;
@@ -797,7 +797,7 @@ namespace LanbeVio
                             case CN_DEV_DESC:
                                 if (!device.ValidatePropertyValue(true, () => device.Description, e.Value))
                                 {
-                                    parent.ShowPropertyErrorMessage(channel.PropertiesWithErrors);
+                                    parent.ShowPropertyErrorMessage(device.PropertiesWithErrors);
                                     gridViewDevices.CurrentCell.Value = device.Description;
                                     return;
                                 }
@@ -834,7 +834,7 @@ namespace LanbeVio
                                 // uses.
                                 if (device.ValidatePropertyValue(true, () => device.EnabledNum, Convert.ToBoolean(e.NewValue) ? (short)1 : (short)0) == false)
                                 {
-                                    parent.ShowPropertyErrorMessage(channel.PropertiesWithErrors);
+                                    parent.ShowPropertyErrorMessage(device.PropertiesWithErrors);
                                     e.Cancel = true;
                                 }
                                 else
@@ -847,7 +847,7 @@ namespace LanbeVio
                             case CN_DEV_PRIM_RETRIES:
                                 if (device.ValidatePropertyValue(true, () => device.PrimaryRetries, Convert.ToInt32(e.NewValue)) == false)
                                 {
-                                    parent.ShowPropertyErrorMessage(channel.PropertiesWithErrors);
+                                    parent.ShowPropertyErrorMessage(device.PropertiesWithErrors);
                                     e.Cancel = true;
                                 }
                                 else
@@ -860,7 +860,7 @@ namespace LanbeVio
                             case CN_DEV_PRIM_DELAY:
                                 if (device.ValidatePropertyValue(true, () => device.PrimaryDelay, e.NewValue.ToString()) == false)
                                 {
-                                    parent.ShowPropertyErrorMessage(channel.PropertiesWithErrors);
+                                    parent.ShowPropertyErrorMessage(device.PropertiesWithErrors);
                                     e.Cancel = true;
                                 }
                                 else
@@ -873,7 +873,7 @@ namespace LanbeVio
                             case CN_DEV_BACK_ENABLED:
                                 if (device.ValidatePropertyValue(true, () => device.BackupEnabledNum, Convert.ToInt16(e.NewValue)) == false)
                                 {
-                                    parent.ShowPropertyErrorMessage(channel.PropertiesWithErrors);
+                                    parent.ShowPropertyErrorMessage(device.PropertiesWithErrors);
                                     e.Cancel = true;
                                 }
                                 break;
@@ -881,7 +881,7 @@ namespace LanbeVio
                             case CN_DEV_BACK_RETRIES:
                                 if (device.ValidatePropertyValue(true, () => device.BackupRetries, Convert.ToInt32(e.NewValue)) == false)
                                 {
-                                    parent.ShowPropertyErrorMessage(channel.PropertiesWithErrors);
+                                    parent.ShowPropertyErrorMessage(device.PropertiesWithErrors);
                                     e.Cancel = true;
                                 }
                                 else
@@ -894,7 +894,7 @@ namespace LanbeVio
                             case CN_DEV_BACK_DELAY:
                                 if (device.ValidatePropertyValue(true, () => device.BackupDelay, e.NewValue.ToString()) == false)
                                 {
-                                    parent.ShowPropertyErrorMessage(channel.PropertiesWithErrors);
+                                    parent.ShowPropertyErrorMessage(device.PropertiesWithErrors);
                                     e.Cancel = true;
                                 }
                                 else

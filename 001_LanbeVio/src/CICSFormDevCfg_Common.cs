@@ -303,6 +303,15 @@ namespace LanbeVio
             return device.DrvObjectID;
         }
 
+        /// <summary>
+        /// The main form docks a device form with the object and its tree node; the backup panel
+        /// is the form's own.
+        /// </summary>
+        public override void Initialize(uint deviceID, RadTreeNode objectTreeViewNode)
+        {
+            Initialize(deviceID, objectTreeViewNode, collapsiblePanelBackupDevice);
+        }
+
         public override void Initialize(uint deviceID, RadTreeNode objectTreeViewNode, RadControl backupPanel)
         {
             try
@@ -889,7 +898,7 @@ namespace LanbeVio
                                 // one.
                                 if (!dataBlock.ValidatePropertyValue<string>(false, () => dataBlock.Name, e.Value))
                                 {
-                                    parent.ShowPropertyErrorMessage(device.PropertiesWithErrors);
+                                    parent.ShowPropertyErrorMessage(dataBlock.PropertiesWithErrors);
                                     gridViewDataBlocks.CurrentCell.Value = dataBlock.Name;
                                 }
                                 else
@@ -903,7 +912,7 @@ namespace LanbeVio
                             case CN_DB_DESC:
                                 if (!dataBlock.ValidatePropertyValue<string>(true, () => dataBlock.Description, e.Value))
                                 {
-                                    parent.ShowPropertyErrorMessage(device.PropertiesWithErrors);
+                                    parent.ShowPropertyErrorMessage(dataBlock.PropertiesWithErrors);
                                     gridViewDataBlocks.CurrentCell.Value = dataBlock.Description;
                                 }
                                 else

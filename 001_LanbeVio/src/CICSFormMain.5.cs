@@ -605,8 +605,8 @@ namespace LanbeVio
             rtn = false;
             try
             {
-                // Initialize is called before the null check, so a null icsDrv raises an exception
-                // here that is caught below, and false is returned.
+                // StopAndDisconnect drops the driver object, so a reconnect creates a new one.
+                if (icsDrv == null) icsDrv = CreateICSDrv();
                 icsDrv.Initialize();
                 if ((icsDrv != null) && (icsDrv.Last_COM_HResult == 0))
                 {

@@ -247,7 +247,9 @@ namespace NormeTra.UaBase
             if (!Directory.Exists(Certs)) return false;
             foreach (string file in Directory.GetFiles(Certs, "*.der"))
             {
-                if (!file.EndsWith("[" + thumbprint + "].der", StringComparison.OrdinalIgnoreCase)) continue;
+                // matched by content, as Find does (files written by others may be named differently).
+                try { if (!String.Equals(new X509Certificate2(File.ReadAllBytes(file)).Thumbprint, thumbprint, StringComparison.OrdinalIgnoreCase)) continue; }
+                catch (CryptographicException) { continue; }
                 File.Delete(file);
                 foreach (string extension in new[] { ".pfx" })
                 {

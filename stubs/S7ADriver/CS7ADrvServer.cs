@@ -147,7 +147,20 @@ namespace ICSDrvInterfaceLib
     public string LastErrorText { get { return lastError; } }
 
     private int Fail(int hr, string text) { lastError = text; return hr; }
-    private int Ok() { lastError = ""; return S_OK; }
+    private int Ok() { lastError = ""; return exited ? Fail(RPC_S_SERVER_UNAVAILABLE, "The driver process has ended!") : S_OK; }
+
+    public const int RPC_S_SERVER_UNAVAILABLE = unchecked((int)0x800706BA);
+    private volatile bool exited;
+
+    /// <summary>
+    /// The driver process ends (it crashed or was stopped from outside): like a COM proxy of an
+    /// ended server this object then answers RPC_S_SERVER_UNAVAILABLE; Instance starts a new driver.
+    /// </summary>
+    public void Exit()
+    {
+      lock (typeof(CS7ADrvServer)) { exited = true; if (instance == this) instance = null; }
+      lock (sync) { pollTimer?.Dispose(); pollTimer = null; }
+    }
 
     private CDrvObject NewObject(EDrvObjType type, string kind, CDrvObject owner)
     {
@@ -219,10 +232,44 @@ namespace ICSDrvInterfaceLib
         names = new string[0]; values = new object[0];
         CDrvObject obj = root;
         if (handle != 0 && !TryGet(handle, out obj)) return E_HANDLE;
+        if (obj.Type == EDrvObjType.DataBlock && group == "AccessTimers") return AccessTimers(obj, out names, out values);
+        if (obj.Type == EDrvObjType.Symbol && group == "Runtime") return SymbolRuntime(obj, out names, out values);
         List<string> list = obj.Props.Keys.Where(n => GroupOf(obj.Type, n) == group).ToList();
         names = list.ToArray(); values = list.Select(n => obj.Props[n]).ToArray();
         return Ok();
       }
+    }
+
+    /// <summary>
+    /// Per byte of a data block: the access timer (seconds; only bytes a client has registered are
+    /// accessed), the poll mode (1 primary rate, 2 secondary rate for bytes not accessed when a
+    /// secondary rate is set) and the quality word (0xC0 good, 0x08 not connected).
+    /// </summary>
+    private int AccessTimers(CDrvObject block, out string[] names, out object[] values)
+    {
+      int n = Convert.ToInt32(block.Props["Length"]);
+      bool[] accessed = new bool[n];
+      foreach (int id in registrations.Where(r => r.Value.Count > 0).Select(r => r.Key))
+        if (addresses[id].Item1 == block && addresses[id].Item2 < n) accessed[addresses[id].Item2] = true;
+      byte seconds = (byte)Math.Max(1, Math.Min(255, Convert.ToInt32(block.Props["AccessTime"]) / 1000));
+      bool secondary = Convert.ToInt32(block.Props["SecondaryPollTime"]) > 0;
+      ushort quality = (ushort)(Convert.ToString(block.Props["QualityString"]) == "Good" ? 0xC0 : 0x08);
+      names = new[] { "AccessTimers", "PollModes", "QualityWords" };
+      values = new object[] { accessed.Select(a => a ? seconds : (byte)0).ToArray(), accessed.Select(a => !a && secondary ? 2 : 1).ToArray(), Enumerable.Repeat(quality, n).ToArray() };
+      return Ok();
+    }
+
+    /// <summary>A symbol's value at its address and its quality (192 good while its data block is read).</summary>
+    private int SymbolRuntime(CDrvObject symbol, out string[] names, out object[] values)
+    {
+      int db, index, bit, type, id;
+      object address;
+      symbol.Props.TryGetValue("FullAddress", out address);
+      bool valid = ParseAddress(Convert.ToString(address), out db, out index, out bit, out type, out id) == S_OK;
+      bool good = valid && Convert.ToString(addresses[id].Item1.Props["QualityString"]) == "Good";
+      names = new[] { "CurrentValue", "DataQuality" };
+      values = new object[] { valid ? ValueOf(addresses[id]) : null, (ushort)(good ? 192 : 0) };
+      return Ok();
     }
 
     private static string GroupOf(EDrvObjType type, string name)
@@ -308,6 +355,7 @@ namespace ICSDrvInterfaceLib
       {
         CDrvObject obj = root;
         if (handle != 0 && !TryGet(handle, out obj)) return E_HANDLE;
+        if (obj.Type == EDrvObjType.Symbol && propertyName == "Address") propertyName = "FullAddress";   // the symbol's one I/O address
         object converted;
         int hr = Validate(obj, propertyName, value, out converted);
         if (hr != S_OK) return hr;
@@ -319,8 +367,8 @@ namespace ICSDrvInterfaceLib
         objectName = obj.Name; text = Convert.ToString(converted, CultureInfo.InvariantCulture);
         if (obj.Type == EDrvObjType.Symbol) NotifyPropertyChange(PROPERTY_CHANGE_SYMBOLS, obj.Owner.Name);
       }
-      foreach (ILogViewerSink sink in sinks) sink.SendPropValueChangedMessage(objectName, propertyName, text);
-      return S_OK;
+      Callback(() => { foreach (ILogViewerSink sink in sinks) sink.SendPropValueChangedMessage(objectName, propertyName, text); });
+      return Ok();
     }
 
     /// <summary>A symbol's address as the driver parses it: data block, area, DB, index, bit, data and EGU type.</summary>
@@ -603,7 +651,7 @@ namespace ICSDrvInterfaceLib
         if (pollTimer == null) pollTimer = new System.Threading.Timer(_ => { lock (sync) Poll(); }, null, 1000, 1000);
         Poll();
       }
-      foreach (CDrvObject c in root.Children.Where(c => Convert.ToInt32(c.Props["LicensedNum"]) == 0))
+      foreach (CDrvObject c in root.Children.Where(c => c.Type == EDrvObjType.Channel && Convert.ToInt32(c.Props["LicensedNum"]) == 0))
         Log(string.Format("Channel '{0}' is not licensed; it runs in demo mode.", c.Name), LOG_WARNING);
       Log("Driver started.");
       return Ok();
@@ -870,7 +918,30 @@ namespace ICSDrvInterfaceLib
         if (entry != null && entry.Type == EDrvObjType.Symbol) NotifyPropertyChange(PROPERTY_CHANGE_SYMBOLS, owner.Name);
       }
       string listName = listNames[entry != null ? entry.Type : ChildType(owner.Type)];
-      foreach (ILogViewerSink sink in sinks) sink.SendListChangedMessage(owner.Name, listName, entry == null ? "" : entry.Name, prec, action);
+      string ownerName = owner.Name, entryName = entry == null ? "" : entry.Name;
+      Callback(() => { foreach (ILogViewerSink sink in sinks) sink.SendListChangedMessage(ownerName, listName, entryName, prec, action); });
+    }
+
+    private readonly System.Collections.Concurrent.BlockingCollection<Action> callbacks = new System.Collections.Concurrent.BlockingCollection<Action>();
+    private System.Threading.Thread callbackThread;
+
+    /// <summary>
+    /// The driver runs in a process of its own: its property and list notifications reach the
+    /// advised log viewers later, on a thread of their own and in order, not inside the call
+    /// that caused them.
+    /// </summary>
+    private void Callback(Action call)
+    {
+      lock (callbacks)
+      {
+        if (callbackThread == null)
+        {
+          callbackThread = new System.Threading.Thread(() => { foreach (Action a in callbacks.GetConsumingEnumerable()) { try { a(); } catch (Exception) { } } });
+          callbackThread.IsBackground = true;
+          callbackThread.Start();
+        }
+      }
+      callbacks.Add(call);
     }
 
     private void NotifyPropertyChange(uint operation, string objectName)

@@ -734,5 +734,19 @@ namespace Telerik.WinControls.UI
             Controls.Add(PanelContainer);
         }
         public RadScrollablePanelContainer PanelContainer { get; }
+
+        /// <summary>Controls added to the panel go into its PanelContainer.</summary>
+        protected override Control.ControlCollection CreateControlsInstance() => new PanelContainerControls(this);
+
+        private class PanelContainerControls : Control.ControlCollection
+        {
+            private readonly RadScrollablePanel owner;
+            public PanelContainerControls(RadScrollablePanel owner) : base(owner) { this.owner = owner; }
+            public override void Add(Control value)
+            {
+                if (owner.PanelContainer == null || value == owner.PanelContainer) base.Add(value);
+                else owner.PanelContainer.Controls.Add(value);
+            }
+        }
     }
 }

@@ -194,6 +194,14 @@ namespace Telerik.WinControls
 
         public string ThemeName { get; set; }
 
+        private static EventHandler shown;
+        /// <summary>
+        /// Raised when a message box window is shown; a box opened while another is showing gets a
+        /// window of its own and raises this too (with itself as the sender).
+        /// </summary>
+        public new event EventHandler Shown { add => shown += value; remove => shown -= value; }
+        protected override void OnShown(EventArgs e) { base.OnShown(e); shown?.Invoke(this, e); }
+
         internal void Setup(string text, string caption, MessageBoxButtons messageButtons, RadMessageIcon messageIcon, MessageBoxDefaultButton defaultButton)
         {
             Text = caption ?? string.Empty;

@@ -330,7 +330,7 @@ namespace Telerik.WinControls.UI
 
         protected override void OnBeforeExpand(TreeViewCancelEventArgs e)
         {
-            if (false && selecting) { e.Cancel = true; return; }
+            if (selecting) { e.Cancel = true; return; }
             base.OnBeforeExpand(e);
             e.Cancel = ExpandChanging(e.Node, RadTreeViewAction.Expand);
         }

@@ -62,7 +62,8 @@ namespace ICSForms
 
         public static string GetOPCUAErrorText(CServiceError serviceError)
         {
-            return string.Format("OPC UA server call failed: {0} ({1}).", serviceError.Status, serviceError.ServiceStatus);
+            string text = string.Format("OPC UA server call failed: {0} ({1}, {2}).", serviceError.Status, serviceError.ServiceStatus, serviceError.ServerStatus);
+            return string.IsNullOrEmpty(serviceError.ServerText) ? text : text + " " + serviceError.ServerText;
         }
 
         /// <summary>

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using ICSErrorLogger;
+using OPCUAClassLibrary;
 using Telerik.WinControls.UI;
 
 namespace ICSForms
@@ -40,8 +43,25 @@ namespace ICSForms
             control.Location = new Point(220, nextTop);
             control.Width = 360;
             this.pnlBase.Controls.Add(control);
-            nextTop += 32;
+            nextTop += Math.Max(32, control.Height + 8);
             return control;
+        }
+
+        /// <summary>
+        /// Adds a row of buttons below the previous row.
+        /// </summary>
+        protected void AddButtonRow(params RadButton[] buttons)
+        {
+            int left = 220;
+            foreach (RadButton button in buttons)
+            {
+                button.Location = new Point(left, nextTop);
+                button.Size = new Size(170, 26);
+                this.pnlBase.Controls.Add(button);
+                left += 180;
+            }
+            nextTop += 36;
+            this.pnlBase.Height = nextTop + 10;
         }
 
         /// <summary>
@@ -113,47 +133,220 @@ namespace ICSForms
     }
 
     /// <summary>
-    /// The OPC UA server's certificate tasks; they go through the server link, so the page shows
-    /// whether the link is up and the local discovery server's port.
+    /// The OPC UA server's application certificate, over the server link: shown with
+    /// GetCurrentCertificate, checked with ValidateCertificate, replaced by a new self-signed one
+    /// with CreateCertificate. The local discovery server's port is shown too.
     /// </summary>
     public class CUserControlCertificateTasksPanel : CUserControlOptionsPage
     {
         private readonly RadTextBox txtLink;
+        private readonly RadTextBox txtSubject;
+        private readonly RadTextBox txtIssuer;
+        private readonly RadTextBox txtThumbprint;
+        private readonly RadTextBox txtValidity;
+        private readonly RadTextBox txtValidation;
+        private readonly RadButton btnValidate;
+        private readonly RadButton btnCreate;
+        private X509Certificate2 certificate;
 
         public CUserControlCertificateTasksPanel(IParentInterface parentInterface, ushort ldsPort)
             : base(parentInterface, "Certificate", false)
         {
             this.txtLink = AddRow("OPC UA server link", new RadTextBox { ReadOnly = true });
+            this.txtSubject = AddRow("Subject", new RadTextBox { ReadOnly = true });
+            this.txtIssuer = AddRow("Issuer", new RadTextBox { ReadOnly = true });
+            this.txtThumbprint = AddRow("Thumbprint", new RadTextBox { ReadOnly = true });
+            this.txtValidity = AddRow("Valid", new RadTextBox { ReadOnly = true });
+            this.txtValidation = AddRow("Validation", new RadTextBox { ReadOnly = true });
             AddRow("Discovery server port", new RadTextBox { ReadOnly = true, Text = ldsPort.ToString() });
+            this.btnValidate = new RadButton { Text = "Validate" };
+            this.btnCreate = new RadButton { Text = "Create new certificate" };
+            this.btnValidate.Click += (s, e) => ValidateCertificate();
+            this.btnCreate.Click += (s, e) => CreateCertificate();
+            AddButtonRow(this.btnValidate, this.btnCreate);
             ApplyReadOnlyTextboxTheme();
         }
 
         public override void Initialize(bool areWeRunningElevated)
         {
             base.Initialize(areWeRunningElevated);
-            this.txtLink.Text = (parentInterface.OpcUASrv != null && parentInterface.OpcUASrv.IsConnected) ? "Connected" : "Disconnected";
+            ShowCurrentCertificate();
+        }
+
+        private bool LinkUp
+        {
+            get { return parentInterface.OpcUASrv != null && parentInterface.OpcUASrv.IsConnected; }
+        }
+
+        private void ShowCurrentCertificate()
+        {
+            this.txtLink.Text = LinkUp ? "Connected" : "Disconnected";
+            this.btnValidate.Enabled = this.btnCreate.Enabled = LinkUp;
+            this.certificate = null;
+            if (LinkUp)
+            {
+                OPCUAErrors.CServiceError error = parentInterface.OpcUASrv.GetCurrentCertificate(out this.certificate);
+                if (error.Status != OPCUAErrors.EBaseStatusCode.Success)
+                {
+                    CGuiUtils.HandleOPCUAError(error, parentInterface.OurParentForm);
+                }
+            }
+            this.txtSubject.Text = this.certificate != null ? this.certificate.Subject : string.Empty;
+            this.txtIssuer.Text = this.certificate != null ? this.certificate.Issuer : string.Empty;
+            this.txtThumbprint.Text = this.certificate != null ? this.certificate.Thumbprint : string.Empty;
+            this.txtValidity.Text = this.certificate != null ? this.certificate.NotBefore + " - " + this.certificate.NotAfter : string.Empty;
+            this.txtValidation.Text = string.Empty;
+            this.btnValidate.Enabled = this.certificate != null;
+        }
+
+        private void ValidateCertificate()
+        {
+            OPCUAErrors.ECertificateValidationResults result;
+            OPCUAErrors.CServiceError error = parentInterface.OpcUASrv.ValidateCertificate(this.certificate, true, true, out result);
+            if (error.Status != OPCUAErrors.EBaseStatusCode.Success)
+            {
+                CGuiUtils.HandleOPCUAError(error, parentInterface.OurParentForm);
+                return;
+            }
+            this.txtValidation.Text = result.ToString();
+        }
+
+        private void CreateCertificate()
+        {
+            OPCUAErrors.CServiceError error = parentInterface.OpcUASrv.CreateCertificate();
+            if (error.Status != OPCUAErrors.EBaseStatusCode.Success)
+            {
+                CGuiUtils.HandleOPCUAError(error, parentInterface.OurParentForm);
+            }
+            ShowCurrentCertificate();
         }
     }
 
     /// <summary>
-    /// The OPC UA server's trust list; it goes through the server link, so the page shows whether
-    /// the link is up.
+    /// The OPC UA server's trust list, over the server link: the certificates of the trusted,
+    /// rejected and issuer stores (GetCertsFromStore); a certificate is trusted or rejected by
+    /// moving it (MoveCertificateFromTo), removed (RemoveCertificateFrom) or imported from a file
+    /// into the shown store (SaveCertificateToStore).
     /// </summary>
     public class CUserControlTrustListPanelOPCUA : CUserControlOptionsPage
     {
         private readonly RadTextBox txtLink;
+        private readonly ComboBox ddlStore;
+        private readonly ListBox lstCertificates;
+        private readonly RadButton btnTrust;
+        private readonly RadButton btnReject;
+        private readonly RadButton btnRemove;
+        private readonly RadButton btnImport;
+        private List<X509Certificate2> certificates = new List<X509Certificate2>();
+
+        private static readonly CCertificateStore.EStoreId[] stores =
+        {
+            CCertificateStore.EStoreId.StoreIdTrusted, CCertificateStore.EStoreId.StoreIdRejected, CCertificateStore.EStoreId.StoreIdIssuers
+        };
 
         public CUserControlTrustListPanelOPCUA(IParentInterface parentInterface)
             : base(parentInterface, "Trust list", false)
         {
             this.txtLink = AddRow("OPC UA server link", new RadTextBox { ReadOnly = true });
+            this.ddlStore = AddRow("Store", new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList });
+            this.ddlStore.Items.AddRange(new object[] { "Trusted", "Rejected", "Issuers" });
+            this.lstCertificates = AddRow("Certificates", new ListBox { Height = 120 });
+            this.btnTrust = new RadButton { Text = "Trust" };
+            this.btnReject = new RadButton { Text = "Reject" };
+            this.btnRemove = new RadButton { Text = "Remove" };
+            this.btnImport = new RadButton { Text = "Import ..." };
+            this.btnTrust.Click += (s, e) => Move(CCertificateStore.EStoreId.StoreIdTrusted);
+            this.btnReject.Click += (s, e) => Move(CCertificateStore.EStoreId.StoreIdRejected);
+            this.btnRemove.Click += (s, e) => Remove();
+            this.btnImport.Click += (s, e) => Import();
+            AddButtonRow(this.btnTrust, this.btnReject);
+            AddButtonRow(this.btnRemove, this.btnImport);
             ApplyReadOnlyTextboxTheme();
         }
 
         public override void Initialize(bool areWeRunningElevated)
         {
             base.Initialize(areWeRunningElevated);
-            this.txtLink.Text = (parentInterface.OpcUASrv != null && parentInterface.OpcUASrv.IsConnected) ? "Connected" : "Disconnected";
+            bool linkUp = parentInterface.OpcUASrv != null && parentInterface.OpcUASrv.IsConnected;
+            this.txtLink.Text = linkUp ? "Connected" : "Disconnected";
+            this.pnlBase.Enabled = linkUp;
+            this.txtLink.Enabled = true;
+            this.ddlStore.SelectedIndexChanged -= ddlStore_SelectedIndexChanged;
+            this.ddlStore.SelectedIndexChanged += ddlStore_SelectedIndexChanged;
+            if (linkUp)
+            {
+                this.ddlStore.SelectedIndex = 0;
+            }
+        }
+
+        /// <summary>
+        /// The store shown in the list.
+        /// </summary>
+        public CCertificateStore.EStoreId Store
+        {
+            get { return stores[Math.Max(0, this.ddlStore.SelectedIndex)]; }
+        }
+
+        private void ddlStore_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            ShowStore();
+        }
+
+        private void ShowStore()
+        {
+            OPCUAErrors.CServiceError error = parentInterface.OpcUASrv.GetCertsFromStore(Store, out this.certificates);
+            if (error.Status != OPCUAErrors.EBaseStatusCode.Success)
+            {
+                CGuiUtils.HandleOPCUAError(error, parentInterface.OurParentForm);
+            }
+            this.lstCertificates.Items.Clear();
+            foreach (X509Certificate2 certificate in this.certificates)
+            {
+                this.lstCertificates.Items.Add(certificate.GetNameInfo(X509NameType.SimpleName, false) + " [" + certificate.Thumbprint + "]");
+            }
+            this.btnTrust.Enabled = Store != CCertificateStore.EStoreId.StoreIdTrusted;
+            this.btnReject.Enabled = Store != CCertificateStore.EStoreId.StoreIdRejected;
+        }
+
+        private X509Certificate2 Selected
+        {
+            get { return this.lstCertificates.SelectedIndex >= 0 ? this.certificates[this.lstCertificates.SelectedIndex] : null; }
+        }
+
+        private void Move(CCertificateStore.EStoreId to)
+        {
+            if (Selected != null)
+            {
+                Handle(parentInterface.OpcUASrv.MoveCertificateFromTo(Selected, Store, to));
+            }
+        }
+
+        private void Remove()
+        {
+            if (Selected != null)
+            {
+                Handle(parentInterface.OpcUASrv.RemoveCertificateFrom(Selected, Store));
+            }
+        }
+
+        private void Import()
+        {
+            using (OpenFileDialog dialog = new OpenFileDialog { Filter = "Certificates (*.der;*.cer)|*.der;*.cer|All files (*.*)|*.*" })
+            {
+                if (dialog.ShowDialog(parentInterface.OurParentForm) == DialogResult.OK)
+                {
+                    Handle(parentInterface.OpcUASrv.SaveCertificateToStore(new X509Certificate2(dialog.FileName), Store));
+                }
+            }
+        }
+
+        private void Handle(OPCUAErrors.CServiceError error)
+        {
+            if (error.Status != OPCUAErrors.EBaseStatusCode.Success)
+            {
+                CGuiUtils.HandleOPCUAError(error, parentInterface.OurParentForm);
+            }
+            ShowStore();
         }
     }
 }

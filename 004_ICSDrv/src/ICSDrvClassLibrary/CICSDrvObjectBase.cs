@@ -193,8 +193,8 @@ namespace ICSDrvClassLibrary
 
     /// <summary>
     /// Hands a value to the driver, which checks it by its type and range and keeps it when it is
-    /// valid; with prop the valid value is also set in this object (otherwise the caller reads it
-    /// back). On refusal PropertiesWithErrors holds the driver's error code.
+    /// valid; the valid value is then also set in this object (the forms read a new name back from
+    /// it at once, whatever prop says). On refusal PropertiesWithErrors holds the driver's error code.
     /// </summary>
     public bool ValidatePropertyValue<T>(bool prop, Expression<Func<T>> property, object value)
     {
@@ -202,7 +202,7 @@ namespace ICSDrvClassLibrary
       string drvName = DrvPropertyName(propertyName);
       bool ok = icsDrvOLEWrapper != null && TakeResult(icsDrvOLEWrapper.SetPropertyValue(handle, drvName, ToDriverValue(value)));
       MarkError(propertyName, ok);
-      if (ok && prop) ApplyValue(drvName, value);
+      if (ok) ApplyValue(drvName, value);
       return ok;
     }
 

@@ -81,18 +81,18 @@ namespace GalvaVan.GALSAREX
         }
 
         /// <summary>
-        /// Copies a group into the application's settings and writes the settings file.
+        /// Copies a group, and every other group changed meanwhile, into the application's
+        /// settings and writes the settings file (the server drops this copy after a save, so a
+        /// changed group left out would lose its changes).
         /// </summary>
         public void Save(EUAConfigPropertiesGroupId group)
         {
             Move(group);
+            if (Application.IsDirty) Move(EUAConfigPropertiesGroupId.GrpApplication);
+            if (Security.IsDirty) Move(EUAConfigPropertiesGroupId.GrpSecurity);
+            if (CertificateAuthority.IsDirty) Move(EUAConfigPropertiesGroupId.GrpCertificateAuthority);
             m_application.SaveConfiguration(false);
-            switch (group)
-            {
-                case EUAConfigPropertiesGroupId.GrpApplication: Application.IsDirty = false; break;
-                case EUAConfigPropertiesGroupId.GrpSecurity: Security.IsDirty = false; break;
-                case EUAConfigPropertiesGroupId.GrpCertificateAuthority: CertificateAuthority.IsDirty = false; break;
-            }
+            Application.IsDirty = Security.IsDirty = CertificateAuthority.IsDirty = false;
         }
 
         /// <summary>

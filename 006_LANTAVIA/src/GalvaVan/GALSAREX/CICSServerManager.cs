@@ -1530,7 +1530,7 @@ namespace GalvaVan.GALSAREX
                     {
                         StringBuilder builder = new StringBuilder();
                         builder.Append(src.FullName);
-                        builder.Append(@"\");
+                        builder.Append(Path.DirectorySeparatorChar);
                         builder.Append(certificate.Thumbprint);
                         builder.Append(".der");
 
@@ -2744,7 +2744,7 @@ namespace GalvaVan.GALSAREX
                     {
                         // Added certs directory to path.
                         storePath = Environment.ExpandEnvironmentVariables(storePath);
-                        storePath += @"\certs";
+                        storePath = Path.Combine(storePath, "certs");
 
                         if (!string.IsNullOrEmpty(storePath))
                         {
@@ -2812,14 +2812,14 @@ namespace GalvaVan.GALSAREX
                     {
                         // Added certs directory to path.
                         storePathFrom = Environment.ExpandEnvironmentVariables(storePathFrom);
-                        storePathFrom += @"\certs";
+                        storePathFrom = Path.Combine(storePathFrom, "certs");
 
                         eServerRet = this.GetStorePathFromId(eStoreTo, out rts, ref storePathTo);
                         if (eServerRet == OPCUAClassLibrary.OPCUAErrors.EServerStatusCode.ServerStatus_NoError)
                         {
                             // Added certs directory to path.
                             storePathTo = Environment.ExpandEnvironmentVariables(storePathTo);
-                            storePathTo += @"\certs";
+                            storePathTo = Path.Combine(storePathTo, "certs");
 
                             eServerRet = this.SaveCertToFile(storePathTo, cert, out rts);
                             if (eServerRet == OPCUAClassLibrary.OPCUAErrors.EServerStatusCode.ServerStatus_NoError)
@@ -2829,7 +2829,7 @@ namespace GalvaVan.GALSAREX
 
                                 if (eServerRet == OPCUAClassLibrary.OPCUAErrors.EServerStatusCode.ServerStatus_NoError)
                                 {
-                                    storePathFrom = storePathFrom.Substring(0, storePathFrom.IndexOf(@"\certs") + 1);
+                                    storePathFrom = storePathFrom.Substring(0, storePathFrom.IndexOf(Path.DirectorySeparatorChar + "certs") + 1);
 
                                     eServerRet = RemoveCertFromPath(storePathFrom, cert.Thumbprint, out rts);
                                 }

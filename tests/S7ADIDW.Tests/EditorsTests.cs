@@ -1,0 +1,323 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using ICSDrvClassLibrary;
+using ICSDrvInterfaceLib;
+using LanbeVio;
+using Telerik.WinControls.UI;
+using Telerik.WinControls.UI.Docking;
+using Xunit;
+
+namespace S7ADIDW.Tests
+{
+    /// <summary>
+    /// The object editors, statistics, symbol table and driver runtime of the GUI as Program.Main
+    /// starts it: forms are opened from the tree as a double click does.
+    /// </summary>
+    [Collection("GUI")]
+    public class EditorsTests
+    {
+        private readonly GuiFixture gui;
+
+        public EditorsTests(GuiFixture gui)
+        {
+            this.gui = gui;
+        }
+
+        private RadTreeView Tree => gui.Field<RadTreeView>("treeViewObjects");
+        private CICSDrv Drv => gui.Form.ICSDrv;
+        private RadTreeNode Root => Tree.Nodes[0];
+
+        /// <summary>
+        /// A new configuration with one channel, device and data block, made through the tree menu.
+        /// </summary>
+        private void NewConfigurationWithDataBlock()
+        {
+            gui.NextAnswer = DialogResult.No;
+            gui.Call("backstageButtonItemNewOnline_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 0 && Root.Nodes.Count == 0), what: "an empty configuration");
+            gui.Ui(() => Tree.SelectedNode = Root);
+            gui.Call("buttonElementRibbonActionChannelAdd_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => gui.Ui(() => Root.Nodes.Count == 1), what: "a channel");
+            gui.Ui(() => Tree.SelectedNode = Root.Nodes[0]);
+            gui.Call("radContextMenuTreeView_ObjectAdd_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => gui.Ui(() => Root.Nodes[0].Nodes.Count(x => Convert.ToString(x.Tag) != "-1") == 1), what: "a device");
+            gui.Ui(() => Tree.SelectedNode = Root.Nodes[0].Nodes[0]);
+            gui.Call("radContextMenuTreeView_ObjectAdd_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => gui.Ui(() => Drv.ChannelList[0].DeviceList[0].DataBlockList.Count == 1), what: "a data block");
+            lock (gui.MessageBoxTexts) gui.MessageBoxTexts.Clear();
+        }
+
+        /// <summary>
+        /// Opens the object's form from its tree node (as a double click) and answers it.
+        /// </summary>
+        private T Open<T>(CICSDrvObjectBase obj) where T : CBaseCfgForm
+        {
+            RadTreeNode node = gui.Ui(() => Find(Tree.Nodes, obj.DrvObjectID.ToString()));
+            gui.Call("TreeViewNode_EditSelected", node, false);
+            RadDock dock = gui.Field<RadDock>("dock");
+            T form = null;
+            gui.WaitFor(() => (form = gui.Ui(() => dock.DockWindows.SelectMany(w => w.Controls.OfType<T>()).FirstOrDefault(f => f.GetObjectID() == obj.DrvObjectID))) != null, what: "the form of " + obj.Name);
+            return form;
+        }
+
+        private static RadTreeNode Find(RadTreeNodeCollection nodes, string tag)
+        {
+            foreach (RadTreeNode node in nodes)
+            {
+                if (Convert.ToString(node.Tag) == tag) return node;
+                RadTreeNode found = Find(node.Nodes, tag);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        private static T Get<T>(object owner, string name)
+        {
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (field != null) return (T)field.GetValue(owner);
+            }
+            throw new MissingFieldException(owner.GetType().Name, name);
+        }
+
+        private object Invoke(object owner, string name, params object[] args)
+        {
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                MethodInfo method = type.GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (method != null) return gui.Ui(() => method.Invoke(owner, args));
+            }
+            throw new MissingMethodException(owner.GetType().Name, name);
+        }
+
+        /// <summary>
+        /// Types a text into a text box and leaves it (its Validating handler runs); answers Cancel.
+        /// </summary>
+        private bool Type(object form, string box, string handler, string text)
+        {
+            RadTextBox textBox = gui.Ui(() => Get<RadTextBox>(form, box));
+            gui.Ui(() => textBox.Text = text);
+            CancelEventArgs e = new CancelEventArgs();
+            Invoke(form, handler, textBox, e);
+            return e.Cancel;
+        }
+
+        private static bool DriverStarted()
+        {
+            object started;
+            CS7ADrvServer.Instance.GetPropertyValue(0, "IsStarted", out started);
+            return Convert.ToBoolean(started);
+        }
+
+        private string[] Boxes()
+        {
+            lock (gui.MessageBoxTexts) return gui.MessageBoxTexts.ToArray();
+        }
+
+        [Fact]
+        public void ObjectEditors_ChannelDeviceDataBlockEdits_GoToTheDriver()
+        {
+            // G4: each form docks from the tree, shows its object and writes edits through the driver.
+            NewConfigurationWithDataBlock();
+            CICSDrvChannel channel = gui.Ui(() => Drv.ChannelList[0]);
+            CICSDrvDevice device = gui.Ui(() => channel.DeviceList[0]);
+            CICSDrvDataBlock block = gui.Ui(() => device.DataBlockList[0]);
+
+            Open<CICSFormDrvConfig>(Drv);
+            CICSFormChanCfg_Phys channelForm = Open<CICSFormChanCfg_Phys>(channel);
+            Assert.False(Type(channelForm, "txtChannelName", "txtChannelName_Validating", "Line1"));
+            Assert.Equal("Line1", gui.Ui(() => channel.Name));
+            object name;
+            CS7ADrvServer.Instance.GetPropertyValue(channel.Handle, "Name", out name);
+            Assert.Equal("Line1", name);
+            gui.WaitFor(() => gui.Ui(() => Root.Nodes[0].Text) == "Line1", what: "the renamed tree node");
+
+            CICSFormDevCfg_Polled deviceForm = Open<CICSFormDevCfg_Polled>(device);
+            Assert.Equal(device.Name, gui.Ui(() => Get<RadTextBox>(deviceForm, "txtDeviceName").Text));
+            RadSpinEditor retries = gui.Ui(() => Get<RadSpinEditor>(deviceForm, "spinEditorPrimRetries"));
+            gui.Ui(() => retries.Value = 5);
+            Assert.Equal(5, gui.Ui(() => device.PrimaryRetries));
+
+            CICSFormDataBlockCfg_Phys blockForm = Open<CICSFormDataBlockCfg_Phys>(block);
+            RadSpinEditor length = gui.Ui(() => Get<RadSpinEditor>(blockForm, "spinEditorLen"));
+            gui.Ui(() => length.Value = 20);
+            object driverLength;
+            CS7ADrvServer.Instance.GetPropertyValue(block.Handle, "Length", out driverLength);
+            Assert.Equal(20, Convert.ToInt32(driverLength));
+            Assert.Equal("19", gui.Ui(() => Get<RadTextBox>(blockForm, "txtEndIdx").Text));
+            Assert.Empty(Boxes());
+        }
+
+        [Fact]
+        public void ObjectEditors_RefusedValue_ShowsDriverTextAndCancelsEdit()
+        {
+            // A name the driver refuses: its text is shown, Validating is cancelled, the name stays.
+            NewConfigurationWithDataBlock();
+            CICSDrvChannel channel = gui.Ui(() => Drv.ChannelList[0]);
+            CICSDrvDataBlock block = gui.Ui(() => channel.DeviceList[0].DataBlockList[0]);
+            string before = gui.Ui(() => channel.Name);
+            CICSFormChanCfg_Phys channelForm = Open<CICSFormChanCfg_Phys>(channel);
+            gui.NextAnswer = DialogResult.OK;
+            Assert.True(Type(channelForm, "txtChannelName", "txtChannelName_Validating", "bad name"));
+            Assert.Equal(before, gui.Ui(() => channel.Name));
+            string expected = gui.Ui(() => gui.Form.GetICSDrvErrorMessage(channel.PropertiesWithErrors[0]));
+            Assert.False(string.IsNullOrEmpty(expected));
+            gui.WaitFor(() => Boxes().Any(x => x.Contains(expected)), what: "the driver's text");
+
+        }
+
+        [Fact]
+        public void Statistics_RefreshEverySecond_ResetCounters_AccessCharts()
+        {
+            // G5: the driver form's statistics panel follows the driver's counters; the ribbon resets them.
+            NewConfigurationWithDataBlock();
+            CICSFormDrvConfig driverForm = Open<CICSFormDrvConfig>(Drv);
+            gui.Ui(() => Get<RadCollapsiblePanel>(driverForm, "collapsiblePanelStatistics").Expand());
+            CS7ADrvServer.Instance.SetPropertyValue(0, "TotalWriteRequests", 7);
+            RadTextBox total = gui.Ui(() => Get<RadTextBox>(driverForm, "txtStatWriteReqTotal"));
+            gui.WaitFor(() => gui.Ui(() => total.Text) == "7", 5000, "the counter read within the refresh");
+            gui.Call("buttonElementRibbonActionCounterReset_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => gui.Ui(() => total.Text) == "0", 5000, "the reset counter");
+            object value;
+            CS7ADrvServer.Instance.GetPropertyValue(0, "TotalWriteRequests", out value);
+            Assert.Equal(0, Convert.ToInt32(value));
+
+            // the data block's access-time chart has one bar per byte of the block
+            CICSDrvDataBlock block = gui.Ui(() => Drv.ChannelList[0].DeviceList[0].DataBlockList[0]);
+            CICSFormDataBlockCfg_Phys blockForm = Open<CICSFormDataBlockCfg_Phys>(block);
+            gui.Ui(() => Get<RadCollapsiblePanel>(blockForm, "collapsiblePanelAccessCharts").Expand());
+            BindingList<CAccessInfoObject> bars = gui.Ui(() => Get<BindingList<CAccessInfoObject>>(blockForm, "accessChart1SeriesAccessTime"));
+            gui.WaitFor(() => gui.Ui(() => bars.Count) == 10, 5000, "the access chart");
+        }
+
+        [Fact]
+        public void SymbolTable_EditCopyPasteDeleteWatchAndOwnTab()
+        {
+            // G6: the driver form's symbol table creates symbols at the driver, validates addresses,
+            // duplicates by copy and paste, deletes, watches values and opens in a tab of its own.
+            NewConfigurationWithDataBlock();
+            CICSDrvDevice device = gui.Ui(() => Drv.ChannelList[0].DeviceList[0]);
+            CICSFormDrvConfig driverForm = Open<CICSFormDrvConfig>(Drv);
+            CUserControlDrvSymbols symbols = gui.Ui(() => Get<CUserControlDrvSymbols>(driverForm, "userControlDrvSymbols"));
+            RadGridView grid = gui.Ui(() => Get<RadGridView>(symbols, "gridViewSymbols"));
+            gui.Ui(() => Get<RadCollapsiblePanel>(driverForm, "collapsiblePanelSymbols").Expand());
+            int count = gui.Ui(() => symbols.SymbolTable.Count);
+            Invoke(symbols, "ListAction_Append", null, EventArgs.Empty);
+            Assert.Equal(count + 1, gui.Ui(() => symbols.SymbolTable.Count));
+            Assert.NotEqual(0u, gui.Ui(() => symbols.SymbolTable[count].Handle));
+            const int row = 0;
+            Assert.True(Edit(grid, row, "SymbolName", "Temp1"));
+            uint handle = gui.Ui(() => symbols.SymbolTable[row].Handle);
+            object driverName;
+            CS7ADrvServer.Instance.GetPropertyValue((int)handle, "Name", out driverName);
+            Assert.Equal("Temp1", driverName);
+            // the device as its drop-down column chooses it
+            gui.Ui(() => symbols.SymbolTable[row].DeviceObject = device);
+            Assert.True(Edit(grid, row, "PhysAddress", "DB1,2"));
+            Assert.True(gui.Ui(() => symbols.SymbolTable[row].IsValid));
+            // an address the driver refuses: its text is shown, the driver keeps the valid one
+            gui.NextAnswer = DialogResult.OK;
+            Edit(grid, row, "PhysAddress", "DB1,99");
+            gui.WaitFor(() => Boxes().Any(x => x.Contains(gui.Form.GetICSDrvErrorMessage(CS7ADrvServer.E_INVALIDARG))), what: "the address error");
+            object address;
+            CS7ADrvServer.Instance.GetPropertyValue((int)handle, "FullAddress", out address);
+            Assert.Equal(device.Name + ":DB1,2", address);
+            Assert.True(Edit(grid, row, "PhysAddress", "DB1,2"));
+            Assert.True(gui.Ui(() => symbols.SymbolTable[row].IsValid));
+
+            // copy, then paste at the selected row: a duplicate is inserted there, the clipboard empties
+            gui.Ui(() => { grid.ClearSelection(); grid.Rows[row].IsSelected = true; grid.CurrentRow = grid.Rows[row]; });
+            Invoke(symbols, "ListAction_Copy", null, EventArgs.Empty);
+            count = gui.Ui(() => symbols.SymbolTable.Count);
+            Invoke(symbols, "ListAction_Paste", null, EventArgs.Empty);
+            Assert.Equal(count + 1, gui.Ui(() => symbols.SymbolTable.Count));
+            Assert.Equal("Temp2", gui.Ui(() => symbols.SymbolTable[row].SymbolName));
+            Assert.Equal("Temp1", gui.Ui(() => symbols.SymbolTable[row + 1].SymbolName));
+            Assert.Empty(gui.Ui(() => Get<System.Collections.IList>(symbols, "symbolClipBoard").Cast<object>().ToList()));
+            Invoke(symbols, "ListAction_Paste", null, EventArgs.Empty);
+            Assert.Equal(count + 1, gui.Ui(() => symbols.SymbolTable.Count));
+
+            // delete the duplicate
+            gui.Ui(() => { grid.ClearSelection(); grid.Rows[row].IsSelected = true; });
+            Invoke(symbols, "ListAction_Delete", null, EventArgs.Empty);
+            Assert.Equal(count, gui.Ui(() => symbols.SymbolTable.Count));
+            Assert.DoesNotContain(gui.Ui(() => symbols.SymbolTable.Select(x => x.SymbolName).ToList()), x => x == "Temp2");
+
+            // live watch: the value at the symbol's address while the driver reads its block
+            CS7ADrvServer.Instance.StartDriver();
+            int db, index, bit, type, id;
+            CS7ADrvServer.Instance.ParseAddress(device.Name + ":DB1,2", out db, out index, out bit, out type, out id);
+            CS7ADrvServer.Instance.SetMemoryValue(db, index, 42);
+            gui.Ui(() => Get<Timer>(symbols, "timerWatch").Start());
+            gui.WaitFor(() => Convert.ToString(gui.Ui(() => symbols.SymbolTable.First(x => x.SymbolName == "Temp1").CurrentValue)) == "42", 5000, "the watched value");
+            CS7ADrvServer.Instance.StopDriver();
+
+            // the table in a tab of its own
+            Invoke(driverForm, "btnSymbolDocWindow_Click", null, EventArgs.Empty);
+            RadDock dock = gui.Field<RadDock>("dock");
+            Assert.True(gui.Ui(() => dock.DockWindows.Any(w => w.Controls.OfType<CFormDrvSymbols>().Any())));
+        }
+
+        /// <summary>
+        /// Edits a cell as a user does (begin edit, type, end edit); answers whether the value stayed.
+        /// </summary>
+        private bool Edit(RadGridView grid, int row, string column, object value)
+        {
+            return gui.Ui(() =>
+            {
+                grid.CurrentRow = grid.Rows[row];
+                grid.CurrentColumn = grid.Columns[column];
+                grid.BeginEdit();
+                grid.ActiveEditor.Value = value;
+                grid.EndEdit();
+                return Equals(Convert.ToString(grid.Rows[row].Cells[column].Value), Convert.ToString(value));
+            });
+        }
+
+        [Fact]
+        public void DriverRuntime_StartWarnsPerUnlicensedChannel_StopAndStatus()
+        {
+            // G7: start from the ribbon: one warning per unlicensed channel, the driver runs anyway;
+            // the status timer shows it; stop from the ribbon.
+            NewConfigurationWithDataBlock();
+            gui.Ui(() => Tree.SelectedNode = Root);
+            gui.Call("buttonElementRibbonActionChannelAdd_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => gui.Ui(() => Root.Nodes.Count == 2), what: "a second channel");
+            lock (gui.MessageBoxTexts) gui.MessageBoxTexts.Clear();
+            gui.NextAnswer = DialogResult.OK;
+            gui.Call("toggleButtonElementRibbonActionDriverStart_Click", null, EventArgs.Empty);
+            Assert.True(DriverStarted());
+            foreach (CICSDrvChannel channel in gui.Ui(() => Drv.ChannelList.ToList()))
+            {
+                string warning = string.Format(LanbeVio.Properties.Strings.NoApprLicExtHTML, channel.Name);
+                gui.WaitFor(() => Boxes().Count(x => x.EndsWith(warning)) == 1, what: "the warning for " + channel.Name + " in: " + string.Join(" / ", Boxes()));
+            }
+            Assert.Equal(2, Boxes().Length);
+            RadToggleButtonElement start = gui.Field<RadToggleButtonElement>("toggleButtonElementRibbonActionDriverStart");
+            gui.WaitFor(() => gui.Ui(() => start.ToggleState == Telerik.WinControls.Enumerations.ToggleState.On), what: "the started state");
+            gui.Call("toggleButtonElementRibbonActionDriverStop_Click", null, EventArgs.Empty);
+            Assert.False(DriverStarted());
+            gui.WaitFor(() => gui.Ui(() => start.ToggleState == Telerik.WinControls.Enumerations.ToggleState.Off), what: "the stopped state");
+        }
+
+        [Fact]
+        public void DriverRuntime_DriverWentAway_OffersReconnectAndReconnects()
+        {
+            // G7: the driver process ends; the status timer sees RPC_S_SERVER_UNAVAILABLE, asks, and
+            // on Yes connects to the new driver and loads its tree again.
+            NewConfigurationWithDataBlock();
+            CS7ADrvServer old = CS7ADrvServer.Instance;
+            gui.NextAnswer = DialogResult.Yes;
+            string question = string.Format(LanbeVio.Properties.Strings.BackgroundReconnectQuestion, CICSDrv.DrvAcronym);
+            old.Exit();
+            gui.WaitFor(() => Boxes().Contains(question), 30000, "the reconnect question");
+            gui.WaitFor(() => gui.Ui(() => Drv != null && Drv.IsConnected && Drv.Last_COM_HResult == 0 && Tree.Nodes.Count == 1), 30000, "the reconnected driver");
+            Assert.NotSame(old, CS7ADrvServer.Instance);
+            gui.WaitFor(() => gui.Ui(() => gui.Field<RadButtonElement>("buttonElementRibbonActionDriverConnected").Text) == LanbeVio.Properties.Strings.Connected, what: "the connected state");
+        }
+    }
+}
