@@ -95,7 +95,15 @@ namespace NormeTra.UaClient
         public DataValue Value { get; }
     }
 
-    /// <summary>A client monitored item (data).</summary>
+    /// <summary>An event of a client event monitored item: the fields its filter selects.</summary>
+    public class EventReceivedEventArgs : EventArgs
+    {
+        public EventReceivedEventArgs(MonitoredItem item, VariantCollection fields) { MonitoredItem = item; EventFields = fields; }
+        public MonitoredItem MonitoredItem { get; }
+        public VariantCollection EventFields { get; }
+    }
+
+    /// <summary>A client monitored item (data, or events when a filter is set).</summary>
     public class MonitoredItem
     {
         public MonitoredItem(NodeId nodeId) { NodeId = nodeId; }
@@ -108,6 +116,7 @@ namespace NormeTra.UaClient
         public StatusCode Status { get; internal set; }
         public object UserData { get; set; }
         public DataValue LastValue { get; internal set; }
+        public EventFilter Filter { get; set; }
     }
 
     /// <summary>A client subscription; its notifications arrive through the session's publish loop.</summary>
@@ -123,6 +132,7 @@ namespace NormeTra.UaClient
         public double PublishingInterval { get; set; } = 100;
         public IList<MonitoredItem> MonitoredItems { get { lock (m_items) return m_items.Values.ToList(); } }
         public event EventHandler<DataChangedEventArgs> DataChanged;
+        public event EventHandler<EventReceivedEventArgs> EventReceived;
 
         /// <summary>Creates the items on the server; returns the status of each.</summary>
         public List<StatusCode> CreateMonitoredItems(IList<MonitoredItem> items)
@@ -135,7 +145,7 @@ namespace NormeTra.UaClient
                 {
                     ItemToMonitor = new ReadValueId { NodeId = item.NodeId, AttributeId = item.AttributeId },
                     MonitoringMode = MonitoringMode.Reporting,
-                    RequestedParameters = new MonitoringParameters { ClientHandle = item.ClientHandle, SamplingInterval = item.SamplingInterval, QueueSize = item.QueueSize, DiscardOldest = true }
+                    RequestedParameters = new MonitoringParameters { ClientHandle = item.ClientHandle, SamplingInterval = item.SamplingInterval, QueueSize = item.QueueSize, DiscardOldest = true, Filter = item.Filter == null ? null : new ExtensionObject(item.Filter) }
                 });
             }
             CreateMonitoredItemsResponse response = (CreateMonitoredItemsResponse)m_session.Send(request, null);
@@ -155,6 +165,15 @@ namespace NormeTra.UaClient
         {
             foreach (ExtensionObject data in message?.NotificationData ?? new ExtensionObjectCollection())
             {
+                if (data?.Body is EventNotificationList events)
+                {
+                    foreach (EventFieldList e in events.Events)
+                    {
+                        MonitoredItem eventItem;
+                        lock (m_items) m_items.TryGetValue(e.ClientHandle, out eventItem);
+                        if (eventItem != null) EventReceived?.Invoke(this, new EventReceivedEventArgs(eventItem, e.EventFields));
+                    }
+                }
                 if (!(data?.Body is DataChangeNotification change)) continue;
                 foreach (MonitoredItemNotification notification in change.MonitoredItems)
                 {

@@ -569,7 +569,10 @@ namespace Telerik.WinControls.UI
         public RadListDataItem(string text) { Text = text; }
         public RadListDataItem(string text, object value) { Text = text; Value = value; }
         public string Text { get; set; }
-        public object Value { get; set; }
+        private object value;
+        private bool valueSet;
+        /// <summary>An item given no value stands for its text.</summary>
+        public object Value { get => valueSet ? value : Text; set { this.value = value; valueSet = true; } }
         public object Tag { get; set; }
         public Image Image { get; set; }
         public bool Enabled { get; set; } = true;

@@ -659,10 +659,6 @@ namespace Telerik.WinControls.UI
             int colIndex = Host.Columns.Cast<DataGridViewColumn>().FirstOrDefault(c => c.Tag == col)?.Index ?? -1;
             if (viewIndex < 0 || colIndex < 0) return false;
 
-            GridViewCellCancelEventArgs begin = new GridViewCellCancelEventArgs(row, col, null);
-            CellBeginEdit?.Invoke(this, begin);
-            if (begin.Cancel) return false;
-
             Type type = col is GridViewComboBoxColumn ? typeof(RadDropDownListEditor) : col is GridViewDecimalColumn ? typeof(GridSpinEditor) : typeof(RadTextBoxEditor);
             EditorRequiredEventArgs req = new EditorRequiredEventArgs(type);
             EditorRequired?.Invoke(this, req);
@@ -670,10 +666,19 @@ namespace Telerik.WinControls.UI
             if (editor == null) return false;
             Configure(editor, col);
 
+            // The editor is the active one while CellBeginEdit runs, so handlers can fill it.
             editRow = row;
             editColumn = col;
             editOldValue = row.GetValue(col);
             activeEditor = editor;
+            GridViewCellCancelEventArgs begin = new GridViewCellCancelEventArgs(row, col, editor);
+            CellBeginEdit?.Invoke(this, begin);
+            if (begin.Cancel || activeEditor != editor)
+            {
+                if (activeEditor == editor) { activeEditor = null; editRow = null; editColumn = null; }
+                return false;
+            }
+
             GridDataCellElement cell = CurrentCell;
             cell.Editor = editor;
             editor.Initialize(cell, editOldValue);

@@ -341,12 +341,33 @@ namespace S7AOPCUAServer.Tests
         }
 
         [Fact]
-        public void S8_LogViewerMessagesAreKeptAsEventsUpToTheLastHundred()
+        public void S8_LogViewerMessagesReachAClientEventItemAndTheLastHundredAreKept()
         {
-            for (int i = 0; i < 120; i++)
+            ushort ns = fixture.Server.TypeNamespaceIndex;
+            EventFilter filter = new EventFilter();
+            foreach (string field in new[] { "Time", "Message", "MessageType" })
             {
-                fixture.Service.Write2LogViewer(ELOG_ENTRY_TYPES.warning, "S8 message " + i);
+                filter.SelectClauses.Add(new SimpleAttributeOperand { TypeDefinitionId = new NodeId(1003, ns), BrowsePath = new QualifiedNameCollection { new QualifiedName(field, ns) }, AttributeId = Attributes.Value });
             }
+            List<VariantCollection> events = new List<VariantCollection>();
+            using (NormeTra.UaClient.Session session = fixture.Connect())
+            {
+                NormeTra.UaClient.Subscription subscription = session.CreateSubscription(100);
+                subscription.EventReceived += (sender, e) => { lock (events) events.Add(e.EventFields); };
+                NormeTra.UaClient.MonitoredItem item = new NormeTra.UaClient.MonitoredItem(new NodeId("S7A-Server", fixture.Server.InstanceNamespaceIndex)) { AttributeId = Attributes.EventNotifier, Filter = filter, QueueSize = 1000 };
+                Assert.True(subscription.CreateMonitoredItems(new[] { item })[0].IsGood());
+
+                for (int i = 0; i < 120; i++)
+                {
+                    fixture.Service.Write2LogViewer(ELOG_ENTRY_TYPES.warning, "S8 message " + i);
+                }
+                DateTime end = DateTime.Now.AddSeconds(10);
+                while (DateTime.Now < end && !events.ToArray().Any(f => "S8 message 119".Equals(f[1].Value))) Thread.Sleep(50);
+            }
+            VariantCollection last = events.ToArray().Single(f => "S8 message 119".Equals(f[1].Value));
+            Assert.IsType<DateTime>(last[0].Value);
+            Assert.Equal((ushort)ELOG_ENTRY_TYPES.warning, last[2].Value);
+
             List<LANTAVIA.LogMessageBuffer.CLogMessageBufferElement> kept = fixture.Service.backgroundThreads.GetAllLogViewerMessages();
             Assert.Equal(100, kept.Count);
             Assert.Equal("S8 message 119", kept.Last().MtcServerMessage);
