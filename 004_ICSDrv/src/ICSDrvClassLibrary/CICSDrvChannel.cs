@@ -157,21 +157,7 @@ namespace ICSDrvClassLibrary
     /// <summary>Reads the device list from the driver; new devices come from createDevice, known ones keep their objects.</summary>
     public bool ReadDeviceList(Func<int, CICSDrvDevice> createDevice)
     {
-      int[] handles; string[] names; string[] kinds;
-      if (icsDrvOLEWrapper == null || !TakeResult(icsDrvOLEWrapper.GetObjectList(handle, EDrvObjType.Device, out handles, out names, out kinds))) return false;
-      List<CICSDrvDevice> old = new List<CICSDrvDevice>(deviceList);
-      deviceList.Clear();
-      for (int i = 0; i < handles.Length; i++)
-      {
-        CICSDrvDevice device = old.FirstOrDefault(d => d.Handle == handles[i]);
-        if (device == null)
-        {
-          device = createDevice(handles[i]);
-          device.GetPropertyValues("Configuration");
-        }
-        device.Name = names[i];
-        deviceList.Add(device);
-      }
+      if (!ReadChildList(deviceList, EDrvObjType.Device, createDevice)) return false;
       if (drv != null) drv.RebuildObjectDictionaries();
       return true;
     }

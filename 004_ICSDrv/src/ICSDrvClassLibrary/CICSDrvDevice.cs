@@ -116,21 +116,7 @@ namespace ICSDrvClassLibrary
     /// <summary>Reads the data block list from the driver; new blocks come from createDataBlock, known ones keep their objects.</summary>
     public bool ReadDataBlockList(Func<int, CICSDrvDataBlock> createDataBlock)
     {
-      int[] handles; string[] names; string[] kinds;
-      if (icsDrvOLEWrapper == null || !TakeResult(icsDrvOLEWrapper.GetObjectList(handle, EDrvObjType.DataBlock, out handles, out names, out kinds))) return false;
-      List<CICSDrvDataBlock> old = new List<CICSDrvDataBlock>(dataBlockList);
-      dataBlockList.Clear();
-      for (int i = 0; i < handles.Length; i++)
-      {
-        CICSDrvDataBlock dataBlock = old.FirstOrDefault(d => d.Handle == handles[i]);
-        if (dataBlock == null)
-        {
-          dataBlock = createDataBlock(handles[i]);
-          dataBlock.GetPropertyValues("Configuration");
-        }
-        dataBlock.Name = names[i];
-        dataBlockList.Add(dataBlock);
-      }
+      if (!ReadChildList(dataBlockList, EDrvObjType.DataBlock, createDataBlock)) return false;
       if (channel != null && channel.DrvObject != null) channel.DrvObject.RebuildObjectDictionaries();
       return true;
     }

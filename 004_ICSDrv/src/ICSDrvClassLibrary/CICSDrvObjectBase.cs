@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
+using ICSDrvInterfaceLib;
 
 namespace ICSDrvClassLibrary
 {
@@ -139,6 +140,28 @@ namespace ICSDrvClassLibrary
       lastHResult = hr;
       lastErrorString = hr == 0 ? "" : icsDrvOLEWrapper.LastErrorString;
       return hr == 0;
+    }
+
+    /// <summary>Reads this object's child list of the given type from the driver; new children come from create,
+    /// known ones (by handle) keep their objects.</summary>
+    protected bool ReadChildList<T>(List<T> list, EDrvObjType type, Func<int, T> create) where T : CICSDrvObjectBase
+    {
+      int[] handles; string[] names; string[] kinds;
+      if (icsDrvOLEWrapper == null || !TakeResult(icsDrvOLEWrapper.GetObjectList(handle, type, out handles, out names, out kinds))) return false;
+      List<T> old = new List<T>(list);
+      list.Clear();
+      for (int i = 0; i < handles.Length; i++)
+      {
+        T child = old.FirstOrDefault(c => c.Handle == handles[i]);
+        if (child == null)
+        {
+          child = create(handles[i]);
+          child.GetPropertyValues("Configuration");
+        }
+        child.Name = names[i];
+        list.Add(child);
+      }
+      return true;
     }
 
     /// <summary>Reads all values of a property group from the driver into this object's properties.</summary>
