@@ -30,21 +30,48 @@ namespace S7AClassLibrary
       return drvServer.GetPropertyValue(handle, name, out value) == 0 ? value : null;
     }
 
-    /// <summary>The device's symbols (all leaves of one level), filtered by name prefix symbolTableLevel.</summary>
+    /// <summary>
+    /// The direct children of level symbolTableLevel ("" the top) of the symbol hierarchy, built
+    /// from the symbols' full paths: "Motor.Axis[1].Pos" has the levels "Motor", "Motor.Axis" and
+    /// "Motor.Axis[1]" (also named "Motor.Axis.Axis[1]" as the node ids are), an array element keeps
+    /// its array's name ("Axis[1]"). A leaf's address is its symbol handle, a branch's the handle of
+    /// its first descendant (never a leaf of the same level).
+    /// </summary>
     public override int GetSymbols(int handle, int filter, string symbolTableLevel, ref string[] symbolNames, ref byte[] symbolBranchOrLeaf, ref string[] symbolTypes, ref UInt32[] symbolAddresses, ref int[] symbolFlags, ref int[] symbolDBNos, ref int numSymbols)
     {
       if (drvServer == null) return NotConnected();
       List<KeyValuePair<int, string>> symbols = SymbolsOf(handle);
       if (symbols == null) return Last_COM_HResult;
-      symbols = symbols.Where(s => string.IsNullOrEmpty(symbolTableLevel) || s.Value.StartsWith(symbolTableLevel, StringComparison.OrdinalIgnoreCase)).ToList();
-      numSymbols = symbols.Count;
-      symbolNames = symbols.Select(s => s.Value).ToArray();
-      symbolBranchOrLeaf = symbols.Select(s => (byte)CS7ADevice_TIA.EBranchOrLeaf_t.LEAF).ToArray();
-      symbolTypes = symbols.Select(s => Convert.ToString(Prop(s.Key, "FullAddress"))).ToArray();
-      symbolAddresses = symbols.Select(s => (uint)s.Key).ToArray();
+      List<string> level = LevelParts(symbolTableLevel ?? "", true);
+      var children = new List<Tuple<string, CS7ADevice_TIA.EBranchOrLeaf_t, int>>();
+      foreach (var s in symbols)
+      {
+        List<string> parts = LevelParts(s.Value, false);
+        if (parts.Count <= level.Count || !parts.Take(level.Count).SequenceEqual(level, StringComparer.OrdinalIgnoreCase)) continue;
+        var child = Tuple.Create(parts[level.Count], parts.Count == level.Count + 1 ? CS7ADevice_TIA.EBranchOrLeaf_t.LEAF : CS7ADevice_TIA.EBranchOrLeaf_t.BRANCH, s.Key);
+        if (!children.Any(c => c.Item1 == child.Item1 && c.Item2 == child.Item2)) children.Add(child);
+      }
+      numSymbols = children.Count;
+      symbolNames = children.Select(c => c.Item1).ToArray();
+      symbolBranchOrLeaf = children.Select(c => (byte)c.Item2).ToArray();
+      symbolTypes = children.Select(c => c.Item2 == CS7ADevice_TIA.EBranchOrLeaf_t.LEAF ? Convert.ToString(Prop(c.Item3, "FullAddress")) : "").ToArray();
+      symbolAddresses = children.Select(c => (uint)c.Item3).ToArray();
       symbolFlags = new int[numSymbols];
       symbolDBNos = new int[numSymbols];
       return Result(0);
+    }
+
+    /// <summary>The levels of a symbol path: "Motor.Axis[1].Pos" gives Motor, Axis, Axis[1], Pos; joinArrays reads "Axis.Axis[1]" as one array element.</summary>
+    private static List<string> LevelParts(string path, bool joinArrays)
+    {
+      List<string> parts = new List<string>();
+      foreach (string part in path.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries))
+      {
+        int bracket = part.IndexOf('[');
+        if (bracket > 0 && !(joinArrays && parts.Count > 0 && parts[parts.Count - 1] == part.Substring(0, bracket))) parts.Add(part.Substring(0, bracket));
+        parts.Add(part);
+      }
+      return parts;
     }
 
     /// <summary>The device's symbol set as the JSON stream CS7ADevice_TIA.CTiaSymbols reads.</summary>

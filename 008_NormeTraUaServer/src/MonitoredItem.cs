@@ -79,7 +79,9 @@ namespace NormeTra.UaServer
         public MonitoredItemCreateResult CreationComplete(MonitoredItemHandle itemHandle, WaitCallback callback, object userData, DataMonitoringResult result)
         {
             if (result.SdkMustApplyFilter) m_dataFilter = result.Filter;
-            return Created(itemHandle, callback, userData, result.StatusCode, result.RevisedSamplingInterval, result.RevisedQueueSize, result.FilterResult == null ? null : new ExtensionObject(result.FilterResult));
+            MonitoredItemCreateResult created = Created(itemHandle, callback, userData, result.StatusCode, result.RevisedSamplingInterval, result.RevisedQueueSize, result.FilterResult == null ? null : new ExtensionObject(result.FilterResult));
+            SignalReady();   // the node manager's first value may be queued before the item knew its subscription
+            return created;
         }
 
         /// <summary>Completes the creation of an event item.</summary>

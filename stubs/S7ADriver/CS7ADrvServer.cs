@@ -166,8 +166,31 @@ namespace ICSDrvInterfaceLib
     {
       CDrvObject obj = new CDrvObject { Type = type, Kind = kind ?? "", Owner = owner };
       foreach (CPropDef def in propDefs.Where(d => d.Type == type)) obj.Props[def.Name] = def.Default;
+      TiaProps(obj);
       Register(obj);
       return obj;
+    }
+
+    /// <summary>A TIA channel's object: its symbols are held by full path ("Motor.Axis[1].Pos").</summary>
+    private static bool OfTiaChannel(CDrvObject obj)
+    {
+      while (obj != null && obj.Type != EDrvObjType.Channel) obj = obj.Owner;
+      return obj != null && Convert.ToInt32(obj.Props["CommWay"]) == 3;   // ECommWay_t.TCP_TIA
+    }
+
+    /// <summary>
+    /// A TIA channel's objects: a device has its TIA address settings, a data block shows its
+    /// device's symbols as a hierarchy, loaded at once.
+    /// </summary>
+    private static void TiaProps(CDrvObject obj)
+    {
+      if (!OfTiaChannel(obj)) return;
+      if (obj.Type == EDrvObjType.Device)
+        foreach (string name in new[] { "PrimarySrcIPAddr", "BackupSrcIPAddr", "TCPTIASymbolFilterExpr", "TCPTIAPLCNameOffline" })
+          if (!obj.Props.ContainsKey(name)) obj.Props[name] = "";
+      if (obj.Type != EDrvObjType.DataBlock) return;
+      obj.Props["SymbolStructure"] = 1;
+      obj.Props["SymbolsInitialized"] = true;
     }
 
     private void Register(CDrvObject obj)
@@ -320,7 +343,7 @@ namespace ICSDrvInterfaceLib
       if (name == "Name")
       {
         string n = (string)converted;
-        if (n.Trim().Length == 0 || n.IndexOfAny(new[] { ':', '.', ' ', ';', ',' }) >= 0)
+        if (n.Trim().Length == 0 || n.IndexOfAny(new[] { ':', ' ', ';', ',' }) >= 0 || (n.IndexOf('.') >= 0 && !(obj.Type == EDrvObjType.Symbol && OfTiaChannel(obj))))
           return Fail(E_INVALIDARG, string.Format("'{0}' is no valid name!", n));
         if (obj.Type != EDrvObjType.Driver && All(obj.Type).Any(o => o != obj && string.Equals(o.Name, n, StringComparison.OrdinalIgnoreCase)))
           return Fail(E_INVALIDARG, string.Format("The name '{0}' is already in use!", n));
@@ -558,6 +581,7 @@ namespace ICSDrvInterfaceLib
     {
       obj.Owner = owner;
       Normalize(obj);
+      TiaProps(obj);
       if (obj.Type == EDrvObjType.Channel) obj.Kind = Convert.ToString(obj.Props["CommWay"], CultureInfo.InvariantCulture);
       Register(obj);
       foreach (CDrvObject c in obj.Children) Attach(c, obj);

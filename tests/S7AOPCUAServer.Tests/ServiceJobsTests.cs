@@ -90,13 +90,16 @@ namespace S7AOPCUAServer.Tests
         /// </summary>
         public CBackgroundThreads.CThreadMessage Request(CBackgroundThreads.CThreadMessage.EMessageID id)
         {
+            return Request(new CBackgroundThreads.CThreadMessage(CBackgroundThreads.CThreadMessage.EMessageType.Request, id));
+        }
+
+        public CBackgroundThreads.CThreadMessage Request(CBackgroundThreads.CThreadMessage message)
+        {
             CBackgroundThreads.CThreadMessageQueue responses = new CBackgroundThreads.CThreadMessageQueue();
-            Service.backgroundThreads.serverThreadMessageQueue.Add(new CBackgroundThreads.CThreadMessage(CBackgroundThreads.CThreadMessage.EMessageType.Request, id)
-            {
-                MsgSource = CBackgroundThreads.CThreadMessage.EMessageSrcDestThread.Foreground,
-                MsgDest = CBackgroundThreads.CThreadMessage.EMessageSrcDestThread.ServerThread,
-                ResponseQueue = responses
-            });
+            message.MsgSource = CBackgroundThreads.CThreadMessage.EMessageSrcDestThread.Foreground;
+            message.MsgDest = CBackgroundThreads.CThreadMessage.EMessageSrcDestThread.ServerThread;
+            message.ResponseQueue = responses;
+            Service.backgroundThreads.serverThreadMessageQueue.Add(message);
             DateTime end = DateTime.Now.AddSeconds(30);
             while (responses.Count == 0 && DateTime.Now < end) Thread.Sleep(50);
             return responses.Remove();
@@ -228,6 +231,63 @@ namespace S7AOPCUAServer.Tests
             Assert.NotNull(fixture.Find("S7A-Server.Channels.CH1.Devices.PLC1.Symbols.Level.AddressSettings"));
         }
 
+        private const string TiaSymbols = "S7A-Server.Channels.CH2.Devices.TIA1.DataBlocks.DB20.Symbols.";
+
+        [Fact]
+        public void S5_TiaDataBlockSymbolsAreBranchFoldersHoldingLeafVariables()
+        {
+            Assert.NotNull(WaitForNode(TiaSymbols + "Motor.Axis.Axis[1].Pos.Value"));
+            Assert.IsType<ObjectNode>(fixture.Find(TiaSymbols + "Motor"));
+            Assert.IsType<ObjectNode>(fixture.Find(TiaSymbols + "Motor.Axis"));
+            VariableNode speed = fixture.Find(TiaSymbols + "Motor.Speed.Value") as VariableNode;
+            Assert.NotNull(speed);
+            CS7ADrvProcessDataAddressInfo address = Assert.IsType<CS7ADrvProcessDataAddressInfo>(speed.UserData);
+            Assert.Equal("TIA1:DB20,2", address.SymbolInfo.FullAddress);
+        }
+
+        [Fact]
+        public void S12_ReloadTiaBranchAddsANewLeafOfTheBranchAndDropsARemovedOne()
+        {
+            Assert.NotNull(WaitForNode(TiaSymbols + "Motor.Axis.Axis[1].Pos.Value"));
+            // a leaf of a struct and one of an array element, whose branch node id names the array twice
+            var added = new Dictionary<string, string> { { "Motor.Torque", "Motor.Torque" }, { "Motor.Axis[1].Ref", "Motor.Axis.Axis[1].Ref" } };
+            var handles = new List<int>();
+            foreach (string symbol in added.Keys)
+            {
+                int handle;
+                Assert.Equal(CS7ADrvServer.S_OK, CS7ADrvServer.Instance.AddObject(FindHandle(EDrvObjType.Device, "TIA1"), EDrvObjType.Symbol, "", -1, 0, out handle));
+                Assert.Equal(CS7ADrvServer.S_OK, CS7ADrvServer.Instance.SetPropertyValue(handle, "Name", symbol));
+                Assert.Equal(CS7ADrvServer.S_OK, CS7ADrvServer.Instance.SetPropertyValue(handle, "FullAddress", "TIA1:DB20," + (6 + 2 * handles.Count)));
+                handles.Add(handle);
+                Assert.Null(fixture.Find(TiaSymbols + added[symbol]));
+            }
+
+            ReloadTiaBranch(TiaSymbols + "Motor");
+            ReloadTiaBranch(TiaSymbols + "Motor.Axis.Axis[1]");
+            Assert.All(added.Values, node => Assert.NotNull(fixture.Find(TiaSymbols + node + ".Value")));
+
+            handles.ForEach(handle => Assert.Equal(CS7ADrvServer.S_OK, CS7ADrvServer.Instance.RemoveObject(handle)));
+            ReloadTiaBranch(TiaSymbols + "Motor");
+            ReloadTiaBranch(TiaSymbols + "Motor.Axis.Axis[1]");
+            Assert.All(added.Values, node => Assert.Null(fixture.Find(TiaSymbols + node)));
+            Assert.NotNull(fixture.Find(TiaSymbols + "Motor.Speed.Value"));
+            Assert.NotNull(fixture.Find(TiaSymbols + "Motor.Axis.Axis[1].Pos.Value"));
+        }
+
+        private void ReloadTiaBranch(string branch)
+        {
+            NodeId node = new NodeId(branch, fixture.Server.InstanceNamespaceIndex);
+            Assert.NotNull(fixture.Request(new CBackgroundThreads.CServerThreadMessageSymbolReload(CBackgroundThreads.CThreadMessage.EMessageType.Request,
+                CBackgroundThreads.CThreadMessage.EMessageID.reloadTiaBranch) { ParentNodeId = node, SymbolNodeId = node }));
+        }
+
+        private Node WaitForNode(string identifier)
+        {
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (fixture.Find(identifier) == null && DateTime.Now < end) Thread.Sleep(50);
+            return fixture.Find(identifier);
+        }
+
         [Fact]
         public void S12_AChannelAddedAtTheDriverAppearsAfterTheReloadRequest()
         {
@@ -305,6 +365,15 @@ namespace S7AOPCUAServer.Tests
                 DateTime end = DateTime.Now.AddSeconds(10);
                 while (DateTime.Now < end && !values.ToArray().Any(v => v.StatusCode.IsGood() && Convert.ToDouble(v.Value) == 77)) Thread.Sleep(50);
                 Assert.Contains(values.ToArray(), v => v.StatusCode.IsGood() && Convert.ToDouble(v.Value) == 77);
+
+                // a second item on the same symbol gets the value known now as its first value
+                List<DataValue> second = new List<DataValue>();
+                NormeTra.UaClient.Subscription other = session.CreateSubscription(100);
+                other.DataChanged += (sender, e) => { lock (second) second.Add(e.Value); };
+                Assert.True(other.CreateMonitoredItems(new[] { new NormeTra.UaClient.MonitoredItem(item.NodeId) })[0].IsGood());
+                end = DateTime.Now.AddSeconds(10);
+                while (DateTime.Now < end && second.Count == 0) Thread.Sleep(50);
+                Assert.Contains(second.ToArray(), v => v.StatusCode.IsGood() && Convert.ToDouble(v.Value) == 77);
             }
         }
 

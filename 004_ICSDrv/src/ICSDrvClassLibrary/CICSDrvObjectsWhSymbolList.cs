@@ -26,15 +26,24 @@ namespace ICSDrvClassLibrary
     public ESymbolStruct SymbolStructure { get; set; }
 
     /// <summary>
-    /// Handles and names of the symbols below this object whose name starts with filter
-    /// (empty: all). With sorted the names come in alphabetical order.
+    /// Handles and names of symbols. Flat list: all symbols below this object whose name starts
+    /// with filter (empty: all). Hierarchy (SymbolStructure read before): the direct children of
+    /// level filter ("" the top) that are leafs (leafs) or branches (!leafs), by their last-level names.
     /// </summary>
-    public bool GetSymbols(string filter, bool sorted, ref List<uint> symbolHandles, ref List<string> symbolNames)
+    public bool GetSymbols(string filter, bool leafs, ref List<uint> symbolHandles, ref List<string> symbolNames)
     {
+      if (SymbolStructure == ESymbolStruct.hier)
+      {
+        string[] levelNames = null, types = null; byte[] branchOrLeaf = null; uint[] addresses = null; int[] flags = null, dbNos = null; int count = 0;
+        if (icsDrvOLEWrapper == null || !TakeResult(icsDrvOLEWrapper.GetSymbols(handle, 0, filter, ref levelNames, ref branchOrLeaf, ref types, ref addresses, ref flags, ref dbNos, ref count))) return false;
+        var children = Enumerable.Range(0, count).Where(i => branchOrLeaf[i] == (leafs ? 0x02 : 0x01)).ToList();   // the driver's codes: 0x01 branch, 0x02 leaf
+        symbolHandles = children.Select(i => addresses[i]).ToList();
+        symbolNames = children.Select(i => levelNames[i]).ToList();
+        return true;
+      }
       int[] handles; string[] names; string[] kinds;
       if (icsDrvOLEWrapper == null || !TakeResult(icsDrvOLEWrapper.GetObjectList(handle, EDrvObjType.Symbol, out handles, out names, out kinds))) return false;
       var list = handles.Zip(names, (h, n) => new { h, n }).Where(x => string.IsNullOrEmpty(filter) || x.n.StartsWith(filter, StringComparison.OrdinalIgnoreCase));
-      if (sorted) list = list.OrderBy(x => x.n, StringComparer.OrdinalIgnoreCase);
       symbolHandles = list.Select(x => (uint)x.h).ToList();
       symbolNames = list.Select(x => x.n).ToList();
       return true;
