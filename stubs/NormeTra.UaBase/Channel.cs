@@ -41,6 +41,10 @@ namespace NormeTra.UaBase
             {
                 throw new StatusException(e, StatusCodes.BadNotConnected, "Cannot connect to " + EndpointUrl + ": " + e.Message);
             }
+            catch (System.IO.IOException e)
+            {
+                throw new StatusException(e, StatusCodes.BadConnectionClosed, "The connection to " + EndpointUrl + " was closed: " + e.Message);
+            }
             if (response is ServiceFault fault) throw new StatusException(fault.ResponseHeader.ServiceResult, fault.ResponseHeader.ServiceDiagnostics?.AdditionalInfo);
             if (response?.ResponseHeader != null && response.ResponseHeader.ServiceResult.IsBad()) throw new StatusException(response.ResponseHeader.ServiceResult);
             return response;
