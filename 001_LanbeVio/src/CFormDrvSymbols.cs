@@ -36,7 +36,7 @@ namespace LanbeVio
             : base(parent, parentCfgForm)
         {
             this.userControlDrvSymbols = new CUserControlDrvSymbols();
-            this.userControlDrvSymbols.Dock = DockStyle.Fill;
+            this.userControlDrvSymbols.Dock = DockStyle.Top;
             this.Controls.Add(this.userControlDrvSymbols);
         }
 

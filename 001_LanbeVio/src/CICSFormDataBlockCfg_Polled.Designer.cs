@@ -32,6 +32,7 @@ namespace LanbeVio
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(CICSFormDataBlockCfg_Polled));
+            this.userControlDataBlockStat_Polled = new LanbeVio.DataBlockForms.CICSUserControlDataBlockStat_Polled();
             Telerik.WinControls.UI.CartesianArea cartesianArea3 = new Telerik.WinControls.UI.CartesianArea();
             Telerik.WinControls.UI.CategoricalAxis categoricalAxis3 = new Telerik.WinControls.UI.CategoricalAxis();
             Telerik.WinControls.UI.LinearAxis linearAxis3 = new Telerik.WinControls.UI.LinearAxis();
@@ -109,7 +110,13 @@ namespace LanbeVio
             // 
             // collapsiblePanelStatistics.PanelContainer
             // 
+            this.collapsiblePanelStatistics.PanelContainer.Controls.Add(this.userControlDataBlockStat_Polled);
             resources.ApplyResources(this.collapsiblePanelStatistics.PanelContainer, "collapsiblePanelStatistics.PanelContainer");
+            // 
+            // userControlDataBlockStat_Polled
+            // 
+            resources.ApplyResources(this.userControlDataBlockStat_Polled, "userControlDataBlockStat_Polled");
+            this.userControlDataBlockStat_Polled.Name = "userControlDataBlockStat_Polled";
             // 
             // gbStatistics
             // 
@@ -471,6 +478,7 @@ namespace LanbeVio
 
         #endregion
 
+        private LanbeVio.DataBlockForms.CICSUserControlDataBlockStat_Polled userControlDataBlockStat_Polled;
         private RadCollapsiblePanel collapsiblePanelAccessCharts;
         private RadPanel pnlParentAccessCharts;
         private RadChartView chartView2;

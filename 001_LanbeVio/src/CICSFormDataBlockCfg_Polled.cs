@@ -189,6 +189,7 @@ namespace LanbeVio
 
             if (requestType == CICSDrvThreadMsgQueueRequests.COnlineRequest.EOnlineRequestType.ReadStatistics)
             {
+                userControlDataBlockStat_Polled.ProcessStatisticsObject(icsDrvObject, requestType);
             }
             else if (requestType == CICSDrvThreadMsgQueueRequests.COnlineRequest.EOnlineRequestType.ReadAccessBitmap)
             {

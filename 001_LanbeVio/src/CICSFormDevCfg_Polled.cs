@@ -126,7 +126,7 @@ namespace LanbeVio
 
 			if(requestType == CICSDrvThreadMsgQueueRequests.COnlineRequest.EOnlineRequestType.ReadStatistics)
 			{
-
+				userControlDevStat_Polled.ProcessStatisticsObject(lantaviaDrvObject, requestType);
 			}
 		}
 
@@ -915,6 +915,7 @@ namespace LanbeVio
 		private void InitializeComponent()
 		{
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(CICSFormDevCfg_Polled));
+			this.userControlDevStat_Polled = new LanbeVio.DeviceForms.CUserControlDevStat_Polled();
 			((System.ComponentModel.ISupportInitialize)(this.gbPrimDevSettings)).BeginInit();
 			this.gbPrimDevSettings.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.gbBackDevSettings)).BeginInit();
@@ -957,7 +958,13 @@ namespace LanbeVio
 			// 
 			// collapsiblePanelStatistics.PanelContainer
 			// 
+			this.collapsiblePanelStatistics.PanelContainer.Controls.Add(this.userControlDevStat_Polled);
 			resources.ApplyResources(this.collapsiblePanelStatistics.PanelContainer, "collapsiblePanelStatistics.PanelContainer");
+			// 
+			// userControlDevStat_Polled
+			// 
+			resources.ApplyResources(this.userControlDevStat_Polled, "userControlDevStat_Polled");
+			this.userControlDevStat_Polled.Name = "userControlDevStat_Polled";
 			// 
 			// collapsiblePanelBackupDevice.PanelContainer
 			// 
@@ -1025,5 +1032,7 @@ namespace LanbeVio
 			this.ResumeLayout(false);
 
 		}
+
+		private LanbeVio.DeviceForms.CUserControlDevStat_Polled userControlDevStat_Polled;
 	}
 }

@@ -39,6 +39,19 @@ namespace LanbeVio
             this.separator5 = new RadSeparator();
             this.separator6 = new RadSeparator();
             this.separator7 = new RadSeparator();
+            // The state and last error take the top rows; the block kinds' counters start at 128.
+            this.separator6.SetBounds(10, 2, 685, 4);
+            this.lblStatStatus.SetBounds(10, 6, 330, 20);
+            this.separator4.SetBounds(10, 26, 685, 4);
+            this.lblStatLastError.SetBounds(10, 36, 160, 20);
+            this.lblStatLastErrorClass.SetBounds(10, 64, 160, 20);
+            this.txtStatLastErrorClass.SetBounds(175, 62, 170, 24);
+            this.lblStatLastErrorCode.SetBounds(360, 64, 160, 20);
+            this.txtStatLastErrorCode.SetBounds(525, 62, 170, 24);
+            this.lblStatLastErrorText.SetBounds(10, 92, 160, 20);
+            this.txtStatLastErrorText.SetBounds(175, 90, 520, 24);
+            this.separator5.SetBounds(10, 120, 685, 4);
+            this.separator7.SetBounds(10, 382, 685, 4);
             this.Controls.AddRange(new Control[] {
                 this.lblStatStatus, this.lblStatLastError, this.lblStatLastErrorClass, this.lblStatLastErrorCode, this.lblStatLastErrorText,
                 this.txtStatLastErrorClass, this.txtStatLastErrorCode, this.txtStatLastErrorText,

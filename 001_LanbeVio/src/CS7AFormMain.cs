@@ -5,7 +5,8 @@ namespace LanbeVio
 {
     /// <summary>
     /// The S7A main form: the configuration forms of the S7A objects and the S7A settings.
-    /// S7A devices are polled; the data block form follows the class of the channel's data blocks.
+    /// S7A devices are polled; a physical channel gets the physical channel form, a symbolic one
+    /// (TIA, SIMOTION) the common one; the data block form follows the class of the channel's data blocks.
     /// </summary>
     public class CS7AFormMain : CICSFormMain
     {
@@ -26,7 +27,7 @@ namespace LanbeVio
 
         protected override void BuildNewChannelForm(CICSDrvChannel channel, out CBaseCfgForm newChannelCfgForm)
         {
-            newChannelCfgForm = new CICSFormChanCfg_Phys(this);
+            newChannelCfgForm = channel is CICSDrvChannelPhys ? new CICSFormChanCfg_Phys(this) : new CICSFormChanCfg_Common(this);
         }
 
         protected override void BuildNewDeviceForm(CICSDrvDevice device, out CBaseCfgForm newDeviceCfgForm)

@@ -172,8 +172,10 @@ namespace Telerik.WinControls.UI
         {
             if (updating > 0) updating--;
             if (updating > 0) return;
+            // OnColumnsChanged shows the rows it has; rows reset meanwhile still need their view.
+            bool rows = rowsDirty;
             if (columnsDirty) OnColumnsChanged();
-            if (rowsDirty) template.RowsChanged();
+            if (rows || rowsDirty) template.RowsChanged();
         }
 
         /// <summary>True (and remembers the pending row refresh) while updates are batched.</summary>
@@ -187,6 +189,7 @@ namespace Telerik.WinControls.UI
             syncing = true;
             try
             {
+                Host.Rows.Clear();
                 Host.Columns.Clear();
                 headerCells.Clear();
                 ColumnGroupsViewDefinition groups = template.ViewDefinition as ColumnGroupsViewDefinition;
@@ -238,7 +241,7 @@ namespace Telerik.WinControls.UI
                 {
                     if (count == 0) Host.Rows.Clear(); else Host.RowCount = count;
                 }
-                foreach (DataGridViewColumn c in Host.Columns)
+                foreach (DataGridViewColumn c in Host.Columns.Cast<DataGridViewColumn>().ToList())
                     if (c.Tag is GridViewColumn col && c.HeaderText != HeaderOf(col)) c.HeaderText = HeaderOf(col);
                 // Headers with a group caption take two lines.
                 if (Host.ColumnHeadersHeightSizeMode != DataGridViewColumnHeadersHeightSizeMode.AutoSize && Host.Columns.Cast<DataGridViewColumn>().Any(c => c.HeaderText.Contains("\n")))

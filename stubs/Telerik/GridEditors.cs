@@ -212,7 +212,7 @@ namespace Telerik.WinControls.UI
             VisualItemFormatting?.Invoke(this, new VisualItemFormattingEventArgs(visual));
             Color fore = (e.State & DrawItemState.Selected) != 0 ? SystemColors.HighlightText : visual.ForeColor.IsEmpty ? List.ForeColor : visual.ForeColor;
             if (!visual.Enabled) fore = SystemColors.GrayText;
-            TextRenderer.DrawText(e.Graphics, visual.Text, visual.Font ?? e.Font, e.Bounds, fore, TextFormatFlags.VerticalCenter | TextFormatFlags.Left);
+            TextRenderer.DrawText(e.Graphics, visual.Text, visual.Font ?? e.Font, e.Bounds, fore, TextFormatFlags.VerticalCenter | TextFormatFlags.Left | TextFormatFlags.SingleLine);
             e.DrawFocusRectangle();
         }
     }

@@ -161,7 +161,7 @@ namespace Telerik.WinControls.UI
 
         private readonly Dictionary<Image, string> imageKeys = new Dictionary<Image, string>();
         private readonly ToolTip toolTip = new ToolTip();
-        private RadTreeNode hovered, dragNode;
+        private RadTreeNode hovered;
         private bool allowDragDrop;
 
         public RadTreeView()
@@ -389,8 +389,7 @@ namespace Telerik.WinControls.UI
             base.OnItemDrag(e);
             if (!allowDragDrop || !(e.Item is RadTreeNode node)) return;
             ItemDrag?.Invoke(this, new RadTreeViewEventArgs(node, RadTreeViewAction.ByMouse));
-            dragNode = node;
-            try { DoDragDrop(node, DragDropEffects.Move); } finally { dragNode = null; }
+            DoDragDrop(node, DragDropEffects.Move);
         }
 
         private RadTreeNode DropTarget(DragEventArgs e, out bool after)
@@ -401,9 +400,13 @@ namespace Telerik.WinControls.UI
             return target;
         }
 
+        /// <summary>The node this tree drags (DoDragDrop hands it as the drag data).</summary>
+        private RadTreeNode DragNode(DragEventArgs e) => e.Data?.GetData(typeof(RadTreeNode)) is RadTreeNode node && node.TreeView == this ? node : null;
+
         protected override void OnDragOver(DragEventArgs e)
         {
             base.OnDragOver(e);
+            RadTreeNode dragNode = DragNode(e);
             if (dragNode == null) { e.Effect = DragDropEffects.None; return; }
             RadTreeNode target = DropTarget(e, out bool _);
             RadDragOverEventArgs a = new RadDragOverEventArgs(ElementOf(dragNode), target == null ? (object)TreeViewElement : ElementOf(target)) { CanDrop = target != null && target != dragNode };
@@ -414,7 +417,7 @@ namespace Telerik.WinControls.UI
         protected override void OnDragDrop(DragEventArgs e)
         {
             base.OnDragDrop(e);
-            RadTreeNode node = dragNode;
+            RadTreeNode node = DragNode(e);
             RadTreeNode target = DropTarget(e, out bool after);
             if (node == null || target == null || target == node) return;
             TreeNodeCollection siblings = target.Parent != null ? ((TreeNode)target.Parent).Nodes : base.Nodes;

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using ICSDrvClassLibrary;
 using ICSDrvInterfaceLib;
 using LanbeVio;
+using LanbeVio.BaseForms;
 using Telerik.WinControls.UI;
 using Telerik.WinControls.UI.Docking;
 using Xunit;
@@ -149,6 +150,14 @@ namespace S7ADIDW.Tests
             CS7ADrvServer.Instance.GetPropertyValue(block.Handle, "Length", out driverLength);
             Assert.Equal(20, Convert.ToInt32(driverLength));
             Assert.Equal("19", gui.Ui(() => Get<RadTextBox>(blockForm, "txtEndIdx").Text));
+
+            // a TIA channel is symbolic: its form is the common channel form
+            channelForm = Open<CICSFormChanCfg_Phys>(channel);
+            RadDropDownList commWay = gui.Ui(() => Get<RadDropDownList>(channelForm, "dropDownListCommWay"));
+            gui.Ui(() => commWay.SelectedIndex = commWay.Items.IndexOf(commWay.Items.First(x => Convert.ToInt32(x.Tag) == (int)CICSDrvChannel.ECommWay_t.TCP_TIA)));
+            gui.WaitFor(() => gui.Ui(() => Drv.ChannelList[0]) is CICSDrvChannelSymb, what: "the TIA channel");
+            CICSFormChanCfg_Common tiaForm = Open<CICSFormChanCfg_Common>(gui.Ui(() => Drv.ChannelList[0]));
+            Assert.Equal(typeof(CICSFormChanCfg_Common), tiaForm.GetType());
             Assert.Empty(Boxes());
         }
 
@@ -186,8 +195,24 @@ namespace S7ADIDW.Tests
             CS7ADrvServer.Instance.GetPropertyValue(0, "TotalWriteRequests", out value);
             Assert.Equal(0, Convert.ToInt32(value));
 
+            // the channel, device and data block forms show their counters in their statistics panels
+            CICSDrvChannel channel = gui.Ui(() => Drv.ChannelList[0]);
+            CICSDrvDevice device = gui.Ui(() => channel.DeviceList[0]);
+            CICSDrvDataBlock block = gui.Ui(() => device.DataBlockList[0]);
+            int counter = 11;
+            foreach (CICSDrvObjectBase obj in new CICSDrvObjectBase[] { channel, device, block })
+            {
+                CS7ADrvServer.Instance.SetPropertyValue(obj.Handle, "MsgTransmitCount", ++counter);
+                CBaseCfgForm form = Open<CBaseCfgForm>(obj);
+                RadCollapsiblePanel panel = gui.Ui(() => Get<RadCollapsiblePanel>(form, "collapsiblePanelStatistics"));
+                gui.Ui(() => panel.Expand());
+                BaseStatUserControl stat = gui.Ui(() => panel.PanelContainer.Controls.OfType<BaseStatUserControl>().Single());
+                RadTextBox requests = gui.Ui(() => Get<RadTextBox>(stat, "txtStatRequests"));
+                gui.WaitFor(() => gui.Ui(() => requests.Text) == counter.ToString(), 5000, "the requests counter of " + obj.Name);
+                Assert.True(gui.Ui(() => requests.Visible && panel.Height > stat.Bottom));
+            }
+
             // the data block's access-time chart has one bar per byte of the block
-            CICSDrvDataBlock block = gui.Ui(() => Drv.ChannelList[0].DeviceList[0].DataBlockList[0]);
             CICSFormDataBlockCfg_Phys blockForm = Open<CICSFormDataBlockCfg_Phys>(block);
             gui.Ui(() => Get<RadCollapsiblePanel>(blockForm, "collapsiblePanelAccessCharts").Expand());
             BindingList<CAccessInfoObject> bars = gui.Ui(() => Get<BindingList<CAccessInfoObject>>(blockForm, "accessChart1SeriesAccessTime"));
@@ -259,7 +284,10 @@ namespace S7ADIDW.Tests
             // the table in a tab of its own
             Invoke(driverForm, "btnSymbolDocWindow_Click", null, EventArgs.Empty);
             RadDock dock = gui.Field<RadDock>("dock");
-            Assert.True(gui.Ui(() => dock.DockWindows.Any(w => w.Controls.OfType<CFormDrvSymbols>().Any())));
+            CFormDrvSymbols own = gui.Ui(() => dock.DockWindows.SelectMany(w => w.Controls.OfType<CFormDrvSymbols>()).Single());
+            RadGridView ownGrid = gui.Ui(() => Get<CUserControlDrvSymbols>(own, "userControlDrvSymbols").gridViewSymbols);
+            Assert.Equal(gui.Ui(() => symbols.SymbolTable.Cast<object>().ToList()), gui.Ui(() => ownGrid.ChildRows.Select(r => r.DataBoundItem).ToList()));
+            Assert.True(gui.Ui(() => ownGrid.Columns.Count(c => c.IsVisible)) > gui.Ui(() => grid.Columns.Count(c => c.IsVisible)));
         }
 
         /// <summary>

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -137,6 +139,72 @@ namespace S7ADIDW.Tests
             gui.Ui(() => gui.Form.ActiveRibbonContext.RibbonActionButtonDelete_Click(null, EventArgs.Empty));
             gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 4 && Root.Nodes.Count == 4), what: "the deleted channel");
             Assert.Equal(gui.Ui(() => Drv.ChannelList.Select(x => x.Name).ToList()), gui.Ui(() => Root.Nodes.Select(x => x.Text).ToList()));
+        }
+
+        /// <summary>
+        /// Drags a node onto the upper half of a sibling as a mouse does: the tree starts the drag
+        /// (the form's ItemDrag handler), then the system reports the drag over and the drop there.
+        /// </summary>
+        private void Drag(RadTreeNode node, RadTreeNode target)
+        {
+            gui.Call("treeViewObjects_ItemDrag", Tree, new RadTreeViewEventArgs(node));
+            gui.Ui(() =>
+            {
+                System.Drawing.Point at = Tree.PointToScreen(new System.Drawing.Point(target.Bounds.Left + 5, target.Bounds.Top + 2));
+                DragEventArgs e = new DragEventArgs(new DataObject(node), 0, at.X, at.Y, DragDropEffects.Move, DragDropEffects.None);
+                typeof(Control).GetMethod("OnDragOver", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Tree, new object[] { e });
+                Assert.Equal(DragDropEffects.Move, e.Effect);
+                typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Tree, new object[] { e });
+            });
+        }
+
+        [Fact]
+        public void TreeDrag_ChannelDeviceDataBlock_TreeAndDriverFollow()
+        {
+            // G3 drag-reorder: the last of two channels, devices and data blocks is dragged before
+            // the first; the tree and the driver's lists take the new order.
+            NewConfiguration();
+            AddChannelFromRibbon();
+            AddChannelFromRibbon();
+            gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 2 && Root.Nodes.Count == 2), what: "two channels");
+            CICSDrvChannel channel = gui.Ui(() => Drv.ChannelList[0]);
+            for (int i = 1; i <= 2; i++)
+            {
+                gui.Ui(() => Tree.SelectedNode = NodeOf(channel));
+                gui.Call("radContextMenuTreeView_ObjectAdd_Click", null, EventArgs.Empty);
+                gui.WaitFor(() => ChildNodes(channel) == i, what: "device " + i);
+            }
+            CICSDrvDevice device = gui.Ui(() => channel.DeviceList[0]);
+            for (int i = 1; i <= 2; i++)
+            {
+                gui.Ui(() => Tree.SelectedNode = NodeOf(device));
+                gui.Call("radContextMenuTreeView_ObjectAdd_Click", null, EventArgs.Empty);
+                gui.WaitFor(() => ChildNodes(device) == i, what: "data block " + i);
+            }
+
+            string channelName = gui.Ui(() => channel.Name), deviceName = gui.Ui(() => device.Name);
+            lock (gui.MessageBoxTexts) gui.MessageBoxTexts.Clear();
+            for (int level = 0; level < 3; level++)
+            {
+                // the driver's lists are read again after each sort
+                channel = gui.Ui(() => Drv.ChannelList.First(x => x.Name == channelName));
+                device = gui.Ui(() => channel.DeviceList.First(x => x.Name == deviceName));
+                CICSDrvObjectBase parent = level == 0 ? null : level == 1 ? (CICSDrvObjectBase)channel : device;
+                RadTreeNode parentNode = parent == null ? Root : NodeOf(parent);
+                gui.Ui(() => { parentNode.Expand(); Tree.Refresh(); });
+                List<string> before = gui.Ui(() => parentNode.Nodes.Select(x => x.Text).ToList());
+                Drag(gui.Ui(() => parentNode.Nodes[1]), gui.Ui(() => parentNode.Nodes[0]));
+                List<string> expected = new List<string> { before[1], before[0] };
+                Assert.Equal(expected, gui.Ui(() => parentNode.Nodes.Select(x => x.Text).ToList()));
+                CICSDrvChannel c = channel;
+                CICSDrvDevice d = device;
+                Func<IEnumerable<CICSDrvObjectBase>> list = level == 0 ? () => Drv.ChannelList
+                    : level == 1 ? (Func<IEnumerable<CICSDrvObjectBase>>)(() => c.DeviceList) : () => d.DataBlockList;
+                gui.WaitFor(() => gui.Ui(() => list().Select(x => x.Name).SequenceEqual(expected)), what: "the driver's order under " + (parent?.Name ?? "the driver"));
+                // the driver's own list, read again, has the new order
+                if (parent == null) Assert.True(gui.Ui(() => Drv.GetChannelList() && Drv.ChannelList.Select(x => x.Name).SequenceEqual(expected)));
+            }
+            lock (gui.MessageBoxTexts) Assert.Empty(gui.MessageBoxTexts);
         }
 
         [Fact]
