@@ -80,7 +80,7 @@ namespace LanbeVio
                 // A drop on the table or summary area gives no data row here; then the rows go to
                 // the end of the grid.
                 GridDataRowElement targetRow = hitTarget as Telerik.WinControls.UI.GridDataRowElement;
-                GridViewRowInfo targetRowInfo = targetRow.RowInfo;
+                GridViewRowInfo targetRowInfo = targetRow?.RowInfo;
                 int targetRowIndex;
 
                 if (targetRow != null)
@@ -124,8 +124,8 @@ namespace LanbeVio
                 foreach (var tmpCopy in symbolClipBoard)
                 {
                     // Removing an item that sits above the target shifts the target index down by
-                    // one, so the final position depends on where the selection came from relative
-                    // to the drop point.
+                    // one, so the index follows it and the rows land at the drop point.
+                    if (symbolTable.IndexOf(tmpCopy) < targetRowIndex) targetRowIndex--;
                     symbolTable.Remove(tmpCopy);
                     symbolTable.Insert(targetRowIndex++, tmpCopy);
 
@@ -139,9 +139,8 @@ namespace LanbeVio
                 gridViewSymbols.EndUpdate();
                 AdaptOurHeightToHeightOfGridView();
 
-                // The row at the original drop index becomes current; this is the first moved row
-                // only when no removed item sat above it.
-                gridViewSymbols.CurrentRow = gridViewSymbols.Rows[selectedRowIndex];
+                // The first moved row becomes current.
+                gridViewSymbols.CurrentRow = gridViewSymbols.Rows[targetRowIndex - symbolClipBoard.Count];
 
             }
 

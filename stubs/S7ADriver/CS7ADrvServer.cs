@@ -552,6 +552,7 @@ namespace ICSDrvInterfaceLib
           Normalize(root);
           foreach (CDrvObject c in loaded.Children) Attach(c, root);
           root.Children.AddRange(loaded.Children);
+          foreach (CDrvObject symbol in All(EDrvObjType.Symbol).ToList()) SetAddressInfo(symbol);   // with all data blocks known
           CurrentConfigFile = Path.GetFullPath(fileName);
         }
         RememberConfig();

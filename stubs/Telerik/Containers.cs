@@ -59,6 +59,8 @@ namespace Telerik.WinControls.UI
 
         private bool Horizontal => Orientation == Orientation.Horizontal;
         private int Extent(Size s) => Horizontal ? s.Height : s.Width;
+        // The form sizes a fit/fill panel to its content through AbsoluteSize, and the container around it.
+        private static bool Fixed(SplitPanel p) => p.SizeInfo.SizeMode == SplitPanelSizeMode.Absolute || p.SizeInfo.SizeMode == SplitPanelSizeMode.FitToSpace || p.SizeInfo.SizeMode == SplitPanelSizeMode.FillRemainingSpace;
 
         protected override void OnControlAdded(ControlEventArgs e) { base.OnControlAdded(e); PerformLayout(); }
 
@@ -68,14 +70,14 @@ namespace Telerik.WinControls.UI
             SplitPanel[] panels = Panels.Where(p => p.Visible && !p.Collapsed).ToArray();
             if (panels.Length == 0) return;
             int total = Extent(ClientSize) - SplitterWidth * (panels.Length - 1);
-            int fixedSum = panels.Where(p => p.SizeInfo.SizeMode == SplitPanelSizeMode.Absolute).Sum(p => Extent(p.SizeInfo.AbsoluteSize));
-            int flexible = panels.Count(p => p.SizeInfo.SizeMode != SplitPanelSizeMode.Absolute);
+            int fixedSum = panels.Where(Fixed).Sum(p => Extent(p.SizeInfo.AbsoluteSize));
+            int flexible = panels.Count(p => !Fixed(p));
             int each = flexible == 0 ? 0 : Math.Max(0, (total - fixedSum) / flexible);
             int pos = 0;
             for (int i = 0; i < panels.Length; i++)
             {
                 SplitPanel p = panels[i];
-                int size = p.SizeInfo.SizeMode == SplitPanelSizeMode.Absolute ? Extent(p.SizeInfo.AbsoluteSize) : Math.Max(0, each + Extent(p.SizeInfo.SplitterCorrection));
+                int size = Fixed(p) ? Extent(p.SizeInfo.AbsoluteSize) : Math.Max(0, each + Extent(p.SizeInfo.SplitterCorrection));
                 if (i == panels.Length - 1) size = Math.Max(0, total - pos + SplitterWidth * i);
                 p.Bounds = Horizontal ? new Rectangle(0, pos, ClientSize.Width, size) : new Rectangle(pos, 0, size, ClientSize.Height);
                 pos += size + SplitterWidth;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
@@ -7,6 +8,7 @@ using ICSDrvClassLibrary;
 using ICSDrvInterfaceLib;
 using LanbeVio;
 using LanbeVio.BaseForms;
+using Telerik.WinControls;
 using Telerik.WinControls.UI;
 using Telerik.WinControls.UI.Docking;
 using Xunit;
@@ -272,6 +274,20 @@ namespace S7ADIDW.Tests
             Assert.Equal(count, gui.Ui(() => symbols.SymbolTable.Count));
             Assert.DoesNotContain(gui.Ui(() => symbols.SymbolTable.Select(x => x.SymbolName).ToList()), x => x == "Temp2");
 
+            // drag reorder: the first row dropped on the lower half of the last row goes behind it,
+            // in the grid and at the driver
+            Invoke(symbols, "ListAction_Append", null, EventArgs.Empty);
+            Invoke(symbols, "ListAction_Append", null, EventArgs.Empty);
+            List<CSymbolGridItemPhys> order = gui.Ui(() => symbols.SymbolTable.ToList());
+            Drag(grid, row, order.Count - 1, true);
+            order.Add(order[row]);
+            order.RemoveAt(row);
+            Assert.Equal(order, gui.Ui(() => grid.ChildRows.Select(r => r.DataBoundItem).ToList()));
+            Assert.Equal(order.Count - 1, gui.Ui(() => grid.CurrentRow.Index));
+            int[] handles; string[] names, kinds;
+            CS7ADrvServer.Instance.GetObjectList(gui.Ui(() => Drv.Handle), EDrvObjType.Symbol, out handles, out names, out kinds);
+            Assert.Equal(gui.Ui(() => order.Select(x => (int)x.Handle).ToList()), handles);
+
             // live watch: the value at the symbol's address while the driver reads its block
             CS7ADrvServer.Instance.StartDriver();
             int db, index, bit, type, id;
@@ -303,6 +319,27 @@ namespace S7ADIDW.Tests
                 grid.ActiveEditor.Value = value;
                 grid.EndEdit();
                 return Equals(Convert.ToString(grid.Rows[row].Cells[column].Value), Convert.ToString(value));
+            });
+        }
+
+        /// <summary>
+        /// Drags a row onto another as the grid's drag service does once WinForms carries the drag:
+        /// a mouse down on the row starts it, the row under the mouse is the hit target.
+        /// </summary>
+        private void Drag(RadGridView grid, int from, int to, bool lowerHalf)
+        {
+            gui.Ui(() =>
+            {
+                const BindingFlags any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+                grid.ClearSelection();
+                grid.Rows[from].IsSelected = true;
+                RadDragDropService service = grid.GridViewElement.GetService<RadDragDropService>();
+                GridRowElement source = (GridRowElement)typeof(RadGridView).GetMethod("RowElementAt", any).Invoke(grid, new object[] { from });
+                GridRowElement target = (GridRowElement)typeof(RadGridView).GetMethod("RowElementAt", any).Invoke(grid, new object[] { to });
+                typeof(RadDragDropService).GetProperty("DragInstance").SetValue(service, source);
+                Assert.True((bool)typeof(RadDragDropService).GetMethod("DragOver", any).Invoke(service, new object[] { target }));
+                typeof(RadDragDropService).GetMethod("Drop", any).Invoke(service, new object[] { target, new System.Drawing.Point(5, lowerHalf ? target.Size.Height - 2 : 2) });
+                service.Stop(true);
             });
         }
 
