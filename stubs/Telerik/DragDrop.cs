@@ -51,6 +51,7 @@ namespace Telerik.WinControls
     public class RadDragDropService
     {
         private ISupportDrag pending;
+        private ISupportDrag dragged;   // the instance of the running drag: Mono's DoDragDrop may return before the drop
 
         public RadServiceState State { get; private set; }
         public bool AllowAutoScrollColumnsWhileDragging { get; set; }
@@ -78,7 +79,7 @@ namespace Telerik.WinControls
             PreviewDragStartEventArgs s = new PreviewDragStartEventArgs(instance);
             PreviewDragStart?.Invoke(this, s);
             if (!s.CanStart) return false;
-            DragInstance = instance;
+            DragInstance = dragged = instance;
             State = RadServiceState.Working;
             Started?.Invoke(this, EventArgs.Empty);
             PreviewDragHint?.Invoke(this, new PreviewDragHintEventArgs(instance));
@@ -93,14 +94,15 @@ namespace Telerik.WinControls
 
         internal bool DragOver(object hitTarget)
         {
-            RadDragOverEventArgs e = new RadDragOverEventArgs(DragInstance, hitTarget) { CanDrop = hitTarget != null };
+            RadDragOverEventArgs e = new RadDragOverEventArgs(DragInstance ?? dragged, hitTarget) { CanDrop = hitTarget != null };
             PreviewDragOver?.Invoke(this, e);
             return e.CanDrop && !e.Cancel;
         }
 
         internal bool Drop(object hitTarget, Point location)
         {
-            RadDropEventArgs e = new RadDropEventArgs(DragInstance, hitTarget, location);
+            RadDropEventArgs e = new RadDropEventArgs(DragInstance ?? dragged, hitTarget, location);
+            dragged = null;
             PreviewDragDrop?.Invoke(this, e);
             PreviewDragDropCompleted?.Invoke(this, e);
             return e.Handled;
