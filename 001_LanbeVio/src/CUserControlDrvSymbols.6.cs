@@ -303,7 +303,7 @@ namespace LanbeVio {
                         // A symbol without a physical address is never validated or watched for
                         // property changes and is marked invalid.
                         if (!string.IsNullOrEmpty(symbolEntry.PhysAddress)) {
-                            ValidatePhysAddress(symbolEntry, symbolEntry.PhysAddress);
+                            ValidatePhysAddress(symbolEntry, symbolEntry.FullAddress);
 
                             symbolEntry.PropertyChanged += symbolEntry_PropertyChanged;
 

@@ -297,6 +297,12 @@ namespace S7ADIDW.Tests
             gui.WaitFor(() => Convert.ToString(gui.Ui(() => symbols.SymbolTable.First(x => x.SymbolName == "Temp1").CurrentValue)) == "42", 5000, "the watched value");
             CS7ADrvServer.Instance.StopDriver();
 
+            // loaded again from the driver (as after opening a file), the symbol's address stays valid
+            lock (gui.MessageBoxTexts) gui.MessageBoxTexts.Clear();
+            gui.Ui(() => driverForm.InitializeData(Drv, Root));
+            Assert.True(gui.Ui(() => symbols.SymbolTable.First(x => x.SymbolName == "Temp1").IsValid));
+            Assert.Empty(Boxes());
+
             // the table in a tab of its own
             Invoke(driverForm, "btnSymbolDocWindow_Click", null, EventArgs.Empty);
             RadDock dock = gui.Field<RadDock>("dock");
