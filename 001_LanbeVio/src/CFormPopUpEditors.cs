@@ -105,6 +105,8 @@ namespace LanbeVio
             this.spinEditorId_RawAndEgu_EguMax = NewSpinEditor(decimal.MinValue, decimal.MaxValue, 3);
             this.spinEditorId_RawAndEgu_RawMin = NewSpinEditor(0, uint.MaxValue, 0);
             this.spinEditorId_RawAndEgu_RawMax = NewSpinEditor(0, uint.MaxValue, 0);
+            this.spinEditorId_RawAndEgu_EguMin.ValueChanged += Popup_ValueChanged;
+            this.spinEditorId_RawAndEgu_EguMax.ValueChanged += Popup_ValueChanged;
             this.popupContainerSignalCondId_RawAndEgu = NewContainer(new Size(260, 170),
                 NewLabel("EGU min"), this.spinEditorId_RawAndEgu_EguMin, NewLabel("EGU max"), this.spinEditorId_RawAndEgu_EguMax,
                 NewLabel("Raw min"), this.spinEditorId_RawAndEgu_RawMin, NewLabel("Raw max"), this.spinEditorId_RawAndEgu_RawMax);
@@ -153,6 +155,14 @@ namespace LanbeVio
         private void EguOnly2_TextChanged(object sender, EventArgs e)
         {
             if (!Initialization && EguOnly2EguMinIsValid && EguOnly2EguMaxIsValid)
+            {
+                ValidationSuccessfull?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        private void Popup_ValueChanged(object sender, EventArgs e)
+        {
+            if (!Initialization)
             {
                 ValidationSuccessfull?.Invoke(this, EventArgs.Empty);
             }

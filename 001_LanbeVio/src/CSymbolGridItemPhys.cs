@@ -782,8 +782,9 @@ namespace LanbeVio
                     {
                         this.IsValid = symbol.IsValid;
                         this.ValueType = symbol.ValueType;
-                        // ValueType is set before DataTypeNum because the display text depends on
-                        // it. ArraySize and StringLen are assigned further down, and their setters
+                        this.EguType = symbol.EguType;
+                        // ValueType and EguType are set before DataTypeNum because the display text depends on
+                        // them. ArraySize and StringLen are assigned further down, and their setters
                         // rebuild the text again.
                         this.DataTypeNum = (CICSDrv.EDataTypeNum_t)symbol.DataType;
                         if (symbol.AddressType == EAddressType.standard)

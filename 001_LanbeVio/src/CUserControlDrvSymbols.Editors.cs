@@ -244,7 +244,8 @@ namespace LanbeVio
             {
                 CSymbolGridItemPhys symbolEntry = CurrentSymbolEntry;
                 CICSDrvDevice device = (sender as RadDropDownListEditorElement).Items[e.Position].Tag as CICSDrvDevice;
-                if (device != null && !ValidateDeviceHandle(symbolEntry, (uint)device.Handle))
+                // A row without a device yet has nothing the driver could check the new one against.
+                if (device != null && (string.IsNullOrEmpty(symbolEntry.DeviceName) || !ValidateDeviceHandle(symbolEntry, (uint)device.Handle)))
                 {
                     symbolEntry.DeviceObject = device;
                 }
@@ -339,14 +340,22 @@ namespace LanbeVio
         private void PopUpEditors_ValidationSuccessfull(object sender, EventArgs e)
         {
             CSymbolGridItemPhys symbolEntry = CurrentSymbolEntry;
-            if (symbolEntry == null || popUpEditors.Initialization)
+            if (symbolEntry == null || popUpEditors.Initialization || Initialization)
                 return;
             string errorString = string.Empty;
-            if (ValidateEguMinMax(symbolEntry, true, popUpEditors.EguOnly2EguMin, ref errorString) &&
-                ValidateEguMinMax(symbolEntry, false, popUpEditors.EguOnly2EguMax, ref errorString))
+            // The raw-and-EGU container holds the EGU range in its own spin editors.
+            bool rawAndEgu = symbolEntry.SignalCond != null && symbolEntry.SignalCond.ParamSetId == CSigCondEntry.EParamSetId.PAR_SET_RAW_AND_ENG_POINTS;
+            double eguMin = rawAndEgu ? (double)popUpEditors.spinEditorId_RawAndEgu_EguMin.Value : popUpEditors.EguOnly2EguMin;
+            double eguMax = rawAndEgu ? (double)popUpEditors.spinEditorId_RawAndEgu_EguMax.Value : popUpEditors.EguOnly2EguMax;
+            if (ValidateEguMinMax(symbolEntry, true, eguMin, ref errorString) &&
+                ValidateEguMinMax(symbolEntry, false, eguMax, ref errorString))
             {
-                symbolEntry.EGUMin = popUpEditors.EguOnly2EguMin;
-                symbolEntry.EGUMax = popUpEditors.EguOnly2EguMax;
+                symbolEntry.EGUMin = eguMin;
+                symbolEntry.EGUMax = eguMax;
+            }
+            else
+            {
+                RadMessageBox.Show(this, errorString, Strings.PhyAddrValidationCaption_Error, MessageBoxButtons.OK, RadMessageIcon.Error);
             }
         }
 

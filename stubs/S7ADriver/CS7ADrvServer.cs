@@ -308,6 +308,7 @@ namespace ICSDrvInterfaceLib
         value = null;
         CDrvObject obj = root;
         if (handle != 0 && !TryGet(handle, out obj)) return E_HANDLE;
+        if (obj == root && propertyName == "ConfigFileName") { value = CurrentConfigFile; return Ok(); }
         if (!obj.Props.TryGetValue(propertyName, out value)) return Fail(DISP_E_UNKNOWNNAME, string.Format("Object '{0}' has no property '{1}'!", obj.Name, propertyName));
         return Ok();
       }
@@ -409,8 +410,13 @@ namespace ICSDrvInterfaceLib
       symbol.Props["DBNo"] = Convert.ToUInt32(block.Props["DBNo"]);
       symbol.Props["Index"] = (uint)index;
       symbol.Props["BitNo"] = (uint)Math.Max(bit, 0);
-      symbol.Props["DataType"] = bit >= 0 ? 4 : 0x40;      // bit, else real
-      symbol.Props["EguType"] = bit >= 0 ? 2 : 1;          // digital, else analog
+      // The address carries no type: a symbol keeps its type unless the address turns from bit to byte or back.
+      object dataType;
+      if (!symbol.Props.TryGetValue("DataType", out dataType) || (Convert.ToInt32(dataType) == 4) != (bit >= 0))
+      {
+        symbol.Props["DataType"] = bit >= 0 ? 4 : 0x40;      // bit, else real
+        symbol.Props["EguType"] = bit >= 0 ? 2 : 1;          // digital, else analog
+      }
     }
 
     public int ResetPropertyValues(int handle, string group)

@@ -251,11 +251,6 @@ namespace Telerik.WinControls.UI
             base.OnShown(e);
             if (panel != null && panel.Parent == this) panel.Dock = DockStyle.Fill;
         }
-        protected override void OnKeyDown(KeyEventArgs e)
-        {
-            base.OnKeyDown(e);
-            if (e.KeyCode == Keys.Escape) Hide();
-        }
     }
 
     public class RadPopupClosingEventArgs : CancelEventArgs
@@ -282,6 +277,7 @@ namespace Telerik.WinControls.UI
         {
             RadPopupContainerForm form = new RadPopupContainerForm();
             form.Deactivate += (s, e) => ClosePopup(RadPopupCloseReason.Mouse);
+            form.KeyDown += (s, e) => { if (e.KeyCode == Keys.Escape) ClosePopup(RadPopupCloseReason.Keyboard); };
             form.VisibleChanged += (s, e) => { if (!form.Visible && !closing) PopupClosed?.Invoke(this, EventArgs.Empty); };
             return form;
         }

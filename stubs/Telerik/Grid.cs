@@ -336,7 +336,7 @@ namespace Telerik.WinControls.UI
             }
         }
 
-        /// <summary>The current cell's element; it keeps its children while the cell stays current.</summary>
+        /// <summary>The current cell's element (it draws its own text, so it starts without children); it keeps its children while the cell stays current.</summary>
         public GridDataCellElement CurrentCell
         {
             get
@@ -347,7 +347,6 @@ namespace Telerik.WinControls.UI
                 {
                     currentCell = new GridDataCellElement(col, RowElementFor(currentRow)) { IsCurrent = true };
                     currentCell.Parent = currentCell.RowElement;
-                    currentCell.Children.Add(new Primitives.TextPrimitive());
                     currentCell.Children.Changed += (s, e) => ShowPopupButton();
                 }
                 return currentCell;
@@ -695,6 +694,7 @@ namespace Telerik.WinControls.UI
                 if (wiredHosts.Add(host))
                 {
                     host.KeyDown += EditorKeyDown;
+                    host.PreviewKeyDown += (s, e) => { if (e.KeyCode == Keys.Enter || e.KeyCode == Keys.Escape) e.IsInputKey = true; };
                     host.Leave += (s, e) => { if (activeEditor?.HostControl == host && !popupButton.Focused) EndEdit(); };
                 }
                 syncing = true;
@@ -703,8 +703,8 @@ namespace Telerik.WinControls.UI
                     Host.Controls.Add(host);
                     host.Visible = true;
                     ShowPopupButton();
-                    host.Focus();
                     if (Host.CurrentCell == null || Host.CurrentCell.RowIndex != viewIndex || Host.CurrentCell.ColumnIndex != colIndex) Host.CurrentCell = Host[colIndex, viewIndex];
+                    host.Focus();
                 }
                 finally { syncing = false; }
             }

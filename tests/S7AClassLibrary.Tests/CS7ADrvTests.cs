@@ -52,6 +52,10 @@ namespace S7AClassLibrary.Tests
       Assert.Equal(CICSDrv.EObjectTypes_t.DataBlock, drv.ObjectIdDictionary[Db10.DrvObjectID].OwnType);
       Assert.Equal(0u, drv.DrvObjectID);   // the GUI's tree root: ID 0 stands for the driver itself
       Assert.DoesNotContain(0u, drv.ObjectIdDictionary.Keys);
+      // a client that connects later (the GUI beside the service) saves to the driver's file
+      CS7ADrv later = new CS7ADrv();
+      Assert.Equal(0, later.Initialize());
+      Assert.EndsWith("TwoChannels.S7A", later.FullConfigurationFileName);
     }
 
     [Fact]

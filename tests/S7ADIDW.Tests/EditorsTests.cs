@@ -243,7 +243,7 @@ namespace S7ADIDW.Tests
             CS7ADrvServer.Instance.GetPropertyValue((int)handle, "Name", out driverName);
             Assert.Equal("Temp1", driverName);
             // the device as its drop-down column chooses it
-            gui.Ui(() => symbols.SymbolTable[row].DeviceObject = device);
+            Assert.True(Edit(grid, row, "DeviceName", device.Name));
             Assert.True(Edit(grid, row, "PhysAddress", "DB1,2"));
             Assert.True(gui.Ui(() => symbols.SymbolTable[row].IsValid));
             // an address the driver refuses: its text is shown, the driver keeps the valid one
@@ -310,6 +310,56 @@ namespace S7ADIDW.Tests
             RadGridView ownGrid = gui.Ui(() => Get<CUserControlDrvSymbols>(own, "userControlDrvSymbols").gridViewSymbols);
             Assert.Equal(gui.Ui(() => symbols.SymbolTable.Cast<object>().ToList()), gui.Ui(() => ownGrid.ChildRows.Select(r => r.DataBoundItem).ToList()));
             Assert.True(gui.Ui(() => ownGrid.Columns.Count(c => c.IsVisible)) > gui.Ui(() => grid.Columns.Count(c => c.IsVisible)));
+        }
+
+        [Fact]
+        public void SymbolTable_PopupEditors_SignalConditioningAndStringOptionsReachTheDriver()
+        {
+            // G6: the popup on a symbol's signal conditioning cell edits its EGU range, the one on a
+            // string's data type cell its length; each value goes to the driver.
+            NewConfigurationWithDataBlock();
+            CICSDrvDevice device = gui.Ui(() => Drv.ChannelList[0].DeviceList[0]);
+            CICSFormDrvConfig driverForm = Open<CICSFormDrvConfig>(Drv);
+            // in the table's own tab, which shows every column
+            Invoke(driverForm, "btnSymbolDocWindow_Click", null, EventArgs.Empty);
+            CFormDrvSymbols own = gui.Ui(() => gui.Field<RadDock>("dock").DockWindows.SelectMany(w => w.Controls.OfType<CFormDrvSymbols>()).Single());
+            CUserControlDrvSymbols symbols = gui.Ui(() => Get<CUserControlDrvSymbols>(own, "userControlDrvSymbols"));
+            RadGridView grid = gui.Ui(() => symbols.gridViewSymbols);
+            CFormPopUpEditors popups = gui.Ui(() => Get<CFormPopUpEditors>(symbols, "popUpEditors"));
+            Invoke(symbols, "ListAction_Append", null, EventArgs.Empty);
+            int row = gui.Ui(() => symbols.SymbolTable.Count) - 1;
+            gui.WaitFor(() => gui.Ui(() => grid.Rows.Count) == row + 1, what: "the appended row");
+            Assert.True(Edit(grid, row, "SymbolName", "Level"));
+            Assert.True(Edit(grid, row, "DeviceName", device.Name));
+            Assert.True(Edit(grid, row, "PhysAddress", "DB1,2"));
+            Assert.True(Edit(grid, row, "DataTypeString", "INT"));
+            Assert.True(Edit(grid, row, "SignalCondName", "LIN"));
+            int handle = gui.Ui(() => (int)symbols.SymbolTable[row].Handle);
+
+            Func<string, object> driverValue = name => { object value; CS7ADrvServer.Instance.GetPropertyValue(handle, name, out value); return value; };
+            Func<string, Panel> popupOn = column => gui.Ui(() =>
+            {
+                grid.CurrentRow = grid.Rows[row];
+                grid.CurrentColumn = grid.Columns[column];
+                grid.BeginEdit();
+                popups.PopupEditor.PopupEditorElement.ShowPopup();
+                return popups.PopupEditor.PopupEditorElement.PopupForm.Controls.OfType<Panel>().Single();
+            });
+            Action close = () => gui.Ui(() => { popups.PopupEditor.PopupEditorElement.ClosePopup(); grid.EndEdit(); });
+
+            Assert.Same(gui.Ui(() => popups.popupContainerSignalCondId_RawAndEgu.PanelContainer), popupOn("SignalCondName"));
+            gui.Ui(() => popups.spinEditorId_RawAndEgu_EguMax.Value = 100);
+            close();
+            Assert.Equal(100.0, Convert.ToDouble(driverValue("EGUMax")));
+
+            // a string symbol's popup shows its own options, not the last popup's
+            Assert.True(Edit(grid, row, "EguTypeStr", "String"));
+            Assert.True(Edit(grid, row, "DataTypeString", "STRING"));
+            Assert.Same(gui.Ui(() => popups.popupContainerStringOptions.PanelContainer), popupOn("DataTypeString"));
+            gui.Ui(() => popups.spinEditorStringOptionPopupStringLen.Value = 20);
+            close();
+            Assert.Equal(20u, Convert.ToUInt32(driverValue("StringLen")));
+            gui.Ui(() => gui.Field<RadDock>("dock").DockWindows.First(w => w.Controls.Contains(own)).Close());
         }
 
         /// <summary>

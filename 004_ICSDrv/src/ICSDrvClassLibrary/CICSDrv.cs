@@ -279,7 +279,13 @@ namespace ICSDrvClassLibrary
     public int Initialize()
     {
       if (icsDrvOLEWrapper == null || !icsDrvOLEWrapper.IsConnected) icsDrvOLEWrapper = CreateOLEWrapper();
-      if (TakeResult(icsDrvOLEWrapper.Connect())) GetPropertyValues("Configuration");
+      if (TakeResult(icsDrvOLEWrapper.Connect()))
+      {
+        GetPropertyValues("Configuration");
+        // The driver process may hold a configuration already: save and the title go on with its file.
+        object fileName;
+        if (icsDrvOLEWrapper.GetPropertyValue(handle, "ConfigFileName", out fileName) == 0) SetConfigurationFileName(Convert.ToString(fileName));
+      }
       return lastHResult;
     }
 
