@@ -32,7 +32,7 @@ namespace LanbeVio {
 
         private BindListWithRemoving<CSymbolGridItemPhys> symbolTable;
 
-        private bool ignoreListChangeEvent;
+        private static bool ignoreListChangeEvent;
         private List<CSymbolGridItemPhys> backingSymbolList;
         private List<CSymbolGridItemPhys> symbolClipBoard;
 
@@ -268,8 +268,10 @@ namespace LanbeVio {
 
                 CSymbolGridItemBase.HardwareOptionList = hwoList;
 
-                // With no table passed in, the table is loaded here; either way the Removing and
-                // ListChanged handlers are attached to whichever table ends up in symbolTable.
+                // With no table passed in, the table is loaded here and its Removing and
+                // ListChanged handlers keep the driver in step. A table passed in (the own tab)
+                // is kept in step by the control that loaded it, so each change reaches the
+                // driver once; while any control reloads the table, all of them ignore its changes.
                 if (symbolTable == null) {
                     b = GetSymbolTable();
 
@@ -278,8 +280,6 @@ namespace LanbeVio {
                 }
                 else {
                     this.SymbolTable = symbolTable;
-                    this.symbolTable.Removing += new EventHandler<ListChangedEventArgs>(symbolTable_ItemRemoving);
-                    this.symbolTable.ListChanged += new ListChangedEventHandler(symbolTable_ListChanged);
                 }
 
                 // BeginUpdate holds back grid layout while columns and data source change; it must

@@ -326,10 +326,15 @@ namespace S7ADIDW.Tests
             CUserControlDrvSymbols symbols = gui.Ui(() => Get<CUserControlDrvSymbols>(own, "userControlDrvSymbols"));
             RadGridView grid = gui.Ui(() => symbols.gridViewSymbols);
             CFormPopUpEditors popups = gui.Ui(() => Get<CFormPopUpEditors>(symbols, "popUpEditors"));
+            Func<int> driverSymbols = () => { int[] handles; string[] names, kinds; CS7ADrvServer.Instance.GetObjectList(gui.Ui(() => Drv.Handle), EDrvObjType.Symbol, out handles, out names, out kinds); return handles.Length; };
+            int before = driverSymbols();
             Invoke(symbols, "ListAction_Append", null, EventArgs.Empty);
             int row = gui.Ui(() => symbols.SymbolTable.Count) - 1;
             gui.WaitFor(() => gui.Ui(() => grid.Rows.Count) == row + 1, what: "the appended row");
             Assert.True(Edit(grid, row, "SymbolName", "Level"));
+            // the driver form shows the same table: the new row reaches the driver once
+            Assert.Equal(before + 1, driverSymbols());
+            Assert.Equal(row + 1, gui.Ui(() => symbols.SymbolTable.Count));
             Assert.True(Edit(grid, row, "DeviceName", device.Name));
             Assert.True(Edit(grid, row, "PhysAddress", "DB1,2"));
             Assert.True(Edit(grid, row, "DataTypeString", "INT"));
