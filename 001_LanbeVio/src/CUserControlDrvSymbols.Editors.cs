@@ -176,7 +176,8 @@ namespace LanbeVio
 
         private void LoadDropDownListWithAnalogScalarDataTypes(RadDropDownListEditorElement element)
         {
-            LoadDataTypes(element, CICSDrv.AnalogScalarDataType_Name2NumDictionary, CICSDrv.EDataTypeDictionary.ANALOG);
+            // ARRAY turns the scalar into an array (its popup then sets element type and size).
+            LoadDataTypes(element, CICSDrv.AnalogScalarDataType_Name2NumDictionary.Concat(CICSDrv.AnalogArrayDataType_Name2NumDictionary.Where(x => x.Value == CICSDrv.EDataTypeNum_t.ARRAY)), CICSDrv.EDataTypeDictionary.ANALOG);
         }
 
         private void LoadDropDownListWithAnalogArrayDataTypes(RadDropDownListEditorElement element)

@@ -97,7 +97,7 @@ namespace ICSDrvInterfaceLib
       Def(B, "Configuration", "Length", 10, 1, 65535); Def(B, "Configuration", "DataTypeNum", 2, 0, 0xFFFF);
       Def(B, "Statistics", "ReadTime", ""); Def(B, "Statistics", "AccessTime", 0); Def(B, "Statistics", "PollTimeActual", 0);
       Def(B, "Statistics", "QualityString", "Bad, out of service"); Def(B, "OnlineState", "LastErrorNum", 0, readOnly: true);
-      Def(S, "Configuration", "FullAddress", "");
+      Def(S, "Configuration", "FullAddress", ""); Def(S, "Configuration", "ArraySize", 1u, 1, 65535);
     }
 
     private readonly object sync = new object();

@@ -857,6 +857,8 @@ namespace Telerik.WinControls.UI
             bool refocus = host != null && host.ContainsFocus;
             if (host != null) Host.Controls.Remove(host);
             Host.Controls.Remove(popupButton);
+            // A popup of the cell closes with its editor.
+            currentCell?.Children.OfType<RadPopupEditorElement>().FirstOrDefault()?.ClosePopup();
             CellEndEdit?.Invoke(this, new GridViewCellEventArgs(row, col, editor));
             activeEditor = null;
             editRow = null;

@@ -313,10 +313,11 @@ namespace S7ADIDW.Tests
         }
 
         [Fact]
-        public void SymbolTable_PopupEditors_SignalConditioningAndStringOptionsReachTheDriver()
+        public void SymbolTable_PopupEditors_SignalConditioningArrayAndStringOptionsReachTheDriver()
         {
-            // G6: the popup on a symbol's signal conditioning cell edits its EGU range, the one on a
-            // string's data type cell its length; each value goes to the driver.
+            // G6: the popup on a symbol's signal conditioning cell edits its EGU range, the ones on
+            // its data type cell an array's highest index and a string's length; each value goes
+            // to the driver.
             NewConfigurationWithDataBlock();
             CICSDrvDevice device = gui.Ui(() => Drv.ChannelList[0].DeviceList[0]);
             CICSFormDrvConfig driverForm = Open<CICSFormDrvConfig>(Drv);
@@ -356,6 +357,19 @@ namespace S7ADIDW.Tests
             gui.Ui(() => popups.spinEditorId_RawAndEgu_EguMax.Value = 100);
             close();
             Assert.Equal(100.0, Convert.ToDouble(driverValue("EGUMax")));
+
+            // ARRAY makes the symbol an array whose popup sets its highest index; one the driver
+            // refuses shows its text and the index stays
+            Edit(grid, row, "DataTypeString", "ARRAY");
+            Assert.Same(gui.Ui(() => popups.popupContainerArrayType.PanelContainer), popupOn("DataTypeString"));
+            gui.Ui(() => popups.spinEditorArrayPopupMaxIndex.Value = 9);
+            gui.NextAnswer = DialogResult.OK;
+            gui.Ui(() => popups.spinEditorArrayPopupMaxIndex.Value = 70000);
+            gui.WaitFor(() => Boxes().Any(x => x.Contains(gui.Form.GetICSDrvErrorMessage(CS7ADrvServer.DISP_E_OVERFLOW))), what: "the size error");
+            Assert.Equal(9m, gui.Ui(() => popups.spinEditorArrayPopupMaxIndex.Value));
+            close();
+            Assert.Equal(10u, Convert.ToUInt32(driverValue("ArraySize")));
+            Assert.Equal("ARRAY [0..9] OF INT", gui.Ui(() => symbols.SymbolTable[row].DataTypeString));
 
             // a string symbol's popup shows its own options, not the last popup's
             Assert.True(Edit(grid, row, "EguTypeStr", "String"));

@@ -117,6 +117,11 @@ namespace ICSDrvClassLibrary
     public static readonly CBidirectionalDictionary<string, EDataTypeNum_t> AnalogArrayDataType_Name2NumDictionary = new CBidirectionalDictionary<string, EDataTypeNum_t>
     {
       { "ARRAY", EDataTypeNum_t.ARRAY }, { "DISCRETE ARRAY", EDataTypeNum_t.DISCRETE_ARRAY },
+      // An array symbol keeps its element's type number; {0} is its highest index.
+      { "ARRAY [0..{0}] OF BYTE", EDataTypeNum_t.DT_BYTE }, { "ARRAY [0..{0}] OF WORD", EDataTypeNum_t.DT_WORD },
+      { "ARRAY [0..{0}] OF INT", EDataTypeNum_t.DT_INT }, { "ARRAY [0..{0}] OF DWORD", EDataTypeNum_t.DT_DWORD },
+      { "ARRAY [0..{0}] OF DINT", EDataTypeNum_t.DT_DINT }, { "ARRAY [0..{0}] OF REAL", EDataTypeNum_t.DT_REAL },
+      { "ARRAY [0..{0}] OF CHAR", EDataTypeNum_t.DT_CHAR },
     };
 
     public static readonly CBidirectionalDictionary<string, EDataTypeNum_t> DigitalDataType_Name2NumDictionary = new CBidirectionalDictionary<string, EDataTypeNum_t>
