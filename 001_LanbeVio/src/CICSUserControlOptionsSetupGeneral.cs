@@ -292,6 +292,14 @@ namespace LanbeVio
                     proc.StartInfo.FileName = "cmd.exe";
                     proc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                     proc.StartInfo.Arguments = @"/c call " + CICSDrv.DrvAcronym + @"DIDW_Restart.bat";
+                    if (Environment.OSVersion.Platform == PlatformID.Unix)
+                    {
+                        // Mono on Linux has no cmd.exe: the shell waits the same way while this
+                        // process runs and then starts the program again.
+                        proc.StartInfo.FileName = "/bin/sh";
+                        proc.StartInfo.Arguments = string.Format("-c \"while kill -0 {0} 2>/dev/null; do sleep 1; done; exec mono '{1}'\"", Process.GetCurrentProcess().Id, Application.ExecutablePath);
+                        proc.StartInfo.UseShellExecute = false;
+                    }
                     proc.Start();
                     if (redirectionDisabled)
                     {
