@@ -221,6 +221,7 @@ namespace NormeTra.UaServer
         [UaInstanceDeclaration(NamespaceUri = Namespaces.OpcUa)] public bool Auditing { get; set; }
         [UaInstanceDeclaration(NamespaceUri = Namespaces.OpcUa)] public DateTime EstimatedReturnTime { get; set; }
         [UaInstanceDeclaration(NamespaceUri = Namespaces.OpcUa)] public ServerCapabilitiesModel ServerCapabilities { get; set; }
+        [UaInstanceDeclaration(NamespaceUri = Namespaces.OpcUa)] public string[] NamespaceArray { get { return Server.NamespaceUris.ToArray(); } }
         /// <summary>The methods of the Server object (GetMonitoredItems, ResendData, ...).</summary>
         public IServerMethods ServerMethods { get; set; }
     }

@@ -220,6 +220,27 @@ namespace S7AOPCUAServer.Tests
             Assert.NotNull(fixture.Find("S7A-Server.Channels.CH1.Devices.PLC1") as ObjectNode);
             Assert.NotNull(fixture.Find("S7A-Server.Channels.CH1.Devices.PLC1.DataBlocks.DB10") as ObjectNode);
             Assert.NotNull(fixture.Find("S7A-Server.Channels.CH1.Devices.PLC1.PrimarySettings.DestinationIpAddress") as VariableNode);
+
+            using (NormeTra.UaClient.Session session = fixture.Connect())
+            {
+                ushort ns = fixture.Server.InstanceNamespaceIndex;
+                string[] uris = session.Read(new List<ReadValueId> { new ReadValueId { NodeId = VariableIds.Server_NamespaceArray, AttributeId = Attributes.Value } })[0].Value as string[];
+                Assert.Equal(ns, Array.IndexOf(uris, GalvaVan.GALSAREX.Namespaces.S7AInstances));
+                Assert.Equal(fixture.Server.TypeNamespaceIndex, Array.IndexOf(uris, GalvaVan.GALSAREX.Namespaces.S7ATypes));
+                foreach (string folder in new[] { "ConfigurationTotals", "CommunicationTotals", "WriteQueue", "Performance", "LicenseInformation" }
+                    .Concat(new[] { "Channels.CH1.", "Channels.CH1.Devices.PLC1." }.SelectMany(o => new[] { "ConfigurationTotals", "CommunicationTotals", "Performance" }.Select(f => o + f))))
+                {
+                    Assert.Contains(session.Browse(new NodeId("S7A-Server." + folder, ns)), r => r.NodeClass == NodeClass.Variable);
+                }
+
+                List<DataValue> values = new List<DataValue>();
+                NormeTra.UaClient.Subscription subscription = session.CreateSubscription(100);
+                subscription.DataChanged += (sender, e) => { lock (values) values.Add(e.Value); };
+                Assert.True(subscription.CreateMonitoredItems(new[] { new NormeTra.UaClient.MonitoredItem(new NodeId("S7A-Server.LicenseInformation.DemoMode", ns)) })[0].IsGood());
+                DateTime end = DateTime.Now.AddSeconds(10);
+                while (DateTime.Now < end && !values.ToArray().Any(v => true.Equals(v.Value))) Thread.Sleep(50);
+                Assert.Contains(values.ToArray(), v => v.StatusCode.IsGood() && true.Equals(v.Value));
+            }
         }
 
         [Fact]

@@ -227,11 +227,11 @@ namespace ICSDrvClassLibrary
     [Category("Runtime")] public string DrvRuntime { get { return drvRuntime; } set { drvRuntime = value; } }
     [Category("Runtime")] public string RuntimeModeCur { get { return runtimeModeCur; } set { runtimeModeCur = value; } }
 
-    [Category("License")] public bool LicenseInfoValid { get { return licenseInfoValid; } set { licenseInfoValid = value; } }
-    [Category("License")] public bool LicenseForOPCUA { get { return licenseForOPCUA; } set { licenseForOPCUA = value; } }
-    [Category("License")] public bool LicenseDemoMode { get { return licenseDemoMode; } set { licenseDemoMode = value; } }
-    [Category("License")] public string LicenseOptionsStr { get { return licenseOptionsStr; } set { licenseOptionsStr = value; } }
-    [Category("License")] public string LicenseInfo { get { return licenseInfo; } set { licenseInfo = value; } }
+    [Category("License")] [COpcUaAttribute("LicenseInformation", UaDisplayName = "InfoValid")] public bool LicenseInfoValid { get { return licenseInfoValid; } set { licenseInfoValid = value; } }
+    [Category("License")] [COpcUaAttribute("LicenseInformation", UaDisplayName = "ForOPCUA")] public bool LicenseForOPCUA { get { return licenseForOPCUA; } set { licenseForOPCUA = value; } }
+    [Category("License")] [COpcUaAttribute("LicenseInformation", UaDisplayName = "DemoMode")] public bool LicenseDemoMode { get { return licenseDemoMode; } set { licenseDemoMode = value; } }
+    [Category("License")] [COpcUaAttribute("LicenseInformation", UaDisplayName = "OptionsStr")] public string LicenseOptionsStr { get { return licenseOptionsStr; } set { licenseOptionsStr = value; } }
+    [Category("License")] [COpcUaAttribute("LicenseInformation", UaDisplayName = "Info")] public string LicenseInfo { get { return licenseInfo; } set { licenseInfo = value; } }
 
     [Category("Statistics")] [CResetable] [COpcUaAttribute("WriteQueue", UaDisplayName = "TotalWriteRequests")] public int TotalWriteRequests { get { return totalWriteRequests; } set { totalWriteRequests = value; } }
     [Category("Statistics")] [COpcUaAttribute("Communication", UaDisplayName = "RefsPoll")] public int RefsPoll { get { return refsPoll; } set { refsPoll = value; } }
@@ -242,9 +242,9 @@ namespace ICSDrvClassLibrary
     [Category("Statistics")] [COpcUaAttribute("WriteQueue", UaDisplayName = "PoolCurrent")] public int WriteQueuePoolCurr { get { return writeQueuePoolCurr; } set { writeQueuePoolCurr = value; } }
     [Category("Statistics")] [COpcUaAttribute("WriteQueue", UaDisplayName = "QueueNumCurrent")] public int WriteQueueQueueNumCurr { get { return writeQueueQueueNumCurr; } set { writeQueueQueueNumCurr = value; } }
 
-    [Category("Internal")] public int ChannelCount { get { return channelList.Count; } }
-    [Category("Internal")] public int DeviceCount { get { return channelList.Sum(c => c.DeviceCount); } }
-    [Category("Internal")] public int DataBlockCount { get { return channelList.Sum(c => c.DataBlockCount); } }
+    [Category("Internal")] [COpcUaAttribute("ConfigurationTotals", UaDisplayName = "Channels")] public int ChannelCount { get { return channelList.Count; } }
+    [Category("Internal")] [COpcUaAttribute("ConfigurationTotals", UaDisplayName = "Devices")] public int DeviceCount { get { return channelList.Sum(c => c.DeviceCount); } }
+    [Category("Internal")] [COpcUaAttribute("ConfigurationTotals", UaDisplayName = "DataBlocks")] public int DataBlockCount { get { return channelList.Sum(c => c.DataBlockCount); } }
     [Category("Special")] public string IntegrityLevel { get; set; } = "";
     [Category("Special")] public string ProgramPathAndName { get; set; } = "";
     [Category("Special")] public bool IsRunningAsService { get; set; }
@@ -255,8 +255,8 @@ namespace ICSDrvClassLibrary
     [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "TimeoutCount")] public int MsgTimeoutCount { get; set; }
     [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "RetryCount")] public int MsgRetryCount { get; set; }
     [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "PollOverrunCount")] public int PollOverrunCount { get; set; }
-    [Category("Statistics")] public double BytesPerSecond { get; set; }
-    [Category("Statistics")] public double TelesPerSecond { get; set; }
+    [Category("Statistics")] [COpcUaAttribute("Performance", UaDisplayName = "ByteRate")] public float BytesPerSecond { get; set; }
+    [Category("Statistics")] [COpcUaAttribute("Performance", UaDisplayName = "TelegramRate")] public float TelesPerSecond { get; set; }
     [Category("Statistics")] [CResetable] public int CurrReqBytes { get; set; }
     [Category("Statistics")] [CResetable] public int PendingWritesCurr { get; set; }
     [Category("Statistics")] [CResetable] public int PendingWritesMax { get; set; }

@@ -143,9 +143,11 @@ namespace ICSDrvClassLibrary
     public List<CICSDrvDevice> DeviceList { get { return deviceList; } }
 
     [Category("Internal")]
+    [COpcUaAttribute("ConfigurationTotals", UaDisplayName = "Devices")]
     public int DeviceCount { get { return deviceList.Count; } }
 
     [Category("Internal")]
+    [COpcUaAttribute("ConfigurationTotals", UaDisplayName = "DataBlocks")]
     public int DataBlockCount { get { return deviceList.Sum(d => d.DataBlockCount); } }
 
     /// <summary>Reads the device list from the driver; the driver object creates the device classes.</summary>
@@ -248,8 +250,8 @@ namespace ICSDrvClassLibrary
     [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "TimeoutCount")] public int MsgTimeoutCount { get; set; }
     [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "RetryCount")] public int MsgRetryCount { get; set; }
     [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "PollOverrunCount")] public int PollOverrunCount { get; set; }
-    [Category("Statistics")] public double BytesPerSecond { get; set; }
-    [Category("Statistics")] public double TelesPerSecond { get; set; }
+    [Category("Statistics")] [COpcUaAttribute("Performance", UaDisplayName = "ByteRate")] public float BytesPerSecond { get; set; }
+    [Category("Statistics")] [COpcUaAttribute("Performance", UaDisplayName = "TelegramRate")] public float TelesPerSecond { get; set; }
     [Category("Statistics")] [CResetable] public int CurrReqBytes { get; set; }
     [Category("Statistics")] [CResetable] public int PendingWritesCurr { get; set; }
     [Category("Statistics")] [CResetable] public int PendingWritesMax { get; set; }

@@ -202,8 +202,8 @@ namespace ICSDrvClassLibrary
     [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "TimeoutCount")] public int MsgTimeoutCount { get; set; }
     [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "RetryCount")] public int MsgRetryCount { get; set; }
     [Category("Statistics")] [CResetable] [COpcUaAttribute("CommunicationTotals", UaDisplayName = "PollOverrunCount")] public int PollOverrunCount { get; set; }
-    [Category("Statistics")] public double BytesPerSecond { get; set; }
-    [Category("Statistics")] public double TelesPerSecond { get; set; }
+    [Category("Statistics")] [COpcUaAttribute("Performance", UaDisplayName = "ByteRate")] public float BytesPerSecond { get; set; }
+    [Category("Statistics")] [COpcUaAttribute("Performance", UaDisplayName = "TelegramRate")] public float TelesPerSecond { get; set; }
     [Category("Statistics")] [CResetable] public int ReqBytesCurr { get; set; }
   }
 
