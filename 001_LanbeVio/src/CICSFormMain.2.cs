@@ -17,7 +17,8 @@ namespace LanbeVio
 		/// Removes a device together with its data blocks. The name and ID dictionary entries of
 		/// the data blocks are removed and their document windows are closed before the driver
 		/// call, so they are gone even when RemoveDevice fails and the device is kept. Returns
-		/// false on any failure; exceptions are logged and never propagated.
+		/// false on any failure; exceptions are logged and never propagated. The device's own
+		/// document window is closed first, while the driver still holds the device.
 		/// </summary>
 		public bool DeleteDevice(uint deviceID)
 		{
@@ -31,6 +32,12 @@ namespace LanbeVio
 					CICSDrvChannel channelObject = (CICSDrvChannel)this.GetObjectByID(deviceObject.Channel.DrvObjectID);
 					if (channelObject != null)
 					{
+						// Closing the window validates its form, which writes to the device.
+						dockWindow = this.dock.DockWindows.DocumentWindows.FirstOrDefault((DockWindow X) => X.Name == deviceObject.Name);
+						if (dockWindow != null)
+						{
+							dockWindow.Close();
+						}
 						foreach (CICSDrvDataBlock dataBlockObject in deviceObject.DataBlockList)
 						{
 							// Document windows are matched by object name, so a window whose Name
@@ -48,11 +55,6 @@ namespace LanbeVio
 						deviceObject.DataBlockList.Clear();
 						if (channelObject.RemoveDevice(deviceObject))
 						{
-							dockWindow = this.dock.DockWindows.DocumentWindows.FirstOrDefault((DockWindow X) => X.Name == deviceObject.Name);
-							if (dockWindow != null)
-							{
-								dockWindow.Close();
-							}
 							RadTreeNode channelNode = this.treeViewObjects.Find(channelObject.Name);
 							if (channelNode != null)
 							{

@@ -166,6 +166,22 @@ namespace Telerik.WinControls
         public RadElement GetChildAt(int index) => RootElement.GetChildAt(index);
         public virtual void BeginInit() { }
         public virtual void EndInit() { }
+
+        /// <summary>
+        /// Focus moves into a child only when it could leave the control that had it, as with the
+        /// controls stood in for (no container controls): under Mono a refused Validating was
+        /// asked again and left that control as this one's active control, and a later focus threw.
+        /// </summary>
+        protected override void Select(bool directed, bool forward)
+        {
+            IContainerControl container = Parent?.GetContainerControl();
+            if (container != null)
+            {
+                container.ActiveControl = this;
+                if (container.ActiveControl != this) return;
+            }
+            if (directed) SelectNextControl(null, forward, true, true, false);
+        }
     }
 
     /// <summary>Theme registry: theme names are accepted and change nothing visible.</summary>

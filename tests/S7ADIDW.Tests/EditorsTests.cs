@@ -163,22 +163,42 @@ namespace S7ADIDW.Tests
             Assert.Empty(Boxes());
         }
 
-        [Fact]
-        public void ObjectEditors_RefusedValue_ShowsDriverTextAndCancelsEdit()
+        /// <summary>
+        /// Types a text into a text box that has the focus and presses Tab there, as the keyboard does.
+        /// </summary>
+        private void TypeAndTab(RadTextBox textBox, string text)
         {
-            // A name the driver refuses: its text is shown, Validating is cancelled, the name stays.
+            gui.Ui(() =>
+            {
+                textBox.Focus();
+                textBox.Text = text;
+                Message tab = Message.Create(textBox.Handle, 0x0100, (IntPtr)Keys.Tab, IntPtr.Zero);   // WM_KEYDOWN
+                textBox.PreProcessMessage(ref tab);
+            });
+        }
+
+        [Fact]
+        public void ObjectEditors_RefusedNameThenValidName_ShowsDriverTextOnceAndRenames()
+        {
+            // A name the driver refuses: its text is shown once, the focus and the name stay; the
+            // valid name typed next is taken.
             NewConfigurationWithDataBlock();
             CICSDrvChannel channel = gui.Ui(() => Drv.ChannelList[0]);
-            CICSDrvDataBlock block = gui.Ui(() => channel.DeviceList[0].DataBlockList[0]);
             string before = gui.Ui(() => channel.Name);
             CICSFormChanCfg_Phys channelForm = Open<CICSFormChanCfg_Phys>(channel);
+            RadTextBox name = gui.Ui(() => Get<RadTextBox>(channelForm, "txtChannelName"));
             gui.NextAnswer = DialogResult.OK;
-            Assert.True(Type(channelForm, "txtChannelName", "txtChannelName_Validating", "bad name"));
+            TypeAndTab(name, "bad name");
             Assert.Equal(before, gui.Ui(() => channel.Name));
+            Assert.Same(name, gui.Ui(() => channelForm.ActiveControl));
             string expected = gui.Ui(() => gui.Form.GetICSDrvErrorMessage(channel.PropertiesWithErrors[0]));
             Assert.False(string.IsNullOrEmpty(expected));
-            gui.WaitFor(() => Boxes().Any(x => x.Contains(expected)), what: "the driver's text");
+            Assert.Single(Boxes(), x => x.Contains(expected));
 
+            TypeAndTab(name, "LINE1A");
+            Assert.Equal("LINE1A", gui.Ui(() => channel.Name));
+            gui.WaitFor(() => gui.Ui(() => Root.Nodes[0].Text) == "LINE1A", what: "the renamed tree node");
+            Assert.Single(Boxes());
         }
 
         [Fact]

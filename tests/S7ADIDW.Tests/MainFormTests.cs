@@ -141,6 +141,41 @@ namespace S7ADIDW.Tests
             Assert.Equal(gui.Ui(() => Drv.ChannelList.Select(x => x.Name).ToList()), gui.Ui(() => Root.Nodes.Select(x => x.Text).ToList()));
         }
 
+        [Fact]
+        public void TreeEditing_DeleteDeviceWhoseTabIsOpen_GoneFromTreeDriverAndFile()
+        {
+            // The selected device's tab is open when the tree menu deletes it.
+            NewConfiguration();
+            AddChannelFromRibbon();
+            gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 1 && Root.Nodes.Count == 1), what: "a channel");
+            CICSDrvChannel channel = gui.Ui(() => Drv.ChannelList[0]);
+            gui.Ui(() => Tree.SelectedNode = NodeOf(channel));
+            gui.Call("radContextMenuTreeView_ObjectAdd_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => ChildNodes(channel) == 1, what: "a device");
+            CICSDrvDevice device = gui.Ui(() => channel.DeviceList[0]);
+            string name = gui.Ui(() => device.Name);
+            RadDock dock = gui.Field<RadDock>("dock");
+            gui.Ui(() => Tree.SelectedNode = NodeOf(device));
+            gui.Call("TreeViewNode_EditSelected", NodeOf(device), false);
+            gui.WaitFor(() => gui.Ui(() => dock.DockWindows.DocumentWindows.Any(x => x.Name == name)), what: "the device's tab");
+            lock (gui.MessageBoxTexts) gui.MessageBoxTexts.Clear();
+
+            gui.Call("radContextMenuTreeView_ObjectDelete_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => ChildNodes(channel) == 0, what: "the device gone from the tree");
+            Assert.Empty(gui.Ui(() => channel.DeviceList));
+            Assert.False(gui.Ui(() => dock.DockWindows.DocumentWindows.Any(x => x.Name == name)));
+            int[] handles;
+            string[] names, kinds;
+            CS7ADrvServer.Instance.GetObjectList(channel.Handle, EDrvObjType.Device, out handles, out names, out kinds);
+            Assert.Empty(names);
+            string file = Path.Combine(Path.GetTempPath(), "S7ADIDW_Test_" + Guid.NewGuid().ToString("N") + ".S7A");
+            gui.Ui(() => gui.Field<SaveFileDialog>("saveFileDialog").FileName = file);
+            gui.Call("saveFileDialog_FileOk", null, new CancelEventArgs());
+            Assert.DoesNotContain("\"" + name + "\"", File.ReadAllText(file));
+            File.Delete(file);
+            lock (gui.MessageBoxTexts) Assert.Empty(gui.MessageBoxTexts);
+        }
+
         /// <summary>
         /// Drags a node onto the upper half of a sibling as a mouse does: the tree starts the drag
         /// (the form's ItemDrag handler), then the system reports the drag over and the drop there.
