@@ -263,6 +263,7 @@ namespace LanbeVio
             {
                 spinEditorWriteAutoBlockWriteTimeout.Value = Convert.ToDecimal(parentInterface.ICSDrv.AutoBlockWriteTimeout);
             }
+            spinEditorMiscShMemSize.Value = Math.Max(spinEditorMiscShMemSize.Minimum, Math.Min(spinEditorMiscShMemSize.Maximum, parentInterface.ICSDrv.SharedMemMaxSize));
 
             // Section headers get their theme only after all values are loaded.
             ApplyLabelTheme(new RadLabel[] { lblServer, lblDataBlock, lblNIO, lblWriteOperation, lblMisc });

@@ -28,6 +28,7 @@ namespace LanbeVio
         private static extern bool Wow64RevertWow64FsRedirection(IntPtr ptr);
 
         private Rectangle workingArea;
+        private string languageOpened;
         protected ISharedSettings sharedSettings;
         public static string gslash = Path.DirectorySeparatorChar.ToString();
 
@@ -97,6 +98,7 @@ namespace LanbeVio
                 // loading does not mark the page dirty.
                 this.inititalization = true;
                 this.sharedSettings.ReadAppConfig();
+                this.languageOpened = this.sharedSettings.Language;
                 this.parentInterface.ICSDrv.GetOptionValues();
                 this.parentInterface.ICSDrv.GetPropertyValues(@"Options");
                 // Language must hold at least two characters, or Substring throws and the catch
@@ -142,8 +144,8 @@ namespace LanbeVio
             try
             {
                 // This is evaluated before saving, because the language message is needed only
-                // when the selection differs from what the settings held.
-                bool languageChanged = this.sharedSettings.Language != (string)this.dropDownListLanguage.SelectedItem.Tag;
+                // when the selection differs from the language the page was opened with.
+                bool languageChanged = this.languageOpened != (string)this.dropDownListLanguage.SelectedItem.Tag;
                 this.parentInterface.ICSDrv.SetOptionValues();
                 // The base click handler and the language notice run only when writing the
                 // configuration succeeded.

@@ -129,6 +129,7 @@ namespace LanbeVio
                 // The configuration properties are loaded first, so the address update below works
                 // on the symbol's current driver state.
                 s.GetPropertyValues("Configuration");
+                if (string.IsNullOrEmpty(symbolEntry.SymbolName)) symbolEntry.SymbolName = s.Name;
 
                 // After the new symbol is created, we want to update PhyAddress.
                 // Please note, if alias names exists, a symbol can have more than one physical address!

@@ -349,6 +349,7 @@ namespace ICSDrvInterfaceLib
         if (obj.Type != EDrvObjType.Driver && All(obj.Type).Any(o => o != obj && string.Equals(o.Name, n, StringComparison.OrdinalIgnoreCase)))
           return Fail(E_INVALIDARG, string.Format("The name '{0}' is already in use!", n));
       }
+      if (obj.Type == EDrvObjType.Symbol && name == "FullAddress" && (string)converted == ":") converted = "";   // device and address both empty: no address, as a new symbol's
       if (obj.Type == EDrvObjType.Symbol && name == "FullAddress" && ((string)converted).Length > 0 && (string)converted != CONTROLTAG_ADDRESS)
       {
         int db, index, bit, dataType, id;

@@ -77,14 +77,13 @@ namespace S7AClassLibrary.Tests
       Assert.Equal(500, db.PrimaryPollTime);
 
       Assert.False(db.ValidatePropertyValue(true, () => db.PrimaryPollTime, 100000000));
-      Assert.Equal(CS7ADrvServer.DISP_E_OVERFLOW, db.Last_COM_HResult);
       Assert.Contains("out of range", db.LastErrorString);
       Assert.Equal(new[] { CS7ADrvServer.DISP_E_OVERFLOW }, db.PropertiesWithErrors);
       Assert.Equal(500, db.PrimaryPollTime);
 
       CS7ADevice_TCP_S7 device = (CS7ADevice_TCP_S7)Plc1;
       Assert.False(device.ValidatePropertyValue(false, () => device.PrimaryIPAddr, "10.0.0"));
-      Assert.Equal(CS7ADrvServer.E_INVALIDARG, device.Last_COM_HResult);
+      Assert.Equal(new[] { CS7ADrvServer.E_INVALIDARG }, device.PropertiesWithErrors);
       Assert.False(device.ValidatePropertyValue(true, () => device.Name, "PLC2"));
       Assert.Contains("already in use", device.LastErrorString);
 

@@ -333,6 +333,22 @@ namespace S7ADIDW.Tests
         }
 
         [Fact]
+        public void SymbolTable_DuplicateOfAnAddresslessSymbol_RaisesNoError()
+        {
+            // a symbol appended from the table has the driver's name and no address yet; its duplicate is accepted
+            NewConfigurationWithDataBlock();
+            CICSFormDrvConfig driverForm = Open<CICSFormDrvConfig>(Drv);
+            CUserControlDrvSymbols symbols = gui.Ui(() => Get<CUserControlDrvSymbols>(driverForm, "userControlDrvSymbols"));
+            RadGridView grid = gui.Ui(() => Get<RadGridView>(symbols, "gridViewSymbols"));
+            Invoke(symbols, "ListAction_Append", null, EventArgs.Empty);
+            int row = gui.Ui(() => symbols.SymbolTable.Count) - 1;
+            gui.Ui(() => { grid.ClearSelection(); grid.Rows[row].IsSelected = true; grid.CurrentRow = grid.Rows[row]; });
+            Invoke(symbols, "ListAction_Duplicate", null, EventArgs.Empty);
+            Assert.Equal(row + 2, gui.Ui(() => symbols.SymbolTable.Count));
+            Assert.Empty(Boxes());
+        }
+
+        [Fact]
         public void SymbolTable_PopupEditors_SignalConditioningArrayAndStringOptionsReachTheDriver()
         {
             // G6: the popup on a symbol's signal conditioning cell edits its EGU range, the ones on

@@ -174,6 +174,21 @@ namespace S7ADIDW.Tests
         }
 
         [Fact]
+        public void RefusedDriverOption_ShowsItsErrorAndTheStatusStaysConnected()
+        {
+            CICSUserControlOptionsSetupAdvanced advanced = OpenPage<CICSUserControlOptionsSetupAdvanced>("toggleButtonOptionsSetupAdvanced_Click");
+            RadSpinEditor warnLimit = Member<RadSpinEditor>(advanced, "spinEditorWriteLoadWarnLimit");
+            RadButtonElement status = gui.Field<RadButtonElement>("buttonElementRibbonActionDriverConnected");
+            lock (gui.MessageBoxTexts) gui.MessageBoxTexts.Clear();
+            gui.NextAnswer = DialogResult.OK;
+            gui.Ui(() => { warnLimit.Value = 150; status.Text = ""; });
+            string expected = gui.Form.GetICSDrvErrorMessage(ICSDrvInterfaceLib.CS7ADrvServer.DISP_E_OVERFLOW);
+            lock (gui.MessageBoxTexts) Assert.Contains(gui.MessageBoxTexts, x => x.Contains(expected));
+            // the status timer shows the link to the driver, which a refused value leaves as it is
+            gui.WaitFor(() => gui.Ui(() => status.Text) == LanbeVio.Properties.Strings.Connected, what: "the connected state");
+        }
+
+        [Fact]
         public void G11_OpcUaSettingsPanelReadsAndSavesTheServiceSettingsOverTheLink()
         {
             LinkUp();

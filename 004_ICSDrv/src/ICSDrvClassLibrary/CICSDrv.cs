@@ -141,6 +141,7 @@ namespace ICSDrvClassLibrary
     private readonly Dictionary<uint, CObjectIdEntry> objectIdDictionary = new Dictionary<uint, CObjectIdEntry>();
     private readonly Dictionary<string, uint> objectNameDictionary = new Dictionary<string, uint>();
     private bool fileSaved = true;
+    private readonly Dictionary<string, object> optionValuesRead = new Dictionary<string, object>();   // options as last read from or written to the driver
     private string fullConfigurationFileName = "";
 
     private short driverAutoStart, nioSimulation, suppressTSCheck, suppressFloatCheck, showServerWindow, reducedAlarming, dataBlockAutoCreate;
@@ -415,17 +416,18 @@ namespace ICSDrvClassLibrary
       string[] names; object[] values;
       if (icsDrvOLEWrapper == null || !TakeResult(icsDrvOLEWrapper.GetOptionValues(out names, out values))) return false;
       for (int i = 0; i < names.Length; i++)
-        if (optionName.Length == 0 || names[i] == optionName) ApplyValue(names[i], values[i]);
+        if ((optionName.Length == 0 || names[i] == optionName) && ApplyValue(names[i], values[i])) optionValuesRead[names[i]] = GetPropertyValueIntern(names[i]);
       return true;
     }
 
-    /// <summary>Writes this object's option properties (all, or the named one) to the driver.</summary>
+    /// <summary>Writes this object's option properties (all, or the named one) to the driver; a changed one leaves the configuration unsaved.</summary>
     public bool SetOptionValues(string optionName = "")
     {
       var options = GetType().GetProperties().Where(p => p.CanRead && p.CanWrite && (optionName.Length == 0 || p.Name == optionName)
                                                          && p.GetCustomAttributes(typeof(CategoryAttribute), true).Cast<CategoryAttribute>().Any(c => c.Category == "Options")).ToList();
       if (icsDrvOLEWrapper == null || !TakeResult(icsDrvOLEWrapper.SetOptionValues(options.Select(p => p.Name).ToArray(), options.Select(p => p.GetValue(this, null)).ToArray()))) return false;
-      fileSaved = false;
+      if (options.Any(p => !optionValuesRead.TryGetValue(p.Name, out object read) || !Equals(read, p.GetValue(this, null)))) fileSaved = false;
+      foreach (var p in options) optionValuesRead[p.Name] = p.GetValue(this, null);
       return true;
     }
     #endregion

@@ -225,6 +225,8 @@ namespace ICSDrvClassLibrary
       string drvName = DrvPropertyName(propertyName);
       bool ok = icsDrvOLEWrapper != null && TakeResult(icsDrvOLEWrapper.SetPropertyValue(handle, drvName, ToDriverValue(value)));
       MarkError(propertyName, ok);
+      // A value the driver refused is a property error (its text stays in LastErrorString), not a failed call: Last_COM_HResult tells of the link only.
+      if (!ok && icsDrvOLEWrapper != null && icsDrvOLEWrapper.IsConnected && lastHResult != unchecked((int)0x800706BA)) lastHResult = 0;
       if (ok) ApplyValue(drvName, value);
       return ok;
     }
