@@ -213,6 +213,14 @@ namespace LanbeVio
                     gridViewDevices.Hide();
                     gridViewDevices.MasterTemplate.Columns.Clear();
                     AddGenericColumsToGridView();
+                    // A device row also shows the primary and the backup connection's timeout,
+                    // retries and delay, each under a group of its own.
+                    columnGroupsView.ColumnGroups.Add(new GridViewColumnGroup(Properties.Strings.Primary) { Rows = { new GridViewColumnGroupRow() } });
+                    columnGroupsView.ColumnGroups.Add(new GridViewColumnGroup(Properties.Strings.Backup) { Rows = { new GridViewColumnGroupRow() } });
+                    AddTimeoutColumsToGridView(true);
+                    AddTimeoutColumsToGridView(false);
+                    // The rows come from the channel's device list (opening the form sends no list change).
+                    DriverObject_ChildListChanged(channel, new CObjectListChangedEventArgs(CObjectListChangedEventArgs.EListChangedAction.Reset, 0, 0, 0));
                     gbDeviceList.Visible = true;
                     gbStatistics.Visible = true;
                 }

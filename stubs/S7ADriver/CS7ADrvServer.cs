@@ -684,7 +684,7 @@ namespace ICSDrvInterfaceLib
         Poll();
       }
       foreach (CDrvObject c in root.Children.Where(c => c.Type == EDrvObjType.Channel && Convert.ToInt32(c.Props["LicensedNum"]) == 0))
-        Log(string.Format("Channel '{0}' is not licensed; it runs in demo mode.", c.Name), LOG_WARNING);
+        Log(string.Format("Channel '{0}' is not licensed, it runs in demo mode.", c.Name), LOG_WARNING);
       Log("Driver started.");
       return Ok();
     }

@@ -309,7 +309,10 @@ namespace Telerik.WinControls.UI
         protected override void OnClick(EventArgs e)
         {
             if (!Checked) ToggleState = ToggleState.On;
+            bool on = Checked;
             base.OnClick(e);
+            // Mono's RadioButton turns a button that does not check itself over on a click; .NET leaves it.
+            Checked = on;
         }
         public void BeginInit() { }
         public void EndInit() { }
@@ -464,6 +467,8 @@ namespace Telerik.WinControls.UI
         public CollapsiblePanelControlsContainer ControlsContainer => PanelContainer;
         public RadCollapsiblePanelElement CollapsiblePanelElement { get; }
         public string HeaderText { get => header.Text.TrimStart('▼', '►', ' '); set { header.Text = value; ShowHeader(); } }
+        /// <summary>The panel's text is its header's caption (a folded panel shows it beside its arrow).</summary>
+        public override string Text { get => HeaderText; set => HeaderText = value; }
         public bool IsExpanded { get => expanded; set { if (value) Expand(); else Collapse(); } }
         public bool ShowHeaderLine { get; set; }
 

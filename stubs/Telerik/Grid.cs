@@ -87,7 +87,9 @@ namespace Telerik.WinControls.UI
             Host.CellContentClick += HostCellContentClick;
             Host.CellDoubleClick += (s, e) => { if (e.RowIndex >= 0 && e.ColumnIndex >= 0) { CellDoubleClick?.Invoke(this, CellArgs(e.RowIndex, e.ColumnIndex)); BeginEdit(); } };
             Host.ColumnHeaderMouseClick += HostHeaderClick;
-            Host.ColumnWidthChanged += (s, e) => { if (!syncing && e.Column.Tag is GridViewColumn c) c.Width = e.Column.Width; };
+            // A fill column's width is the grid's to work out (Mono sets it while it adds a column, where rebuilding the columns
+            // would pull them from under it): only other widths are the column's own.
+            Host.ColumnWidthChanged += (s, e) => { if (!syncing && e.Column.InheritedAutoSizeMode != DataGridViewAutoSizeColumnMode.Fill && e.Column.Tag is GridViewColumn c) c.Width = e.Column.Width; };
             Host.MouseDown += HostMouseDown;
             Host.MouseMove += HostMouseMove;
             Host.MouseUp += (s, e) => { Behavior(RowElementAtPoint(e.Location))?.OnMouseUp(e); };

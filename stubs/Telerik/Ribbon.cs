@@ -200,8 +200,15 @@ namespace Telerik.WinControls.UI
             groups.Controls.Clear();
             foreach (RadRibbonBarGroup group in tab.Items.OfType<RadRibbonBarGroup>())
             {
-                GroupBox box = new GroupBox { Text = group.Text, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, Height = 92 };
+                GroupBox box = new GroupBox { Text = group.Text, Height = 92 };
                 FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, WrapContents = true, FlowDirection = FlowDirection.TopDown, MaximumSize = new Size(0, 72) };
+                // A group is as wide as its columns of buttons (Mono's flow panel sizes itself to one column) and its caption;
+                // the Layout event comes before the panel places its buttons, so they are placed first.
+                buttons.Layout += (s, e) =>
+                {
+                    buttons.LayoutEngine.Layout(buttons, e);
+                    box.Width = Math.Max(TextRenderer.MeasureText(box.Text, box.Font).Width + 16, buttons.Left + buttons.Controls.Cast<Control>().Where(c => c.Visible).Select(c => c.Right + c.Margin.Right).DefaultIfEmpty(0).Max() + box.Padding.Right);
+                };
                 foreach (RadItem item in group.Items) buttons.Controls.Add(ButtonFor(item, 0));
                 box.Controls.Add(buttons);
                 groups.Controls.Add(box);

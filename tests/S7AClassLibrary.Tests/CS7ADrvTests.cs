@@ -217,7 +217,7 @@ namespace S7AClassLibrary.Tests
       {
         Assert.True(drv.StartDriver());
         Assert.True(drv.IsStarted);
-        Assert.Contains(sink.Messages, m => m.StartsWith("1;") && m.EndsWith("Channel 'CH1' is not licensed; it runs in demo mode."));
+        Assert.Contains(sink.Messages, m => m.StartsWith("1;") && m.EndsWith("Channel 'CH1' is not licensed, it runs in demo mode."));
         Assert.DoesNotContain(sink.Messages, m => m.StartsWith("0;"));
 
         CICSDrvDataBlockPolled db = Db10;

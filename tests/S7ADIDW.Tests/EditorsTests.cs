@@ -202,6 +202,40 @@ namespace S7ADIDW.Tests
         }
 
         [Fact]
+        public void ObjectEditors_ListsShowTheirChildrenAsTheFormsOpen()
+        {
+            // G1/G4: the driver form the main form opens has a row per channel, the channel form one per device.
+            NewConfigurationWithDataBlock();
+            gui.Ui(() => Tree.SelectedNode = Root);
+            gui.Call("buttonElementRibbonActionChannelAdd_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 2), what: "a second channel");
+            gui.Call("CloseAllDockWindows");
+            RadGridView channels = gui.Ui(() => Get<RadGridView>(Open<CICSFormDrvConfig>(Drv), "gridViewChannels"));
+            Assert.Equal(gui.Ui(() => Drv.ChannelList.Select(x => x.Name).ToList()), gui.Ui(() => channels.ChildRows.Select(x => Convert.ToString(x.Cells["ChanName"].Value)).ToList()));
+            CICSDrvChannel channel = gui.Ui(() => Drv.ChannelList[0]);
+            RadGridView devices = gui.Ui(() => Get<RadGridView>(Open<CICSFormChanCfg_Phys>(channel), "gridViewDevices"));
+            Assert.Equal(gui.Ui(() => channel.DeviceList.Select(x => x.Name).ToList()), gui.Ui(() => devices.ChildRows.Select(x => Convert.ToString(x.Cells["DevName"].Value)).ToList()));
+            Assert.Empty(Boxes());
+        }
+
+        [Fact]
+        public void ObjectEditors_RadioButtonClick_ChecksItAndReachesTheDriver()
+        {
+            // G4: a click on "Offset element" checks it instead of "Offset byte" and sets the channel's offset in the driver.
+            NewConfigurationWithDataBlock();
+            CICSDrvChannel channel = gui.Ui(() => Drv.ChannelList[0]);
+            CICSFormChanCfg_Phys channelForm = Open<CICSFormChanCfg_Phys>(channel);
+            RadRadioButton element = gui.Ui(() => Get<RadRadioButton>(channelForm, "radioButtonOffsetElement"));
+            RadRadioButton bytes = gui.Ui(() => Get<RadRadioButton>(channelForm, "radioButtonOffsetByte"));
+            Invoke(element, "OnClick", EventArgs.Empty);
+            Assert.True(gui.Ui(() => element.IsChecked));
+            Assert.False(gui.Ui(() => bytes.IsChecked));
+            object offset;
+            CS7ADrvServer.Instance.GetPropertyValue(channel.Handle, "RegOffsetAsc", out offset);
+            Assert.Equal("E", offset);
+        }
+
+        [Fact]
         public void Statistics_RefreshEverySecond_ResetCounters_AccessCharts()
         {
             // G5: the driver form's statistics panel follows the driver's counters; the ribbon resets them.
