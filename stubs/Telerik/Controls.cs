@@ -493,6 +493,10 @@ namespace Telerik.WinControls.UI
 
         private void ShowHeader() => header.Text = (expanded ? "▼ " : "► ") + HeaderText;
 
+        /// <summary>A panel collapsed before it shows hides its container once the container's controls have their
+        /// window handles, so they marshal to the UI thread (under Mono a control without a handle answers InvokeRequired false).</summary>
+        protected override void OnCreateControl() { base.OnCreateControl(); if (!expanded) PanelContainer.Visible = false; }
+
         public void Expand()
         {
             if (expanded) return;
@@ -514,7 +518,7 @@ namespace Telerik.WinControls.UI
             if (c.Cancel) return;
             expanded = false;
             expandedHeight = Height;
-            PanelContainer.Visible = false;
+            if (Created) PanelContainer.Visible = false;
             Height = header.Height;
             ShowHeader();
             Collapsed?.Invoke(CollapsiblePanelElement, EventArgs.Empty);

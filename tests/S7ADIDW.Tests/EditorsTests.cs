@@ -367,7 +367,7 @@ namespace S7ADIDW.Tests
         }
 
         [Fact]
-        public void SymbolTable_DuplicateOfAnAddresslessSymbol_RaisesNoError()
+        public void SymbolTable_DuplicateAndOwnTabDragOfAnAddresslessSymbol_RaiseNoError()
         {
             // a symbol appended from the table has the driver's name and no address yet; its duplicate is accepted
             NewConfigurationWithDataBlock();
@@ -379,6 +379,14 @@ namespace S7ADIDW.Tests
             gui.Ui(() => { grid.ClearSelection(); grid.Rows[row].IsSelected = true; grid.CurrentRow = grid.Rows[row]; });
             Invoke(symbols, "ListAction_Duplicate", null, EventArgs.Empty);
             Assert.Equal(row + 2, gui.Ui(() => symbols.SymbolTable.Count));
+            Assert.Empty(Boxes());
+            // dragged in the table's own tab (the driver form's table still folded) onto the last row's lower half: grid and driver keep one order
+            Invoke(driverForm, "btnSymbolDocWindow_Click", null, EventArgs.Empty);
+            RadGridView ownGrid = gui.Ui(() => gui.Field<RadDock>("dock").DockWindows.SelectMany(w => w.Controls.OfType<CFormDrvSymbols>()).Single().Controls.OfType<CUserControlDrvSymbols>().Single().gridViewSymbols);
+            Drag(ownGrid, 0, row + 1, true);
+            int[] handles; string[] names, kinds;
+            CS7ADrvServer.Instance.GetObjectList(gui.Ui(() => Drv.Handle), EDrvObjType.Symbol, out handles, out names, out kinds);
+            Assert.Equal(gui.Ui(() => ownGrid.ChildRows.Select(r => (int)((CSymbolGridItemPhys)r.DataBoundItem).Handle).ToList()), handles);
             Assert.Empty(Boxes());
         }
 
