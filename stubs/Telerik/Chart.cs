@@ -278,8 +278,8 @@ namespace Telerik.WinControls.UI
                 TextRenderer.DrawText(g, Title, f, new Rectangle(0, top, r.Width, f.Height + 2), ForeColor, TextFormatFlags.HorizontalCenter);
                 top += f.Height + 4;
             }
-            int legendHeight = ShowLegend ? DrawLegend(g, top) : 0;
-            if (ChartElement.LegendPosition != LegendPosition.Float) top += legendHeight;
+            bool floating = ChartElement.LegendPosition == LegendPosition.Float;
+            if (ShowLegend && !floating) top += DrawLegend(g, top);
             Rectangle plot = new Rectangle(r.X + 8, top + 4, Math.Max(1, r.Width - 16), Math.Max(1, r.Bottom - top - 12));
             Color gridBack = area.ShowGrid && area.Grid.IsSet("BackColor") ? area.Grid.BackColor : Color.White;
             using (SolidBrush b = new SolidBrush(gridBack)) g.FillRectangle(b, plot);
@@ -288,7 +288,6 @@ namespace Telerik.WinControls.UI
             List<CartesianSeries> series = Series.OfType<CartesianSeries>().Where(s => s.IsVisible).ToList();
             foreach (CartesianSeries s in series) if (s.DataPoints.Count == 0) s.Rebind();
             int count = series.Select(s => s.DataPoints.Count).DefaultIfEmpty(0).Max();
-            if (count == 0) return;
             double max = series.Select(s => s.VerticalAxis as LinearAxis).Where(a => a != null && !double.IsNaN(a.Maximum)).Select(a => a.Maximum).DefaultIfEmpty(double.NaN).Max();
             if (double.IsNaN(max) || max <= 0) max = Math.Max(1, series.SelectMany(s => s.DataPoints).Select(p => p.Value).DefaultIfEmpty(1).Max());
             float slot = plot.Width / (float)count;
@@ -325,6 +324,8 @@ namespace Telerik.WinControls.UI
                 }
             }
             g.ResetClip();
+            // A floating legend lies over the plot area at its offset.
+            if (ShowLegend && floating) DrawLegend(g, top);
         }
 
         private static readonly Color[] DefaultColors = { Color.SteelBlue, Color.DarkOrange, Color.SeaGreen, Color.Firebrick };
@@ -344,6 +345,8 @@ namespace Telerik.WinControls.UI
             Point at = ChartElement.LegendPosition == LegendPosition.Float ? new Point(ChartElement.LegendOffset.X, ChartElement.LegendOffset.Y) : new Point(8, top);
             int x = at.X;
             Font f = ChartElement.LegendElement.TitleElement.Font ?? Font;
+            ChartLegendElement legend = ChartElement.LegendElement;
+            if (legend.ScrollViewElement.DrawFill && !legend.MaxSize.IsEmpty) using (SolidBrush b = new SolidBrush(legend.ScrollViewElement.BackColor)) g.FillRectangle(b, new Rectangle(at, legend.MaxSize));
             if (!string.IsNullOrEmpty(LegendTitle))
             {
                 TextRenderer.DrawText(g, LegendTitle, f, new Point(x, at.Y), Color.Black);

@@ -273,6 +273,7 @@ namespace S7ADIDW.Tests
             gui.Ui(() => Get<RadCollapsiblePanel>(blockForm, "collapsiblePanelAccessCharts").Expand());
             BindingList<CAccessInfoObject> bars = gui.Ui(() => Get<BindingList<CAccessInfoObject>>(blockForm, "accessChart1SeriesAccessTime"));
             gui.WaitFor(() => gui.Ui(() => bars.Count) == 10, 5000, "the access chart");
+            Assert.True(gui.Ui(() => Get<RadChartView>(blockForm, "chartView1").Bottom <= Get<RadPanel>(blockForm, "pnlParentAccessCharts").Height), "the chart within its panel");
         }
 
         [Fact]
