@@ -105,10 +105,13 @@ namespace Telerik.WinControls.UI
         public void Add(RadTreeNode node) { nodes.Add(node); tree()?.NodeAdded(node); }
         public void AddRange(params RadTreeNode[] items) { foreach (RadTreeNode n in items) Add(n); }
         public void Insert(int index, RadTreeNode node) { nodes.Insert(index, node); tree()?.NodeAdded(node); }
-        public void Remove(RadTreeNode node) { if (node != null && nodes.Contains(node)) nodes.Remove(node); }
-        public bool Remove(string name) { RadTreeNode n = this[name]; if (n == null) return false; nodes.Remove(n); return true; }
-        public void RemoveAt(int index) => nodes.RemoveAt(index);
-        public void Clear() => nodes.Clear();
+        public void Remove(RadTreeNode node) { if (node != null && nodes.Contains(node)) Updating(() => nodes.Remove(node)); }
+        public bool Remove(string name) { RadTreeNode n = this[name]; if (n == null) return false; Updating(() => nodes.Remove(n)); return true; }
+        public void RemoveAt(int index) => Updating(() => nodes.RemoveAt(index));
+        public void Clear() => Updating(nodes.Clear);
+        /// <summary>Removals repaint the tree instead of scrolling its window: Mono collapses a removed selected node, and its
+        /// X11 scroll waits for an event that another UI thread (the wait box's) can read first, so the UI thread hung.</summary>
+        private void Updating(Action remove) { RadTreeView t = tree(); t?.BeginUpdate(); try { remove(); } finally { t?.EndUpdate(); } }
         public bool Contains(RadTreeNode node) => node != null && nodes.Contains(node);
         public bool Contains(string name) => this[name] != null;
         public int IndexOf(RadTreeNode node) => nodes.IndexOf(node);
