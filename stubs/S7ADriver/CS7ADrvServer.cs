@@ -95,7 +95,7 @@ namespace ICSDrvInterfaceLib
       Def(B, "Configuration", "DeadBand", 0.0, 0, 100); Def(B, "Configuration", "MemArea", 6, 0, 100);
       Def(B, "Configuration", "DBNo", 1, 1, 65535); Def(B, "Configuration", "StartIndex", 0, 0, 65535);
       Def(B, "Configuration", "Length", 10, 1, 65535); Def(B, "Configuration", "DataTypeNum", 2, 0, 0xFFFF);
-      Def(B, "Statistics", "ReadTime", ""); Def(B, "Statistics", "AccessTime", 0); Def(B, "Statistics", "PollTimeActual", 0);
+      Def(B, "Statistics", "ReadTime", ""); Def(B, "Statistics", "AccessTime", 0); Def(B, "Statistics", "PollTimeActual", 0); Def(B, "Statistics", "PollTimeSet", "");
       Def(B, "Statistics", "QualityString", "Bad, out of service"); Def(B, "OnlineState", "LastErrorNum", 0, readOnly: true);
       Def(S, "Configuration", "FullAddress", ""); Def(S, "Configuration", "ArraySize", 1u, 1, 65535);
     }
@@ -881,6 +881,7 @@ namespace ICSDrvInterfaceLib
           db.Props["ReadTime"] = DateTime.Now.ToString("HH:mm:ss.fff");
           db.Props["QualityString"] = "Good";
           db.Props["PollTimeActual"] = Convert.ToInt32(db.Props["PrimaryPollTime"]);
+          db.Props["PollTimeSet"] = Convert.ToString(db.Props["PrimaryPollTime"], CultureInfo.InvariantCulture);
         }
       }
       foreach (var reg in registrations.Where(r => r.Value.Count > 0))

@@ -274,6 +274,13 @@ namespace S7ADIDW.Tests
             BindingList<CAccessInfoObject> bars = gui.Ui(() => Get<BindingList<CAccessInfoObject>>(blockForm, "accessChart1SeriesAccessTime"));
             gui.WaitFor(() => gui.Ui(() => bars.Count) == 10, 5000, "the access chart");
             Assert.True(gui.Ui(() => Get<RadChartView>(blockForm, "chartView1").Bottom <= Get<RadPanel>(blockForm, "pnlParentAccessCharts").Height), "the chart within its panel");
+
+            // started from the ribbon, the data block's statistics show its set poll time (its primary rate)
+            gui.NextAnswer = DialogResult.OK;
+            gui.Call("toggleButtonElementRibbonActionDriverStart_Click", null, EventArgs.Empty);
+            RadTextBox pollTimeSet = gui.Ui(() => Get<RadTextBox>(Get<RadCollapsiblePanel>(blockForm, "collapsiblePanelStatistics").PanelContainer.Controls.OfType<BaseStatUserControl>().Single(), "txtStatPollTimeSet"));
+            gui.WaitFor(() => gui.Ui(() => pollTimeSet.Text) == gui.Ui(() => ((CICSDrvDataBlockPolled)block).PrimaryPollTime.ToString()), 5000, "the set poll time");
+            gui.Call("toggleButtonElementRibbonActionDriverStop_Click", null, EventArgs.Empty);
         }
 
         [Fact]
