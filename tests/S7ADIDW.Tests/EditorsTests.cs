@@ -284,6 +284,26 @@ namespace S7ADIDW.Tests
         }
 
         [Fact]
+        public void DataBlockForm_GroupsAndFieldsOneBelowTheOther()
+        {
+            // G4: the data-block form's common fields and groups lie one below the other, each
+            // within its split panel, none covering another.
+            NewConfigurationWithDataBlock();
+            CICSFormDataBlockCfg_Phys form = Open<CICSFormDataBlockCfg_Phys>(gui.Ui(() => Drv.ChannelList[0].DeviceList[0].DataBlockList[0]));
+            foreach (string name in new[] { "splitPanel1", "splitPanel2" })
+            {
+                SplitPanel panel = gui.Ui(() => Get<SplitPanel>(form, name));
+                Control[] controls = gui.Ui(() => panel.Controls.Cast<Control>().Where(x => x.Visible).ToArray());
+                foreach (Control control in controls)
+                {
+                    Assert.True(gui.Ui(() => control.Bottom <= panel.Height), control.Name + " within " + name);
+                    Control covered = controls.FirstOrDefault(x => x != control && gui.Ui(() => x.Bounds.IntersectsWith(control.Bounds)));
+                    Assert.True(covered == null, control.Name + " covers " + covered?.Name);
+                }
+            }
+        }
+
+        [Fact]
         public void SymbolTable_EditCopyPasteDeleteWatchAndOwnTab()
         {
             // G6: the driver form's symbol table creates symbols at the driver, validates addresses,
