@@ -35,6 +35,10 @@ namespace Telerik.WinControls.UI
             AllowDrop = true;
             StandardTab = true;
         }
+
+        internal ScrollBar VScroll => VerticalScrollBar;
+        /// <summary>The width the columns can take: beside the row headers and a shown vertical scroll bar.</summary>
+        internal int ColumnRoom => ClientSize.Width - (RowHeadersVisible ? RowHeadersWidth : 0) - (VerticalScrollBar.Visible ? VerticalScrollBar.Width : 0);
     }
 
     /// <summary>A button that does not take the focus from the cell editor.</summary>
@@ -52,7 +56,7 @@ namespace Telerik.WinControls.UI
         private readonly HashSet<Control> wiredHosts = new HashSet<Control>();
         private readonly CellButton popupButton = new CellButton();
         private int updating;
-        private bool rowsDirty, columnsDirty, syncing;
+        private bool rowsDirty, columnsDirty, syncing, filling;
         private GridViewRowInfo currentRow;
         private GridDataCellElement currentCell;
         private BaseInputEditor activeEditor;
@@ -87,9 +91,15 @@ namespace Telerik.WinControls.UI
             Host.CellContentClick += HostCellContentClick;
             Host.CellDoubleClick += (s, e) => { if (e.RowIndex >= 0 && e.ColumnIndex >= 0) { CellDoubleClick?.Invoke(this, CellArgs(e.RowIndex, e.ColumnIndex)); BeginEdit(); } };
             Host.ColumnHeaderMouseClick += HostHeaderClick;
-            // A fill column's width is the grid's to work out (Mono sets it while it adds a column, where rebuilding the columns
-            // would pull them from under it): only other widths are the column's own.
-            Host.ColumnWidthChanged += (s, e) => { if (!syncing && e.Column.InheritedAutoSizeMode != DataGridViewAutoSizeColumnMode.Fill && e.Column.Tag is GridViewColumn c) c.Width = e.Column.Width; };
+            // In fill mode the grid works the widths out (a width the user gives a column is its new share), so they are
+            // not copied into the columns, which would rebuild them.
+            Host.ColumnWidthChanged += (s, e) =>
+            {
+                if (syncing || filling || !(e.Column.Tag is GridViewColumn c)) return;
+                if (template.AutoSizeColumnsMode == GridViewAutoSizeColumnsMode.Fill) FillColumns(e.Column); else c.Width = e.Column.Width;
+            };
+            Host.SizeChanged += (s, e) => FillColumns(null);
+            Host.VScroll.VisibleChanged += (s, e) => FillColumns(null);
             Host.MouseDown += HostMouseDown;
             Host.MouseMove += HostMouseMove;
             Host.MouseUp += (s, e) => { Behavior(RowElementAtPoint(e.Location))?.OnMouseUp(e); };
@@ -201,14 +211,15 @@ namespace Telerik.WinControls.UI
                         : col is GridViewImageColumn ? new DataGridViewImageColumn { ImageLayout = DataGridViewImageCellLayout.Zoom }
                         : (DataGridViewColumn)new DataGridViewTextBoxColumn();
                     dc.Name = col.Name;
-                    dc.HeaderText = HeaderOf(col);
+                    dc.HeaderText = col.HeaderText;
+                    dc.MinimumWidth = Math.Max(dc.MinimumWidth, col.MinWidth);
                     dc.Width = Math.Max(dc.MinimumWidth, col.Width);
+                    dc.FillWeight = Math.Max(1, col.Width);
                     dc.Visible = col.IsVisible;
                     dc.Tag = col;
                     dc.SortMode = DataGridViewColumnSortMode.Programmatic;
                     dc.DefaultCellStyle.Alignment = Align(col.TextAlignment);
                     dc.DefaultCellStyle.WrapMode = col.WrapText ? DataGridViewTriState.True : DataGridViewTriState.False;
-                    if (template.AutoSizeColumnsMode == GridViewAutoSizeColumnsMode.Fill) dc.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
                     Host.Columns.Add(dc);
                     GridViewCreateCellEventArgs cc = new GridViewCreateCellEventArgs(new GridTableHeaderRowElement { Parent = TableElement }, col, typeof(GridHeaderCellElement));
                     CreateCell?.Invoke(this, cc);
@@ -216,16 +227,50 @@ namespace Telerik.WinControls.UI
                 }
             }
             finally { syncing = false; }
+            FillColumns(null);
             OnRowsChanged();
         }
 
         private static DataGridViewContentAlignment Align(ContentAlignment a) => (DataGridViewContentAlignment)(int)a;
 
-        /// <summary>A column's header: its group's caption (column groups view) above its own text.</summary>
-        private string HeaderOf(GridViewColumn col)
+        /// <summary>
+        /// Fill mode: the shown columns share the grid's width in proportion to their widths (a width the user
+        /// gives a column stays and becomes its share), each between its MinWidth and MaxWidth. Where they do not
+        /// fit at their minimums, each keeps its own width and the grid scrolls sideways.
+        /// </summary>
+        private void FillColumns(DataGridViewColumn kept)
         {
-            string group = (template.ViewDefinition as ColumnGroupsViewDefinition)?.GroupOf(col.Name);
-            return string.IsNullOrEmpty(group) ? col.HeaderText : group + Environment.NewLine + col.HeaderText;
+            if (filling || syncing || template.AutoSizeColumnsMode != GridViewAutoSizeColumnsMode.Fill || Host.ColumnRoom <= 0) return;
+            List<DataGridViewColumn> shown = Host.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).ToList();
+            Dictionary<DataGridViewColumn, int> widths = shown.ToDictionary(c => c, c => Clamp(c, c == kept ? c.Width : (int)c.FillWeight));
+            List<DataGridViewColumn> free = shown.Where(c => c != kept).ToList();
+            // A share outside its column's range is pinned at the range's end, and the others share again.
+            if (shown.Sum(c => c != kept && (c.Tag as GridViewColumn)?.MinWidth > 0 ? c.MinimumWidth : widths[c]) <= Host.ColumnRoom)
+                while (free.Count > 0)
+                {
+                    float left = Host.ColumnRoom - shown.Except(free).Sum(c => widths[c]), weights = free.Sum(c => c.FillWeight);
+                    foreach (DataGridViewColumn c in free) widths[c] = (int)(left * c.FillWeight / weights);
+                    DataGridViewColumn pinned = free.FirstOrDefault(c => Clamp(c, widths[c]) != widths[c]);
+                    if (pinned == null) { widths[free[free.Count - 1]] += (int)left - free.Sum(c => widths[c]); break; }
+                    widths[pinned] = Clamp(pinned, widths[pinned]);
+                    free.Remove(pinned);
+                }
+            filling = true;
+            try
+            {
+                foreach (DataGridViewColumn c in shown)
+                {
+                    c.Width = widths[c];
+                    if (kept != null) c.FillWeight = Math.Max(1, c.Width);
+                }
+            }
+            finally { filling = false; }
+        }
+
+        private static int Clamp(DataGridViewColumn c, int width)
+        {
+            int max = (c.Tag as GridViewColumn)?.MaxWidth ?? 0;
+            return Math.Max(c.MinimumWidth, max > 0 ? Math.Min(max, width) : width);
         }
 
         internal void OnRowsChanged()
@@ -243,13 +288,14 @@ namespace Telerik.WinControls.UI
                 {
                     if (count == 0) Host.Rows.Clear(); else Host.RowCount = count;
                 }
-                foreach (DataGridViewColumn c in Host.Columns.Cast<DataGridViewColumn>().ToList())
-                    if (c.Tag is GridViewColumn col && c.HeaderText != HeaderOf(col)) c.HeaderText = HeaderOf(col);
-                // Headers with a group caption take two lines.
-                if (Host.ColumnHeadersHeightSizeMode != DataGridViewColumnHeadersHeightSizeMode.AutoSize && Host.Columns.Cast<DataGridViewColumn>().Any(c => c.HeaderText.Contains("\n")))
+                // Column groups: the header row takes the groups' band above the columns' own (wrapped) texts.
+                if (template.ViewDefinition is ColumnGroupsViewDefinition)
                 {
-                    Host.ColumnHeadersDefaultCellStyle.WrapMode = DataGridViewTriState.True;
-                    Host.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+                    int text;
+                    using (Bitmap b = new Bitmap(1, 1))
+                    using (Graphics g = Graphics.FromImage(b))
+                        text = Host.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => (int)Math.Ceiling(g.MeasureString(c.HeaderText, HeaderFont, Math.Max(1, c.Width - 4), HeaderFormat(c)).Height)).DefaultIfEmpty(0).Max();
+                    if (Host.ColumnHeadersHeight != GroupBand + text + 8) Host.ColumnHeadersHeight = GroupBand + text + 8;
                 }
                 Host.Invalidate();
                 // A current row that went away passes to the row now at its place.
@@ -502,13 +548,52 @@ namespace Telerik.WinControls.UI
         {
             if (e.RowIndex != -1 || e.ColumnIndex < 0) return;
             RadCheckBoxElement box = HeaderCheckBox(e.ColumnIndex);
-            if (box == null) return;
+            if (box == null) { PaintGroupHeader(e); return; }
             e.PaintBackground(e.CellBounds, false);
             Size glyph = CheckBoxRenderer.GetGlyphSize(e.Graphics, System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedNormal);
             Point at = new Point(e.CellBounds.X + 4, e.CellBounds.Y + (e.CellBounds.Height - glyph.Height) / 2);
             CheckBoxRenderer.DrawCheckBox(e.Graphics, at, box.Checked ? System.Windows.Forms.VisualStyles.CheckBoxState.CheckedNormal : System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedNormal);
             Rectangle text = new Rectangle(at.X + glyph.Width + 4, e.CellBounds.Y, e.CellBounds.Width - glyph.Width - 12, e.CellBounds.Height);
             TextRenderer.DrawText(e.Graphics, box.Text, e.CellStyle.Font, text, e.CellStyle.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.Left);
+            e.Handled = true;
+        }
+
+        private Font HeaderFont => Host.ColumnHeadersDefaultCellStyle.Font ?? Host.Font;
+        private int GroupBand => template.ViewDefinition is ColumnGroupsViewDefinition ? HeaderFont.Height + 8 : 0;
+
+        /// <summary>A header text centred, on more lines where its column wraps its text.</summary>
+        private static StringFormat HeaderFormat(DataGridViewColumn c) => new StringFormat
+        {
+            Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter,
+            FormatFlags = (c.Tag as GridViewColumn)?.WrapText == true ? 0 : StringFormatFlags.NoWrap
+        };
+
+        /// <summary>
+        /// Column groups view: a header cell shows its column's text below a band that holds its group's caption,
+        /// drawn once across the group's shown columns.
+        /// </summary>
+        private void PaintGroupHeader(DataGridViewCellPaintingEventArgs e)
+        {
+            ColumnGroupsViewDefinition view = template.ViewDefinition as ColumnGroupsViewDefinition;
+            DataGridViewColumn dc = Host.Columns[e.ColumnIndex];
+            GridViewColumnGroup group = view?.GroupOf(dc.Name);
+            if (group == null) return;
+            List<DataGridViewColumn> shown = Host.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex).ToList();
+            int at = shown.IndexOf(dc), first = at, last = at;
+            while (first > 0 && view.GroupOf(shown[first - 1].Name) == group) first--;
+            while (last < shown.Count - 1 && view.GroupOf(shown[last + 1].Name) == group) last++;
+            Rectangle cell = e.CellBounds, band = new Rectangle(cell.X, cell.Y, cell.Width - (at == last ? 1 : 0), GroupBand);
+            Rectangle caption = new Rectangle(cell.X - shown.Skip(first).Take(at - first).Sum(c => c.Width), cell.Y, shown.Skip(first).Take(last - first + 1).Sum(c => c.Width), GroupBand);
+            e.Paint(cell, DataGridViewPaintParts.Background | DataGridViewPaintParts.Border);
+            e.Graphics.SetClip(cell);
+            using (SolidBrush back = new SolidBrush(e.CellStyle.BackColor)) e.Graphics.FillRectangle(back, band);
+            using (Pen line = new Pen(Host.GridColor)) e.Graphics.DrawLine(line, cell.X, band.Bottom, cell.Right, band.Bottom);
+            using (SolidBrush fore = new SolidBrush(e.CellStyle.ForeColor))
+            {
+                e.Graphics.DrawString(group.Text, e.CellStyle.Font, fore, caption, new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center, FormatFlags = StringFormatFlags.NoWrap });
+                e.Graphics.DrawString(dc.HeaderText, e.CellStyle.Font, fore, new RectangleF(cell.X + 2, band.Bottom + 1, cell.Width - 4, cell.Bottom - band.Bottom - 2), HeaderFormat(dc));
+            }
+            e.Graphics.ResetClip();
             e.Handled = true;
         }
 

@@ -123,12 +123,12 @@ namespace Telerik.WinControls.UI
         public bool ShowHeader { get; set; } = true;
     }
 
-    /// <summary>Column groups: each column's header shows its group's caption above its own.</summary>
+    /// <summary>Column groups: a band above the columns' headers holds each group's caption across its columns.</summary>
     public class ColumnGroupsViewDefinition : ViewDefinition
     {
         public List<GridViewColumnGroup> ColumnGroups { get; } = new List<GridViewColumnGroup>();
-        internal string GroupOf(string columnName) =>
-            ColumnGroups.FirstOrDefault(g => g.Rows.Any(r => r.ColumnNames.Contains(columnName)))?.Text;
+        internal GridViewColumnGroup GroupOf(string columnName) =>
+            ColumnGroups.FirstOrDefault(g => g.Rows.Any(r => r.ColumnNames.Contains(columnName)));
     }
 
     /// <summary>A grid column: header, width and the data field it shows.</summary>

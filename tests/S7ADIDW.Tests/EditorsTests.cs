@@ -215,6 +215,9 @@ namespace S7ADIDW.Tests
             CICSDrvChannel channel = gui.Ui(() => Drv.ChannelList[0]);
             RadGridView devices = gui.Ui(() => Get<RadGridView>(Open<CICSFormChanCfg_Phys>(channel), "gridViewDevices"));
             Assert.Equal(gui.Ui(() => channel.DeviceList.Select(x => x.Name).ToList()), gui.Ui(() => devices.ChildRows.Select(x => Convert.ToString(x.Cells["DevName"].Value)).ToList()));
+            // the device list's headers show the columns' own texts (not their groups' captions)
+            DataGridView shown = gui.Ui(() => devices.Controls.OfType<DataGridView>().Single());
+            Assert.Equal(gui.Ui(() => devices.Columns.Where(c => c.IsVisible).Select(c => c.HeaderText).ToList()), gui.Ui(() => shown.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.HeaderText).ToList()));
             Assert.Empty(Boxes());
         }
 
@@ -392,6 +395,9 @@ namespace S7ADIDW.Tests
             RadGridView ownGrid = gui.Ui(() => Get<CUserControlDrvSymbols>(own, "userControlDrvSymbols").gridViewSymbols);
             Assert.Equal(gui.Ui(() => symbols.SymbolTable.Cast<object>().ToList()), gui.Ui(() => ownGrid.ChildRows.Select(r => r.DataBoundItem).ToList()));
             Assert.True(gui.Ui(() => ownGrid.Columns.Count(c => c.IsVisible)) > gui.Ui(() => grid.Columns.Count(c => c.IsVisible)));
+            // its symbol names are shown at least as wide as the name column's minimum
+            DataGridView shown = gui.Ui(() => ownGrid.Controls.OfType<DataGridView>().Single());
+            Assert.True(gui.Ui(() => shown.Columns["SymbolNameColumn"].Width) >= gui.Ui(() => ownGrid.Columns["SymbolNameColumn"].MinWidth));
         }
 
         [Fact]
