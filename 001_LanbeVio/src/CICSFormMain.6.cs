@@ -289,6 +289,7 @@ namespace LanbeVio
                             // Reloading is allowed only when the last driver call returned 0.
                             if (icsDrv != null && icsDrv.Last_COM_HResult == 0)
                             {
+                                CheckForDirtyConfigurationAndSaveIfRequired();
                                 TreeView_ClearAndLoadRootEntry(icsDrv);
 
                                 DockWindow[] dockWindows = dock.DockWindows.DocumentWindows.ToArray();

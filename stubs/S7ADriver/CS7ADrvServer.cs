@@ -309,6 +309,7 @@ namespace ICSDrvInterfaceLib
         CDrvObject obj = root;
         if (handle != 0 && !TryGet(handle, out obj)) return E_HANDLE;
         if (obj == root && propertyName == "ConfigFileName") { value = CurrentConfigFile; return Ok(); }
+        if (obj.Type == EDrvObjType.Symbol && propertyName == "Address") propertyName = "FullAddress";   // as SetPropertyValue takes it
         if (!obj.Props.TryGetValue(propertyName, out value)) return Fail(DISP_E_UNKNOWNNAME, string.Format("Object '{0}' has no property '{1}'!", obj.Name, propertyName));
         return Ok();
       }

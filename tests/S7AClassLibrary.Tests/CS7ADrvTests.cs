@@ -73,8 +73,11 @@ namespace S7AClassLibrary.Tests
     public void ValidatePropertyValue_SetsAGoodValueAndRejectsBadOnesWithTheDriversAnswer()
     {
       CICSDrvDataBlockPolled db = Db10;
+      Assert.True(db.ValidatePropertyValue(true, () => db.PrimaryPollTime, 1000));
+      Assert.True(drv.FileSaved);   // the value the driver held
       Assert.True(db.ValidatePropertyValue(true, () => db.PrimaryPollTime, 500));
       Assert.Equal(500, db.PrimaryPollTime);
+      Assert.False(drv.FileSaved);
 
       Assert.False(db.ValidatePropertyValue(true, () => db.PrimaryPollTime, 100000000));
       Assert.Contains("out of range", db.LastErrorString);

@@ -252,6 +252,10 @@ namespace S7ADIDW.Tests
             string file = Path.Combine(Path.GetTempPath(), "S7ADIDW_Test_" + Guid.NewGuid().ToString("N") + ".S7A");
             SaveFileDialog saveFileDialog = gui.Field<SaveFileDialog>("saveFileDialog");
             gui.Ui(() => saveFileDialog.FileName = file);
+            // the file's global symbol table is empty (without the placeholder the driver form's table added)
+            List<uint> handles = null;
+            List<string> names = null;
+            gui.Ui(() => Drv.GetSymbols("", false, ref handles, ref names) && handles.All(x => Drv.RemoveSymbol(x)));
             gui.Call("saveFileDialog_FileOk", null, new CancelEventArgs());
             Assert.True(File.Exists(file));
             RadRibbonBar ribbon = gui.Field<RadRibbonBar>("ribbonBar");
@@ -266,6 +270,9 @@ namespace S7ADIDW.Tests
             gui.Ui(() => gui.Form.BackgroundThreads.ICSDrvThreadMsgQueueRequests.Add(new CICSDrvThreadMsgQueueRequests.COnlineRequest(
                 CICSDrvThreadMsgQueueRequests.COnlineRequest.EOnlineRequestType.OpenConfigurationFile, Drv, gui.Form, null, file)));
             gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 1 && Root.Nodes.Count == 1), what: "the reopened file");
+            // the just opened configuration stays saved, also with the placeholder its empty symbol table adds
+            gui.WaitFor(() => gui.Ui(() => Drv.GetSymbols("", false, ref handles, ref names) && names.Count == 1), what: "the symbol table's placeholder");
+            Assert.True(gui.Ui(() => Drv.FileSaved));
             File.Delete(file);
         }
 

@@ -140,7 +140,6 @@ namespace ICSDrvClassLibrary
     private readonly List<CICSDrvChannel> channelList = new List<CICSDrvChannel>();
     private readonly Dictionary<uint, CObjectIdEntry> objectIdDictionary = new Dictionary<uint, CObjectIdEntry>();
     private readonly Dictionary<string, uint> objectNameDictionary = new Dictionary<string, uint>();
-    private bool fileSaved = true;
     private readonly Dictionary<string, object> optionValuesRead = new Dictionary<string, object>();   // options as last read from or written to the driver
     private string fullConfigurationFileName = "";
 

@@ -29,6 +29,8 @@ namespace ICSDrvClassLibrary
     public static CICSDrvOLEWrapper icsDrvOLEWrapper;
 
     private static uint nextDrvObjectID = 1;
+    /// <summary>False while the driver holds configuration changes that are not saved (one driver per process: every object's write reaches it).</summary>
+    protected static bool fileSaved = true;
 
     protected int handle;
     protected int lastHResult;
@@ -223,11 +225,15 @@ namespace ICSDrvClassLibrary
     {
       string propertyName = GetPropertyName(property);
       string drvName = DrvPropertyName(propertyName);
+      object held = null, took;
+      if (icsDrvOLEWrapper != null) icsDrvOLEWrapper.GetPropertyValue(handle, drvName, out held);
       bool ok = icsDrvOLEWrapper != null && TakeResult(icsDrvOLEWrapper.SetPropertyValue(handle, drvName, ToDriverValue(value)));
       MarkError(propertyName, ok);
       // A value the driver refused is a property error (its text stays in LastErrorString), not a failed call: Last_COM_HResult tells of the link only.
       if (!ok && icsDrvOLEWrapper != null && icsDrvOLEWrapper.IsConnected && lastHResult != unchecked((int)0x800706BA)) lastHResult = 0;
       if (ok) ApplyValue(drvName, value);
+      // A configuration value the driver took in place of the one it held leaves the configuration unsaved.
+      if (ok && IsConfigurationValue(propertyName) && (icsDrvOLEWrapper.GetPropertyValue(handle, drvName, out took) != 0 || !Equals(held, took))) fileSaved = false;
       return ok;
     }
 
@@ -242,6 +248,13 @@ namespace ICSDrvClassLibrary
     {
       propertiesWithErrors.Clear();
       if (!ok) propertiesWithErrors.Add(lastHResult);
+    }
+
+    /// <summary>False for the runtime, statistics and online state values (they are no part of the configuration file).</summary>
+    private bool IsConfigurationValue(string propertyName)
+    {
+      PropertyInfo pi = GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance);
+      return pi == null || !pi.GetCustomAttributes(typeof(CategoryAttribute), true).Cast<CategoryAttribute>().Any(c => c.Category == "Runtime" || c.Category == "Statistics" || c.Category == "OnlineState");
     }
 
     private static object ToDriverValue(object value)

@@ -63,6 +63,7 @@ namespace ICSDrvClassLibrary
         return false;
       }
       newSymbolHandle = (uint)newHandle;
+      if (!string.IsNullOrEmpty(symbolName) || linkBackward != 0 || linkForward != 0) fileSaved = false;   // not the unnamed placeholder an empty symbol table adds
       return true;
     }
 
@@ -77,7 +78,9 @@ namespace ICSDrvClassLibrary
 
     public bool RemoveSymbol(uint symbolHandle)
     {
-      return icsDrvOLEWrapper != null && TakeResult(icsDrvOLEWrapper.RemoveObject((int)symbolHandle));
+      if (icsDrvOLEWrapper == null || !TakeResult(icsDrvOLEWrapper.RemoveObject((int)symbolHandle))) return false;
+      fileSaved = false;
+      return true;
     }
 
     /// <summary>Tells the listeners that a child list of this object changed.</summary>
