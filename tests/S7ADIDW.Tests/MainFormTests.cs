@@ -247,6 +247,10 @@ namespace S7ADIDW.Tests
         {
             // G2: save as, '*' for unsaved changes, open reloads the tree from the file.
             NewConfiguration();
+            // a new configuration has no file to save to: the failed-save box
+            lock (gui.MessageBoxTexts) gui.MessageBoxTexts.Clear();
+            gui.Call("backstageButtonItemSaveOnline_Click", null, EventArgs.Empty);
+            lock (gui.MessageBoxTexts) Assert.Contains(gui.MessageBoxTexts, x => x.Contains(string.Format(LanbeVio.Properties.Strings.SaveConfFailed_Error, CICSDrv.DrvAcronym)));
             AddChannelFromRibbon();
             gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 1), what: "a channel");
             string file = Path.Combine(Path.GetTempPath(), "S7ADIDW_Test_" + Guid.NewGuid().ToString("N") + ".S7A");

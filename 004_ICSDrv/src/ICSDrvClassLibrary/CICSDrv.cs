@@ -374,17 +374,14 @@ namespace ICSDrvClassLibrary
       return GetChannelList();
     }
 
-    /// <summary>Saves to the current file; answers the driver's HRESULT.</summary>
+    /// <summary>
+    /// Saves to the current file; answers 0, or COR_E_TARGETINVOCATION (the value the callers check) for a
+    /// save that did not happen: no file name (no driver call), or the driver failed (its answer in Last_COM_HResult).
+    /// </summary>
     public int SaveConfigurationOnline()
     {
-      if (fullConfigurationFileName.Length == 0)
-      {
-        lastHResult = (int)Constants.HRESULTS.E_INVALIDARG;
-        lastErrorString = "No configuration file name given!";
-        return lastHResult;
-      }
-      SaveConfigurationAsOnline(fullConfigurationFileName);
-      return lastHResult;
+      if (fullConfigurationFileName.Length > 0 && SaveConfigurationAsOnline(fullConfigurationFileName)) return 0;
+      return unchecked((int)0x80131604);
     }
 
     public bool SaveConfigurationAsOnline(string fileName)
