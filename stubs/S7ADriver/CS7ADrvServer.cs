@@ -55,6 +55,7 @@ namespace ICSDrvInterfaceLib
     }
 
     private static readonly List<CPropDef> propDefs = new List<CPropDef>();
+    private static readonly Dictionary<string, int> timeDefaults = new Dictionary<string, int> { { "PrimaryPollTime", 1000 }, { "SecondaryPollTime", 10000 }, { "AccessTime", 255000 } };
     private static void Def(EDrvObjType type, string group, string name, object def, double min = double.MinValue, double max = double.MaxValue, bool readOnly = false)
     {
       propDefs.Add(new CPropDef { Type = type, Group = group, Name = name, Default = def, Min = min, Max = max, ReadOnly = readOnly });
@@ -91,11 +92,11 @@ namespace ICSDrvInterfaceLib
       Def(V, "Configuration", "BackupReplyTimeout", "1000"); Def(V, "Configuration", "BackupRetries", (short)3, 0, 10);
       Def(V, "Configuration", "BackupEnabledNum", (short)0, 0, 1);
       Def(V, "Configuration", "H_Series", (short)0, 0, 1); Def(V, "Configuration", "H_SeriesASB", (short)0, 0, 1);
-      Def(B, "Configuration", "PrimaryPollTime", 1000, 0, 86400000); Def(B, "Configuration", "SecondaryPollTime", 0, 0, 86400000);
+      Def(B, "Configuration", "PrimaryPollTime", 1000, 0, 86400000); Def(B, "Configuration", "SecondaryPollTime", 0, 0, 86400000); Def(B, "Configuration", "AccessTime", 0, 0, 255000);
       Def(B, "Configuration", "DeadBand", 0.0, 0, 100); Def(B, "Configuration", "MemArea", 6, 0, 100);
       Def(B, "Configuration", "DBNo", 1, 1, 65535); Def(B, "Configuration", "StartIndex", 0, 0, 65535);
       Def(B, "Configuration", "Length", 10, 1, 65535); Def(B, "Configuration", "DataTypeNum", 2, 0, 0xFFFF);
-      Def(B, "Statistics", "ReadTime", ""); Def(B, "Statistics", "AccessTime", 0); Def(B, "Statistics", "PollTimeActual", 0); Def(B, "Statistics", "PollTimeSet", "");
+      Def(B, "Statistics", "ReadTime", ""); Def(B, "Statistics", "PollTimeActual", 0); Def(B, "Statistics", "PollTimeSet", "");
       Def(B, "Statistics", "QualityString", "Bad, out of service"); Def(B, "OnlineState", "LastErrorNum", 0, readOnly: true);
       Def(S, "Configuration", "FullAddress", ""); Def(S, "Configuration", "ArraySize", 1u, 1, 65535);
     }
@@ -382,6 +383,13 @@ namespace ICSDrvInterfaceLib
         CDrvObject obj = root;
         if (handle != 0 && !TryGet(handle, out obj)) return E_HANDLE;
         if (obj.Type == EDrvObjType.Symbol && propertyName == "Address") propertyName = "FullAddress";   // the symbol's one I/O address
+        string time = propertyName.EndsWith("Disabled") ? propertyName.Substring(0, propertyName.Length - "Disabled".Length) : "";
+        if (obj.Type == EDrvObjType.DataBlock && timeDefaults.ContainsKey(time))
+        {
+          // A rate or access time switched off is 0; switched on from 0 it takes its default.
+          propertyName = time;
+          value = Convert.ToBoolean(value) ? 0 : Convert.ToInt32(obj.Props[time]) != 0 ? obj.Props[time] : timeDefaults[time];
+        }
         object converted;
         int hr = Validate(obj, propertyName, value, out converted);
         if (hr != S_OK) return hr;

@@ -96,6 +96,24 @@ namespace S7AClassLibrary.Tests
     }
 
     [Fact]
+    public void DataBlockTimes_AsTheFormsWriteThem_AreTheDriversRatesAndAccessTime()
+    {
+      CICSDrvDataBlockPolled db = Db10;
+      string changed = null;
+      db.PropertyValueChanged += (sender, e) => { changed = e.Property.Name; return true; };
+      Assert.True(db.ValidatePropertyValue(true, () => db.PrimaryPollTimeAsMilliseconds, 3000u));
+      Assert.True(db.ValidatePropertyValue(true, () => db.AccessTimeDisabled, false));   // switched on: the driver's default
+      Assert.Equal("AccessTimeDisabled", changed);
+      Assert.Equal(255000, db.AccessTime);
+      Assert.True(db.ValidatePropertyValue(true, () => db.AccessTimeAsMilliseconds, 20000u));
+
+      db.PrimaryPollTime = db.AccessTime = 0;
+      Assert.True(db.GetPropertyValues("Configuration"));
+      Assert.Equal(3000, db.PrimaryPollTime);
+      Assert.Equal(20000, db.AccessTime);
+    }
+
+    [Fact]
     public void Devices_AreAddedDuplicatedSortedAndRemoved()
     {
       CICSDrvChannel channel = drv.ChannelList[0];

@@ -231,7 +231,9 @@ namespace ICSDrvClassLibrary
       MarkError(propertyName, ok);
       // A value the driver refused is a property error (its text stays in LastErrorString), not a failed call: Last_COM_HResult tells of the link only.
       if (!ok && icsDrvOLEWrapper != null && icsDrvOLEWrapper.IsConnected && lastHResult != unchecked((int)0x800706BA)) lastHResult = 0;
-      if (ok) ApplyValue(drvName, value);
+      // A value derived from others (such as a rate's Disabled) is not held here: the values the driver set are read back and the listeners told.
+      PropertyInfo pi = GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance);
+      if (ok && !ApplyValue(drvName, value) && pi != null && !pi.CanWrite && GetPropertyValues("Configuration")) PropertyValueChanged?.Invoke(this, new CPropertyValueChangedEventArgs(pi, drvObjectID, name));
       // A configuration value the driver took in place of the one it held leaves the configuration unsaved.
       if (ok && IsConfigurationValue(propertyName) && (icsDrvOLEWrapper.GetPropertyValue(handle, drvName, out took) != 0 || !Equals(held, took))) fileSaved = false;
       return ok;
@@ -263,11 +265,12 @@ namespace ICSDrvClassLibrary
       return value;
     }
 
-    /// <summary>The driver's name of a property: COpcUaAttribute.DrvPropName where given.</summary>
+    /// <summary>The driver's name of a property: COpcUaAttribute.DrvPropName where given; a time "...AsMilliseconds" is the driver's time of the name before it.</summary>
     private string DrvPropertyName(string propertyName)
     {
       PropertyInfo pi = GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance);
       COpcUaAttribute attr = pi == null ? null : pi.GetCustomAttributes(typeof(COpcUaAttribute), true).Cast<COpcUaAttribute>().FirstOrDefault(a => !string.IsNullOrEmpty(a.DrvPropName));
+      if (attr == null && propertyName.EndsWith("AsMilliseconds")) return propertyName.Substring(0, propertyName.Length - "AsMilliseconds".Length);
       return attr != null ? attr.DrvPropName : propertyName;
     }
 
