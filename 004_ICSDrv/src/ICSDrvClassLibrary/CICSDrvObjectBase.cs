@@ -235,7 +235,7 @@ namespace ICSDrvClassLibrary
       PropertyInfo pi = GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance);
       if (ok && !ApplyValue(drvName, value) && pi != null && !pi.CanWrite && GetPropertyValues("Configuration")) PropertyValueChanged?.Invoke(this, new CPropertyValueChangedEventArgs(pi, drvObjectID, name));
       // A configuration value the driver took in place of the one it held leaves the configuration unsaved.
-      if (ok && IsConfigurationValue(propertyName) && (icsDrvOLEWrapper.GetPropertyValue(handle, drvName, out took) != 0 || !Equals(held, took))) fileSaved = false;
+      if (ok && IsConfigurationValue(pi) && (icsDrvOLEWrapper.GetPropertyValue(handle, drvName, out took) != 0 || !Equals(held, took))) fileSaved = false;
       return ok;
     }
 
@@ -253,9 +253,8 @@ namespace ICSDrvClassLibrary
     }
 
     /// <summary>False for the runtime, statistics and online state values (they are no part of the configuration file).</summary>
-    private bool IsConfigurationValue(string propertyName)
+    private static bool IsConfigurationValue(PropertyInfo pi)
     {
-      PropertyInfo pi = GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance);
       return pi == null || !pi.GetCustomAttributes(typeof(CategoryAttribute), true).Cast<CategoryAttribute>().Any(c => c.Category == "Runtime" || c.Category == "Statistics" || c.Category == "OnlineState");
     }
 
