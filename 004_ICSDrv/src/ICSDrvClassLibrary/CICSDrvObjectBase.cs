@@ -231,9 +231,9 @@ namespace ICSDrvClassLibrary
       MarkError(propertyName, ok);
       // A value the driver refused is a property error (its text stays in LastErrorString), not a failed call: Last_COM_HResult tells of the link only.
       if (!ok && icsDrvOLEWrapper != null && icsDrvOLEWrapper.IsConnected && lastHResult != unchecked((int)0x800706BA)) lastHResult = 0;
-      // A value derived from others (such as a rate's Disabled) is not held here: the values the driver set are read back and the listeners told.
+      // A value derived from others (such as a rate's Disabled) is not held here: the values the driver set are read back and the listeners told, as they are of a value taken when prop asks for it.
       PropertyInfo pi = GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance);
-      if (ok && !ApplyValue(drvName, value) && pi != null && !pi.CanWrite && GetPropertyValues("Configuration")) PropertyValueChanged?.Invoke(this, new CPropertyValueChangedEventArgs(pi, drvObjectID, name));
+      if (ok && ((!ApplyValue(drvName, value) && pi != null && !pi.CanWrite && GetPropertyValues("Configuration")) | prop)) PropertyValueChanged?.Invoke(this, new CPropertyValueChangedEventArgs(pi, drvObjectID, name));
       // A configuration value the driver took in place of the one it held leaves the configuration unsaved.
       if (ok && IsConfigurationValue(pi) && (icsDrvOLEWrapper.GetPropertyValue(handle, drvName, out took) != 0 || !Equals(held, took))) fileSaved = false;
       return ok;
