@@ -90,6 +90,7 @@ namespace ICSDrvInterfaceLib
       Def(V, "Configuration", "Rack", 0, 0, 7); Def(V, "Configuration", "Slot", 2, 0, 31);
       Def(V, "Configuration", "PrimaryReplyTimeout", "1000"); Def(V, "Configuration", "PrimaryRetries", (short)3, 0, 10);
       Def(V, "Configuration", "BackupReplyTimeout", "1000"); Def(V, "Configuration", "BackupRetries", (short)3, 0, 10);
+      Def(V, "Configuration", "PrimaryDelay", "0"); Def(V, "Configuration", "BackupDelay", "0");
       Def(V, "Configuration", "BackupEnabledNum", (short)0, 0, 1);
       Def(V, "Configuration", "H_Series", (short)0, 0, 1); Def(V, "Configuration", "H_SeriesASB", (short)0, 0, 1);
       Def(B, "Configuration", "PrimaryPollTime", 1000, 0, 86400000); Def(B, "Configuration", "SecondaryPollTime", 0, 0, 86400000); Def(B, "Configuration", "AccessTime", 0, 0, 255000);
