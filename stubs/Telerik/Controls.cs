@@ -539,8 +539,8 @@ namespace Telerik.WinControls.UI
             SpinElement = new RadSpinElement().Bind(this);
             SpinElement.TextBoxItem.Bind(this).TextBoxControl = this;
             RootElement.Children.Add(SpinElement);
-            // A typed value counts when the editor is left (Mono's box does not always check it then).
-            Leave += (s, e) => ValidateEditText();
+            // A typed value counts when the editor is left (Mono's box does not always check it then); an untyped one stays.
+            Leave += (s, e) => { if (UserEdit) ValidateEditText(); };
         }
         public string ThemeName { get; set; }
         public RootRadElement RootElement { get; } = new RootRadElement();
