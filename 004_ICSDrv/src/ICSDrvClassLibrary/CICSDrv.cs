@@ -304,6 +304,7 @@ namespace ICSDrvClassLibrary
     public int ConnectToLogViewer(CICSDrvOLEWrapper.CLogViewerSink sink, ref uint cookie)
     {
       if (icsDrvOLEWrapper == null) return lastHResult = (int)Constants.HRESULTS.E_FAIL;
+      icsDrvOLEWrapper.DisconnectFromLogViewer(cookie);   // one sink per GUI: a connect again (New, Open) leaves the sink the cookie names
       TakeResult(icsDrvOLEWrapper.ConnectToLogViewer(sink, ref cookie));
       return lastHResult;
     }
