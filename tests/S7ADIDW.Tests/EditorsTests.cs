@@ -239,6 +239,57 @@ namespace S7ADIDW.Tests
         }
 
         [Fact]
+        public void DeviceForm_BackupEnabledTicked_TellsTheFormAndItsPanelFollows()
+        {
+            // G4: the value the check box writes (with notify) raises PropertyValueChanged; the backup panel follows at once.
+            NewConfigurationWithDataBlock();
+            CICSDrvDevice device = gui.Ui(() => Drv.ChannelList[0].DeviceList[0]);
+            string changed = null;
+            device.PropertyValueChanged += (sender, e) => { changed = e.Property.Name; return true; };
+            CICSFormDevCfg_Polled form = Open<CICSFormDevCfg_Polled>(device);
+            RadCheckBox backup = gui.Ui(() => Get<RadCheckBox>(form, "cbBackupEnabled"));
+            RadCollapsiblePanel panel = gui.Ui(() => Get<RadCollapsiblePanel>(form, "collapsiblePanelBackupDevice"));
+            Assert.False(gui.Ui(() => panel.Enabled));
+            Invoke(backup, "OnClick", EventArgs.Empty);
+            Assert.Equal(nameof(CICSDrvDevice.BackupEnabledNum), changed);
+            Assert.True(gui.Ui(() => panel.Enabled));
+            Invoke(backup, "OnClick", EventArgs.Empty);
+            Assert.False(gui.Ui(() => panel.Enabled));
+        }
+
+        [Fact]
+        public void DeviceForm_OpenedAndClosed_LeavesTheConfigurationSaved()
+        {
+            // G2: a device form's fields left as they are change nothing, so a saved configuration stays saved.
+            NewConfigurationWithDataBlock();
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "S7ADIDW_Test_" + Guid.NewGuid().ToString("N") + ".S7A");
+            gui.Ui(() => gui.Field<SaveFileDialog>("saveFileDialog").FileName = file);
+            gui.Call("saveFileDialog_FileOk", null, new CancelEventArgs());
+            Assert.True(gui.Ui(() => Drv.FileSaved));
+            CICSFormDevCfg_Polled form = Open<CICSFormDevCfg_Polled>(gui.Ui(() => Drv.ChannelList[0].DeviceList[0]));
+            gui.Ui(() => Get<RadTextBox>(form, "txtPrimDelay").Focus());
+            gui.Call("CloseAllDockWindows");
+            Assert.True(gui.Ui(() => Drv.FileSaved));
+            System.IO.File.Delete(file);
+        }
+
+        [Fact]
+        public void DataBlockForm_RateFieldEnteredAndLeftWithoutTyping_Keeps200ms()
+        {
+            // G4: the rate field shows 200 ms as 0 s (no decimal places); entered and left untyped, the rate stays.
+            NewConfigurationWithDataBlock();
+            CICSDrvDataBlockPolled block = gui.Ui(() => (CICSDrvDataBlockPolled)Drv.ChannelList[0].DeviceList[0].DataBlockList[0]);
+            Assert.True(gui.Ui(() => block.ValidatePropertyValue(true, () => block.PrimaryPollTimeAsMilliseconds, 200u)));
+            CICSFormDataBlockCfg_Phys form = Open<CICSFormDataBlockCfg_Phys>(block);
+            RadSpinEditor rate = gui.Ui(() => Get<RadSpinEditor>(form, "spinEditorPrimRate"));
+            gui.Ui(() => rate.Focus());
+            gui.Ui(() => Get<RadSpinEditor>(form, "spinEditorDeadBand").Focus());
+            object driverRate;
+            CS7ADrvServer.Instance.GetPropertyValue(block.Handle, "PrimaryPollTime", out driverRate);
+            Assert.Equal(200, Convert.ToInt32(driverRate));
+        }
+
+        [Fact]
         public void Statistics_RefreshEverySecond_ResetCounters_AccessCharts()
         {
             // G5: the driver form's statistics panel follows the driver's counters; the ribbon resets them.

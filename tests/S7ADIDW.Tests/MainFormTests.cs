@@ -306,6 +306,21 @@ namespace S7ADIDW.Tests
         }
 
         [Fact]
+        public void LogViewer_ConnectedAgain_ShowsADriverMessageOnce()
+        {
+            // G8: New and Open connect to the driver again; its messages still reach the log viewer once.
+            Assert.True(gui.Ui(() => gui.Form.ConnectToDriverBackground()));
+            Assert.True(gui.Ui(() => gui.Form.ConnectToDriverBackground()));
+            RadGridView log = gui.Field<RadGridView>("gridViewMessageList");
+            string text = "test message " + Guid.NewGuid().ToString("N"), next = "test message " + Guid.NewGuid().ToString("N");
+            CS7ADrvServer.Instance.Log(text, CS7ADrvServer.LOG_WARNING);
+            CS7ADrvServer.Instance.Log(next, CS7ADrvServer.LOG_WARNING);
+            Func<string, int> shown = x => gui.Ui(() => log.ChildRows.Count(r => Convert.ToString(r.Cells["Message"].Value).Contains(x)));
+            gui.WaitFor(() => shown(next) > 0, what: "the driver's messages in the grid");
+            Assert.Equal(1, shown(text));
+        }
+
+        [Fact]
         public void RefusedOperation_ShowsDriverErrorTextAndKeepsTree()
         {
             // A device the driver refuses (unknown channel id) changes nothing and reports the driver's text.
