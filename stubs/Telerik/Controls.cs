@@ -85,6 +85,15 @@ namespace Telerik.WinControls.UI
         public bool AllowResize { get; set; } = true;
         public void BeginInit() { }
         public void EndInit() { }
+
+        /// <summary>A form inside a hidden container of a shown window (a dock window whose tab is not selected) loads when it is first shown, as under .NET (Mono loads it at once, sized and laid out as hidden).</summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            if (Visible || Parent?.TopLevelControl?.Visible != true) { base.OnLoad(e); return; }
+            EventHandler shown = null;
+            shown = (s, a) => { if (Visible) { VisibleChanged -= shown; base.OnLoad(e); } };
+            VisibleChanged += shown;
+        }
     }
 
     /// <summary>The form's element tree: border, fill and a title bar whose layout holds the icon and the caption.</summary>

@@ -358,6 +358,29 @@ namespace S7ADIDW.Tests
         }
 
         [Fact]
+        public void DataBlockForm_InPreviewTabWhileAnotherTabIsSelected_ShowsFromItsTop()
+        {
+            // G4/G5: a channel in the preview tab, the driver tab selected, then a data block
+            // previewed: the reused tab shows the whole form from its top, with its scroll bar.
+            NewConfigurationWithDataBlock();
+            gui.Call("CloseAllDockWindows");
+            CICSDrvChannel channel = gui.Ui(() => Drv.ChannelList[0]);
+            CICSDrvDataBlock block = gui.Ui(() => channel.DeviceList[0].DataBlockList[0]);
+            CICSFormDrvConfig driverForm = Open<CICSFormDrvConfig>(Drv);
+            gui.Call("TreeViewNode_EditSelected", gui.Ui(() => Find(Tree.Nodes, channel.DrvObjectID.ToString())), true);
+            RadDock dock = gui.Field<RadDock>("dock");
+            gui.Ui(() => dock.ActiveWindow = dock.DockWindows.First(w => w.Controls.Contains(driverForm)));
+            gui.Call("TreeViewNode_EditSelected", gui.Ui(() => Find(Tree.Nodes, block.DrvObjectID.ToString())), true);
+            CICSFormDataBlockCfg_Phys form = null;
+            gui.WaitFor(() => (form = gui.Ui(() => dock.DockWindows.SelectMany(w => w.Controls.OfType<CICSFormDataBlockCfg_Phys>()).FirstOrDefault())) != null, what: "the data block's form");
+            RadSplitContainer split = gui.Ui(() => Get<RadSplitContainer>(form, "splitContainer"));
+            SplitPanel upper = gui.Ui(() => Get<SplitPanel>(form, "splitPanel1"));
+            Assert.Equal(0, gui.Ui(() => split.Top));
+            Assert.True(gui.Ui(() => upper.Height > upper.Controls.Cast<Control>().Max(x => x.Bottom)), "the upper panel holds its groups");
+            Assert.True(gui.Ui(() => Get<RadVScrollBar>(form, "vScrollBar").Visible && split.Height > Get<RadPanel>(form, "pnlBase").Height), "the scroll bar");
+        }
+
+        [Fact]
         public void SymbolTable_EditCopyPasteDeleteWatchAndOwnTab()
         {
             // G6: the driver form's symbol table creates symbols at the driver, validates addresses,
