@@ -61,6 +61,7 @@ namespace LanbeVio {
         private GridViewCheckBoxColumn gridViewCheckBoxColumnEnabled;
         private GridViewComboBoxColumn gridViewComboBoxColumnCommWay;
         private CICSDrv driverObject;
+        private UserControlDrvStat userControlDrvStat = new UserControlDrvStat { Dock = DockStyle.Fill };
 
         /// <summary>
         /// Simple constructor.
@@ -91,6 +92,7 @@ namespace LanbeVio {
             AddGroupBoxExpander(new CGroupBoxExpander(gbChannelList, collapsiblePanelChannels, gridViewChannels, true));
             AddGroupBoxExpander(new CGroupBoxExpander(gbSymbols, collapsiblePanelSymbols, userControlDrvSymbols, true));
             AddGroupBoxExpander(new CGroupBoxExpander(gbStatistics, collapsiblePanelStatistics, null, true) { Statistics = true });
+            pageViewPageStat1.Controls.Add(userControlDrvStat);
 
             // Change some field captions...
             gbGlobalInfo.Text		= string.Format(gbGlobalInfo.Text, CICSDrv.DrvAcronym);
@@ -129,6 +131,7 @@ namespace LanbeVio {
         /// <param name="icsDrvObject">Driver object.</param>
         /// <param name="requestType">Type of the online request.</param>
         public override void ProcessStatisticsObject(CICSDrvObjectBase icsDrvObject, CICSDrvThreadMsgQueueRequests.COnlineRequest.EOnlineRequestType requestType) {
+            userControlDrvStat.ProcessStatisticsObject(icsDrvObject, requestType);
             // Other request types are ignored. For ReadStatistics, icsDrvObject must be a CICSDrv.
             if (requestType == CICSDrvThreadMsgQueueRequests.COnlineRequest.EOnlineRequestType.ReadStatistics) {
                 CICSDrv drv                 = icsDrvObject as CICSDrv;

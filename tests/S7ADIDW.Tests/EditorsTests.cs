@@ -338,6 +338,20 @@ namespace S7ADIDW.Tests
         }
 
         [Fact]
+        public void Statistics_DriverFormFirstPage_ShowsTheDriversChannelCount()
+        {
+            // G5: the driver form's first statistics page holds the driver's totals and performance,
+            // filled by the statistics read.
+            NewConfigurationWithDataBlock();
+            CICSFormDrvConfig driverForm = Open<CICSFormDrvConfig>(Drv);
+            gui.Ui(() => Get<RadCollapsiblePanel>(driverForm, "collapsiblePanelStatistics").Expand());
+            RadPageViewPage page = gui.Ui(() => Get<RadPageView>(driverForm, "pageViewStat").Pages[0]);
+            RadTextBox channels = gui.Ui(() => Get<RadTextBox>(page.Controls.OfType<UserControlDrvStat>().Single(), "txtStatNoOfChannels"));
+            gui.WaitFor(() => gui.Ui(() => channels.Text) == gui.Ui(() => Drv.ChannelList.Count.ToString()), 5000, "the channel count");
+            Assert.True(gui.Ui(() => page.RectangleToClient(channels.RectangleToScreen(channels.ClientRectangle)).Bottom <= page.ClientSize.Height), "the channel count within its page");
+        }
+
+        [Fact]
         public void DataBlockForm_GroupsAndFieldsOneBelowTheOther()
         {
             // G4: the data-block form's common fields and groups lie one below the other, each
