@@ -424,8 +424,7 @@ namespace LanbeVio
 
                     GetCurrentObject();
                     // The block validates the start as formatted address text, not as a bare
-                    // index. This default formatter yields null, and that is what reaches
-                    // validation here.
+                    // index. The S7A form formats it; this class's default yields null.
                     startAddress = FormatStartAddress(Convert.ToInt32(e.NewValue));
 
                     // check validity

@@ -37,14 +37,14 @@ namespace LanbeVio
 
         /// <summary>
         /// A channel's data blocks are all of the class its kind creates: polled (physical) blocks
-        /// get the physical block form, the others the common data block form.
+        /// get the S7A block form, the others the common data block form.
         /// </summary>
         protected override void BuildNewDataBlockForm(CICSDrvChannel channel, out CBaseCfgForm newDataBlockCfgForm)
         {
             CICSDrvDataBlock dataBlock = channel.DeviceList.SelectMany(x => x.DataBlockList).FirstOrDefault();
             if (dataBlock is CICSDrvDataBlockPolled)
             {
-                newDataBlockCfgForm = new CICSFormDataBlockCfg_Phys(this);
+                newDataBlockCfgForm = new CS7AFormDataBlockCfg(this);
             }
             else
             {

@@ -312,6 +312,12 @@ namespace ICSDrvInterfaceLib
         if (handle != 0 && !TryGet(handle, out obj)) return E_HANDLE;
         if (obj == root && propertyName == "ConfigFileName") { value = CurrentConfigFile; return Ok(); }
         if (obj.Type == EDrvObjType.Symbol && propertyName == "Address") propertyName = "FullAddress";   // as SetPropertyValue takes it
+        if (obj.Type == EDrvObjType.DataBlock && (propertyName == "StartAddress" || propertyName == "EndAddress"))
+        {
+          int start = Convert.ToInt32(obj.Props["StartIndex"]);
+          value = BlockAddress(obj, propertyName == "StartAddress" ? start : start + obj.Memory.Length - 1);
+          return Ok();
+        }
         if (!obj.Props.TryGetValue(propertyName, out value)) return Fail(DISP_E_UNKNOWNNAME, string.Format("Object '{0}' has no property '{1}'!", obj.Name, propertyName));
         return Ok();
       }
@@ -390,6 +396,19 @@ namespace ICSDrvInterfaceLib
           // A rate or access time switched off is 0; switched on from 0 it takes its default.
           propertyName = time;
           value = Convert.ToBoolean(value) ? 0 : Convert.ToInt32(obj.Props[time]) != 0 ? obj.Props[time] : timeDefaults[time];
+        }
+        if (obj.Type == EDrvObjType.DataBlock && propertyName == "StartAddress")
+        {
+          // The start as address text of the block's own device, memory area and DB number sets its start index.
+          string address = Convert.ToString(value, CultureInfo.InvariantCulture) ?? "";
+          int start;
+          if (!int.TryParse(address.Substring(address.LastIndexOf(',') + 1), NumberStyles.None, CultureInfo.InvariantCulture, out start)
+              || !string.Equals(BlockAddress(obj, start), address, StringComparison.OrdinalIgnoreCase))
+            return Fail(E_INVALIDARG, string.Format("'{0}' is no start address of data block '{1}'!", address, obj.Name));
+          if (start + obj.Memory.Length - 1 > 65535)
+            return Fail(DISP_E_OVERFLOW, string.Format("Data block '{0}' starting at {1} would end at {2}, past 65535!", obj.Name, start, start + obj.Memory.Length - 1));
+          propertyName = "StartIndex";
+          value = start;
         }
         object converted;
         int hr = Validate(obj, propertyName, value, out converted);
@@ -725,6 +744,13 @@ namespace ICSDrvInterfaceLib
     #region addresses, simulated memory and the value-change queue
 
     private static readonly string[] areaNames = { "", "I", "Q", "M", "PI", "PQ", "DB", "T", "C", "OB" };
+
+    /// <summary>The address text "&lt;device&gt;:&lt;area&gt;[&lt;DB number&gt;],&lt;index&gt;" of an element of a data block.</summary>
+    private static string BlockAddress(CDrvObject block, int index)
+    {
+      int area = Convert.ToInt32(block.Props["MemArea"]);
+      return string.Format("{0}:{1}{2},{3}", block.Owner.Name, area < areaNames.Length ? areaNames[area] : "", area == 6 ? Convert.ToString(block.Props["DBNo"]) : "", index);
+    }
 
     /// <summary>
     /// Parses "&lt;Device&gt;:&lt;Area&gt;[&lt;DB number&gt;],&lt;index&gt;[.&lt;bit&gt;]": the data block of the device with

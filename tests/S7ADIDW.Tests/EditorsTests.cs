@@ -290,6 +290,32 @@ namespace S7ADIDW.Tests
         }
 
         [Fact]
+        public void DataBlockForm_StartIndexAndMemoryArea_TakenByTheDriver()
+        {
+            // G4: the S7A block form hands a new start as the block's address text, which the driver takes as its start
+            // index; a memory area chosen by name is taken; a start that would end the block past 65535 is refused.
+            NewConfigurationWithDataBlock();
+            CICSDrvDataBlockPhys block = gui.Ui(() => (CICSDrvDataBlockPhys)Drv.ChannelList[0].DeviceList[0].DataBlockList[0]);
+            Assert.True(gui.Ui(() => block.ValidatePropertyValue(true, () => block.DBNo, 10) && block.ValidatePropertyValue(true, () => block.Length, 40)));
+            CICSFormDataBlockCfg_Phys form = Open<CICSFormDataBlockCfg_Phys>(block);
+            Func<string, int> driver = name => { object value; CS7ADrvServer.Instance.GetPropertyValue(block.Handle, name, out value); return Convert.ToInt32(value); };
+            RadSpinEditor start = gui.Ui(() => Get<RadSpinEditor>(form, "spinEditorStartIdx"));
+            gui.Ui(() => start.Value = 10);
+            Assert.Equal(10, driver("StartIndex"));
+            Assert.Equal(49, driver("EndIndex"));
+            Assert.Equal("49", gui.Ui(() => Get<RadTextBox>(form, "txtEndIdx").Text));
+
+            RadDropDownList area = gui.Ui(() => Get<RadDropDownList>(form, "dropDownListMemoryArea"));
+            gui.Ui(() => area.SelectedIndex = area.Items.IndexOf(area.Items.First(x => x.Text == "M")));
+            Assert.Equal((int)CICSDrvDataBlock.EMemArea_t.MA_M, driver("MemArea"));
+
+            gui.Ui(() => start.Value = 65530);
+            Assert.Single(Boxes());
+            Assert.Equal(10, gui.Ui(() => (int)start.Value));
+            Assert.Equal(10, driver("StartIndex"));
+        }
+
+        [Fact]
         public void Statistics_RefreshEverySecond_ResetCounters_AccessCharts()
         {
             // G5: the driver form's statistics panel follows the driver's counters; the ribbon resets them.

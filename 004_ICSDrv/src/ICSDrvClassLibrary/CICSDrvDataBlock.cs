@@ -159,9 +159,15 @@ namespace ICSDrvClassLibrary
     [COpcUaAttribute("AddressSettings", UaDisplayName = "DbNo")]
     public int DBNo { get; set; }
 
-    /// <summary>Start and end of the block as I/O address texts, answered by the driver.</summary>
-    [Category("Configuration")] public string StartAddress { get; set; } = "";
-    [Category("Configuration")] public string EndAddress { get; set; } = "";
+    /// <summary>Start and end of the block as I/O address texts, derived from its device, memory area, DB number, start and length (not held here: the driver takes a start address as the start index).</summary>
+    [Category("Configuration")] public string StartAddress { get { return FormatAddress(startIndex); } }
+    [Category("Configuration")] public string EndAddress { get { return FormatAddress(EndIndex); } }
+
+    /// <summary>The I/O address text "&lt;device&gt;:&lt;area&gt;[&lt;DB no&gt;],&lt;index&gt;" of an element of the block, as CICSDrv.FormatAddressString builds it.</summary>
+    public string FormatAddress(int index)
+    {
+      return string.Format("{0}:{1}{2},{3}", device == null ? "" : device.Name, MemAreaName, MemArea == EMemArea_t.MA_DB ? DBNo.ToString() : "", index);
+    }
 
     [Category("Internal")]
     public virtual List<EMemArea_t> AllowedMemAreas { get { return MemArea_Name2EnumDictionary.Values.ToList(); } }
