@@ -151,6 +151,8 @@ namespace LanbeVio
             gp_options_pw = srcConfig.gp_options_pw;
             gp_auto_logout_sekunden = srcConfig.gp_auto_logout_sekunden;
             gp_res_2 = srcConfig.gp_res_2; gp_res_3 = srcConfig.gp_res_3; gp_res_4 = srcConfig.gp_res_4; gp_res_5 = srcConfig.gp_res_5; gp_res_6 = srcConfig.gp_res_6;
+            opcUASrv_Port = srcConfig.opcUASrv_Port; lds_Port = srcConfig.lds_Port;
+            language = srcConfig.language;
         }
         #endregion
 
@@ -433,6 +435,7 @@ namespace LanbeVio
                 gp_logpath = ConfigurationManager.AppSettings[PN_GP_LogPath];
                 gp_log = ConfigurationManager.AppSettings[PN_GP_Log];
                 gp_options_pw = ConfigurationManager.AppSettings[PN_GP_Options_PW];
+                try { gp_auto_logout_sekunden = ConfigurationManager.AppSettings[PN_GP_AutoLogoutSekunden] == null ? 0 : Convert.ToInt32(ConfigurationManager.AppSettings[PN_GP_AutoLogoutSekunden]); } catch (System.Exception) { gp_auto_logout_sekunden = 0; };
                 gp_res_2 = ConfigurationManager.AppSettings[PN_GP_Res_2];
                 gp_res_3 = ConfigurationManager.AppSettings[PN_GP_Res_3];
                 gp_res_4 = ConfigurationManager.AppSettings[PN_GP_Res_4];
