@@ -406,7 +406,8 @@ namespace LanbeVio
         /// </summary>
         private void CICSFormDataBlockCfg_Polled_FormClosed(object sender, FormClosedEventArgs e)
         {
-            dataBlock.Device.Channel.PropertyValueChanged -= Channel_PropertyValueChanged;
+            if ((dataBlock != null) && (dataBlock.Device != null) && (dataBlock.Device.Channel != null))
+                dataBlock.Device.Channel.PropertyValueChanged -= Channel_PropertyValueChanged;
         }
 
         /// <summary>
