@@ -269,7 +269,6 @@ namespace LanbeVio
         {
             CICSDrvChannel channelObject;
             RadTreeNode treeObject_ICS_Driver;
-            DockWindow rmDockWindow = null;
             bool res = true;
             // ---
 
@@ -279,26 +278,30 @@ namespace LanbeVio
                 channelObject = (CICSDrvChannel)GetObjectByID(channelID);
                 if (channelObject != null)
                 {
+                    // Closing a window validates its form, which writes to its object: the windows
+                    // of the channel and its children are closed while the driver still holds them.
+                    foreach (DockWindow dockWindow in dock.DockWindows.DocumentWindows.Where(X => X.Name == channelObject.Name || channelObject.DeviceList.Any(D => D.Name == X.Name || D.DataBlockList.Any(B => B.Name == X.Name))).ToList())
+                    {
+                        dockWindow.Close();
+                    }
+
+                    //Channelobjekt in der ICS-Drv-Objektliste löschen
+                    res = DeleteChannelObjektInICSDrv(channelObject);
+                    if (!res)
+                    {
+                        return res;
+                    }
+
                     //Kanäle inklusive Unterobjekte aus dem Baum entfernen
                     foreach (CICSDrvDevice deviceObject in channelObject.DeviceList)
                     {
                         foreach (CICSDrvDataBlock dataBlockObject in deviceObject.DataBlockList)
                         {
-                            rmDockWindow = dock.DockWindows.DocumentWindows.FirstOrDefault(X => X.Name == dataBlockObject.Name);
-                            if (rmDockWindow != null)
-                            {
-                                rmDockWindow.Close();
-                            }
                             icsDrv.ObjectNameDictionary.Remove(dataBlockObject.Name);
                             icsDrv.RemoveObjectFromIdDictionary(dataBlockObject.DrvObjectID, CICSDrv.EObjectTypes_t.DataBlock);
                         }
                         //Alle Datenblöcke löschen
                         deviceObject.DataBlockList.Clear();
-                        rmDockWindow = dock.DockWindows.DocumentWindows.FirstOrDefault(X => X.Name == deviceObject.Name);
-                        if (rmDockWindow != null)
-                        {
-                            rmDockWindow.Close();
-                        }
                         icsDrv.ObjectNameDictionary.Remove(deviceObject.Name);
                         icsDrv.RemoveObjectFromIdDictionary(deviceObject.DrvObjectID, CICSDrv.EObjectTypes_t.Device);
                     }
@@ -311,15 +314,6 @@ namespace LanbeVio
                     {
                         treeObject_ICS_Driver.Nodes.Remove(channelObject.Name);
                     }
-
-                    rmDockWindow = dock.DockWindows.DocumentWindows.FirstOrDefault(X => X.Name == channelObject.Name);
-                    if (rmDockWindow != null)
-                    {
-                        rmDockWindow.Close();
-                    }
-
-                    //Channelobjekt in der ICS-Drv-Objektliste löschen                                               
-                    res = DeleteChannelObjektInICSDrv(channelObject);
                 }
                 else
                 {

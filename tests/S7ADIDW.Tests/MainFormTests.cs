@@ -176,6 +176,32 @@ namespace S7ADIDW.Tests
             lock (gui.MessageBoxTexts) Assert.Empty(gui.MessageBoxTexts);
         }
 
+        [Fact]
+        public void TreeEditing_DeleteChannelWhoseTabsAreOpen_GoneFromTreeAndDriver()
+        {
+            NewConfiguration();
+            AddChannelFromRibbon();
+            gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 1 && Root.Nodes.Count == 1), what: "a channel");
+            CICSDrvChannel channel = gui.Ui(() => Drv.ChannelList[0]);
+            gui.Ui(() => Tree.SelectedNode = NodeOf(channel));
+            gui.Call("radContextMenuTreeView_ObjectAdd_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => ChildNodes(channel) == 1, what: "a device");
+            CICSDrvDevice device = gui.Ui(() => channel.DeviceList[0]);
+            RadDock dock = gui.Field<RadDock>("dock");
+            foreach (CICSDrvObjectBase obj in new CICSDrvObjectBase[] { device, channel })
+            {
+                string tab = gui.Ui(() => obj.Name);
+                gui.Ui(() => Tree.SelectedNode = NodeOf(obj));
+                gui.Call("TreeViewNode_EditSelected", NodeOf(obj), false);
+                gui.WaitFor(() => gui.Ui(() => dock.DockWindows.DocumentWindows.Any(x => x.Name == tab)), what: "the tab of " + tab);
+            }
+            lock (gui.MessageBoxTexts) gui.MessageBoxTexts.Clear();
+
+            gui.Call("radContextMenuTreeView_ObjectDelete_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => gui.Ui(() => Root.Nodes.Count == 0 && Drv.ChannelList.Count == 0), what: "the channel gone");
+            lock (gui.MessageBoxTexts) Assert.Empty(gui.MessageBoxTexts);
+        }
+
         /// <summary>
         /// Drags a node onto the upper half of a sibling as a mouse does: the tree starts the drag
         /// (the form's ItemDrag handler), then the system reports the drag over and the drop there.
