@@ -586,9 +586,9 @@ namespace LanbeVio
             if (inititalization) return;
 
             // Sanity check: At least one security mode must be enabled.
-            if (!toggleSwitchSignOnly.Value && !toggleSwitchNoSecurity.Value && !toggleSwitchSignAndEncrypt.Value)
+            if (!toggleSwitchSignOnly.Value && !(bool) e.NewValue && !toggleSwitchSignAndEncrypt.Value)
             {
-                toggleSwitchNoSecurity.Value = true;
+                e.Cancel = true;
                 return;
             }
 

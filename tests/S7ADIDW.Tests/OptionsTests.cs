@@ -259,6 +259,16 @@ namespace S7ADIDW.Tests
             gui.WaitFor(() => { lock (gui.MessageBoxTexts) return gui.MessageBoxTexts.Any(x => x.Contains(string.Format(LanbeVio.Properties.Strings.UAServer_ValueReadOnly, label))); }, what: "the read-only error text");
             Assert.Equal(before, gui.Ui(() => organization.Text));
             Assert.False(gui.Ui(() => panel.OptionsDirty));
+
+            // the last security mode that is on can't be switched off
+            RadToggleSwitch noSecurity = Member<RadToggleSwitch>(panel, "toggleSwitchNoSecurity");
+            RadToggleSwitch signOnly = Member<RadToggleSwitch>(panel, "toggleSwitchSignOnly");
+            RadToggleSwitch signAndEncrypt = Member<RadToggleSwitch>(panel, "toggleSwitchSignAndEncrypt");
+            bool[] modes = gui.Ui(() => new[] { signOnly.Value, signAndEncrypt.Value });
+            gui.Ui(() => { signOnly.Value = false; signAndEncrypt.Value = false; noSecurity.Value = false; });
+            Assert.True(gui.Ui(() => noSecurity.Value));
+            Assert.True(gui.Ui(() => gui.Form.OpcUASrv.SecurityProfile.NoSecurityEnabled));
+            gui.Ui(() => { signOnly.Value = modes[0]; signAndEncrypt.Value = modes[1]; });
         }
 
         [Fact]
