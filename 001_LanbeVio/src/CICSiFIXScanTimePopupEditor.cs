@@ -224,10 +224,9 @@ namespace LanbeVio
                     popUpEditors.spinEditorScanTime.DecimalPlaces = 2;
 
                     popUpEditors.radioButtonSTSecondsFraction.ToggleState = ToggleState.On;
-                    // Parsed with InstalledUICulture, the same culture used for the N2 text on
-                    // closing. A fraction written by this editor therefore reads back with the
-                    // same decimal separator.
-                    popUpEditors.spinEditorScanTime.Value = Convert.ToDecimal(valueString, CultureInfo.InstalledUICulture);
+                    // The separator is turned into a period and parsed with InvariantCulture, so a
+                    // fraction reads back the same whichever decimal separator it was written with.
+                    popUpEditors.spinEditorScanTime.Value = Convert.ToDecimal(valueString.Replace(',', '.'), CultureInfo.InvariantCulture);
                 }
                 else if (Regex.IsMatch(valueString, @"^\d\d?$", RegexOptions.Multiline))
                 {
