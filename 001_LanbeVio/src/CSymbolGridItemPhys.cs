@@ -928,7 +928,7 @@ namespace LanbeVio
 
         /// <summary>
         /// The copy is shallow. deviceObject, dataBlockObject, signalCond and hardwareOption are
-        /// shared references. isControlTagAddress, channelObject, linkBackward, linkForward,
+        /// shared references. channelObject, linkBackward, linkForward,
         /// hasICSDrvCounterpart, isDataTypeSelectionAllowed, tooltipText, currentValue and TxrLen
         /// are not copied, so they keep their constructor defaults. Fields are written directly, so
         /// no change events are raised.
@@ -957,6 +957,7 @@ namespace LanbeVio
             clone.dataBlockObject = this.dataBlockObject;                        
             clone.symbolName = this.symbolName;
             clone.physAddress = this.physAddress;
+            clone.isControlTagAddress = this.isControlTagAddress;
             clone.memAreaNum = this.memAreaNum;
             clone.memAreaStr = this.memAreaStr;
             clone.memAreaIsDefined = this.memAreaIsDefined;            
