@@ -233,7 +233,7 @@ namespace LanbeVio
 				this.gridViewSymbols.MasterTemplate.Columns.Add(col);
 			}
 
-			if (columnMap.HasFlag(EGridColumns.DbNoColumn))
+			if (columnMap.HasFlag(EGridColumns.ObNoColumn))
 			{
 				var col = new GridViewDecimalColumn();
 				col.Name = Enum.GetName(typeof(EGridColumns), EGridColumns.ObNoColumn);
