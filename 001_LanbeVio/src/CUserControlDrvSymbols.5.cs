@@ -389,7 +389,7 @@ namespace LanbeVio
                         if (!symbol.ValidatePropertyValue<string>(false, () => symbol.DataBlockName, tmpSymbolEntry.DataBlockName))
                         {
                             string logText;
-                            if (symbol.PropertiesWithErrors != null)
+                            if (symbol.PropertiesWithErrors != null && symbol.PropertiesWithErrors.Count > 0)
                             {
                                 // When the driver gives a property error, its message text is
                                 // logged and shown. Otherwise the device-name failure text is
