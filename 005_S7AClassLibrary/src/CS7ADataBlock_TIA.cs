@@ -132,12 +132,19 @@ namespace S7AClassLibrary
       else
       {
         // For debug purposes write
-        StreamWriter streamWriter = File.CreateText("C:\\ProgramData\\GALVAVAN\\S7A\\POWERTool\\Logs\\" + Name + "_" + symbol + "_SelectedSymbolStream.json");
-        // The file name is built from the block name and the symbol, so each symbol overwrites
-        // only its own earlier dump.
-        streamWriter.WriteLine(jsonSymbolStream);
-        streamWriter.Close();
-        streamWriter.Dispose();
+        try
+        {
+          StreamWriter streamWriter = File.CreateText("C:\\ProgramData\\GALVAVAN\\S7A\\POWERTool\\Logs\\" + Name + "_" + symbol + "_SelectedSymbolStream.json");
+          // The file name is built from the block name and the symbol, so each symbol overwrites
+          // only its own earlier dump.
+          streamWriter.WriteLine(jsonSymbolStream);
+          streamWriter.Close();
+          streamWriter.Dispose();
+        }
+        catch (System.Exception)
+        {
+          // The debug dump is optional; the query result stands.
+        }
       }
       return true;
     }
