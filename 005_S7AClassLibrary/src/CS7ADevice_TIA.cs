@@ -460,10 +460,17 @@ namespace S7AClassLibrary
                             // named after the device. File.CreateText overwrites any earlier copy,
                             // and if the stream does not parse, the file still holds what was
                             // received.
-                            StreamWriter sw = File.CreateText(@"C:\ProgramData\GALVAVAN\S7A\POWERTool\Logs\" + Name + "_SymbolStream.json");
-                            sw.WriteLine(jsonFileStream);
-                            sw.Close();
-                            sw.Dispose();
+                            try
+                            {
+                                StreamWriter sw = File.CreateText(@"C:\ProgramData\GALVAVAN\S7A\POWERTool\Logs\" + Name + "_SymbolStream.json");
+                                sw.WriteLine(jsonFileStream);
+                                sw.Close();
+                                sw.Dispose();
+                            }
+                            catch (Exception ex)
+                            {
+                                Trace.WriteLine(string.Format("{0}: Symbol stream copy not written: {1}", DateTime.Now, ex.Message));
+                            }
                             // If the stream is not valid JSON the exception is caught below, so
                             // the call returns false with _tiaSymbols null and the cache still
                             // empty.
