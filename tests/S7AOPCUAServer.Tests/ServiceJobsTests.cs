@@ -538,6 +538,14 @@ namespace S7AOPCUAServer.Tests
             Assert.True(0u == own[0].ToUInt32(), own[1].ToString());
             List<Variant> nowhere = fixture.Call("TestEndpoint", new Variant("opc.tcp://localhost:" + FreePortForTest()), new Variant(policy), new Variant(""), new Variant(""));
             Assert.NotEqual(0u, nowhere[0].ToUInt32());
+
+            // the test's connection leaves the server refusing untrusted clients
+            ICertificate other = ClientCertificate("UntrustedTool@" + Dns.GetHostName());
+            using (NormeTra.UaClient.Session session = new NormeTra.UaClient.Session(ClientApplication(other)) { Certificate = other })
+            {
+                Assert.Throws<StatusException>(() => session.Connect("opc.tcp://localhost:" + fixture.Port, NormeTra.UaClient.SecuritySelection.BestAvailable));
+            }
+            Assert.Null(ApplicationInstance.Default.TrustedStore.Find(other.Thumbprint));
         }
 
         [Fact]
@@ -550,7 +558,7 @@ namespace S7AOPCUAServer.Tests
                 int group = (int)OPCUAClassLibrary.EUAConfigPropertiesGroupId.GrpCertificateAuthority;
                 fixture.Call("SetPropertyData", new Variant(group), new Variant(new[] { "EndpointUrl" }),
                     new Variant(new[] { new ExtensionObject(new IcsDrvPropValueDataType { Value = new Variant(url) }) }));
-                List<Variant> registered = fixture.Call("RegisterServerAtGDS", new Variant(false));
+                List<Variant> registered = fixture.Call("RegisterServerAtGDS", new Variant(true));
                 Assert.True(0u == registered[0].ToUInt32(), registered[1].ToString());
                 List<Variant> started = fixture.Call("StartCertificateRequestAtGDS");
                 Assert.True(0u == started[0].ToUInt32(), started[1].ToString());

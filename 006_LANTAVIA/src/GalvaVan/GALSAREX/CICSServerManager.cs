@@ -1020,6 +1020,8 @@ namespace GalvaVan.GALSAREX
             }
             finally
             {
+                base.Application.CertificateValidator.ValidationError -= CertificateValidator_ValidationError;
+
                 // cleanup context if error.
                 if (eServerRet != OPCUAClassLibrary.OPCUAErrors.EServerStatusCode.ServerStatus_NoError && sessionContext != null)
                 {
@@ -1813,7 +1815,7 @@ namespace GalvaVan.GALSAREX
                     if (eServerRet == OPCUAClassLibrary.OPCUAErrors.EServerStatusCode.ServerStatus_NoError &&
                         sessionContext != null)
                     {
-                        if (!updateGdsApplication)
+                        if (updateGdsApplication)
                         {
                             sessionContext.Session.DefaultRequestSettings.DiagnosticsMasks = DiagnosticsMasks.SymbolicIdAndText;
 
@@ -2825,7 +2827,7 @@ namespace GalvaVan.GALSAREX
                             if (eServerRet == OPCUAClassLibrary.OPCUAErrors.EServerStatusCode.ServerStatus_NoError)
                             {
 
-                                eServerRet = CopyCrls(cert, storePathFrom, storePathTo, false, out rts);
+                                eServerRet = CopyCrls(cert, Path.GetDirectoryName(storePathFrom), Path.GetDirectoryName(storePathTo), false, out rts);
 
                                 if (eServerRet == OPCUAClassLibrary.OPCUAErrors.EServerStatusCode.ServerStatus_NoError)
                                 {
