@@ -125,15 +125,14 @@ namespace LANTAVIA.Background
                     {
                         Trace.WriteLine(x);
                         // Only this exact combination of status code and HResult leads to the
-                        // profile fallback. Any other StatusException ends the loop without a
-                        // retry.
+                        // profile fallback. Any other StatusException is rethrown.
                         if ((((StatusCode)x.StatusCode == StatusCodes.BadConfigurationError) && (x.HResult == -2146232832)) == true)
                         {
                             SecurityProfile sec = null;
                             //Find one of the matching profiles.
                             sec = ApplicationInstance.Default.ApplicationSettings.SecurityProfiles.Find(X => X.ProfileUri == "http://opcfoundation.org/UA/SecurityPolicy#Basic256Sha256");
                             // If the profile is missing, or is already enabled, nothing is changed
-                            // and the loop ends.
+                            // and the exception is rethrown.
                             if (null != sec && !sec.Enabled)
                             {
                                 //Ok, save the settings
@@ -142,6 +141,8 @@ namespace LANTAVIA.Background
                                 retry = true;
                             }
                         }
+                        if (!retry)
+                            throw;
                     }
                 } while (retry == true);
 
