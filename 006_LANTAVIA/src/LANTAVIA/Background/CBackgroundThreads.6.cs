@@ -540,7 +540,9 @@ namespace LANTAVIA.Background
                 // belongs to, and then drops every ID that object covers.
                 while (itemsToAdd.Count() > 0)
                 {
-                    stringIdArray = itemsToAdd.First().Split('.');
+                    string currentItem = itemsToAdd.First();
+                    stringIdArray = currentItem.Split('.');
+                    position = -1;
                     var checkStringIdArray = stringIdArray.Reverse();
                     // The deepest level is checked first. An ID under a symbol also contains
                     // "DataBlocks", "Devices" and "Channels", and must be handled at symbol level.
@@ -570,8 +572,8 @@ namespace LANTAVIA.Background
                                 driverObjectNodeId = new NodeId(String.Join(".", stringIdArray), m_server.InstanceNamespaceIndex);
                                 AddSingleFlatPhysicalSymbolNode(driverObjectType, driverObjectNodeId, (uint)drvObject.Handle, symbolName, true);
                             }
-                            // Only the symbol name is used for filtering, so the entries for all
-                            // properties of this symbol are dropped together.
+                            // The path up to the symbol name is used for filtering, so the entries
+                            // for all properties of this symbol are dropped together.
                             driverObjectName = symbolName;
                         }
                     }
@@ -636,10 +638,12 @@ namespace LANTAVIA.Background
                         }
                     }     
  
-                    // Building an object creates its whole subtree, so every remaining ID
-                    // containing the name is removed. If the name is empty, nothing is filtered.
-                    if (string.IsNullOrEmpty(driverObjectName) == false)
-                        itemsToAdd = itemsToAdd.Where(item => item.Contains(driverObjectName) == false).ToList<string>();
+                    // Building an object creates its whole subtree, so the current ID and every
+                    // remaining ID below the object's path are removed.
+                    string driverObjectPath = currentItem;
+                    if (position != -1)
+                        driverObjectPath = String.Join(".", currentItem.Split('.'), 0, position + 2);
+                    itemsToAdd = itemsToAdd.Where(item => item != currentItem && item != driverObjectPath && item.StartsWith(driverObjectPath + ".") == false).ToList<string>();
                 }
             }
             catch (Exception err)
@@ -672,6 +676,7 @@ namespace LANTAVIA.Background
                 {
                     string checkItemNodeId = itemsToRemove.First();
                     stringIdArray = checkItemNodeId.Split('.');
+                    position = -1;
                     var checkStringIdArray = stringIdArray.Reverse();
 
                     // Same depth order as in AddNewNodes: symbol level is checked before data
@@ -710,9 +715,9 @@ namespace LANTAVIA.Background
                             Array.Resize(ref stringIdArray, position + 1);
                             driverObjectNodeId = new NodeId(String.Join(".", stringIdArray), m_server.InstanceNamespaceIndex);
                             // Deleting the driver object's node removes its subtree too, so every
-                            // remaining ID containing its name is dropped at once.
+                            // remaining ID below its path is dropped at once.
                             m_server.NodeManager.DeleteNode(m_server.DefaultRequestContext, driverObjectNodeId, true);
-                            itemsToRemove = itemsToRemove.Where(item => item.Contains(driverObjectName) == false).ToList<string>();
+                            itemsToRemove = itemsToRemove.Where(item => item != checkItemNodeId && item.StartsWith(checkItemNodeId + ".") == false).ToList<string>();
                         }
                         else
                         {
@@ -723,6 +728,10 @@ namespace LANTAVIA.Background
                             itemsToRemove.Remove(checkItemNodeId);
                         }
 
+                    }
+                    else
+                    {
+                        itemsToRemove.Remove(checkItemNodeId);
                     }
                 }
             }
