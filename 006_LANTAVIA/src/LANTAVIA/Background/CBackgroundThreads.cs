@@ -703,8 +703,9 @@ namespace LANTAVIA.Background
                         parent.Write2LogViewer(ServerService.ELOG_ENTRY_TYPES.error, "S7A UA Server Thread: Exception!See the log file for a detailed fault description");
 
                         // The failing step is abandoned rather than retried, and opState is kept
-                        // as it was. The thread returns to waiting for messages.
-                        threadState = EServerThreadStates.CheckMessageQueue;
+                        // as it was. The thread returns to waiting for messages, or ends if it
+                        // was terminating.
+                        threadState = (opState == EMainOperations.serverTerminate) ? EServerThreadStates.End : EServerThreadStates.CheckMessageQueue;
                     }
                 }
 
