@@ -408,7 +408,7 @@ namespace ServerService
                 // then raises the current one.
                 if (NewLogViewerMessageEvent != null)
                 {
-                    // The buffer has no size limit; LOG_BUFFER_MAX_COUNT is not applied to it.
+                    // The buffer holds at most LOG_BUFFER_MAX_COUNT messages; the oldest are dropped first.
                     foreach (CLogMessageBufferElement bufEl in m_logViewerMainEventBuffer)
                     {
                         NewLogViewerMessageEvent(this, new CNewLogViewerMessageEventEventArgs((ELOG_ENTRY_TYPES)(bufEl.MtcServerMessageType), bufEl.MtcServerMessage));
@@ -420,6 +420,10 @@ namespace ServerService
                 else
                 {
                     // pufferung des ereignisses, GUI ist noch nicht vorhanden
+                    if (m_logViewerMainEventBuffer.Count >= LOG_BUFFER_MAX_COUNT)
+                    {
+                        m_logViewerMainEventBuffer.RemoveAt(0);
+                    }
                     m_logViewerMainEventBuffer.Add(new CLogMessageBufferElement(null, logText, (UInt16)type));
                 }
 
