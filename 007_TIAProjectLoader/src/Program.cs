@@ -146,9 +146,13 @@ namespace TIAProjectLoader
             catch (Exception exc)
             {
                 CErrorLogger.LogException(exc);
+                if (rtc == 0)
+                {
+                    rtc = (int)ExitCodes.Exception;
+                }
             }
-            // Exceptions are only logged, so if the load throws before setting rtc, this returns 0
-            // and Main reports success.
+            // An exception that leaves rtc at 0 makes this return exit code 1, so Main does not
+            // report success.
             return rtc;
         }
 
