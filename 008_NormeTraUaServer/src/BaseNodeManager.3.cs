@@ -767,7 +767,7 @@ namespace NormeTra.UaServer
         protected byte GetUserAccessLevel(RequestContext context, NodeId nodeId)
         {
             // The level starts at zero, so each right must be granted explicitly. A node with no
-            // access manager, or no handle, contributes no bits.
+            // handle contributes no bits; a handle with no access manager grants read and write.
             byte access = 0;
 
             NodeAttributeHandle nodeHandle = null;
@@ -796,10 +796,17 @@ namespace NormeTra.UaServer
                         access |= AccessLevels.StatusWrite;
                     }
                 }
+                else
+                {
+                    access |= AccessLevels.CurrentRead;
+                    access |= AccessLevels.CurrentWrite;
+                    access |= AccessLevels.TimestampWrite;
+                    access |= AccessLevels.StatusWrite;
+                }
             }
 
             // History rights are resolved through a separate handle. A node without history data
-            // simply adds no history bits.
+            // simply adds no history bits; a handle with no access manager grants both.
             HistoryDataHandle datahandle = null;
 
             error = GetHistoryDataHandle(context, nodeId, out datahandle);
@@ -822,6 +829,11 @@ namespace NormeTra.UaServer
                     {
                         access |= AccessLevels.HistoryWrite;
                     }
+                }
+                else
+                {
+                    access |= AccessLevels.HistoryRead;
+                    access |= AccessLevels.HistoryWrite;
                 }
             }
 
