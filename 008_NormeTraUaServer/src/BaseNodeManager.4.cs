@@ -72,9 +72,9 @@ namespace NormeTra.UaServer
                     // child of a skipped optional node would still be copied.
                     foreach (string path in excludedNodePaths)
                     {
-                        // Plain prefix test on the key: an excluded path "/A" also excludes a
-                        // sibling such as "/AB", not just the children of "/A".
-                        if (child.Key.StartsWith(path))
+                        // Prefix test on the key plus separator: an excluded path "/A" excludes
+                        // only the children of "/A", not a sibling such as "/AB".
+                        if (child.Key.StartsWith(path + "/"))
                         {
                             isParentInExcludedPath = true;
                             break;
@@ -636,15 +636,15 @@ namespace NormeTra.UaServer
                             // if the objectNode has a component with the requested methodType (methodId == targetId),
                             if (reference.TargetId == methodId)
                             {
-                                // A reference may name a method that is not held here; the method
-                                // node then stays null while the method is still treated as found.
+                                // A reference may name a method that is not held here; it is
+                                // then not treated as found.
                                 if (m_nodes.TryGetValue(methodId, out methodNode))
                                 {
                                     MethodNode method = (MethodNode)methodNode;
-                                    // typeDefinition of the methodNode
-                                    typeDefinitionId = method.TypeDefinitionId;
+                                    // method declaration of the methodNode
+                                    typeDefinitionId = (NodeId)method.MethodDeclarationId;
+                                    isMethodInTree = true;
                                 }
-                                isMethodInTree = true;
                                 break;
                             }
                         }
