@@ -547,8 +547,8 @@ namespace NormeTra.UaServer
             {
                 node.ValueRank = attributes.ValueRank;
                 // After a new value rank, inherited array dimensions are cleared when the
-                // validator accepts the pair, so stale dimensions from the type do not carry over.
-                if (TypeUtils.ValidateArrayDimensions(node.ValueRank, node.ArrayDimensions))
+                // validator rejects the pair, so stale dimensions from the type do not carry over.
+                if (!TypeUtils.ValidateArrayDimensions(node.ValueRank, node.ArrayDimensions))
                 {
                     node.ArrayDimensions = null;
                 }
