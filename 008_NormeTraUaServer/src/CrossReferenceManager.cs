@@ -235,8 +235,9 @@ namespace NormeTra.UaServer
 
                     if (m_incoming.TryGetValue(sourceNodeId, out targetIds))
                     {
-                        // This is the live list, not a copy, so callers should not change it.
-                        return targetIds;
+                        // A copy is returned so that callers can iterate over it while other
+                        // threads add or remove references.
+                        return new List<ReferenceNode>(targetIds);
                     }
                 }
             }
