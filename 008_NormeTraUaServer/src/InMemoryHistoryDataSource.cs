@@ -21,6 +21,7 @@ namespace NormeTra.UaServer
         {
             m_dataset = new DataSet();
             m_dataset.Tables.Add("Data");
+            m_lock = m_dataset.Tables[0];
             // Column order matters: the enumerator reads by index 0, 1 and 2.
             m_dataset.Tables[0].Columns.Add("Timestamp", typeof(DateTime));
             m_dataset.Tables[0].Columns.Add("Value", typeof(DataValue));
@@ -130,6 +131,7 @@ namespace NormeTra.UaServer
                 }
 
                 m_view = view;
+                m_lock = view.Table;
                 m_index = Search(timestamp);
             }
 
@@ -173,11 +175,11 @@ namespace NormeTra.UaServer
             {
                 lock (m_lock)
                 {
-                    // From past the end, stepping back lands on the row before the last one
-                    // because of the decrement below.
+                    // From past the end, stepping back lands on the last row after the decrement
+                    // below.
                     if (m_index == Int32.MaxValue)
                     {
-                        m_index = m_view.Count - 1;
+                        m_index = m_view.Count;
                     }
 
                     // At or before the first row there is nothing earlier; stepping back from row
