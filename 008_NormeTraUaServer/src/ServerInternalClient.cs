@@ -956,7 +956,10 @@ namespace NormeTra.UaServer
 					{
 						// References are appended only on success. A failed browse leaves the
 						// caller's list unchanged.
-						requestData.References.AddRange(browseResult.References);
+						if (browseResult.References != null)
+						{
+							requestData.References.AddRange(browseResult.References);
+						}
 						requestData.ContinuationPoint = continuationPoint;
 					}
 
@@ -1873,6 +1876,7 @@ namespace NormeTra.UaServer
 					if (StatusCode.IsBad(result))
 					{
 						results.Add(new MonitoredItemCreateResult() { StatusCode = result });
+						requestData.MonitoredItems.Add(null);
 
 						if (requestData.OperationComplete())
 						{
@@ -1900,6 +1904,7 @@ namespace NormeTra.UaServer
 						if (StatusCode.IsBad(result))
 						{
 							results.Add(new MonitoredItemCreateResult() { StatusCode = result });
+							requestData.MonitoredItems.Add(null);
 
 							if (requestData.OperationComplete())
 							{
@@ -1914,7 +1919,7 @@ namespace NormeTra.UaServer
 
 					handles.Add(new NodeAttributeOperationHandle(nodeHandle) { Index = ii, Transaction = transaction });
 					results.Add(null);
-					// MonitoredItems is kept parallel to handles and is filled in with a
+					// MonitoredItems is kept parallel to results and is filled in with a
 					// MonitoringData before each start call.
 					requestData.MonitoredItems.Add(null);
 				}
@@ -1928,13 +1933,13 @@ namespace NormeTra.UaServer
 					{
 						NodeAttributeOperationHandle handle = handles[ii];
 
-						MonitoredItemCreateRequest request = requestData.Requests[ii];
+						MonitoredItemCreateRequest request = requestData.Requests[handle.Index];
 
-						InternalClientFastDataMonitoredItem fastDataMonitoredItem = requestData.Requests[ii].UserData as InternalClientFastDataMonitoredItem;
-						InternalClientFullDataMonitoredItem fullDataMonitoredItem = requestData.Requests[ii].UserData as InternalClientFullDataMonitoredItem;
+						InternalClientFastDataMonitoredItem fastDataMonitoredItem = requestData.Requests[handle.Index].UserData as InternalClientFastDataMonitoredItem;
+						InternalClientFullDataMonitoredItem fullDataMonitoredItem = requestData.Requests[handle.Index].UserData as InternalClientFullDataMonitoredItem;
 
 						MonitoringData monitoringData = new MonitoringData();
-						requestData.MonitoredItems[ii] = monitoringData;
+						requestData.MonitoredItems[handle.Index] = monitoringData;
 
 						DataChangeEventHandler callback = null;
 
@@ -1984,7 +1989,7 @@ namespace NormeTra.UaServer
 
 						if (StatusCode.IsBad(result))
 						{
-							results[ii] = new MonitoredItemCreateResult() { StatusCode = result };
+							results[handle.Index] = new MonitoredItemCreateResult() { StatusCode = result };
 
 							if (requestData.OperationComplete())
 							{
@@ -2210,6 +2215,7 @@ namespace NormeTra.UaServer
 						if (!m_monitoredItems.TryGetValue(itemsToModify[ii].MonitoredItemId, out monitoringData))
 						{
 							results.Add(new MonitoredItemModifyResult() { StatusCode = StatusCodes.BadMonitoredItemIdInvalid });
+							requestData.MonitoredItems.Add(null);
 
 							if (requestData.OperationComplete())
 							{
@@ -2241,6 +2247,7 @@ namespace NormeTra.UaServer
 						if (StatusCode.IsBad(error))
 						{
 							results.Add(new MonitoredItemModifyResult() { StatusCode = error });
+							requestData.MonitoredItems.Add(null);
 
 							if (requestData.OperationComplete())
 							{
@@ -2255,8 +2262,8 @@ namespace NormeTra.UaServer
 
 					handles.Add(new MonitoredItemOperationHandle(itemHandle) { Index = ii, Transaction = transaction });
 					results.Add(null);
-					// MonitoredItems is parallel to handles, not to the request list, and the
-					// callback indexes it with the request index.
+					// MonitoredItems is parallel to the request list, and the callback indexes it
+					// with the request index.
 					requestData.MonitoredItems.Add(monitoringData);
 				}
 
@@ -3379,6 +3386,7 @@ namespace NormeTra.UaServer
 						if (!m_monitoredItems.TryGetValue(itemsToModify[ii], out monitoringData))
 						{
 							results.Add(StatusCodes.BadMonitoredItemIdInvalid);
+							monitoredItems.Add(null);
 
 							if (requestData.OperationComplete())
 							{
@@ -3409,6 +3417,7 @@ namespace NormeTra.UaServer
 						if (StatusCode.IsBad(error))
 						{
 							results.Add(error);
+							monitoredItems.Add(null);
 
 							if (requestData.OperationComplete())
 							{
@@ -3421,7 +3430,7 @@ namespace NormeTra.UaServer
 						transactions.Add(itemHandle.IOManager, transaction);
 					}
 
-					// The MonitoredItem list stays parallel to handles. Each entry's current
+					// The MonitoredItem list stays parallel to results. Each entry's current
 					// parameters are sent with the new mode.
 					monitoredItems.Add(monitoringData.MonitoredItem);
 					handles.Add(new MonitoredItemOperationHandle(itemHandle) { Index = ii, Transaction = transaction });
@@ -3435,9 +3444,10 @@ namespace NormeTra.UaServer
 				{
 					for (int ii = 0; ii < handles.Count; ii++)
 					{
-						// Fast items store a null MonitoredItem here, so this call requires items
-						// created as full items.
-						MonitoringParameters parameters = monitoredItems[ii].GetMonitoringParameters();
+						// Fast items store a null MonitoredItem here, so the fixed settings they
+						// were created with are sent instead.
+						MonitoredItem monitoredItem = monitoredItems[handles[ii].Index];
+						MonitoringParameters parameters = (monitoredItem != null) ? monitoredItem.GetMonitoringParameters() : new MonitoringParameters() { SamplingInterval = 0, QueueSize = 0, DiscardOldest = true };
 
 						StatusCode error = handles[ii].IOManager.BeginSetDataMonitoringMode(
 							handles[ii],
@@ -3509,7 +3519,7 @@ namespace NormeTra.UaServer
 					{
 						// The local item's mode changes only after the I/O manager accepts it, so
 						// the two stay in step.
-						requestData.MonitoredItems[operationHandle.Index].SetMonitoringMode(requestData.MonitoringMode);
+						requestData.MonitoredItems[operationHandle.Index]?.SetMonitoringMode(requestData.MonitoringMode);
 					}
 
 					requestData.Results[operationHandle.Index] = result;
