@@ -523,7 +523,7 @@ namespace NormeTra.UaServer
             #region Validate Session and Request
             // ValidateRequest is outside the try, so its exceptions leave this method instead of
             // becoming an error response header.
-            var context = ValidateRequest(requestHeader, null, ServiceType.AddNodes);
+            var context = ValidateRequest(requestHeader, null, ServiceType.SetTriggering);
 
             try
             {
