@@ -768,7 +768,10 @@ namespace NormeTra.UaServer
             {
                 // The decrement runs under the same lock that RequestServerStateChange and
                 // ChangeServerState use to write the status.
-                m_serverObject.ServerStatus.SecondsTillShutdown--;
+                if (m_serverObject.ServerStatus.SecondsTillShutdown > 0)
+                {
+                    m_serverObject.ServerStatus.SecondsTillShutdown--;
+                }
 
                 // The timer disposes itself when the count reaches zero. For example, 3 becomes 2,
                 // 1, 0 and then the timer stops.
@@ -1005,12 +1008,12 @@ namespace NormeTra.UaServer
                     RSAParameters publicKey1 = PlatformUtils.GetPublicKey(m_newCertificate).ExportParameters(false);
                     RSAParameters publicKey2 = PlatformUtils.GetPublicKey(oldCertificate).ExportParameters(false);
 
-                    if (privateKeyCert != null && publicKey1.Equals(publicKey2))
+                    if (privateKeyCert != null && !IsSamePublicKey(publicKey1, publicKey2))
                     {
                         privateKeyCert = null;
 
                         // check new certificate for private key.
-                        if (m_newCertificate != null && publicKey1.Equals(publicKey2))
+                        if (m_newCertificate != null && IsSamePublicKey(publicKey1, publicKey2))
                         {
                             privateKeyCert = m_newCertificate;
                             m_newCertificate = null;
@@ -1086,6 +1089,33 @@ namespace NormeTra.UaServer
             }
 
             return StatusCodes.Good;
+        }
+
+        /// <summary>
+        /// Compares the modulus and exponent of two public keys by value.
+        /// </summary>
+        private static bool IsSamePublicKey(RSAParameters key1, RSAParameters key2)
+        {
+            byte[][] parts1 = { key1.Modulus, key1.Exponent };
+            byte[][] parts2 = { key2.Modulus, key2.Exponent };
+
+            for (int ii = 0; ii < parts1.Length; ii++)
+            {
+                if (parts1[ii] == null || parts2[ii] == null || parts1[ii].Length != parts2[ii].Length)
+                {
+                    return false;
+                }
+
+                for (int jj = 0; jj < parts1[ii].Length; jj++)
+                {
+                    if (parts1[ii][jj] != parts2[ii][jj])
+                    {
+                        return false;
+                    }
+                }
+            }
+
+            return true;
         }
 
         /// <summary>
