@@ -600,7 +600,10 @@ namespace NormeTra.UaServer
                         // Once trusted, the certificate is taken out of the application's rejected
                         // store, so GetRejectedList no longer reports it. The issuer branch leaves
                         // the rejected store unchanged.
-                        this.Application.RejectedStore.Remove(e.Certificate.Thumbprint);
+                        if (this.Application.RejectedStore != null)
+                        {
+                            this.Application.RejectedStore.Remove(e.Certificate.Thumbprint);
+                        }
                     }
                 }
             }
