@@ -108,7 +108,17 @@ namespace NormeTra.UaServer
 								ResourceManager.Translate(localeIds, endpoint.Server.ApplicationName));
 						}
 
-						endpoints.Add(endpoint);
+						EndpointDescription translation = new EndpointDescription();
+						translation.EndpointUrl = endpoint.EndpointUrl;
+						translation.Server = actualDescription;
+						translation.ServerCertificate = endpoint.ServerCertificate;
+						translation.SecurityMode = endpoint.SecurityMode;
+						translation.SecurityPolicyUri = endpoint.SecurityPolicyUri;
+						translation.UserIdentityTokens = endpoint.UserIdentityTokens;
+						translation.TransportProfileUri = endpoint.TransportProfileUri;
+						translation.SecurityLevel = endpoint.SecurityLevel;
+
+						endpoints.Add(translation);
 					}
 				}
 
