@@ -182,6 +182,7 @@ namespace NormeTra.UaServer
                         lock (callbackData)
                         {
                             results.Add(new BrowseResult { StatusCode = StatusCodes.BadContinuationPointInvalid });
+                            callbackData.ContinuationPoints.Add(null);
                             // OperationComplete() is called first so that it runs on every pass.
                             // If the operands were swapped, || would skip the call once
                             // operationCompleted is already true, and that operation would never

@@ -33,6 +33,22 @@ namespace NormeTra.UaServer.Tests
         }
 
         [Fact]
+        public void BrowseNextAnswersAValidContinuationPointAfterAnInvalidOne()
+        {
+            BrowseResponse first = (BrowseResponse)m_session.Send(new BrowseRequest
+            {
+                RequestedMaxReferencesPerNode = 1,
+                NodesToBrowse = new BrowseDescriptionCollection { new BrowseDescription { NodeId = ObjectIds.ObjectsFolder, BrowseDirection = BrowseDirection.Forward, ReferenceTypeId = ReferenceTypeIds.HierarchicalReferences, IncludeSubtypes = true, ResultMask = (uint)BrowseResultMask.All } }
+            }, null);
+
+            BrowseNextResponse next = (BrowseNextResponse)m_session.Send(new BrowseNextRequest { ContinuationPoints = new ByteStringCollection { new byte[] { 1, 2, 3 }, first.Results[0].ContinuationPoint } }, null);
+
+            Assert.Equal(StatusCodes.BadContinuationPointInvalid, next.Results[0].StatusCode.Code);
+            Assert.True(next.Results[1].StatusCode.IsGood());
+            Assert.NotEmpty(next.Results[1].References);
+        }
+
+        [Fact]
         public void ReadServerStateAnswersRunning()
         {
             DataValue state = m_session.Read(new[] { new ReadValueId { NodeId = VariableIds.Server_ServerStatus_State, AttributeId = Attributes.Value } })[0];
