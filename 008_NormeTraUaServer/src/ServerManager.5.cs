@@ -164,6 +164,7 @@ namespace NormeTra.UaServer
             try
             {
                 List<RequestContext> cancelledRequests = context.Session.CancelRequests(requestHandle);
+                cancelCount = (uint)cancelledRequests.Count;
 
                 foreach (RequestContext cancelledRequest in cancelledRequests)
                 {
