@@ -487,9 +487,7 @@ namespace NormeTra.UaServer
 
             try
             {
-                TraceBase<TraceServerModuleInfo>.Error("HistoryReadResults={0}", new Variant(new List<StatusCode>(data.Results.Select(i => i.StatusCode))));
-
-                if (TraceBase<TraceServerModuleInfo>.IncludeInterfaceCall) { TraceBase<TraceServerModuleInfo>.InterfaceCall("HistoryReadResults={0}", new Variant(new List<StatusCode>(data.Results.Select(i => i.StatusCode)))); }
+                if (TraceBase<TraceServerModuleInfo>.IncludeInterfaceCall) { TraceBase<TraceServerModuleInfo>.InterfaceCall("HistoryReadResults={0}", new Variant(new List<StatusCode>(data.Results.Where(i => i != null).Select(i => i.StatusCode)))); }
 
                 // check if the request has already been aborted.
                 if (data.Context.OperationStatus == StatusCodes.BadRequestCancelledByClient)
