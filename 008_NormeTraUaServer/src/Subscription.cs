@@ -2615,6 +2615,7 @@ namespace NormeTra.UaServer
 		public void ConditionRefresh2(RequestContext context, uint monitoredItemId)
 		{
 			MonitoredItem monitoredItem = null;
+			LinkedListNode<MonitoredItem> refreshedNode = null;
 			GenericEvent refreshStartEvent = new GenericEvent(m_server.FilterManager);
 			
 			LocalizedText message = new LocalizedText(
@@ -2649,6 +2650,7 @@ namespace NormeTra.UaServer
 
 					// keep track of the monitored item.
                     monitoredItem = monitoredItemNode.Value;
+                    refreshedNode = monitoredItemNode;
 					break;
                 }
 
@@ -2697,7 +2699,7 @@ namespace NormeTra.UaServer
 			
 			// queue event and trigger publish.
 			monitoredItem.QueueEvent(m_server.DefaultRequestContext, refreshStartEvent, true);
-			OnReadyToPublish(new LinkedListNode<MonitoredItem>(monitoredItem));
+			OnReadyToPublish(refreshedNode);
 		}
 		
 		/// <summary>
