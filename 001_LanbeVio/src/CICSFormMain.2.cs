@@ -47,14 +47,17 @@ namespace LanbeVio
 							{
 								dockWindow.Close();
 							}
-							this.icsDrv.ObjectNameDictionary.Remove(dataBlockObject.Name);
-							this.icsDrv.RemoveObjectFromIdDictionary(dataBlockObject.DrvObjectID, CICSDrv.EObjectTypes_t.DataBlock);
 						}
-						// The list is cleared before the driver removes the device, and it is not
-						// refilled if RemoveDevice fails.
-						deviceObject.DataBlockList.Clear();
+						// The data blocks leave the dictionaries and the list only once the driver
+						// has removed the device.
 						if (channelObject.RemoveDevice(deviceObject))
 						{
+							foreach (CICSDrvDataBlock dataBlockObject in deviceObject.DataBlockList)
+							{
+								this.icsDrv.ObjectNameDictionary.Remove(dataBlockObject.Name);
+								this.icsDrv.RemoveObjectFromIdDictionary(dataBlockObject.DrvObjectID, CICSDrv.EObjectTypes_t.DataBlock);
+							}
+							deviceObject.DataBlockList.Clear();
 							RadTreeNode channelNode = this.treeViewObjects.Find(channelObject.Name);
 							if (channelNode != null)
 							{
