@@ -255,7 +255,10 @@ namespace LANTAVIA.Background
                         // The certificate is added to the trusted store before it is removed from
                         // the rejected store.
                         ApplicationInstance.Default.TrustedStore.Add(e.Certificate, true, false, null);
-                        ApplicationInstance.Default.RejectedStore.Remove(e.Certificate.Thumbprint);
+                        if (ApplicationInstance.Default.RejectedStore != null)
+                        {
+                            ApplicationInstance.Default.RejectedStore.Remove(e.Certificate.Thumbprint);
+                        }
                         txt = "S7A Power Tool Certificate accepted and moved from the 'Rejected' to the 'Trusted' Store!";
                         parent.Write2LogViewer(ServerService.ELOG_ENTRY_TYPES.information, txt);
                         logger.LogInformation(txt);
