@@ -1,9 +1,0 @@
-using NormeTra.UaBase;
-using NormeTra.UaServer.Model;
-
-namespace NormeTra.UaServer
-{
-    public partial class ServerManager : SessionServerBase, IServerMethods, IServerConfigurationMethods, ITraceObjectMethods
-    {
-    }
-}
