@@ -5,7 +5,7 @@ using Xunit;
 namespace S7A.Tests
 {
     /// <summary>
-    /// J1: block types by TIA data type, and block field errors through the error layers.
+    /// Block types by TIA data type, and block field errors through the error layers.
     /// </summary>
     public class JalveRiaTests
     {

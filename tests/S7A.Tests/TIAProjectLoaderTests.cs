@@ -7,7 +7,7 @@ using Xunit;
 namespace S7A.Tests
 {
     /// <summary>
-    /// T1, T2: TIAProjectLoader's Main, with the AGLink stand-in that is never activated.
+    /// TIAProjectLoader's Main, with the AGLink stand-in that is never activated.
     /// </summary>
     public class TIAProjectLoaderTests
     {

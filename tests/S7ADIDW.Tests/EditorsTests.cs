@@ -124,7 +124,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void ObjectEditors_ChannelDeviceDataBlockEdits_GoToTheDriver()
         {
-            // G4: each form docks from the tree, shows its object and writes edits through the driver.
+            // each form docks from the tree, shows its object and writes edits through the driver.
             NewConfigurationWithDataBlock();
             CICSDrvChannel channel = gui.Ui(() => Drv.ChannelList[0]);
             CICSDrvDevice device = gui.Ui(() => channel.DeviceList[0]);
@@ -204,7 +204,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void ObjectEditors_ListsShowTheirChildrenAsTheFormsOpen()
         {
-            // G1/G4: the driver form the main form opens has a row per channel, the channel form one per device.
+            // the driver form the main form opens has a row per channel, the channel form one per device.
             NewConfigurationWithDataBlock();
             gui.Ui(() => Tree.SelectedNode = Root);
             gui.Call("buttonElementRibbonActionChannelAdd_Click", null, EventArgs.Empty);
@@ -224,7 +224,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void ObjectEditors_RadioButtonClick_ChecksItAndReachesTheDriver()
         {
-            // G4: a click on "Offset element" checks it instead of "Offset byte" and sets the channel's offset in the driver.
+            // a click on "Offset element" checks it instead of "Offset byte" and sets the channel's offset in the driver.
             NewConfigurationWithDataBlock();
             CICSDrvChannel channel = gui.Ui(() => Drv.ChannelList[0]);
             CICSFormChanCfg_Phys channelForm = Open<CICSFormChanCfg_Phys>(channel);
@@ -241,7 +241,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void DeviceForm_BackupEnabledTicked_TellsTheFormAndItsPanelFollows()
         {
-            // G4: the value the check box writes (with notify) raises PropertyValueChanged; the backup panel follows at once.
+            // the value the check box writes (with notify) raises PropertyValueChanged; the backup panel follows at once.
             NewConfigurationWithDataBlock();
             CICSDrvDevice device = gui.Ui(() => Drv.ChannelList[0].DeviceList[0]);
             string changed = null;
@@ -260,7 +260,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void DeviceForm_OpenedAndClosed_LeavesTheConfigurationSaved()
         {
-            // G2: a device form's fields left as they are change nothing, so a saved configuration stays saved.
+            // a device form's fields left as they are change nothing, so a saved configuration stays saved.
             NewConfigurationWithDataBlock();
             string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "S7ADIDW_Test_" + Guid.NewGuid().ToString("N") + ".S7A");
             gui.Ui(() => gui.Field<SaveFileDialog>("saveFileDialog").FileName = file);
@@ -276,7 +276,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void DataBlockForm_RateFieldEnteredAndLeftWithoutTyping_Keeps200ms()
         {
-            // G4: the rate field shows 200 ms as 0 s (no decimal places); entered and left untyped, the rate stays.
+            // the rate field shows 200 ms as 0 s (no decimal places); entered and left untyped, the rate stays.
             NewConfigurationWithDataBlock();
             CICSDrvDataBlockPolled block = gui.Ui(() => (CICSDrvDataBlockPolled)Drv.ChannelList[0].DeviceList[0].DataBlockList[0]);
             Assert.True(gui.Ui(() => block.ValidatePropertyValue(true, () => block.PrimaryPollTimeAsMilliseconds, 200u)));
@@ -292,7 +292,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void DataBlockForm_StartIndexAndMemoryArea_TakenByTheDriver()
         {
-            // G4: the S7A block form hands a new start as the block's address text, which the driver takes as its start
+            // the S7A block form hands a new start as the block's address text, which the driver takes as its start
             // index; a memory area chosen by name is taken; a start that would end the block past 65535 is refused.
             NewConfigurationWithDataBlock();
             CICSDrvDataBlockPhys block = gui.Ui(() => (CICSDrvDataBlockPhys)Drv.ChannelList[0].DeviceList[0].DataBlockList[0]);
@@ -318,7 +318,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void Statistics_RefreshEverySecond_ResetCounters_AccessCharts()
         {
-            // G5: the driver form's statistics panel follows the driver's counters; the ribbon resets them.
+            // the driver form's statistics panel follows the driver's counters; the ribbon resets them.
             NewConfigurationWithDataBlock();
             CICSFormDrvConfig driverForm = Open<CICSFormDrvConfig>(Drv);
             gui.Ui(() => Get<RadCollapsiblePanel>(driverForm, "collapsiblePanelStatistics").Expand());
@@ -366,7 +366,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void Statistics_DriverFormFirstPage_ShowsTheDriversChannelCount()
         {
-            // G5: the driver form's first statistics page holds the driver's totals and performance,
+            // the driver form's first statistics page holds the driver's totals and performance,
             // filled by the statistics read.
             NewConfigurationWithDataBlock();
             CICSFormDrvConfig driverForm = Open<CICSFormDrvConfig>(Drv);
@@ -380,7 +380,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void DataBlockForm_GroupsAndFieldsOneBelowTheOther()
         {
-            // G4: the data-block form's common fields and groups lie one below the other, each
+            // the data-block form's common fields and groups lie one below the other, each
             // within its split panel, none covering another.
             NewConfigurationWithDataBlock();
             CICSFormDataBlockCfg_Phys form = Open<CICSFormDataBlockCfg_Phys>(gui.Ui(() => Drv.ChannelList[0].DeviceList[0].DataBlockList[0]));
@@ -400,7 +400,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void DataBlockForm_InPreviewTabWhileAnotherTabIsSelected_ShowsFromItsTop()
         {
-            // G4/G5: a channel in the preview tab, the driver tab selected, then a data block
+            // a channel in the preview tab, the driver tab selected, then a data block
             // previewed: the reused tab shows the whole form from its top, with its scroll bar.
             NewConfigurationWithDataBlock();
             gui.Call("CloseAllDockWindows");
@@ -423,7 +423,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void SymbolTable_EditCopyPasteDeleteWatchAndOwnTab()
         {
-            // G6: the driver form's symbol table creates symbols at the driver, validates addresses,
+            // the driver form's symbol table creates symbols at the driver, validates addresses,
             // duplicates by copy and paste, deletes, watches values and opens in a tab of its own.
             NewConfigurationWithDataBlock();
             CICSDrvDevice device = gui.Ui(() => Drv.ChannelList[0].DeviceList[0]);
@@ -541,7 +541,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void SymbolTable_PopupEditors_SignalConditioningArrayAndStringOptionsReachTheDriver()
         {
-            // G6: the popup on a symbol's signal conditioning cell edits its EGU range, the ones on
+            // the popup on a symbol's signal conditioning cell edits its EGU range, the ones on
             // its data type cell an array's highest index and a string's length; each value goes
             // to the driver.
             NewConfigurationWithDataBlock();
@@ -647,7 +647,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void DriverRuntime_StartWarnsPerUnlicensedChannel_StopAndStatus()
         {
-            // G7: start from the ribbon: one warning per unlicensed channel, the driver runs anyway;
+            // start from the ribbon: one warning per unlicensed channel, the driver runs anyway;
             // the status timer shows it; stop from the ribbon.
             NewConfigurationWithDataBlock();
             gui.Ui(() => Tree.SelectedNode = Root);
@@ -673,7 +673,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void DriverRuntime_DriverWentAway_OffersReconnectAndReconnects()
         {
-            // G7: the driver process ends; the status timer sees RPC_S_SERVER_UNAVAILABLE, asks, and
+            // the driver process ends; the status timer sees RPC_S_SERVER_UNAVAILABLE, asks, and
             // on Yes connects to the new driver and loads its tree again.
             NewConfigurationWithDataBlock();
             CS7ADrvServer old = CS7ADrvServer.Instance;

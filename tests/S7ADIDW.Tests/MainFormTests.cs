@@ -81,7 +81,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void Start_ShowsTreeDriverTabAndLogAndConnects()
         {
-            // G1: connected to the driver, the tree's root is the driver, its tab is open, the log has the start line.
+            // connected to the driver, the tree's root is the driver, its tab is open, the log has the start line.
             Assert.NotNull(gui.Form.LogViewerServer);
             Assert.True(gui.Ui(() => Drv.IsConnected));
             Assert.Equal(CICSDrv.DrvAcronym, gui.Ui(() => Root.Text));
@@ -97,7 +97,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void TreeEditing_AddAppendInsertDuplicateDelete_TreeAndDriverFollow()
         {
-            // G3 through the ribbon and the tree's context menu handlers.
+            // through the ribbon and the tree's context menu handlers.
             NewConfiguration();
             AddChannelFromRibbon();
             gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 1 && Root.Nodes.Count == 1), what: "the added channel");
@@ -222,7 +222,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void TreeDrag_ChannelDeviceDataBlock_TreeAndDriverFollow()
         {
-            // G3 drag-reorder: the last of two channels, devices and data blocks is dragged before
+            // drag reordering: the last of two channels, devices and data blocks is dragged before
             // the first; the tree and the driver's lists take the new order.
             NewConfiguration();
             AddChannelFromRibbon();
@@ -271,7 +271,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void ConfigurationFile_SaveAsMarksUnsavedAndOpenReloads()
         {
-            // G2: save as, '*' for unsaved changes, open reloads the tree from the file.
+            // save as, '*' for unsaved changes, open reloads the tree from the file.
             NewConfiguration();
             // a new configuration has no file to save to: the failed-save box
             lock (gui.MessageBoxTexts) gui.MessageBoxTexts.Clear();
@@ -309,7 +309,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void LogViewer_DriverMessageFilterClearAndWaitBox()
         {
-            // G8: a driver message reaches the grid; the level filter hides it; clear empties it; a wait request opens CFormWait.
+            // a driver message reaches the grid; the level filter hides it; clear empties it; a wait request opens CFormWait.
             RadGridView log = gui.Field<RadGridView>("gridViewMessageList");
             string text = "test warning " + Guid.NewGuid().ToString("N");
             CS7ADrvServer.Instance.Log(text, CS7ADrvServer.LOG_WARNING);
@@ -334,7 +334,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void LogViewer_ConnectedAgain_ShowsADriverMessageOnce()
         {
-            // G8: New and Open connect to the driver again; its messages still reach the log viewer once.
+            // New and Open connect to the driver again; its messages still reach the log viewer once.
             Assert.True(gui.Ui(() => gui.Form.ConnectToDriverBackground()));
             Assert.True(gui.Ui(() => gui.Form.ConnectToDriverBackground()));
             RadGridView log = gui.Field<RadGridView>("gridViewMessageList");
@@ -368,7 +368,7 @@ namespace S7ADIDW.Tests
         [Fact]
         public void UnresolvedAddresses_PageListsAndClears()
         {
-            // G9: an address the driver cannot resolve is listed when the page opens; Clear empties the list.
+            // an address the driver cannot resolve is listed when the page opens; Clear empties the list.
             string address = "NOPLC" + Guid.NewGuid().ToString("N").Substring(0, 6) + ":DB1,0";
             int dataBlockHandle, index, bitNo, dataType, addressId;
             CS7ADrvServer.Instance.ParseIOAddress(address, out dataBlockHandle, out index, out bitNo, out dataType, out addressId);

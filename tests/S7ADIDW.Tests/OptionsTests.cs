@@ -138,7 +138,7 @@ namespace S7ADIDW.Tests
         }
 
         [Fact]
-        public void G10_GeneralOptionsAreSavedToAppConfigAndTheOtherPagesShowTheirValues()
+        public void GeneralOptionsAreSavedToAppConfigAndTheOtherPagesShowTheirValues()
         {
             CICSUserControlOptionsSetupGeneral general = OpenPage<CICSUserControlOptionsSetupGeneral>("toggleButtonGeneral_Click");
             RadSpinEditor width = Member<RadSpinEditor>(general, "spinEditorWindowWidth");
@@ -189,7 +189,7 @@ namespace S7ADIDW.Tests
         }
 
         [Fact]
-        public void G11_OpcUaSettingsPanelReadsAndSavesTheServiceSettingsOverTheLink()
+        public void OpcUaSettingsPanelReadsAndSavesTheServiceSettingsOverTheLink()
         {
             LinkUp();
             CICSUserControlOPCUASettingsPanel panel = OpenPage<CICSUserControlOPCUASettingsPanel>("toggleButtonOptionsDriver_Click");
@@ -228,8 +228,8 @@ namespace S7ADIDW.Tests
             // trust list page: a certificate imported into the rejected store is trusted by moving it
             CUserControlTrustListPanelOPCUA trustList = OpenPage<CUserControlTrustListPanelOPCUA>("toggleButtonOptionsTrustList_Click");
             System.Security.Cryptography.X509Certificates.X509Certificate2 client = new System.Security.Cryptography.X509Certificates.X509Certificate2(
-                CertificateFactory.Create(ApplicationInstance.Default.SecurityProvider, Path.Combine(Path.GetTempPath(), "G11_" + Guid.NewGuid().ToString("N")),
-                    new CreateCertificateSettings { ApplicationUri = "urn:localhost:G11Client", CommonName = "G11Client", DomainNames = new[] { "localhost" } }).GetRawData(false));
+                CertificateFactory.Create(ApplicationInstance.Default.SecurityProvider, Path.Combine(Path.GetTempPath(), "TrustList_" + Guid.NewGuid().ToString("N")),
+                    new CreateCertificateSettings { ApplicationUri = "urn:localhost:TrustListClient", CommonName = "TrustListClient", DomainNames = new[] { "localhost" } }).GetRawData(false));
             ListBox list = Member<ListBox>(trustList, "lstCertificates");
             ComboBox store = Member<ComboBox>(trustList, "ddlStore");
             gui.Ui(() => store.SelectedIndex = 1);
@@ -295,7 +295,7 @@ namespace S7ADIDW.Tests
         }
 
         [Fact]
-        public void G12_AboutShowsNameAndVersionAndF1GoesToTheHelpTopic()
+        public void AboutShowsNameAndVersionAndF1GoesToTheHelpTopic()
         {
             gui.Call("btnHelpAbout_Click", null, EventArgs.Empty);
             SplitPanel help = gui.Field<SplitPanel>("splitPanelHelpRight");

@@ -150,7 +150,7 @@ namespace S7AOPCUAServer.Tests
         }
 
         /// <summary>
-        /// S1 stop: OnStop ends the server thread and logs the stop.
+        /// Stop: OnStop ends the server thread and logs the stop.
         /// </summary>
         public void Dispose()
         {
@@ -183,7 +183,7 @@ namespace S7AOPCUAServer.Tests
         }
 
         [Fact]
-        public void S1_OnStartReadsTheConfigStartsTheLoggerAndTheServerThread()
+        public void OnStartReadsTheConfigStartsTheLoggerAndTheServerThread()
         {
             string log = fixture.LogFileText;
             Assert.Contains("Logger Started", log);
@@ -192,7 +192,7 @@ namespace S7AOPCUAServer.Tests
         }
 
         [Fact]
-        public void S2_EndpointsAreLoggedAndAMissingCertificateIsCreatedInTheStore()
+        public void EndpointsAreLoggedAndAMissingCertificateIsCreatedInTheStore()
         {
             string endpoint = fixture.WaitFor("New Endpoint opc.tcp://localhost:" + fixture.Port);
             Assert.EndsWith("created!", endpoint);
@@ -200,14 +200,14 @@ namespace S7AOPCUAServer.Tests
         }
 
         [Fact]
-        public void S3_ConnectsToTheDriverWhichHasNoOpcUaLicence()
+        public void ConnectsToTheDriverWhichHasNoOpcUaLicence()
         {
             Assert.Contains("S7A UA Server Thread: Driver Background Process connected!", fixture.Messages);
             Assert.Contains("S7A UA Server Thread: No 'OPC UA' license found! Server runs in demo mode!", fixture.Messages);
         }
 
         [Fact]
-        public void S4_AddressSpaceHoldsTheServerObjectItsMethodsFoldersAndTheDriverObjects()
+        public void AddressSpaceHoldsTheServerObjectItsMethodsFoldersAndTheDriverObjects()
         {
             ObjectNode server = fixture.Find("S7A-Server") as ObjectNode;
             Assert.NotNull(server);
@@ -244,7 +244,7 @@ namespace S7AOPCUAServer.Tests
         }
 
         [Fact]
-        public void S5_FlatSymbolHasItsValueAndAddressSettings()
+        public void FlatSymbolHasItsValueAndAddressSettings()
         {
             VariableNode value = fixture.Find("S7A-Server.Channels.CH1.Devices.PLC1.Symbols.Level.Value") as VariableNode;
             Assert.NotNull(value);
@@ -255,7 +255,7 @@ namespace S7AOPCUAServer.Tests
         private const string TiaSymbols = "S7A-Server.Channels.CH2.Devices.TIA1.DataBlocks.DB20.Symbols.";
 
         [Fact]
-        public void S5_TiaDataBlockSymbolsAreBranchFoldersHoldingLeafVariables()
+        public void TiaDataBlockSymbolsAreBranchFoldersHoldingLeafVariables()
         {
             Assert.NotNull(WaitForNode(TiaSymbols + "Motor.Axis.Axis[1].Pos.Value"));
             Assert.IsType<ObjectNode>(fixture.Find(TiaSymbols + "Motor"));
@@ -267,7 +267,7 @@ namespace S7AOPCUAServer.Tests
         }
 
         [Fact]
-        public void S12_ReloadTiaBranchAddsANewLeafOfTheBranchAndDropsARemovedOne()
+        public void ReloadTiaBranchAddsANewLeafOfTheBranchAndDropsARemovedOne()
         {
             Assert.NotNull(WaitForNode(TiaSymbols + "Motor.Axis.Axis[1].Pos.Value"));
             // a leaf of a struct and one of an array element, whose branch node id names the array twice
@@ -310,7 +310,7 @@ namespace S7AOPCUAServer.Tests
         }
 
         [Fact]
-        public void S12_AChannelAddedAtTheDriverAppearsAfterTheReloadRequest()
+        public void AChannelAddedAtTheDriverAppearsAfterTheReloadRequest()
         {
             int channel;
             Assert.Equal(CS7ADrvServer.S_OK, CS7ADrvServer.Instance.AddObject(0, EDrvObjType.Channel, "1", -1, 0, out channel));
@@ -332,7 +332,7 @@ namespace S7AOPCUAServer.Tests
         }
 
         [Fact]
-        public void S12_ASymbolChangedAtTheDriverIsReloadedThroughThePropertyChangeNotification()
+        public void ASymbolChangedAtTheDriverIsReloadedThroughThePropertyChangeNotification()
         {
             int plc1 = FindHandle(EDrvObjType.Device, "PLC1");
             int symbol;
@@ -372,7 +372,7 @@ namespace S7AOPCUAServer.Tests
         }
 
         [Fact]
-        public void S6_AMonitoredSymbolValueFollowsTheDriversMemory()
+        public void AMonitoredSymbolValueFollowsTheDriversMemory()
         {
             using (NormeTra.UaClient.Session session = fixture.Connect())
             {
@@ -399,7 +399,7 @@ namespace S7AOPCUAServer.Tests
         }
 
         [Fact]
-        public void S6_AMonitoredDriverPropertyFollowsTheDriver()
+        public void AMonitoredDriverPropertyFollowsTheDriver()
         {
             using (NormeTra.UaClient.Session session = fixture.Connect())
             {
@@ -417,7 +417,7 @@ namespace S7AOPCUAServer.Tests
         }
 
         [Fact]
-        public void S7_SessionsAreLoggedAndAUserNameLoginNeedsTheConfiguredPassword()
+        public void SessionsAreLoggedAndAUserNameLoginNeedsTheConfiguredPassword()
         {
             using (NormeTra.UaClient.Session session = fixture.Connect(OPCUAClassLibrary.COPCUASrv.OPC_UA_LU, OPCUAClassLibrary.COPCUASrv.OPC_UA_LP))
             {
@@ -431,7 +431,7 @@ namespace S7AOPCUAServer.Tests
         }
 
         [Fact]
-        public void S8_LogViewerMessagesReachAClientEventItemAndTheLastHundredAreKept()
+        public void LogViewerMessagesReachAClientEventItemAndTheLastHundredAreKept()
         {
             ushort ns = fixture.Server.TypeNamespaceIndex;
             EventFilter filter = new EventFilter();
@@ -449,24 +449,24 @@ namespace S7AOPCUAServer.Tests
 
                 for (int i = 0; i < 120; i++)
                 {
-                    fixture.Service.Write2LogViewer(ELOG_ENTRY_TYPES.warning, "S8 message " + i);
+                    fixture.Service.Write2LogViewer(ELOG_ENTRY_TYPES.warning, "log message " + i);
                 }
                 DateTime end = DateTime.Now.AddSeconds(10);
-                while (DateTime.Now < end && !events.ToArray().Any(f => "S8 message 119".Equals(f[1].Value))) Thread.Sleep(50);
+                while (DateTime.Now < end && !events.ToArray().Any(f => "log message 119".Equals(f[1].Value))) Thread.Sleep(50);
             }
-            VariantCollection last = events.ToArray().Single(f => "S8 message 119".Equals(f[1].Value));
+            VariantCollection last = events.ToArray().Single(f => "log message 119".Equals(f[1].Value));
             Assert.IsType<DateTime>(last[0].Value);
             Assert.Equal((ushort)ELOG_ENTRY_TYPES.warning, last[2].Value);
 
             List<LANTAVIA.LogMessageBuffer.CLogMessageBufferElement> kept = fixture.Service.backgroundThreads.GetAllLogViewerMessages();
             Assert.Equal(100, kept.Count);
-            Assert.Equal("S8 message 119", kept.Last().MtcServerMessage);
+            Assert.Equal("log message 119", kept.Last().MtcServerMessage);
             Assert.Equal((ushort)ELOG_ENTRY_TYPES.warning, kept.Last().MtcServerMessageType);
             Assert.NotNull(kept.Last().LogEvent);
         }
 
         [Fact]
-        public void S9_PropertyDataIsReadAndWrittenAndABadValueAnswersItsErrorStatus()
+        public void PropertyDataIsReadAndWrittenAndABadValueAnswersItsErrorStatus()
         {
             List<Variant> read = fixture.Call("GetPropertyData", new Variant((int)OPCUAClassLibrary.EUAConfigPropertiesGroupId.GrpApplication), new Variant(new[] { "Port", "EndpointUrl" }));
             IcsDrvPropValueDataType[] values = (IcsDrvPropValueDataType[])read[0].Value;
@@ -484,7 +484,7 @@ namespace S7AOPCUAServer.Tests
         }
 
         [Fact]
-        public void S10_TheCurrentCertificateIsTheOneInTheOwnStore()
+        public void TheCurrentCertificateIsTheOneInTheOwnStore()
         {
             List<Variant> outputs = fixture.Call("GetCurrentCertificate");
             Assert.Equal(0u, outputs[0].ToUInt32());
@@ -493,7 +493,7 @@ namespace S7AOPCUAServer.Tests
         }
 
         [Fact]
-        public void S10_AnS7APowerToolClientCertificateIsTrustedAutomaticallyAndOthersAreNot()
+        public void AnS7APowerToolClientCertificateIsTrustedAutomaticallyAndOthersAreNot()
         {
             ICertificate tool = ClientCertificate("S7APowerTool@" + Dns.GetHostName());
             ICertificate other = ClientCertificate("OtherTool@" + Dns.GetHostName());
@@ -531,7 +531,7 @@ namespace S7AOPCUAServer.Tests
         }
 
         [Fact]
-        public void S11_TestEndpointConnectsToTheServerAndAnswersAnErrorWhereNothingListens()
+        public void TestEndpointConnectsToTheServerAndAnswersAnErrorWhereNothingListens()
         {
             string policy = "http://opcfoundation.org/UA/SecurityPolicy#None";
             List<Variant> own = fixture.Call("TestEndpoint", new Variant("opc.tcp://localhost:" + fixture.Port), new Variant(policy), new Variant(""), new Variant(""));
@@ -549,7 +549,7 @@ namespace S7AOPCUAServer.Tests
         }
 
         [Fact]
-        public void S11_TheServerRegistersAtTheGdsNamedInItsSettingsAndGetsItsCertificateSigned()
+        public void TheServerRegistersAtTheGdsNamedInItsSettingsAndGetsItsCertificateSigned()
         {
             string url = "opc.tcp://localhost:" + FreePortForTest();
             NormeTra.UaGds.GlobalDiscoveryServer gds = NormeTra.UaGds.GlobalDiscoveryServer.Start(url, Path.Combine(ServiceFixture.WorkDir, "Gds"));
