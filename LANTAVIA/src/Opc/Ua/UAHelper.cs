@@ -15,26 +15,26 @@ namespace Opc.Ua
         {
             switch (quality & 0xFC)
             {
-                case 0xC0: return new StatusCode(0x00000000u);  // Good
-                case 0xD8: return new StatusCode(0x00960000u);  // GoodLocalOverride
-                case 0x40: return new StatusCode(0x40000000u);  // Uncertain
-                case 0x44: return new StatusCode(0x40900000u);  // UncertainLastUsableValue
-                case 0x50: return new StatusCode(0x40930000u);  // UncertainSensorNotAccurate
-                case 0x54: return new StatusCode(0x40940000u);  // UncertainEngineeringUnitsExceeded
-                case 0x58: return new StatusCode(0x40950000u);  // UncertainSubNormal
-                case 0x04: return new StatusCode(0x80890000u);  // BadConfigurationError
-                case 0x08: return new StatusCode(0x808A0000u);  // BadNotConnected
-                case 0x0C: return new StatusCode(0x808B0000u);  // BadDeviceFailure
-                case 0x10: return new StatusCode(0x808C0000u);  // BadSensorFailure
-                case 0x14: return new StatusCode(0x408F0000u);  // UncertainNoCommunicationLastUsableValue
-                case 0x18: return new StatusCode(0x80310000u);  // BadNoCommunication
-                case 0x1C: return new StatusCode(0x808D0000u);  // BadOutOfService
-                case 0x20: return new StatusCode(0x80320000u);  // BadWaitingForInitialData
+                case 0xC0: return StatusCodes.Good;
+                case 0xD8: return StatusCodes.GoodLocalOverride;
+                case 0x40: return StatusCodes.Uncertain;
+                case 0x44: return StatusCodes.UncertainLastUsableValue;
+                case 0x50: return StatusCodes.UncertainSensorNotAccurate;
+                case 0x54: return StatusCodes.UncertainEngineeringUnitsExceeded;
+                case 0x58: return StatusCodes.UncertainSubNormal;
+                case 0x04: return StatusCodes.BadConfigurationError;
+                case 0x08: return StatusCodes.BadNotConnected;
+                case 0x0C: return StatusCodes.BadDeviceFailure;
+                case 0x10: return StatusCodes.BadSensorFailure;
+                case 0x14: return StatusCodes.UncertainNoCommunicationLastUsableValue;
+                case 0x18: return StatusCodes.BadNoCommunication;
+                case 0x1C: return StatusCodes.BadOutOfService;
+                case 0x20: return StatusCodes.BadWaitingForInitialData;
                 default:
                     // other sub states keep only their quality class
-                    if ((quality & 0xC0) == 0xC0) return new StatusCode(0x00000000u);
-                    if ((quality & 0xC0) == 0x40) return new StatusCode(0x40000000u);
-                    return new StatusCode(0x80000000u);
+                    if ((quality & 0xC0) == 0xC0) return StatusCodes.Good;
+                    if ((quality & 0xC0) == 0x40) return StatusCodes.Uncertain;
+                    return StatusCodes.Bad;
             }
         }
     }
