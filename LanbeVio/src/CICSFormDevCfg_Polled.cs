@@ -13,7 +13,6 @@ using Telerik.WinControls.Data;
 using ICSDrvClassLibrary;
 using ICSForms;
 using L = LanbeVio.Properties.Strings;
-using EstLinq = System.Linq.Expressions;
 
 namespace LanbeVio
 {
@@ -324,48 +323,48 @@ namespace LanbeVio
         {
           // The Disabled flag and the millisecond value both rebuild the same enable/value cell
           // pair, because either change can alter both cells.
-          if(e.Property.Name == CICSDrvObjectBase.GetPropertyName((EstLinq.Expression<Func<bool>>)(() => dataBlock.PrimaryPollTimeDisabled)))
+          if(e.Property.Name == CICSDrvObjectBase.GetPropertyName(() => dataBlock.PrimaryPollTimeDisabled))
           {
             InitializePrimRateCell(row.Cells[CN_DB_PRIMARY_RATE_ENAB], row.Cells[CN_DB_PRIMARY_RATE], dataBlock);
           }
-          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName((EstLinq.Expression<Func<uint>>)(() => dataBlock.PrimaryPollTimeAsMilliseconds)))
+          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName(() => dataBlock.PrimaryPollTimeAsMilliseconds))
           {
             InitializePrimRateCell(row.Cells[CN_DB_PRIMARY_RATE_ENAB], row.Cells[CN_DB_PRIMARY_RATE], dataBlock);
           }
-          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName((EstLinq.Expression<Func<bool>>)(() => dataBlock.SecondaryPollTimeDisabled)))
+          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName(() => dataBlock.SecondaryPollTimeDisabled))
           {
             InitializeSecRateCell(row.Cells[CN_DB_SECONDARY_RATE_ENAB], row.Cells[CN_DB_SECONDARY_RATE], dataBlock);
           }
-          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName((EstLinq.Expression<Func<uint>>)(() => dataBlock.SecondaryPollTimeAsMilliseconds)))
+          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName(() => dataBlock.SecondaryPollTimeAsMilliseconds))
           {
             InitializeSecRateCell(row.Cells[CN_DB_SECONDARY_RATE_ENAB], row.Cells[CN_DB_SECONDARY_RATE], dataBlock);
           }
-          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName((EstLinq.Expression<Func<bool>>)(() => dataBlock.AccessTimeDisabled)))
+          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName(() => dataBlock.AccessTimeDisabled))
           {
             InitializeAccessTimeCell(row.Cells[CN_DB_ACCESS_TIME_ENAB], row.Cells[CN_DB_ACCESS_TIME], dataBlock);
           }
-          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName((EstLinq.Expression<Func<uint>>)(() => dataBlock.AccessTimeAsMilliseconds)))
+          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName(() => dataBlock.AccessTimeAsMilliseconds))
           {
             InitializeAccessTimeCell(row.Cells[CN_DB_ACCESS_TIME_ENAB], row.Cells[CN_DB_ACCESS_TIME], dataBlock);
           }
-          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName((EstLinq.Expression<Func<float>>)(() => dataBlock.DeadBand)))
+          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName(() => dataBlock.DeadBand))
           {
             row.Cells[CN_DB_DEAD_BAND].Value = dataBlock.DeadBand;
           }
-          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName((EstLinq.Expression<Func<CICSDrvDataBlockPolled.EBlockWriteModeNum_t>>)(() => dataBlock.BlockWriteModeNum)))
+          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName(() => dataBlock.BlockWriteModeNum))
           {
             InitializeBlockWriteModeCell(row.Cells[CN_DB_BW_MODE], dataBlock);
           }
-          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName((EstLinq.Expression<Func<short>>)(() => dataBlock.LatchDataNum)))
+          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName(() => dataBlock.LatchDataNum))
           {
             // Only a stored 1 checks the box; any other number shows it unchecked.
             row.Cells[CN_DB_LATCH_DATA].Value = (dataBlock.LatchDataNum == 1 ? true : false);
           }
-          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName((EstLinq.Expression<Func<short>>)(() => dataBlock.OutputDisabledNum)))
+          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName(() => dataBlock.OutputDisabledNum))
           {
             row.Cells[CN_DB_DIS_OUTPUT].Value = (dataBlock.OutputDisabledNum == 1 ? true : false);
           }
-          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName((EstLinq.Expression<Func<short>>)(() => dataBlock.CommAlarmingNum)))
+          else if(e.Property.Name == CICSDrvObjectBase.GetPropertyName(() => dataBlock.CommAlarmingNum))
           {
             row.Cells[CN_DB_SUPP_COMM_ALM].Value = (dataBlock.CommAlarmingNum == 1 ? true : false);
           }
