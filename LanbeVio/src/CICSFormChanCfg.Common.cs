@@ -1002,14 +1002,14 @@ namespace LanbeVio
                     }
                     else
                     {
-                        DialogResult result = RadMessageBox.Show(this,
+                        RadMessageBox.Show(this,
                             String.Format(Properties.Strings.SendSortReqFailed_Error, CICSDrv.DrvAcronym, channel.Last_COM_HResult),
                             String.Empty, MessageBoxButtons.OK, RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
                     }
                 }
                 else
                 {
-                    DialogResult result = RadMessageBox.Show(this,
+                    RadMessageBox.Show(this,
                         String.Format(Properties.Strings.UnableSendSortReq_Error, CICSDrv.DrvAcronym),
                         String.Empty, MessageBoxButtons.OK, RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 }

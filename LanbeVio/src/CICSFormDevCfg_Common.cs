@@ -1043,12 +1043,12 @@ namespace LanbeVio
                     }
                     else
                     {
-                        DialogResult result = RadMessageBox.Show(this, String.Format(Strings.SendSortReqFailed_Error, CICSDrv.DrvAcronym, device.Last_COM_HResult), "", MessageBoxButtons.OK, RadMessageIcon.Error);
+                        RadMessageBox.Show(this, String.Format(Strings.SendSortReqFailed_Error, CICSDrv.DrvAcronym, device.Last_COM_HResult), "", MessageBoxButtons.OK, RadMessageIcon.Error);
                     }
                 }
                 else
                 {
-                    DialogResult result = RadMessageBox.Show(this, String.Format(Strings.UnableSendSortReq_Error, CICSDrv.DrvAcronym), "", MessageBoxButtons.OK, RadMessageIcon.Error);
+                    RadMessageBox.Show(this, String.Format(Strings.UnableSendSortReq_Error, CICSDrv.DrvAcronym), "", MessageBoxButtons.OK, RadMessageIcon.Error);
                 }
             }
         }

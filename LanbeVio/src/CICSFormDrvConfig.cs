@@ -637,11 +637,11 @@ namespace LanbeVio {
                         OnChildListOrderChanged(driverObject.Name, new List<string>(sortedChannelNames));
                     }
                     else {
-                        DialogResult answ = RadMessageBox.Show(this, string.Format(Properties.Strings.SendSortReqFailed_Error, CICSDrv.DrvAcronym, driverObject.Last_COM_HResult), "", MessageBoxButtons.OK, RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                        RadMessageBox.Show(this, string.Format(Properties.Strings.SendSortReqFailed_Error, CICSDrv.DrvAcronym, driverObject.Last_COM_HResult), "", MessageBoxButtons.OK, RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
                     }
                 }
                 else {
-                    DialogResult answ = RadMessageBox.Show(this, string.Format(Properties.Strings.UnableSendSortReq_Error, CICSDrv.DrvAcronym), "", MessageBoxButtons.OK, RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                    RadMessageBox.Show(this, string.Format(Properties.Strings.UnableSendSortReq_Error, CICSDrv.DrvAcronym), "", MessageBoxButtons.OK, RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 }
             }
         }

@@ -720,7 +720,7 @@ namespace LanbeVio
                     catch (Exception ex)
                     {
                         ICSErrorLogger.CErrorLogger.LogException(ex, System.String.Empty);
-                        DialogResult resBuffTime = RadMessageBox.Show(this, Properties.Strings.KillProcessFailed, "", MessageBoxButtons.OK, RadMessageIcon.Error, MessageBoxDefaultButton.Button1);
+                        RadMessageBox.Show(this, Properties.Strings.KillProcessFailed, "", MessageBoxButtons.OK, RadMessageIcon.Error, MessageBoxDefaultButton.Button1);
                     }
 
                     // True is returned even when Kill failed; the failure is reported only through

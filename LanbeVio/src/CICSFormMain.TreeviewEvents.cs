@@ -386,7 +386,7 @@ namespace LanbeVio
                     {
                         msg = Strings.SortReqRejected_Error;
                         Write2LogViewer(LOG_ENTRY_TYPES.Error, msg, null, false, false);
-                        DialogResult dr = RadMessageBox.Show(this, msg, "", MessageBoxButtons.OK, Telerik.WinControls.RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                        RadMessageBox.Show(this, msg, "", MessageBoxButtons.OK, Telerik.WinControls.RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
                     }
                 }
                 else if ((targetNode.Level == 2) && (treeViewDragNode.Level == 2))
@@ -410,14 +410,14 @@ namespace LanbeVio
                         {
                             msg = Strings.SortReqRejected_Error;
                             Write2LogViewer(LOG_ENTRY_TYPES.Error, msg, null, false, false);
-                            DialogResult dr = RadMessageBox.Show(this, msg, "", MessageBoxButtons.OK, Telerik.WinControls.RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                            RadMessageBox.Show(this, msg, "", MessageBoxButtons.OK, Telerik.WinControls.RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
                         }
                     }
                     else
                     {
                         msg = Strings.ParChannelNotFound;
                         Write2LogViewer(LOG_ENTRY_TYPES.Error, msg, null, false, false);
-                        DialogResult dr = RadMessageBox.Show(this, msg, "", MessageBoxButtons.OK, Telerik.WinControls.RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                        RadMessageBox.Show(this, msg, "", MessageBoxButtons.OK, Telerik.WinControls.RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
                     }
                 }
                 else if ((targetNode.Level == 3) && (treeViewDragNode.Level == 3))
@@ -441,14 +441,14 @@ namespace LanbeVio
                         {
                             msg = Strings.SortReqRejected_Error;
                             Write2LogViewer(LOG_ENTRY_TYPES.Error, msg, null, false, false);
-                            DialogResult dr = RadMessageBox.Show(this, msg, "", MessageBoxButtons.OK, Telerik.WinControls.RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                            RadMessageBox.Show(this, msg, "", MessageBoxButtons.OK, Telerik.WinControls.RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
                         }
                     }
                     else
                     {
                         msg = "Parent Device not found!";
                         Write2LogViewer(LOG_ENTRY_TYPES.Error, msg, null, false, false);
-                        DialogResult dr = RadMessageBox.Show(this, msg, "", MessageBoxButtons.OK, Telerik.WinControls.RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                        RadMessageBox.Show(this, msg, "", MessageBoxButtons.OK, Telerik.WinControls.RadMessageIcon.Exclamation, MessageBoxDefaultButton.Button1);
                     }
                 }
                 else

@@ -852,7 +852,7 @@ namespace LanbeVio
                                     if (showErrorMsgBox)
                                     {
                                         String errText = String.Format(Properties.Strings.SymbolContainsInvalidSigCond_Error, this.SymbolName, this.PhysAddress);
-                                        DialogResult dr = RadMessageBox.Show(parent, errText, "", MessageBoxButtons.OK, RadMessageIcon.Error);
+                                        RadMessageBox.Show(parent, errText, "", MessageBoxButtons.OK, RadMessageIcon.Error);
                                     }
                                 }
                             }
@@ -901,7 +901,7 @@ namespace LanbeVio
                                             if (showErrorMsgBox)
                                             {
                                                 String errText = String.Format(Properties.Strings.SymbolContainsInvalidHardOpt_Error, this.SymbolName, this.PhysAddress);
-                                                DialogResult dr = RadMessageBox.Show(parent, errText, "", MessageBoxButtons.OK, RadMessageIcon.Error);
+                                                RadMessageBox.Show(parent, errText, "", MessageBoxButtons.OK, RadMessageIcon.Error);
                                             }
                                             break;
                                     }
