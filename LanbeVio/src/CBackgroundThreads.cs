@@ -12,11 +12,6 @@ namespace LanbeVio
 	#region class CBackgroundThreads
 	public class CBackgroundThreads
 	{
-		/// <summary>
-		/// Timer tick in seconds for automatic updates of element values and general conditions
-		/// </summary>
-		private const int CONST_UPDATE_TIMEOUT = 15;
-
 		#region Definitions for the OLE Server Message Thread
 
 		/// <summary>
@@ -115,33 +110,22 @@ namespace LanbeVio
 		/// </summary>
 		private void ICSDrvThread_RequestClient_Fnc()
 		{
-			EOnlineThreadStates ost = EOnlineThreadStates.OS_WarteAufNaechstenRequest;
-			DateTime curTime;
-			TimeSpan ts = new TimeSpan();
+			EOnlineThreadStates onlineThreadState = EOnlineThreadStates.OS_WarteAufNaechstenRequest;
 			string errorText = string.Empty;
 
 			CICSDrvThreadMsgQueueRequests.COnlineRequest request = null;
-			CICSDrvObjectBase icsp = null;
-			List<CICSDrvObjectBase> icsps = null;
-			RadForm icsfrm = null;
-			string sParam = "";
-
-			// Timeout for background statistics update in seconds
-			TimeSpan timeout = new TimeSpan(0, 0, CONST_UPDATE_TIMEOUT);
-			// timeForPropertyReadOut, icspsRpt, timeout, curTime and ts are set here but never
-			// read again in this method.
-			DateTime timeForPropertyReadOut = DateTime.MinValue;
-			List<CICSDrvObjectBase> icspsRpt = new List<CICSDrvObjectBase>();
+			CICSDrvObjectBase backgroundObject = null;
+			List<CICSDrvObjectBase> backgroundObjects = null;
+			RadForm objectForm = null;
+			string requestParameter = "";
 
 			try
 			{
-				curTime = DateTime.Now;
-				ts = new TimeSpan(0, 0, 1);
-				while (ost != EOnlineThreadStates.OS_Ende)
+				while (onlineThreadState != EOnlineThreadStates.OS_Ende)
 				{
 					try
 					{
-						switch (ost)
+						switch (onlineThreadState)
 						{
 							case EOnlineThreadStates.OS_WarteAufNaechstenRequest:
 								if (icsDrvThreadMsgQueueRequests != null)
@@ -153,7 +137,7 @@ namespace LanbeVio
 										// between WaitOne and Reset is lost, but its request is
 										// still picked up by that drain.
 										icsDrvThreadMsgQueueRequests.EventHandle.Reset();
-										ost = EOnlineThreadStates.OS_HoleRequestAusQueue;
+										onlineThreadState = EOnlineThreadStates.OS_HoleRequestAusQueue;
 									}
 								}
 								break;
@@ -169,50 +153,50 @@ namespace LanbeVio
 									switch (request.Type)
 									{
 										case CICSDrvThreadMsgQueueRequests.COnlineRequest.EOnlineRequestType.OpenConfigurationFile:
-											icsp = request.BackgroundObject;
-											icsfrm = request.ObjectForm;
-											sParam = request.Parameter;
-											ost = EOnlineThreadStates.OS_OpenConfiguration;
+											backgroundObject = request.BackgroundObject;
+											objectForm = request.ObjectForm;
+											requestParameter = request.Parameter;
+											onlineThreadState = EOnlineThreadStates.OS_OpenConfiguration;
 											break;
 
 										case CICSDrvThreadMsgQueueRequests.COnlineRequest.EOnlineRequestType.ReadOnlineStateProperties:
-											icsp = request.BackgroundObject;
-											icsps = request.BackgroundObjects;
-											icsfrm = request.ObjectForm;
-											ost = EOnlineThreadStates.OS_HoleOnlineStateWerte;
+											backgroundObject = request.BackgroundObject;
+											backgroundObjects = request.BackgroundObjects;
+											objectForm = request.ObjectForm;
+											onlineThreadState = EOnlineThreadStates.OS_HoleOnlineStateWerte;
 											break;
 
 										case CICSDrvThreadMsgQueueRequests.COnlineRequest.EOnlineRequestType.ReadStatistics:
-											icsp = request.BackgroundObject;
-											icsfrm = request.ObjectForm;
-											ost = EOnlineThreadStates.OS_HoleStatisticsWerte;
+											backgroundObject = request.BackgroundObject;
+											objectForm = request.ObjectForm;
+											onlineThreadState = EOnlineThreadStates.OS_HoleStatisticsWerte;
 											break;
 
 										case CICSDrvThreadMsgQueueRequests.COnlineRequest.EOnlineRequestType.ReadAccessBitmap:
-											icsp = request.BackgroundObject;
-											icsfrm = request.ObjectForm;
-											ost = EOnlineThreadStates.OS_HoleAccessBitmap;
+											backgroundObject = request.BackgroundObject;
+											objectForm = request.ObjectForm;
+											onlineThreadState = EOnlineThreadStates.OS_HoleAccessBitmap;
 											break;
 
 										case CICSDrvThreadMsgQueueRequests.COnlineRequest.EOnlineRequestType.ReadQueueLoad:
-											icsp = request.BackgroundObject;
-											icsfrm = request.ObjectForm;
-											ost = EOnlineThreadStates.OS_HoleCurrentQueueLoad;
+											backgroundObject = request.BackgroundObject;
+											objectForm = request.ObjectForm;
+											onlineThreadState = EOnlineThreadStates.OS_HoleCurrentQueueLoad;
 											break;
 
 										case CICSDrvThreadMsgQueueRequests.COnlineRequest.EOnlineRequestType.ResetStatistics:
-											icsp = request.BackgroundObject;
-											ost = EOnlineThreadStates.OS_LöscheStatisticsWerte;
+											backgroundObject = request.BackgroundObject;
+											onlineThreadState = EOnlineThreadStates.OS_LöscheStatisticsWerte;
 											break;
 
 										default:
-											ost = EOnlineThreadStates.OS_WarteAufNaechstenRequest;
+											onlineThreadState = EOnlineThreadStates.OS_WarteAufNaechstenRequest;
 											break;
 									}
 								}
 								else
 								{
-									ost = EOnlineThreadStates.OS_WarteAufNaechstenRequest;
+									onlineThreadState = EOnlineThreadStates.OS_WarteAufNaechstenRequest;
 								}
 								break;
 
@@ -220,14 +204,14 @@ namespace LanbeVio
 							case EOnlineThreadStates.OS_OpenConfiguration:
 								try
 								{
-									if ((icsp != null) && (icsp is CICSDrv))
+									if ((backgroundObject != null) && (backgroundObject is CICSDrv))
 									{
-										((CICSDrv)icsp).OpenConfigurationFile(sParam);
-										ost = EOnlineThreadStates.OS_SendeWerteAnForm;
+										((CICSDrv)backgroundObject).OpenConfigurationFile(requestParameter);
+										onlineThreadState = EOnlineThreadStates.OS_SendeWerteAnForm;
 									}
 									else
 									{
-										ost = EOnlineThreadStates.OS_Fehler;
+										onlineThreadState = EOnlineThreadStates.OS_Fehler;
 									}
 								}
 								catch (Exception ex)
@@ -235,7 +219,7 @@ namespace LanbeVio
 									// log the error
 									CErrorLogger.LogException(ex, string.Empty);
 									CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, string.Format("Online Thread: Exception! See Log File for detailed information"), null, false, false);
-									ost = EOnlineThreadStates.OS_Fehler;
+									onlineThreadState = EOnlineThreadStates.OS_Fehler;
 								}
 								break;
 
@@ -247,17 +231,17 @@ namespace LanbeVio
 									// longer knows by its DrvObjectID is dropped, so that nothing
 									// is read for objects already removed from the UI. A list with
 									// only nulls or removed objects counts as an error.
-									if ((icsp != null) && (icsp is CICSDrv))
+									if ((backgroundObject != null) && (backgroundObject is CICSDrv))
 									{
-										List<CICSDrvObjectBase> icspsLoc = new List<CICSDrvObjectBase>();
-										foreach (CICSDrvObjectBase icspLoc in icsps)
+										List<CICSDrvObjectBase> existingObjects = new List<CICSDrvObjectBase>();
+										foreach (CICSDrvObjectBase listedObject in backgroundObjects)
 										{
-											if (icspLoc != null)
+											if (listedObject != null)
 											{
 												//Thread-save check
-												if( CICSFormMain.GetObjectByIDStatic(icspLoc.DrvObjectID) != null )
+												if( CICSFormMain.GetObjectByIDStatic(listedObject.DrvObjectID) != null )
 												{
-													icspsLoc.Add(icspLoc);
+													existingObjects.Add(listedObject);
 
 												}
 											}
@@ -268,24 +252,24 @@ namespace LanbeVio
 											}
 										}
 
-										if (icspsLoc.Count > 0)
+										if (existingObjects.Count > 0)
 										{
-											((CICSDrv)icsp).GetPropertyValues(icspsLoc, "OnlineState");
+											((CICSDrv)backgroundObject).GetPropertyValues(existingObjects, "OnlineState");
 											// After the online states are read, this path returns
 											// straight to the queue and never reaches
 											// OS_SendeWerteAnForm. The form is therefore not
 											// called with UpdateFormWithData for this request
 											// type.
-											ost = EOnlineThreadStates.OS_HoleRequestAusQueue;
+											onlineThreadState = EOnlineThreadStates.OS_HoleRequestAusQueue;
 										}
 										else
 										{
-											ost = EOnlineThreadStates.OS_Fehler;
+											onlineThreadState = EOnlineThreadStates.OS_Fehler;
 										}
 									}
 									else
 									{
-										ost = EOnlineThreadStates.OS_Fehler;
+										onlineThreadState = EOnlineThreadStates.OS_Fehler;
 									}
 								}
 								catch (Exception ex)
@@ -293,21 +277,21 @@ namespace LanbeVio
 									// log the error
 									CErrorLogger.LogException(ex, string.Empty);
 									CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, string.Format("Online Thread: Exception! See Log File for detailed information"), null, false, false);
-									ost = EOnlineThreadStates.OS_Fehler;
+									onlineThreadState = EOnlineThreadStates.OS_Fehler;
 								}
 								break;
 
 							case EOnlineThreadStates.OS_HoleStatisticsWerte:
 								try
 								{
-									if (icsp != null)
+									if (backgroundObject != null)
 									{
-										icsp.GetPropertyValues("Statistics");
-										ost = EOnlineThreadStates.OS_SendeWerteAnForm;
+										backgroundObject.GetPropertyValues("Statistics");
+										onlineThreadState = EOnlineThreadStates.OS_SendeWerteAnForm;
 									}
 									else
 									{
-										ost = EOnlineThreadStates.OS_Fehler;
+										onlineThreadState = EOnlineThreadStates.OS_Fehler;
 									}
 								}
 								catch (Exception ex)
@@ -315,21 +299,21 @@ namespace LanbeVio
 									// log the error
 									CErrorLogger.LogException(ex, string.Empty);
 									CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, string.Format("Online Thread: Exception! See Log File for detailed information"), null, false, false);
-									ost = EOnlineThreadStates.OS_Fehler;
+									onlineThreadState = EOnlineThreadStates.OS_Fehler;
 								}
 								break;
 
 							case EOnlineThreadStates.OS_HoleAccessBitmap:
 								try
 								{
-									if (icsp != null)
+									if (backgroundObject != null)
 									{
-										icsp.GetPropertyValues("AccessTimers");
-										ost = EOnlineThreadStates.OS_SendeWerteAnForm;
+										backgroundObject.GetPropertyValues("AccessTimers");
+										onlineThreadState = EOnlineThreadStates.OS_SendeWerteAnForm;
 									}
 									else
 									{
-										ost = EOnlineThreadStates.OS_Fehler;
+										onlineThreadState = EOnlineThreadStates.OS_Fehler;
 									}
 								}
 								catch (Exception ex)
@@ -337,21 +321,21 @@ namespace LanbeVio
 									// log the error
 									CErrorLogger.LogException(ex, string.Empty);
 									CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, string.Format("Online Thread: Exception! See Log File for detailed information"), null, false, false);
-									ost = EOnlineThreadStates.OS_Fehler;
+									onlineThreadState = EOnlineThreadStates.OS_Fehler;
 								}
 								break;
 
 							case EOnlineThreadStates.OS_HoleCurrentQueueLoad:
 								try
 								{
-									if (icsp != null)
+									if (backgroundObject != null)
 									{
-										icsp.GetPropertyValues("QueueLoad");
-										ost = EOnlineThreadStates.OS_SendeWerteAnForm;
+										backgroundObject.GetPropertyValues("QueueLoad");
+										onlineThreadState = EOnlineThreadStates.OS_SendeWerteAnForm;
 									}
 									else
 									{
-										ost = EOnlineThreadStates.OS_Fehler;
+										onlineThreadState = EOnlineThreadStates.OS_Fehler;
 									}
 								}
 								catch (Exception ex)
@@ -359,13 +343,13 @@ namespace LanbeVio
 									// log the error
 									CErrorLogger.LogException(ex, string.Empty);
 									CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, string.Format("Online Thread: Exception! See Log File for detailed information"), null, false, false);
-									ost = EOnlineThreadStates.OS_Fehler;
+									onlineThreadState = EOnlineThreadStates.OS_Fehler;
 								}
 								break;
 
 							case EOnlineThreadStates.OS_SendeWerteAnForm:
-								((IFormUpdate)icsfrm).UpdateFormWithData(icsp, request.Type, request.Option);
-								ost = EOnlineThreadStates.OS_HoleRequestAusQueue;
+								((IFormUpdate)objectForm).UpdateFormWithData(backgroundObject, request.Type, request.Option);
+								onlineThreadState = EOnlineThreadStates.OS_HoleRequestAusQueue;
 								break;
 
 							// A statistics reset has no form, so nothing is sent back to a window
@@ -373,14 +357,14 @@ namespace LanbeVio
 							case EOnlineThreadStates.OS_LöscheStatisticsWerte:
 								try
 								{
-									if (icsp != null)
+									if (backgroundObject != null)
 									{
-										icsp.ResetPropertyValues("Statistics");
-										ost = EOnlineThreadStates.OS_HoleRequestAusQueue;
+										backgroundObject.ResetPropertyValues("Statistics");
+										onlineThreadState = EOnlineThreadStates.OS_HoleRequestAusQueue;
 									}
 									else
 									{
-										ost = EOnlineThreadStates.OS_Fehler;
+										onlineThreadState = EOnlineThreadStates.OS_Fehler;
 									}
 								}
 								catch (Exception ex)
@@ -388,7 +372,7 @@ namespace LanbeVio
 									// log the error
 									CErrorLogger.LogException(ex, string.Empty);
 									CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, string.Format("Online Thread: Exception! See Log File for detailed information"), null, false, false);
-									ost = EOnlineThreadStates.OS_Fehler;
+									onlineThreadState = EOnlineThreadStates.OS_Fehler;
 								}
 								break;
 
@@ -398,7 +382,7 @@ namespace LanbeVio
 								// is what failed.
 								errorText = string.Format("Online Thread: Statistics request failed! See Log File for detailed information");
 								CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, errorText, null, false, false);
-                                ost = EOnlineThreadStates.OS_WarteAufNaechstenRequest;
+                                onlineThreadState = EOnlineThreadStates.OS_WarteAufNaechstenRequest;
 								break;
 						}
 
@@ -409,14 +393,14 @@ namespace LanbeVio
 						if (stoppedEvent_RequestClient != null)
 						{
 							CErrorLogger.LogDebug1("ICSDrvThread_RequestClient_Fnc() Event detected");
-							ost = EOnlineThreadStates.OS_Ende;
+							onlineThreadState = EOnlineThreadStates.OS_Ende;
 						}
 					}
 					catch (Exception ex)
 					{
 						// log the error
 						CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
-						ost = EOnlineThreadStates.OS_WarteAufNaechstenRequest;
+						onlineThreadState = EOnlineThreadStates.OS_WarteAufNaechstenRequest;
 					}
 				}
 
