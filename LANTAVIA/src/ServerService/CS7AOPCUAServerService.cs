@@ -85,10 +85,7 @@ namespace ServerService
 				if (ReadAppConfig())
 				{
 					// Init the error logger
-                    bool erroLoggerOK;
-                    erroLoggerOK = InitErrorlogger();
-
-					if (!erroLoggerOK)
+					if (!InitErrorlogger())
 					{
                         // output to event log
                         EventLog eventLog = new EventLog("Application");
@@ -119,14 +116,13 @@ namespace ServerService
 							GalvaVan.GALSAREX.CS7ADrvProcessDataAddressInfo.logger = errorLogger;
 
                             // finally start all required threads of the background process
-                            bool bSusess = StarteBackgroundThreads();
-                            if (bSusess)
+                            if (StartBackgroundThreads())
                             {
                                 // send server start message to interpreter thread
-                                CServerThreadMessageStart smsg = new CServerThreadMessageStart(CThreadMessage.EMessageType.Request, CThreadMessage.EMessageID.serverStart);
-                                smsg.MsgSource = CThreadMessage.EMessageSrcDestThread.Foreground;
-                                smsg.MsgDest = CThreadMessage.EMessageSrcDestThread.ServerThread;
-                                backgroundThreads.serverThreadMessageQueue.Add(smsg);
+                                CServerThreadMessageStart startMessage = new CServerThreadMessageStart(CThreadMessage.EMessageType.Request, CThreadMessage.EMessageID.serverStart);
+                                startMessage.MsgSource = CThreadMessage.EMessageSrcDestThread.Foreground;
+                                startMessage.MsgDest = CThreadMessage.EMessageSrcDestThread.ServerThread;
+                                backgroundThreads.serverThreadMessageQueue.Add(startMessage);
 
                                 // output to log file
                                 string sLogText = String.Format("S7A OPC UA Server Service V{0} started!", fileVersion);
@@ -371,7 +367,7 @@ namespace ServerService
 		}
 
 		// start background threads
-		private bool StarteBackgroundThreads()
+		private bool StartBackgroundThreads()
 		{
 			bool bResult = true;
 			
