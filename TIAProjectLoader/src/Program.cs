@@ -52,19 +52,19 @@ namespace TIAProjectLoader
                     // keeps its default null rather than an empty string.
                     if (args.Count() == 4)
                     {
-                        string fm = args[3];
-                        byte[] fmBytes = new byte[fm.Length];
-                        for (int i = 0; i < fm.Length; i++)
+                        string filterArgument = args[3];
+                        byte[] filterBytes = new byte[filterArgument.Length];
+                        for (int i = 0; i < filterArgument.Length; i++)
                         {
                             // Each char is cut to its low byte, so a filter that arrives as UTF-8
                             // bytes read one per char is decoded back into the intended text. For
                             // example, "Ã¤" (0xC3, 0xA4) becomes "ä". Chars above 0xFF lose their
                             // high byte.
-                            fmBytes[i] = (byte)fm[i];
+                            filterBytes[i] = (byte)filterArgument[i];
                         }
                         try
                         {
-                            aglFilterString = Encoding.UTF8.GetString(fmBytes, 0, fmBytes.Length);
+                            aglFilterString = Encoding.UTF8.GetString(filterBytes, 0, filterBytes.Length);
                         }
                         catch (Exception exc)
                         {
@@ -82,18 +82,9 @@ namespace TIAProjectLoader
                     // Activation must come before any Symbolic_ call below.
                     AGL4.Activate("<AGLINK-LICENSE-KEY>");
 
-                    int showMessage = 0;
-
-                    if ((showMessage = LoadFilterAndSaveProject()) == 0)
-                    {
-                        exitCode = 0;
-                    }
-                    else
-                    {
-                        // The nonzero AGLink return code becomes the process exit code, so callers
-                        // cannot tell it apart from codes 1 and 2 when it happens to equal them.
-                        exitCode = showMessage;
-                    }
+                    // A nonzero AGLink return code becomes the process exit code, so callers
+                    // cannot tell it apart from codes 1 and 2 when it happens to equal them.
+                    exitCode = LoadFilterAndSaveProject();
                 }
                 else
                 {
