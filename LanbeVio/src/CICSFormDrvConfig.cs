@@ -622,14 +622,14 @@ namespace LanbeVio {
                 // The array has one slot per row. When Rows and ChildRows differ in count, some
                 // rows are not shown, and no partial order is sent to the driver.
                 string[] sortedChannelNames = new string[template.Rows.Count];
-                int ncnt = 0;
+                int nameIndex = 0;
                 // Is there a channel name for every table row?
                 if (template.Rows.Count == template.ChildRows.Count) {
                     // Yes, then create the sorted array to put into the driver object.
                     foreach (GridViewRowInfo gridViewRow in template.ChildRows) {
                         // Names are taken in ChildRows order, which is the order shown after
                         // sorting.
-                        sortedChannelNames[ncnt++] = (gridViewRow.Tag as CICSDrvObjectBase).Name;
+                        sortedChannelNames[nameIndex++] = (gridViewRow.Tag as CICSDrvObjectBase).Name;
                     }
                     // Listeners are told only after the driver accepts the order. On failure the
                     // message shows Last_COM_HResult.

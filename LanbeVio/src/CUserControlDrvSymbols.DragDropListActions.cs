@@ -367,9 +367,9 @@ namespace LanbeVio
 
                         foreach (uint symbolHandle in handlesOnlyOld)
                         {
-                            var deleteme = symbolTable.FirstOrDefault(X => X.Handle == symbolHandle);
-                            if (deleteme != null)
-                                symbolTable.Remove(deleteme);
+                            var removedSymbol = symbolTable.FirstOrDefault(X => X.Handle == symbolHandle);
+                            if (removedSymbol != null)
+                                symbolTable.Remove(removedSymbol);
                         }
 
 

@@ -635,16 +635,16 @@ namespace S7AClassLibrary
                 symbolComponents = new List<string>();
 
                 EParseStates parseState = EParseStates.parseUntilEnd;
-                char[] sub = fullSymbolPath.ToCharArray();
-                int length = sub.Length;
+                char[] pathChars = fullSymbolPath.ToCharArray();
+                int length = pathChars.Length;
 
                 int i = 0;
-                string sbstr = string.Empty;
+                string pathComponent = string.Empty;
                 // An empty path yields exactly one empty level, so SymbolComponents always has at
-                // least one entry and the do/while below never reads sub[0] of an empty array.
-                if (sub.Length == 0)
+                // least one entry and the do/while below never reads pathChars[0] of an empty array.
+                if (pathChars.Length == 0)
                 {
-                    symbolComponents.Add(sbstr);
+                    symbolComponents.Add(pathComponent);
                     return;
                 }
 
@@ -653,30 +653,30 @@ namespace S7AClassLibrary
                     switch (parseState)
                     {
                         case EParseStates.parseUntilEnd:
-                            switch (sub[i])
+                            switch (pathChars[i])
                             {
                                 case '.':
                                     i++;
-                                    symbolComponents.Add(sbstr);
-                                    sbstr = string.Empty;
+                                    symbolComponents.Add(pathComponent);
+                                    pathComponent = string.Empty;
                                     break;
 
                                 // The quote character stays in the level text, so quoted levels
                                 // keep their quotes.
                                 case '\"':
-                                    sbstr += sub[i++].ToString();
+                                    pathComponent += pathChars[i++].ToString();
                                     parseState = EParseStates.parseUntilExcapeEnd;
                                     break;
 
                                 // The level text is not reset here, so the indexed entry that
                                 // follows repeats the array name.
                                 case '[':
-                                    symbolComponents.Add(sbstr);
-                                    sbstr += sub[i++].ToString();
+                                    symbolComponents.Add(pathComponent);
+                                    pathComponent += pathChars[i++].ToString();
                                     break;
 
                                 default:
-                                    sbstr += sub[i++].ToString();
+                                    pathComponent += pathChars[i++].ToString();
                                     break;
                             }
                             break;
@@ -684,20 +684,20 @@ namespace S7AClassLibrary
                         // Only a closing quote returns to normal parsing. A '.' read here is
                         // appended as an ordinary character.
                         case EParseStates.parseUntilExcapeEnd:
-                            switch (sub[i])
+                            switch (pathChars[i])
                             {
                                 case '\"':
-                                    sbstr += sub[i++].ToString();
+                                    pathComponent += pathChars[i++].ToString();
                                     parseState = EParseStates.parseUntilEnd;
                                     break;
 
                                 case '[':
-                                    symbolComponents.Add(sbstr);
-                                    sbstr += sub[i++].ToString();
+                                    symbolComponents.Add(pathComponent);
+                                    pathComponent += pathChars[i++].ToString();
                                     break;
 
                                 default:
-                                    sbstr += sub[i++].ToString();
+                                    pathComponent += pathChars[i++].ToString();
                                     break;
                             }
                             break;
@@ -707,8 +707,8 @@ namespace S7AClassLibrary
 
                 // The trailing text has no '.' after it, so it is added after the loop, and it
                 // becomes the last-level name.
-                symbolComponents.Add(sbstr);
-                lastLevelSymbolName = sbstr;
+                symbolComponents.Add(pathComponent);
+                lastLevelSymbolName = pathComponent;
             }
         }
 
