@@ -827,15 +827,15 @@ namespace LANTAVIA.Background
                     parentId = new NodeId(nodeIdString, m_server.InstanceNamespaceIndex);
 
                     DateTime dtime1 = DateTime.Now;
-                    // The returned values are not used here. The call is only timed into cumRt1.
+                    // The returned values are not used here. The call is only timed into configReadTicks.
                     var dataTypesList = ((ICSDrvClassLibrary.CICSDrvObjectBase)physAddressNode).GetPropertyValues("Configuration");
 
                     DateTime dtime2 = DateTime.Now;
 
                     // The tick difference is cast to UInt32. One tick is 100 ns, so a single span
-                    // above about 429 s wraps the value. The running sums in cumRt1 and cumRt2
+                    // above about 429 s wraps the value. The running sums in configReadTicks and nodeBuildTicks
                     // also wrap.
-                    this.cumRt1 += (UInt32)(dtime2.Ticks - dtime1.Ticks);
+                    this.configReadTicks += (UInt32)(dtime2.Ticks - dtime1.Ticks);
 
                     // The false return of AddDriverObjectNodes is ignored here. Its own failures
                     // are already logged inside it.
@@ -844,7 +844,7 @@ namespace LANTAVIA.Background
 
                     dtime1 = DateTime.Now;
 
-                    this.cumRt2 += (UInt32)(dtime1.Ticks - dtime2.Ticks);
+                    this.nodeBuildTicks += (UInt32)(dtime1.Ticks - dtime2.Ticks);
                 }
 
                 catch (Exception e)

@@ -510,14 +510,14 @@ namespace LANTAVIA.Background
                 // deleted.
                 nodeIdStringServer = "S7A-Server";
                 m_opcServerNodeID = new NodeId(nodeIdStringServer, m_server.InstanceNamespaceIndex);
-                NodeId mandVar3TypeDefinitionId = new NodeId(1002u, m_server.TypeNamespaceIndex);
+                NodeId serverTypeDefinitionId = new NodeId(1002u, m_server.TypeNamespaceIndex);
                 var fxCreateObjectSettings = new CreateObjectSettings()
                 {
                     ParentNodeId = ObjectIds.ObjectsFolder,
                     ReferenceTypeId = ReferenceTypeIds.Organizes,
                     RequestedNodeId = m_opcServerNodeID,
                     BrowseName = new QualifiedName("S7A-Server", m_server.InstanceNamespaceIndex),
-                    TypeDefinitionId = mandVar3TypeDefinitionId,
+                    TypeDefinitionId = serverTypeDefinitionId,
                     NotifierParent = ObjectIds.Server
                 };
 

@@ -153,8 +153,8 @@ namespace LANTAVIA.Background
 							{
 								// These counters are only reset here and are not used further in
 								// this method.
-								cumRt1 = 0;
-								cumRt2 = 0;
+								configReadTicks = 0;
+								nodeBuildTicks = 0;
 								foreach (uint hdl in hdlList)
 								{
 									if (AddSingleFlatPhysicalSymbolNode(driverObjectName, symbolParentNodeId, hdl, symList[i], addNodesToNodeManager))

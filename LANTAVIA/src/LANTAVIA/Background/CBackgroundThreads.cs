@@ -76,8 +76,8 @@ namespace LANTAVIA.Background
         private Process m_ourProcess;
         private CGCHandleCookieTable m_GCHandleCookieTable;
 
-        private uint cumRt1;
-        private uint cumRt2;
+        private uint configReadTicks;
+        private uint nodeBuildTicks;
         /// <summary>
         /// These counters are only used to throttle debug logging in
         /// RegisterDataChangeExceptionAtDriver. They are uint, so they wrap to 0 after 4294967295
@@ -221,7 +221,7 @@ namespace LANTAVIA.Background
             // until that message arrives.
             EMainOperations opState = EMainOperations.serverStopped;
             EServerThreadStates threadState = EServerThreadStates.CheckMessageQueue;
-            string fctname="";
+            string nodeIdStringServer="";
             CThreadMessage message = null;
             DateTime next_updateClientLastContactTime = System.DateTime.Now;
             try
@@ -436,7 +436,7 @@ namespace LANTAVIA.Background
 
                             case EServerThreadStates.AddServerNodeAndStartLogViewerStuff:
                                 //////////////////////////////////////////////////////////////////
-                                if (AddServerNodeAndStartLogViewerStuff(ref fctname))
+                                if (AddServerNodeAndStartLogViewerStuff(ref nodeIdStringServer))
                                 {
                                     threadState = EServerThreadStates.AddServerMethodes;
                                 }
@@ -501,7 +501,7 @@ namespace LANTAVIA.Background
                             case EServerThreadStates.NodeAddServerNodes:
                                 //////////////////////////////////////////////////////////////////
                                 m_ServerNodeList.Clear();
-                                if (AddServerNodes("S7A-Server", fctname, true))
+                                if (AddServerNodes("S7A-Server", nodeIdStringServer, true))
                                 {
                                     threadState = EServerThreadStates.NodeAddChannels;
                                 }
@@ -516,7 +516,7 @@ namespace LANTAVIA.Background
 
                             case EServerThreadStates.NodeAddChannels:
                                 //////////////////////////////////////////////////////////////////
-                                if (AddChannelNodes(fctname, true))
+                                if (AddChannelNodes(nodeIdStringServer, true))
                                 {
                                     threadState = EServerThreadStates.CheckMessageQueue;
                                 }
@@ -531,7 +531,7 @@ namespace LANTAVIA.Background
 
                             case EServerThreadStates.ReloadConfigFromBGS:
                                 //////////////////////////////////////////////////////////////////
-                                if ( ReloadConfigFromBGS(fctname) )
+                                if ( ReloadConfigFromBGS(nodeIdStringServer) )
                                 {
                                     // message still holds the last dequeued message, which is the
                                     // serverReload request that selected this state. The request
