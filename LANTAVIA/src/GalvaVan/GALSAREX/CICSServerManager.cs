@@ -1244,7 +1244,7 @@ namespace GalvaVan.GALSAREX
         {
             OPCUAClassLibrary.OPCUAErrors.EServerStatusCode eServerRet = OPCUAClassLibrary.OPCUAErrors.EServerStatusCode.ServerStatus_NoError;
 
-            using (DirectoryCertificateStore rsrcstore = new DirectoryCertificateStore(base.Application.SecurityProvider, storePath, false))
+            using (DirectoryCertificateStore directoryStore = new DirectoryCertificateStore(base.Application.SecurityProvider, storePath, false))
             {
                 if (certificates != null)
                 {
@@ -1253,7 +1253,7 @@ namespace GalvaVan.GALSAREX
                         try
                         {
                             Certificate x509Cert = new Certificate(certBytes, true);
-                            rsrcstore.Add(x509Cert, true);
+                            directoryStore.Add(x509Cert, true);
                         }
                         catch (Exception)
                         {
@@ -1269,7 +1269,7 @@ namespace GalvaVan.GALSAREX
                         try
                         {
                             X509CRL x509Crl = new X509CRL(crlBytes);
-                            rsrcstore.AddCRL(x509Crl);
+                            directoryStore.AddCRL(x509Crl);
                         }
                         catch (Exception)
                         {
@@ -1518,11 +1518,11 @@ namespace GalvaVan.GALSAREX
                             if (result.Thumbprint == certificate.Thumbprint)
                                 certificateFile.Delete();
                         }
-                        catch (Exception erds)
+                        catch (Exception storeException)
                         {
-                            ourServerThread.Logger.LogException(erds);
+                            ourServerThread.Logger.LogException(storeException);
                             eServerRet = OPCUAClassLibrary.OPCUAErrors.EServerStatusCode.ServerStatus_ExceptionError;
-                            rts = erds.Message;
+                            rts = storeException.Message;
                             break;
                         }
 
@@ -1751,11 +1751,11 @@ namespace GalvaVan.GALSAREX
                 // Wait for answer event.
                 eServerRet = OPCUAClassLibrary.OPCUAErrors.EServerStatusCode.ServerStatus_NoError;
 
-                DateTime endT = DateTime.Now + new TimeSpan(0, 0, 5);
+                DateTime deadline = DateTime.Now + new TimeSpan(0, 0, 5);
                 while (responseQueue.Count == 0) // blocks until indication received.
                 {
                     System.Threading.Thread.Sleep(100);
-                    if (DateTime.Now > endT)
+                    if (DateTime.Now > deadline)
                     {
                         eServerRet = OPCUAClassLibrary.OPCUAErrors.EServerStatusCode.ServerStatus_NoAnswerError;
                         break;
@@ -2130,15 +2130,15 @@ namespace GalvaVan.GALSAREX
                         // check for issuer.
                         if (!SecurityUtils.CompareDistinguishedName(certificate.IssuerName, certificate.SubjectName))
                         {
-                            using (DirectoryCertificateStore ptrstore = new DirectoryCertificateStore(base.Application.SecurityProvider, trustedStorePath, false))
+                            using (DirectoryCertificateStore trustedStore = new DirectoryCertificateStore(base.Application.SecurityProvider, trustedStorePath, false))
                             {
                                 // find issuer.
-                                ICertificate issuer = ptrstore.Find(certificate.IssuerName);
+                                ICertificate issuer = trustedStore.Find(certificate.IssuerName);
 
                                 if (issuer != null)
                                 {
                                     store.Add(issuer, true);
-                                    store.AddCRLs(ptrstore.GetCRLs(issuer), true);
+                                    store.AddCRLs(trustedStore.GetCRLs(issuer), true);
                                 }
                             }
                         }

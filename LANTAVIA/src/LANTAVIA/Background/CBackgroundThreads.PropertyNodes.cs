@@ -67,7 +67,7 @@ namespace LANTAVIA.Background
                                 propertyDescription = configurationPropertyDescriptions[configurationPropertyNames.IndexOf(propertyName)];
 
                                 // Get the opc ua datatype id for the data type of the property
-                                configurationDataTypeNodeId = GetDataTypeNodeIdFormTypeName(configurationPropertyTypes[configIndex].Name);
+                                configurationDataTypeNodeId = GetDataTypeNodeIdFromTypeName(configurationPropertyTypes[configIndex].Name);
 
                                 if (configurationDataTypeNodeId != null)
                                 {
@@ -232,7 +232,7 @@ namespace LANTAVIA.Background
             /// resolve through the server's namespace table. Any other name returns null, which
             /// callers treat as unsupported. The match is exact and case-sensitive.
             /// </summary>
-            private NodeId GetDataTypeNodeIdFormTypeName(string dataTypeName)
+            private NodeId GetDataTypeNodeIdFromTypeName(string dataTypeName)
             {
                 NodeId retValue = null;
 
