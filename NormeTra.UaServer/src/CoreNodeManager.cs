@@ -150,7 +150,7 @@ namespace NormeTra.UaServer
             XmlDocument document = new XmlDocument();
 
             // load the nodeset.
-            Stream istrm = null;
+            Stream resourceStream = null;
 
             try
             {
@@ -158,8 +158,8 @@ namespace NormeTra.UaServer
                 string resourceName = "NormeTra.UaServer.ServerModel.servermodel.xml";
                 // The model is read from an embedded resource of this assembly, so the resource
                 // name must match the project's embedding.
-                istrm = NormeTra.UaBase.PlatformUtils.GetAssembly(this.GetType()).GetManifestResourceStream(resourceName);
-                document.Load(istrm);
+                resourceStream = NormeTra.UaBase.PlatformUtils.GetAssembly(this.GetType()).GetManifestResourceStream(resourceName);
+                document.Load(resourceStream);
 
                 // find the namespace uri.
                 XmlNode uri = document.DocumentElement.FirstChild;
@@ -197,9 +197,9 @@ namespace NormeTra.UaServer
             }
             finally
             {
-                if (istrm != null)
+                if (resourceStream != null)
                 {
-                    istrm.Close();
+                    resourceStream.Close();
                 }
             }
            

@@ -360,12 +360,12 @@ namespace NormeTra.UaServer
                 // process request.
                 RequestContext context = ValidateRequest(request.RequestHeader, incoming, ServiceType.QueryFirst);
 
-                ViewHandle viewhdle = null;
+                ViewHandle viewHandle = null;
 
                 {
                     // The view is resolved first, because the query handle is created from this
                     // view handle. A Bad result stops the request before any query is begun.
-                    var result = RootNodeManager.GetViewHandle(context, request.View, out viewhdle);
+                    var result = RootNodeManager.GetViewHandle(context, request.View, out viewHandle);
 
                     if (StatusCode.IsBad(result))
                     {
@@ -373,9 +373,9 @@ namespace NormeTra.UaServer
                     }
                 }
 
-                QueryHandle querHandle = null;
+                QueryHandle queryHandle = null;
                 {
-                    var result = GetQueryHandle(context, viewhdle, out querHandle);
+                    var result = GetQueryHandle(context, viewHandle, out queryHandle);
                     if (StatusCode.IsBad(result))
                     {
                         throw new StatusException(result);
@@ -384,8 +384,8 @@ namespace NormeTra.UaServer
 
                 QueryContinuationPoint continuationPoint = new QueryContinuationPoint()
                 {
-                    ViewToQuery = viewhdle,
-                    QueryHandle = querHandle,
+                    ViewToQuery = viewHandle,
+                    QueryHandle = queryHandle,
                     NodeTypes = request.NodeTypes,
                     Filter = request.Filter,
                     MaxDataSetsToReturn = request.MaxDataSetsToReturn,

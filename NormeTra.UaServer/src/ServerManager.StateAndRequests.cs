@@ -23,25 +23,25 @@ namespace NormeTra.UaServer
         private void LoadDefaultStrings()
         {
             // get a list of the current default error strings.
-            System.IO.Stream istrm = null;
+            System.IO.Stream resourceStream = null;
             foreach (string file in PlatformUtils.GetAssembly(typeof(ServerManager)).GetManifestResourceNames())
             {
                 // The first manifest resource whose name ends in ".StatusCode.csv", ignoring case,
                 // is used. If there is none, no default strings are loaded.
                 if (file.EndsWith(".StatusCode.csv", StringComparison.OrdinalIgnoreCase))
                 {
-                    istrm = PlatformUtils.GetAssembly(typeof(ServerManager)).GetManifestResourceStream(file);
+                    resourceStream = PlatformUtils.GetAssembly(typeof(ServerManager)).GetManifestResourceStream(file);
                     break;
                 }
             }
 
-            if (istrm == null)
+            if (resourceStream == null)
             {
                 return;
             }
 
             // load the error strings from the file.
-            using (StreamReader reader = new StreamReader(istrm))
+            using (StreamReader reader = new StreamReader(resourceStream))
             {
                 string line = reader.ReadLine();
 
