@@ -160,13 +160,13 @@ namespace LanbeVio
             base.Initialize(areWeRunningElevated);
 
             // Suppresses all change handlers while the controls are filled for the first time.
-            inititalization = true;
+            initialization = true;
             UpdateControls();
             ApplyLabelTheme(new RadLabel[] { lblDriverSettings, lblSecuritySettings, lblSecurityPolicies });
             ApplyReadOnlyTextboxTheme();
 
             // From here on, user edits are validated and mark the page dirty.
-            inititalization = false;
+            initialization = false;
         }
 
         /// <summary>
@@ -201,11 +201,11 @@ namespace LanbeVio
             // The flag is saved and restored rather than cleared, because the Validating handlers
             // call this method while Initialize may already have set it. Clearing it here would
             // let change handlers run during the rest of initialization.
-            bool ourOldInitializationFlag = inititalization;
+            bool ourOldInitializationFlag = initialization;
             // While the flag is set, every ValueChanged, ValueChanging and Validating handler
             // returns at once. Filling the controls below therefore neither validates values nor
             // marks the page dirty.
-            inititalization = true;
+            initialization = true;
 
             // Both configuration groups are read before any control is touched. The controls are
             // filled only when both reads succeed, so the page never shows half of a fresh state.
@@ -291,7 +291,7 @@ namespace LanbeVio
             }
 
             // Restores whatever state the caller had, whether true or false.
-            inititalization = ourOldInitializationFlag;
+            initialization = ourOldInitializationFlag;
         }
 
         /// <summary>
@@ -398,7 +398,7 @@ namespace LanbeVio
 
         private void spinnEditorPortNumeric_ValueChanged(object sender, EventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             // The spin editor range is 1024 to 65535, which fits into an unsigned 16-bit value, so
             // the conversion cannot overflow for values the control accepts.
@@ -438,7 +438,7 @@ namespace LanbeVio
 
         private void txtNetworkAddress_Validating(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             // Leading and trailing blanks are dropped before comparing. " host " and "host" count
             // as the same value, and the trimmed form is what gets validated.
@@ -474,7 +474,7 @@ namespace LanbeVio
 
         private void txtLogicalHostName_Validating(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             string value = txtLogicalHostName.Text.Trim();
 
@@ -511,7 +511,7 @@ namespace LanbeVio
 
         private void txtOrganizationName_Validating(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             string value = txtOrganizationName.Text.Trim();
 
@@ -545,7 +545,7 @@ namespace LanbeVio
 
         private void txtInstanceName_Validating(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             string value = txtInstanceName.Text.Trim();
 
@@ -583,7 +583,7 @@ namespace LanbeVio
 
         private void toggleSwitchNoSecurity_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             // Sanity check: At least one security mode must be enabled.
             if (!toggleSwitchSignOnly.Value && !(bool) e.NewValue && !toggleSwitchSignAndEncrypt.Value)
@@ -632,7 +632,7 @@ namespace LanbeVio
         }
         private void toggleSwitchNoSecurity_ValueChanged(object sender, EventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             // This handler runs only after ValueChanging accepted the change, so the page is
             // marked dirty only for validated changes.
@@ -652,7 +652,7 @@ namespace LanbeVio
 
         private void toggleSwitchSignAndEncrypt_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             bool value = (bool) e.NewValue;
 
@@ -689,7 +689,7 @@ namespace LanbeVio
 
         private void toggleSwitchSignAndEncrypt_ValueChanged(object sender, EventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             SetDirty();
 
@@ -705,7 +705,7 @@ namespace LanbeVio
 
         private void toggleSwitchSignOnly_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             bool value = (bool) e.NewValue;
 
@@ -741,7 +741,7 @@ namespace LanbeVio
         }
         private void toggleSwitchSignOnly_ValueChanged(object sender, EventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             SetDirty();
 
@@ -795,7 +795,7 @@ namespace LanbeVio
 
         private void toggleSwitchBasic256Sha256_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             bool value = (bool) e.NewValue;
 
@@ -831,14 +831,14 @@ namespace LanbeVio
 
         private void toggleSwitchBasic256Sha256_ValueChanged(object sender, EventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             SetDirty();
         }
 
         private void toggleSwitchAes128Sha256RsaOaep_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             bool value = (bool) e.NewValue;
             CUAObjectBase.CUAPropertyError propertyError = null;
@@ -871,14 +871,14 @@ namespace LanbeVio
 
         private void toggleSwitchAes128Sha256RsaOaep_ValueChanged(object sender, EventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             SetDirty();
         }
 
         private void toggleSwitchAes256Sha256RsaPss_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             bool value = (bool) e.NewValue;
             CUAObjectBase.CUAPropertyError propertyError = null;
@@ -911,14 +911,14 @@ namespace LanbeVio
 
         private void toggleSwitchAes256Sha256RsaPss_ValueChanged(object sender, EventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             SetDirty();
         }
 
         private void toggleSwitchBasic256_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             bool value = (bool) e.NewValue;
             CUAObjectBase.CUAPropertyError propertyError = null;
@@ -951,13 +951,13 @@ namespace LanbeVio
 
         private void toggleSwitchBasic256_ValueChanged(object sender, EventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
             SetDirty();
         }
 
         private void toggleSwitchBasic128Rsa15_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
 
             bool value = (bool) e.NewValue;
             CUAObjectBase.CUAPropertyError propertyError = null;
@@ -990,7 +990,7 @@ namespace LanbeVio
 
         private void toggleSwitchBasic128Rsa15_ValueChanged(object sender, EventArgs e)
         {
-            if (inititalization) return;
+            if (initialization) return;
             SetDirty();
         }
 

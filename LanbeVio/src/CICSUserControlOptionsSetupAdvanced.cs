@@ -163,7 +163,7 @@ namespace LanbeVio
             // While this flag is set, every ValueChanging handler returns at once. Loading values
             // into the controls therefore never validates them and never marks the page dirty. It
             // is cleared only at the end of this method.
-            inititalization = true;
+            initialization = true;
 
             // First, make sure the current options are actually loaded into the driver
             parentInterface.ICSDrv.GetOptionValues("");
@@ -267,7 +267,7 @@ namespace LanbeVio
 
             // Section headers get their theme only after all values are loaded.
             ApplyLabelTheme(new RadLabel[] { lblServer, lblDataBlock, lblNIO, lblWriteOperation, lblMisc });
-            inititalization = false;
+            initialization = false;
         }
 
         /// <summary>
@@ -309,7 +309,7 @@ namespace LanbeVio
         /// </summary>
         private void toggleSwitchServerAutoStart_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization)
+            if (initialization)
                 return;
 
             short newValue = Convert.ToBoolean(e.NewValue) ? (short)1 : (short)0;
@@ -328,7 +328,7 @@ namespace LanbeVio
 
         private void toggleSwitchServerShowWindow_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization)
+            if (initialization)
                 return;
 
             short newValue = Convert.ToBoolean(e.NewValue) ? (short)1 : (short)0;
@@ -345,7 +345,7 @@ namespace LanbeVio
 
         private void toggleSwitchServerRedAlarming_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization)
+            if (initialization)
                 return;
 
             short newValue = Convert.ToBoolean(e.NewValue) ? (short)1 : (short)0;
@@ -362,7 +362,7 @@ namespace LanbeVio
 
         private void toggleSwitchDataBlockAutoCreate_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization)
+            if (initialization)
                 return;
 
             short newValue = Convert.ToBoolean(e.NewValue) ? (short)1 : (short)0;
@@ -379,7 +379,7 @@ namespace LanbeVio
 
         private void spinEditorDataBlockGapMax_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization)
+            if (initialization)
                 return;
 
             // Convert.ToInt16 rounds the decimal editor value to a whole number. This editor's
@@ -398,7 +398,7 @@ namespace LanbeVio
 
         private void spinEditorDataBlockScansPerSec_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization)
+            if (initialization)
                 return;
 
             short newValue = Convert.ToInt16(e.NewValue);
@@ -415,7 +415,7 @@ namespace LanbeVio
 
         private void toggleSwitchNIOSimulationMode_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization)
+            if (initialization)
                 return;
 
             short newValue = Convert.ToBoolean(e.NewValue) ? (short)1 : (short)0;
@@ -432,7 +432,7 @@ namespace LanbeVio
 
         private void toggleSwitchNIOValidFloat_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization)
+            if (initialization)
                 return;
 
             // Inverse of the load mapping: switch on gives SuppressFloatCheck 0, switch off gives
@@ -452,7 +452,7 @@ namespace LanbeVio
 
         private void toggleSwitchNIOSuppressTSCheck_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization)
+            if (initialization)
                 return;
 
             short newValue = Convert.ToBoolean(e.NewValue) ? (short)1 : (short)0;
@@ -469,7 +469,7 @@ namespace LanbeVio
 
         private void spinEditorWriteLoadWarnLimit_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization)
+            if (initialization)
                 return;
 
             // The editor range, 0 to 9999, fits in a short.
@@ -487,7 +487,7 @@ namespace LanbeVio
 
         private void spinEditorWriteLoadAlarmLimit_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization)
+            if (initialization)
                 return;
 
             short newValue = Convert.ToInt16(e.NewValue);
@@ -504,7 +504,7 @@ namespace LanbeVio
 
         private void spinEditorWriteAutoBlockWriteDelay_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization)
+            if (initialization)
                 return;
 
             short newValue = Convert.ToInt16(e.NewValue);
@@ -521,7 +521,7 @@ namespace LanbeVio
 
         private void spinEditorWriteAutoBlockWriteTimeout_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization)
+            if (initialization)
                 return;
 
             short newValue = Convert.ToInt16(e.NewValue);
@@ -538,7 +538,7 @@ namespace LanbeVio
 
         private void spinEditorMiscShMemSize_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (inititalization)
+            if (initialization)
                 return;
 
             // The editor range here is 0 to 500, in steps of 10.

@@ -96,7 +96,7 @@ namespace LanbeVio
                 base.Initialize(areWeRunningElevated);
                 // While this flag is set, the change handlers ignore the values loaded below, so
                 // loading does not mark the page dirty.
-                this.inititalization = true;
+                this.initialization = true;
                 this.sharedSettings.ReadAppConfig();
                 this.languageOpened = this.sharedSettings.Language;
                 this.parentInterface.ICSDrv.GetOptionValues();
@@ -115,7 +115,7 @@ namespace LanbeVio
                 this.spinEditorWindowHeight.Maximum = this.workingArea.Height;
                 // Set colors of section labels
                 ApplyLabelTheme(new RadLabel[] { lblSelectLanguage, lblWindowSettings });
-                this.inititalization = false;
+                this.initialization = false;
             }
             catch (Exception aException)
             {
@@ -128,7 +128,7 @@ namespace LanbeVio
                                     , MessageBoxDefaultButton.Button1);
                 // The flag is cleared on failure as well; otherwise later user edits would never
                 // reach the shared settings.
-                this.inititalization = false;
+                this.initialization = false;
             }
         }
         #region Protected methods
@@ -183,7 +183,7 @@ namespace LanbeVio
         private void dropDownListLanguage_SelectedIndexChanging(object sender, Telerik.WinControls.UI.Data.PositionChangingCancelEventArgs e)
         {
             e.Cancel = false;
-            if (!this.inititalization)
+            if (!this.initialization)
             {
                 // e.Position is the index being moved to; the selection has not changed yet.
                 var language = this.dropDownListLanguage.Items[e.Position].Tag.ToString();
@@ -211,7 +211,7 @@ namespace LanbeVio
         }
         private void spinEditorWindowWidth_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (!this.inititalization)
+            if (!this.initialization)
             {
                 // ValueChanging carries the value before the editor commits it, so the settings
                 // follow every step of the spin editor.
@@ -226,7 +226,7 @@ namespace LanbeVio
 
         private void spinEditorWindowHeight_ValueChanging(object sender, ValueChangingEventArgs e)
         {
-            if (!this.inititalization)
+            if (!this.initialization)
             {
                 var intvalue = Convert.ToInt32(e.NewValue);
                 if (this.sharedSettings.MainWindowHeight != intvalue)

@@ -17,7 +17,7 @@ namespace ICSForms
         /// <summary>
         /// Set while a page loads its values, so the change handlers do not mark it dirty.
         /// </summary>
-        protected bool inititalization = false;
+        protected bool initialization = false;
         protected bool optionsDirty = false;
         /// <summary>
         /// Whether the page shows a save button.
@@ -71,7 +71,7 @@ namespace ICSForms
 
         protected void SetDirty()
         {
-            if (this.inititalization)
+            if (this.initialization)
                 return;
             this.optionsDirty = true;
             if (this.BtnSave != null)

@@ -96,11 +96,11 @@ namespace ICSForms
 
         public override void Initialize(bool areWeRunningElevated)
         {
-            this.inititalization = true;
+            this.initialization = true;
             base.Initialize(areWeRunningElevated);
             this.txtLogPath.Text = CErrorLogger.LogPath;
             this.txtConfigPath.Text = parentInterface.ICSDrv.CurrentDefaultConfigFilePath;
-            this.inititalization = false;
+            this.initialization = false;
         }
 
         protected override void btnSave_Click(object sender, EventArgs e)
