@@ -273,7 +273,7 @@ namespace LanbeVio
         /// <summary>
         /// An ID that resolves to no object is ignored, and lookup errors are logged.
         /// </summary>
-        protected void SubsribeForDeviceEvents(uint deviceID)
+        protected void SubscribeForDeviceEvents(uint deviceID)
         {
             try
             {
@@ -290,7 +290,7 @@ namespace LanbeVio
             }
         }
 
-        protected void UnsubsribeForDeviceEvents(uint deviceID)
+        protected void UnsubscribeForDeviceEvents(uint deviceID)
         {
             try
             {
@@ -330,7 +330,7 @@ namespace LanbeVio
                 SetSpecificDeviceProperties(deviceRow, (CICSDrvDevice)device);
 
                 // subscribe for device events, esp. device name changes
-                SubsribeForDeviceEvents(device.DrvObjectID);
+                SubscribeForDeviceEvents(device.DrvObjectID);
 
                 // The Tag holds the device object itself. Property updates, edit, duplicate and
                 // sort all read the device back from it.
@@ -1229,7 +1229,7 @@ namespace LanbeVio
             // are removed.
             foreach (GridViewRowInfo r in ChildObjectListGridView.Rows)
             {
-                UnsubsribeForDeviceEvents(Convert.ToUInt32(r.Cells[CN_DEV_ID].Value));
+                UnsubscribeForDeviceEvents(Convert.ToUInt32(r.Cells[CN_DEV_ID].Value));
             }
 
             UnsubscribeEvents();

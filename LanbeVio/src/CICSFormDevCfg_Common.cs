@@ -465,7 +465,7 @@ namespace LanbeVio
         /// Does nothing when no object exists for the ID. Any exception, such as the object not
         /// being a data block, is logged and not rethrown.
         /// </summary>
-        protected void UnsubsribeForDataBlockEvents(uint dbID)
+        protected void UnsubscribeForDataBlockEvents(uint dbID)
         {
             try
             {
@@ -1156,7 +1156,7 @@ namespace LanbeVio
                 foreach (GridViewRowInfo dataBlockRow in this.ChildObjectListGridView.Rows)
                 {
                     uint objectID = Convert.ToUInt32(dataBlockRow.Cells[CN_DB_ID].Value);
-                    UnsubsribeForDataBlockEvents(objectID);
+                    UnsubscribeForDataBlockEvents(objectID);
                 }
 
                 UnsubscribeEvents();

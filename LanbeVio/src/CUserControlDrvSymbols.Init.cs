@@ -58,7 +58,7 @@ namespace LanbeVio {
         RadContextMenu ctMenu = new RadContextMenu();
         private System.ComponentModel.IContainer components = null;
 
-        List<ICSDrvClassLibrary.CICSDrvObjectBase> objectNameChangedEventSubsriberList;
+        List<ICSDrvClassLibrary.CICSDrvObjectBase> objectNameChangedEventSubscriberList;
 
         ICSDrvClassLibrary.CICSDrvDevice device = null;
         ICSDrvClassLibrary.CICSDrvChannel channel = null;
@@ -174,7 +174,7 @@ namespace LanbeVio {
             
             symbolClipBoard = new List<CSymbolGridItemPhys>();
 
-            objectNameChangedEventSubsriberList = new List<ICSDrvClassLibrary.CICSDrvObjectBase>();
+            objectNameChangedEventSubscriberList = new List<ICSDrvClassLibrary.CICSDrvObjectBase>();
 
             // The watch timer ticks drive timerWatch_Tick; the timer is not started here.
             timerWatch.Tick += new EventHandler(timerWatch_Tick);
@@ -239,8 +239,8 @@ namespace LanbeVio {
             }
 
             InitializePopupEditors();
-            SubsribeBGSPropertyValueChangeEvent();
-            SubsribeBGSListChangeEvent();
+            SubscribeBGSPropertyValueChangeEvent();
+            SubscribeBGSListChangeEvent();
 
             try {
 
@@ -311,10 +311,10 @@ namespace LanbeVio {
                                 // Several symbols can share one device object; the subscriber list
                                 // makes sure the name-changed handler is attached once per device,
                                 // not once per symbol.
-                                if (objectNameChangedEventSubsriberList.Contains(symbolEntry.DeviceObject) == false) {
+                                if (objectNameChangedEventSubscriberList.Contains(symbolEntry.DeviceObject) == false) {
                                     symbolEntry.DeviceObject.ObjectsNameChanged +=
                                             new ICSDrvClassLibrary.ObjectsNameChangedEventHandler(symbolEntry_DeviceNameChanged);
-                                    objectNameChangedEventSubsriberList.Add(symbolEntry.DeviceObject);
+                                    objectNameChangedEventSubscriberList.Add(symbolEntry.DeviceObject);
                                 }
                             }
                             else {
@@ -388,7 +388,7 @@ namespace LanbeVio {
             popUpEditors.ValidationSuccessfull += new CFormPopUpEditors.ValidationSuccEventHandler(PopUpEditors_ValidationSuccessfull);
         }
 
-        private void SubsribeBGSPropertyValueChangeEvent() {
+        private void SubscribeBGSPropertyValueChangeEvent() {
             // Removing the handler before adding it keeps the subscription single when
             // InitializeData runs more than once on the same control, so a server change is not
             // handled twice.
@@ -396,7 +396,7 @@ namespace LanbeVio {
             parent.LogViewerServer.ServerObjectPropertyChanged += new ServerObjectPropertyChangedEventHandler(Server_ObjectPropertyChanged);
         }
 
-        private void SubsribeBGSListChangeEvent() {
+        private void SubscribeBGSListChangeEvent() {
             // Same remove-then-add pattern as for property changes: at most one list-change
             // handler from this control on the server object.
             parent.LogViewerServer.ServerObjectListChanged -= new ServerObjectListChangedEventHandler(Server_ObjectListChanged);
