@@ -2688,6 +2688,7 @@ namespace NormeTra.UaServer
 					if (StatusCode.IsBad(result))
 					{
 						results.Add(new MonitoredItemCreateResult() { StatusCode = result });
+						requestData.MonitoredItems.Add(null);
 
 						if (requestData.OperationComplete())
 						{
@@ -2713,6 +2714,7 @@ namespace NormeTra.UaServer
 						if (StatusCode.IsBad(result))
 						{
 							results.Add(new MonitoredItemCreateResult() { StatusCode = result });
+							requestData.MonitoredItems.Add(null);
 
 							if (requestData.OperationComplete())
 							{
@@ -2739,13 +2741,13 @@ namespace NormeTra.UaServer
 					{
 						NotifierOperationHandle handle = handles[ii];
 
-						MonitoredItemCreateRequest request = requestData.Requests[ii];
+						MonitoredItemCreateRequest request = requestData.Requests[handle.Index];
 
-						InternalClientFastEventMonitoredItem fastEventMonitoredItem = requestData.Requests[ii].UserData as InternalClientFastEventMonitoredItem;
-						InternalClientFullEventMonitoredItem fullEventMonitoredItem = requestData.Requests[ii].UserData as InternalClientFullEventMonitoredItem;
+						InternalClientFastEventMonitoredItem fastEventMonitoredItem = requestData.Requests[handle.Index].UserData as InternalClientFastEventMonitoredItem;
+						InternalClientFullEventMonitoredItem fullEventMonitoredItem = requestData.Requests[handle.Index].UserData as InternalClientFullEventMonitoredItem;
 
 						MonitoringData monitoringData = new MonitoringData();
-						requestData.MonitoredItems[ii] = monitoringData;
+						requestData.MonitoredItems[handle.Index] = monitoringData;
 
 						EventNotificationEventHandler callback = null;
 
@@ -2793,7 +2795,7 @@ namespace NormeTra.UaServer
 
 						if (StatusCode.IsBad(result))
 						{
-							results[ii] = new MonitoredItemCreateResult() { StatusCode = result };
+							results[handle.Index] = new MonitoredItemCreateResult() { StatusCode = result };
 
 							if (requestData.OperationComplete())
 							{
@@ -3004,6 +3006,7 @@ namespace NormeTra.UaServer
 						if (!m_monitoredItems.TryGetValue(itemsToModify[ii].MonitoredItemId, out monitoringData))
 						{
 							results.Add(new MonitoredItemModifyResult() { StatusCode = StatusCodes.BadMonitoredItemIdInvalid });
+							requestData.MonitoredItems.Add(null);
 
 							if (requestData.OperationComplete())
 							{
@@ -3033,6 +3036,7 @@ namespace NormeTra.UaServer
 						if (StatusCode.IsBad(error))
 						{
 							results.Add(new MonitoredItemModifyResult() { StatusCode = error });
+							requestData.MonitoredItems.Add(null);
 
 							if (requestData.OperationComplete())
 							{
