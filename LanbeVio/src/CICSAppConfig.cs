@@ -39,7 +39,7 @@ namespace LanbeVio
         // Config-Parameter FP: DEBUG-Level
         private string fp_debug;
         // Config-Parameter FP: DEBUG-Nachrichten OPC-Schnittstelle
-        private string fp_debupOPC;
+        private string fp_debugOPC;
         // Config-Parameter FP: FEHLER-Level
         private string fp_fehler;
         // Config-Parameter FP: INFORMATION-Level
@@ -114,7 +114,7 @@ namespace LanbeVio
         /// Stored as text, so any non-empty value read from the file is kept as it is. Only a
         /// missing or empty value becomes this default.
         /// </summary>
-        private const string GP_DEBUMODE_DEFAULT = "FALSE";
+        private const string GP_DEBUGMODE_DEFAULT = "FALSE";
         #endregion
 
         #region CTOR
@@ -126,7 +126,7 @@ namespace LanbeVio
             // strings instead.
             mainWindowWidth = MAIN_WINDOW_WIDTH_DEFAULT; mainWindowHeight = 1200; startFullscreen = false;
             serviceFlags = EServiceFlags.none;
-            fp_debug = ""; fp_debupOPC = ""; fp_fehler = ""; fp_information = "";
+            fp_debug = ""; fp_debugOPC = ""; fp_fehler = ""; fp_information = "";
             fp_warnung = "";
             gp_view_maxlines = GP_VIEW_MAX_LINES_DEFAULT; gp_logpath = ""; gp_log = "";
             gp_debugmode = "";
@@ -144,7 +144,7 @@ namespace LanbeVio
             pandf_startupConfigFile = srcConfig.pandf_startupConfigFile;
             mainWindowWidth = srcConfig.mainWindowWidth; mainWindowHeight = srcConfig.mainWindowHeight; startFullscreen = srcConfig.startFullscreen;
             serviceFlags = srcConfig.serviceFlags;
-            fp_debug = srcConfig.fp_debug; fp_debupOPC = srcConfig.fp_debupOPC; fp_fehler = srcConfig.fp_fehler; fp_information = srcConfig.fp_information;
+            fp_debug = srcConfig.fp_debug; fp_debugOPC = srcConfig.fp_debugOPC; fp_fehler = srcConfig.fp_fehler; fp_information = srcConfig.fp_information;
             fp_warnung = srcConfig.fp_warnung;
             gp_view_maxlines = srcConfig.gp_view_maxlines; gp_logpath = srcConfig.gp_logpath; gp_log = srcConfig.gp_log;
             gp_debugmode = srcConfig.gp_debugmode;
@@ -223,12 +223,12 @@ namespace LanbeVio
             }
         }
 
-        public string Fp_debupOPC
+        public string Fp_debugOPC
         {
-            get => fp_debupOPC;
+            get => fp_debugOPC;
             set
             {
-                fp_debupOPC = value;
+                fp_debugOPC = value;
             }
         }
 
@@ -396,7 +396,7 @@ namespace LanbeVio
             pandf_startupConfigFile = "";
             mainWindowWidth = 0; mainWindowHeight = 0; startFullscreen = false;
             serviceFlags = EServiceFlags.none;
-            fp_debug = ""; fp_debupOPC = ""; fp_fehler = ""; fp_information = ""; fp_warnung = "";
+            fp_debug = ""; fp_debugOPC = ""; fp_fehler = ""; fp_information = ""; fp_warnung = "";
             gp_view_maxlines = 0; gp_logpath = ""; gp_log = ""; gp_debugmode = "";
             gp_options_pw = "";
             gp_auto_logout_sekunden = 0;
@@ -427,7 +427,7 @@ namespace LanbeVio
                 // The string settings have no fallback. A missing key leaves the field null rather
                 // than empty.
                 fp_debug = ConfigurationManager.AppSettings[PN_FP_Debug];
-                fp_debupOPC = ConfigurationManager.AppSettings[PN_FP_DebugOPC];
+                fp_debugOPC = ConfigurationManager.AppSettings[PN_FP_DebugOPC];
                 fp_fehler = ConfigurationManager.AppSettings[PN_FP_Fehler];
                 fp_information = ConfigurationManager.AppSettings[PN_FP_Information];
                 fp_warnung = ConfigurationManager.AppSettings[PN_FP_Warnung];
@@ -453,7 +453,7 @@ namespace LanbeVio
                 gp_debugmode = ConfigurationManager.AppSettings[PN_GP_DebugMode];
                 // Both null (missing key) and empty are treated as unset.
                 if (String.IsNullOrEmpty(gp_debugmode))
-                    gp_debugmode = GP_DEBUMODE_DEFAULT;
+                    gp_debugmode = GP_DEBUGMODE_DEFAULT;
 
                 // Sprache holen
                 language = ConfigurationManager.AppSettings[LANGUAGE];
@@ -494,7 +494,7 @@ namespace LanbeVio
                 WriteSetting(appcfg, PN_ServiceFlags, ((uint)serviceFlags).ToString());
 
                 WriteSetting(appcfg, PN_FP_Debug, fp_debug);
-                WriteSetting(appcfg, PN_FP_DebugOPC, fp_debupOPC);
+                WriteSetting(appcfg, PN_FP_DebugOPC, fp_debugOPC);
                 WriteSetting(appcfg, PN_FP_Fehler, fp_fehler);
                 WriteSetting(appcfg, PN_FP_Information, fp_information);
                 WriteSetting(appcfg, PN_FP_Warnung, fp_warnung);
