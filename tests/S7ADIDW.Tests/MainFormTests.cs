@@ -179,10 +179,11 @@ namespace S7ADIDW.Tests
         [Fact]
         public void TreeEditing_DeleteChannelWhoseTabsAreOpen_GoneFromTreeAndDriver()
         {
-            NewConfiguration();
+            List<string> names = gui.Ui(() => Drv.ChannelList.Select(x => x.Name).ToList());
+            int channels = names.Count;
             AddChannelFromRibbon();
-            gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == 1 && Root.Nodes.Count == 1), what: "a channel");
-            CICSDrvChannel channel = gui.Ui(() => Drv.ChannelList[0]);
+            gui.WaitFor(() => gui.Ui(() => Drv.ChannelList.Count == channels + 1 && Root.Nodes.Count == channels + 1), what: "a channel");
+            CICSDrvChannel channel = gui.Ui(() => Drv.ChannelList.Single(x => !names.Contains(x.Name)));
             gui.Ui(() => Tree.SelectedNode = NodeOf(channel));
             gui.Call("radContextMenuTreeView_ObjectAdd_Click", null, EventArgs.Empty);
             gui.WaitFor(() => ChildNodes(channel) == 1, what: "a device");
@@ -198,7 +199,7 @@ namespace S7ADIDW.Tests
             lock (gui.MessageBoxTexts) gui.MessageBoxTexts.Clear();
 
             gui.Call("radContextMenuTreeView_ObjectDelete_Click", null, EventArgs.Empty);
-            gui.WaitFor(() => gui.Ui(() => Root.Nodes.Count == 0 && Drv.ChannelList.Count == 0), what: "the channel gone");
+            gui.WaitFor(() => gui.Ui(() => Root.Nodes.Count == channels && Drv.ChannelList.Count == channels), what: "the channel gone");
             lock (gui.MessageBoxTexts) Assert.Empty(gui.MessageBoxTexts);
         }
 
