@@ -1096,26 +1096,7 @@ namespace NormeTra.UaServer
         /// </summary>
         private static bool IsSamePublicKey(RSAParameters key1, RSAParameters key2)
         {
-            byte[][] parts1 = { key1.Modulus, key1.Exponent };
-            byte[][] parts2 = { key2.Modulus, key2.Exponent };
-
-            for (int ii = 0; ii < parts1.Length; ii++)
-            {
-                if (parts1[ii] == null || parts2[ii] == null || parts1[ii].Length != parts2[ii].Length)
-                {
-                    return false;
-                }
-
-                for (int jj = 0; jj < parts1[ii].Length; jj++)
-                {
-                    if (parts1[ii][jj] != parts2[ii][jj])
-                    {
-                        return false;
-                    }
-                }
-            }
-
-            return true;
+            return TypeUtils.IsEqual(key1.Modulus, key2.Modulus) && TypeUtils.IsEqual(key1.Exponent, key2.Exponent);
         }
 
         /// <summary>
