@@ -196,11 +196,14 @@ namespace LanbeVio
                     DropDownListMemoryArea.DropDownMinSize = new Size(0, DropDownListMemoryArea.Items.Count * 19 + 2);
                     DropDownListMemoryArea.DropDownHeight = DropDownListMemoryArea.DropDownMinSize.Height;
                 }
-                initialization = (bool)ourStack.Pop();
             }
             catch (Exception ex)
             {
                 CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
+            }
+            finally
+            {
+                initialization = (bool)ourStack.Pop();
             }
         }
 
@@ -208,7 +211,7 @@ namespace LanbeVio
         protected virtual void SetCurrentMemoryAreaInComboBox()
         {
             string memAreaName = string.Empty;
-            CICSDrvChannel.ECommWayFlags_t commWayFlag = this.dataBlock.Device.Channel.CommWayFlag;
+            CICSDrvChannel.ECommWayFlags_t? commWayFlag = this.dataBlock.Device?.Channel?.CommWayFlag;
             CICSDrvDataBlockPhys dataBlock = this.dataBlock as CICSDrvDataBlockPhys;
 
             CICSDrvDataBlock.MemArea_Name2EnumDictionary.TryGetKey(dataBlock.MemArea, out memAreaName);
@@ -253,14 +256,16 @@ namespace LanbeVio
                     }
                 }
 
-                initialization = (bool)ourStack.Pop();
-
                 DropDownListDataTypes.DropDownMinSize = new Size(0, DropDownListDataTypes.Items.Count * 19 + 2);
                 DropDownListDataTypes.DropDownHeight = DropDownListDataTypes.DropDownMinSize.Height;
             }
             catch (Exception ex)
             {
                 CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(), ex);
+            }
+            finally
+            {
+                initialization = (bool)ourStack.Pop();
             }
         }
 

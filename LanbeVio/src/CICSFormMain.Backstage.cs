@@ -160,14 +160,18 @@ namespace LanbeVio
                 Cursor = Cursors.WaitCursor;
                 if (ConnectToDriverBackground())
                 {
-                    // Any answer other than Yes, including Cancel, goes on to discard the unsaved
-                    // configuration without saving it.
+                    // No discards the unsaved configuration without saving it; Cancel keeps it and
+                    // creates no new one.
                     if (icsDrv.FileSaved == false)
                     {
                         DialogResult result = RadMessageBox.Show(this, Properties.Strings.IODrvConfNotSaved, "", MessageBoxButtons.YesNoCancel, RadMessageIcon.Question, MessageBoxDefaultButton.Button1);
                         if (result == System.Windows.Forms.DialogResult.Yes)
                         {
                             icsDrv.SaveConfigurationOnline();
+                        }
+                        else if (result == System.Windows.Forms.DialogResult.Cancel)
+                        {
+                            return;
                         }
                     }
                     // This wait message and the clear below form a pair under the same sender, so

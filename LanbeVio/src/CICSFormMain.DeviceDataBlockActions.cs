@@ -383,8 +383,9 @@ namespace LanbeVio
 		}
 
 		/// <summary>
-		/// Removes a data block. Its tree node and window are cleared only after the driver removal
-		/// succeeds. The ID and name dictionaries are not changed here.
+		/// Removes a data block. Its window is closed first, while the driver still holds the data
+		/// block; its tree node is cleared only after the driver removal succeeds. The ID and name
+		/// dictionaries are not changed here.
 		/// </summary>
 		public bool DeleteDataBlock(uint dataBlockID)
 		{
@@ -398,6 +399,12 @@ namespace LanbeVio
 					CICSDrvDevice deviceObject = (CICSDrvDevice)this.GetObjectByID(dataBlockObject.Device.DrvObjectID);
 					if (deviceObject != null)
 					{
+						// Closing the window validates its form, which writes to the data block.
+						dockWindow = this.dock.DockWindows.DocumentWindows.FirstOrDefault((DockWindow X) => X.Name == dataBlockObject.Name);
+						if (dockWindow != null)
+						{
+							dockWindow.Close();
+						}
 						if (deviceObject.RemoveDataBlock(dataBlockObject))
 						{
 							// Find works by name, so the device name has to match its node text.
@@ -405,11 +412,6 @@ namespace LanbeVio
 							if (deviceNode != null)
 							{
 								deviceNode.Nodes.Remove(dataBlockObject.Name);
-							}
-							dockWindow = this.dock.DockWindows.DocumentWindows.FirstOrDefault((DockWindow X) => X.Name == dataBlockObject.Name);
-							if (dockWindow != null)
-							{
-								dockWindow.Close();
 							}
 							deviceObject.DataBlockList.Remove(dataBlockObject);
 						}

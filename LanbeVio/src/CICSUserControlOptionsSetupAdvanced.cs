@@ -1034,7 +1034,7 @@ namespace LanbeVio
             0,
             0});
             this.spinEditorWriteAutoBlockWriteTimeout.Maximum = new decimal(new int[] {
-            60000,
+            32767,
             0,
             0,
             0});

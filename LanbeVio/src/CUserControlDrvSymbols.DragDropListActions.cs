@@ -103,13 +103,13 @@ namespace LanbeVio
                 sourceSymbolHandleAbove = (uint)(targetRowIndex > 0 ? (targetGrid.Rows[targetRowIndex - 1].DataBoundItem as CSymbolGridItemPhys).Handle : 0);
                 sourceSymbolHandleBelow = (uint)(targetRowIndex < targetGrid.Rows.Count ? (targetGrid.Rows[targetRowIndex].DataBoundItem as CSymbolGridItemPhys).Handle : 0);
 
-                // The clipboard list is reused as scratch storage for the dragged rows, so a drag
-                // replaces whatever a cut put there.
-                symbolClipBoard.Clear();
+                // The dragged rows are kept apart from the clipboard, so a cut waiting to be
+                // pasted stays there.
+                List<CSymbolGridItemPhys> draggedSymbols = new List<CSymbolGridItemPhys>();
 
                 foreach (Telerik.WinControls.UI.GridViewRowInfo tmpItem in sourceGrid.SelectedRows)
                 {
-                    symbolClipBoard.Add(tmpItem.DataBoundItem as CSymbolGridItemPhys);
+                    draggedSymbols.Add(tmpItem.DataBoundItem as CSymbolGridItemPhys);
                 }
 
                 // now do the re-ordering and update the list accordingly
@@ -121,7 +121,7 @@ namespace LanbeVio
 
                 // Each moved item is removed and reinserted one after another at increasing
                 // indexes, so the selection keeps its order as it appears in SelectedRows.
-                foreach (var tmpCopy in symbolClipBoard)
+                foreach (var tmpCopy in draggedSymbols)
                 {
                     // Removing an item that sits above the target shifts the target index down by
                     // one, so the index follows it and the rows land at the drop point.
@@ -140,7 +140,7 @@ namespace LanbeVio
                 AdaptOurHeightToHeightOfGridView();
 
                 // The first moved row becomes current.
-                gridViewSymbols.CurrentRow = gridViewSymbols.Rows[targetRowIndex - symbolClipBoard.Count];
+                gridViewSymbols.CurrentRow = gridViewSymbols.Rows[targetRowIndex - draggedSymbols.Count];
 
             }
 
@@ -375,8 +375,6 @@ namespace LanbeVio
 
                         symbolTable.ResetBindings();
                         AdaptOurHeightToHeightOfGridView();
-
-                        ignoreListChangeEvent = false;
                     }
                 }
             }
@@ -384,6 +382,10 @@ namespace LanbeVio
             {
                 CICSFormMain.Write2LogViewer(LOG_ENTRY_TYPES.Error, CErrorLogger.GetGenericError(true), ex, false, false);
                 retVal = false;;
+            }
+            finally
+            {
+                ignoreListChangeEvent = false;
             }
             return retVal;
         }

@@ -170,9 +170,9 @@ namespace LanbeVio
             {
                 foreach (CSymbolGridItemPhys symbolEntry in this.SymbolTable)
                 {
-                    // Every occurrence of the old name inside the address text is replaced,
-                    // wherever it appears.
-                    symbolEntry.FullAddress = symbolEntry.FullAddress.Replace(e.ObjectNameOld, e.ObjectNameNew);
+                    // Only the device part of the addresses on the renamed device changes.
+                    if (symbolEntry.FullAddress.StartsWith(e.ObjectNameOld + ":"))
+                        symbolEntry.FullAddress = e.ObjectNameNew + symbolEntry.FullAddress.Substring(e.ObjectNameOld.Length);
                 }
             }
             catch (Exception E)

@@ -130,13 +130,14 @@ namespace NormeTra.UaServer
                         NodeIdGenerationSettings settings = this.NodeIdGenerationSettings;
                         var builder = new System.Text.StringBuilder();
                         builder.Append(root.NodeId.Identifier);
+                        bool firstComponent = true;
                         foreach (var item in AbsoluteName.ToQualifiedNames(child.Key))
                         {
-                            // The first delimiter is used for every component while it is nonzero,
-                            // not only for the first one. Example: root "Pump1", delimiter '.',
-                            // key "/Motor/Speed" gives "Pump1.Motor.Speed"; with a zero first
-                            // delimiter the component delimiter is used.
-                            if (settings.FirstComponentDelimiter != 0)
+                            // The first delimiter, where nonzero, comes before the first component
+                            // only; the component delimiter before the others. Example: root
+                            // "Pump1", delimiters '.' and '/', key "/Motor/Speed" gives
+                            // "Pump1.Motor/Speed".
+                            if (firstComponent && settings.FirstComponentDelimiter != 0)
                             {
                                 builder.Append(settings.FirstComponentDelimiter);
                             }
@@ -145,6 +146,7 @@ namespace NormeTra.UaServer
                                 builder.Append(settings.ComponentDelimiter);
                             }
                             builder.Append(item.Name);
+                            firstComponent = false;
                         }
 
                         copy.NodeId = new NodeId(builder.ToString(), root.NodeId.NamespaceIndex);

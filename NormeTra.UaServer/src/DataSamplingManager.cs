@@ -124,9 +124,10 @@ namespace NormeTra.UaServer
                     if (m_pollingIntervals.Count == 0)
                     {
                         // always allow ver fast sampling.
-                        if (request.RequestedParameters.SamplingInterval <= 0)
+                        if (request.RequestedParameters.SamplingInterval < 1)
                         {
-                            // Zero or negative requests fall back to the minimum interval.
+                            // Requests below 1 ms (zero or negative among them) fall back to the
+                            // minimum interval, as the cast below would give 0.
                             pollingInterval = MinPollingInterval;
                         }
                         else
@@ -182,8 +183,7 @@ namespace NormeTra.UaServer
                     return request.RequestedParameters.SamplingInterval;
                 }
 
-                // Unlike StartMonitoring there is no fallback, so a request below every supported
-                // interval yields 0 here.
+                // A request below every supported interval falls back as in StartMonitoring.
                 uint pollingInterval = 0;
 
                 foreach (uint interval in m_pollingIntervals)
@@ -196,15 +196,25 @@ namespace NormeTra.UaServer
                     pollingInterval = interval;
                 }
 
+                if (pollingInterval == 0)
+                {
+                    pollingInterval = (m_pollingIntervals.Count > 0) ? m_pollingIntervals[0] : (request.RequestedParameters.SamplingInterval < 1) ? MinPollingInterval : (uint)request.RequestedParameters.SamplingInterval;
+                }
+
                 // find or create new group.
                 MonitoringGroupId groupId = new MonitoringGroupId(context, handle.IOManager, pollingInterval);
                 MonitoringGroup newGroup = null;
 
                 if (!m_groups.TryGetValue(groupId, out newGroup))
                 {
+                    m_groups[groupId] = newGroup = new MonitoringGroup(groupId);
+                }
+
+                if (!Object.ReferenceEquals(newGroup, item.Group))
+                {
                     // move to new group.
                     item.Group.Remove(item);
-                    m_groups[groupId] = newGroup = new MonitoringGroup(groupId);
+                    newGroup.Items.Add(item);
                 }
 
                 item.Modify(newGroup, request);
@@ -557,10 +567,10 @@ namespace NormeTra.UaServer
                         try
                         {
                             // Each group's failure is logged separately so one bad group does not
-                            // stop polling of the others.
+                            // stop polling of the others; an interrupt ends the thread.
                             ReadGroup(groups.Pop());
                         }
-                        catch (Exception e)
+                        catch (Exception e) when (!(e is ThreadInterruptedException))
                         {
                             TraceServerInternalModuleInfo.Error(e, "Unexpected reading group.");
                         }
@@ -582,16 +592,16 @@ namespace NormeTra.UaServer
                     }
 
                     // sleep until next group needs to be polled.
-                    int sleepTime = (int)(timeNextCheck - timeNow);
+                    long sleepTime = timeNextCheck - timeNow;
                     // The cap keeps the wait at most 100 ms so new or modified groups are noticed
-                    // soon; it also keeps the int cast of MaxValue from mattering. A group that is
-                    // already overdue gives a negative value, and the next pass runs without
-                    // sleeping.
-                    sleepTime = Math.Min(sleepTime, (int)MinPollingInterval);
+                    // soon, and with no groups left (MaxValue) the thread still sleeps. A group
+                    // that is already overdue gives a negative value, and the next pass runs
+                    // without sleeping.
+                    sleepTime = Math.Min(sleepTime, (long)MinPollingInterval);
 
                     if (sleepTime > 0)
                     {
-                        Thread.Sleep(sleepTime);
+                        Thread.Sleep((int)sleepTime);
                     }
                 }
             }
@@ -628,6 +638,15 @@ namespace NormeTra.UaServer
                 // The transaction is sized with the total item count, including disabled items
                 // that are not read.
                 numberOfNodesToRead = (uint)group.Items.Count;
+
+                // The schedule advances before the read, so a group that is not read or fails to
+                // start its transaction still waits for its next interval. It advances from the
+                // previous NextPoll, not from now, so intervals do not drift; after a long stall
+                // the group stays due and is polled on every pass until it catches up.
+                long nextPoll = group.NextPoll;
+                
+                group.NextPoll = nextPoll + group.PollingInterval;
+                group.LastPoll = nextPoll;
             }
 
             if (items.Count == 0)
@@ -677,17 +696,6 @@ namespace NormeTra.UaServer
             }
 
             group.Id.IOManager.FinishDataTransaction(transaction);
-
-            lock (m_lock)
-            {
-                // The schedule advances from the previous NextPoll, not from now, so intervals do
-                // not drift; after a long stall the group stays due and is polled on every pass
-                // until it catches up.
-                long nextPoll = group.NextPoll;
-                
-                group.NextPoll = nextPoll + group.PollingInterval;
-                group.LastPoll = nextPoll;
-            }
         }
 
         private void ReportItem(MonitoringGroupItem item, DataValue dataValue)

@@ -676,8 +676,8 @@ namespace NormeTra.UaServer
                         return new TransferResult() { StatusCode = StatusCodes.BadUserAccessDenied };
                     }
 
-                    // The same user is judged by display name alone.
-                    if (context.Session.Identity.DisplayName != m_session.Identity.DisplayName)
+                    // The same user: the same token type and user name or certificate.
+                    if (!context.Session.Identity.Equals(m_session.Identity))
                     {
                         return new TransferResult() { StatusCode = StatusCodes.BadUserAccessDenied };
 					}

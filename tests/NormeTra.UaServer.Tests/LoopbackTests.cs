@@ -117,6 +117,25 @@ namespace NormeTra.UaServer.Tests
         }
 
         [Fact]
+        public void DataMonitoredItemReportsChangedValueAfterItsSamplingIntervalIsModified()
+        {
+            NodeId id = m_fixture.Server.TestNodes.VariableId;
+            Client.Subscription subscription = m_session.CreateSubscription(100);
+            ManualResetEvent changed = new ManualResetEvent(false);
+            subscription.DataChanged += (s, e) => { if (Equals(e.Value.Value, 5678)) changed.Set(); };
+            Client.MonitoredItem item = new Client.MonitoredItem(id) { SamplingInterval = 50 };
+            subscription.CreateMonitoredItems(new[] { item });
+            ModifyMonitoredItemsRequest modify = new ModifyMonitoredItemsRequest { SubscriptionId = subscription.SubscriptionId, TimestampsToReturn = TimestampsToReturn.Both };
+            modify.ItemsToModify.Add(new MonitoredItemModifyRequest { MonitoredItemId = item.MonitoredItemId, RequestedParameters = new MonitoringParameters { ClientHandle = item.ClientHandle, SamplingInterval = 250, QueueSize = 1, DiscardOldest = true } });
+
+            ModifyMonitoredItemsResponse modified = (ModifyMonitoredItemsResponse)m_session.Send(modify, null);
+            m_session.Write(new[] { new WriteValue { NodeId = id, AttributeId = Attributes.Value, Value = new DataValue(new Variant(5678)) } });
+
+            Assert.True(modified.Results[0].StatusCode.IsGood(), modified.Results[0].StatusCode.ToString());
+            Assert.True(changed.WaitOne(10000), "no data change arrived after the modify");
+        }
+
+        [Fact]
         public void MonitoredItemOfASecondSessionAlsoReports()
         {
             NodeId id = m_fixture.Server.TestNodes.VariableId;

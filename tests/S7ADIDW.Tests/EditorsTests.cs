@@ -539,6 +539,51 @@ namespace S7ADIDW.Tests
         }
 
         [Fact]
+        public void SymbolTable_DeviceRenamed_OnlyTheDevicePartOfItsAddressesChanges()
+        {
+            NewConfigurationWithDataBlock();
+            CICSDrvDevice device = gui.Ui(() => Drv.ChannelList[0].DeviceList[0]);
+            CICSFormDevCfg_Polled deviceForm = Open<CICSFormDevCfg_Polled>(device);
+            Assert.False(Type(deviceForm, "txtDeviceName", "txtDeviceName_Validating", "DB1"));
+            CICSFormDrvConfig driverForm = Open<CICSFormDrvConfig>(Drv);
+            CUserControlDrvSymbols symbols = gui.Ui(() => Get<CUserControlDrvSymbols>(driverForm, "userControlDrvSymbols"));
+            RadGridView grid = gui.Ui(() => Get<RadGridView>(symbols, "gridViewSymbols"));
+            gui.Ui(() => Get<RadCollapsiblePanel>(driverForm, "collapsiblePanelSymbols").Expand());
+            Assert.True(Edit(grid, 0, "DeviceName", "DB1"));
+            Assert.True(Edit(grid, 0, "PhysAddress", "DB1,2"));
+            string symbol = gui.Ui(() => symbols.SymbolTable[0].SymbolName);
+            gui.Ui(() => driverForm.InitializeData(Drv, Root));
+
+            Open<CICSFormDevCfg_Polled>(device);
+            Assert.False(Type(deviceForm, "txtDeviceName", "txtDeviceName_Validating", "PLC1"));
+
+            Assert.Equal("PLC1:DB1,2", gui.Ui(() => symbols.SymbolTable.First(x => x.SymbolName == symbol).FullAddress));
+        }
+
+        [Fact]
+        public void SymbolTable_CutThenDragThenPaste_PutsTheCutSymbolBack()
+        {
+            NewConfigurationWithDataBlock();
+            CICSFormDrvConfig driverForm = Open<CICSFormDrvConfig>(Drv);
+            CUserControlDrvSymbols symbols = gui.Ui(() => Get<CUserControlDrvSymbols>(driverForm, "userControlDrvSymbols"));
+            RadGridView grid = gui.Ui(() => Get<RadGridView>(symbols, "gridViewSymbols"));
+            gui.Ui(() => Get<RadCollapsiblePanel>(driverForm, "collapsiblePanelSymbols").Expand());
+            Invoke(symbols, "ListAction_Append", null, EventArgs.Empty);
+            Invoke(symbols, "ListAction_Append", null, EventArgs.Empty);
+            int count = gui.Ui(() => symbols.SymbolTable.Count);
+            string cut = gui.Ui(() => symbols.SymbolTable[0].SymbolName);
+            gui.Ui(() => { grid.ClearSelection(); grid.Rows[0].IsSelected = true; });
+            Invoke(symbols, "ListAction_Cut", null, EventArgs.Empty);
+
+            Drag(grid, 0, count - 2, true);
+            gui.Ui(() => { grid.ClearSelection(); grid.Rows[0].IsSelected = true; });
+            Invoke(symbols, "ListAction_Paste", null, EventArgs.Empty);
+
+            Assert.Equal(cut, gui.Ui(() => symbols.SymbolTable[0].SymbolName));
+            Assert.Equal(count, gui.Ui(() => symbols.SymbolTable.Select(x => x.SymbolName).Distinct().Count()));
+        }
+
+        [Fact]
         public void SymbolTable_PopupEditors_SignalConditioningArrayAndStringOptionsReachTheDriver()
         {
             // the popup on a symbol's signal conditioning cell edits its EGU range, the ones on

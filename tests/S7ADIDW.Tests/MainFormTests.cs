@@ -155,6 +155,16 @@ namespace S7ADIDW.Tests
             CICSDrvDevice device = gui.Ui(() => channel.DeviceList[0]);
             string name = gui.Ui(() => device.Name);
             RadDock dock = gui.Field<RadDock>("dock");
+            // a data block selected in the tree (its form open) is deleted from the tree menu
+            gui.Ui(() => Tree.SelectedNode = NodeOf(device));
+            gui.Call("radContextMenuTreeView_ObjectAdd_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => ChildNodes(device) == 1, what: "a data block");
+            CICSDrvDataBlock dataBlock = gui.Ui(() => device.DataBlockList[0]);
+            gui.Ui(() => Tree.SelectedNode = NodeOf(dataBlock));
+            gui.Call("radContextMenuTreeView_ObjectDelete_Click", null, EventArgs.Empty);
+            gui.WaitFor(() => ChildNodes(device) == 0, what: "the data block gone from the tree");
+            Assert.False(gui.Ui(() => Drv.ObjectIdDictionary.ContainsKey(dataBlock.DrvObjectID)));
+            Assert.False(gui.Ui(() => Drv.ObjectNameDictionary.ContainsKey(dataBlock.Name)));
             gui.Ui(() => Tree.SelectedNode = NodeOf(device));
             gui.Call("TreeViewNode_EditSelected", NodeOf(device), false);
             gui.WaitFor(() => gui.Ui(() => dock.DockWindows.DocumentWindows.Any(x => x.Name == name)), what: "the device's tab");
@@ -295,6 +305,11 @@ namespace S7ADIDW.Tests
             // a change marks the title
             AddChannelFromRibbon();
             gui.WaitFor(() => gui.Ui(() => ribbon.Text) == Drv.FullConfigurationFileName + "*", what: "the unsaved mark");
+            // New, with Cancel in its save prompt, keeps the unsaved configuration
+            gui.NextAnswer = DialogResult.Cancel;
+            gui.Call("backstageButtonItemNewOnline_Click", null, EventArgs.Empty);
+            Assert.Equal(2, gui.Ui(() => Drv.ChannelList.Count));
+            Assert.False(gui.Ui(() => Drv.FileSaved));
 
             // open the saved file through the request thread, as the Open command does
             gui.Ui(() => Tree.SelectedNode = null);

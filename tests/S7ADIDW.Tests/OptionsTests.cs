@@ -184,6 +184,11 @@ namespace S7ADIDW.Tests
             gui.Ui(() => { warnLimit.Value = 150; status.Text = ""; });
             string expected = gui.Form.GetICSDrvErrorMessage(ICSDrvInterfaceLib.CS7ADrvServer.DISP_E_OVERFLOW);
             lock (gui.MessageBoxTexts) Assert.Contains(gui.MessageBoxTexts, x => x.Contains(expected));
+            // the block write timeout at its editor's highest value: the driver answers it
+            RadSpinEditor timeout = Member<RadSpinEditor>(advanced, "spinEditorWriteAutoBlockWriteTimeout");
+            lock (gui.MessageBoxTexts) gui.MessageBoxTexts.Clear();
+            gui.Ui(() => timeout.Value = timeout.Maximum);
+            lock (gui.MessageBoxTexts) Assert.Contains(gui.MessageBoxTexts, x => x.Contains(expected));
             // the status timer shows the link to the driver, which a refused value leaves as it is
             gui.WaitFor(() => gui.Ui(() => status.Text) == LanbeVio.Properties.Strings.Connected, what: "the connected state");
         }

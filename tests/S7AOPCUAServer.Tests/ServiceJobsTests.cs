@@ -493,7 +493,7 @@ namespace S7AOPCUAServer.Tests
         }
 
         [Fact]
-        public void AnS7APowerToolClientCertificateIsTrustedAutomaticallyAndOthersAreNot()
+        public void AnUntrustedClientCertificateIsNotTrustedByItsS7APowerToolName()
         {
             ICertificate tool = ClientCertificate("S7APowerTool@" + Dns.GetHostName());
             ICertificate other = ClientCertificate("OtherTool@" + Dns.GetHostName());
@@ -506,8 +506,10 @@ namespace S7AOPCUAServer.Tests
                     catch (StatusException) { }
                 }
             }
-            Assert.NotNull(ApplicationInstance.Default.TrustedStore.Find(tool.Thumbprint));
-            Assert.Contains("S7A Power Tool Certificate accepted and moved from the 'Rejected' to the 'Trusted' Store!", fixture.Messages);
+            // a self-signed certificate that no trusted store holds fails the trust check, whatever its name
+            Assert.Null(ApplicationInstance.Default.TrustedStore.Find(tool.Thumbprint));
+            Assert.Contains("S7A Power Tool Certificate rejected!", fixture.Messages);
+            Assert.NotNull(ApplicationInstance.Default.RejectedStore.Find(tool.Thumbprint));
             Assert.Null(ApplicationInstance.Default.TrustedStore.Find(other.Thumbprint));
             Assert.NotNull(ApplicationInstance.Default.RejectedStore.Find(other.Thumbprint));
         }

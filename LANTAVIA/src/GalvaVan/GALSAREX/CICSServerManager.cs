@@ -1954,6 +1954,15 @@ namespace GalvaVan.GALSAREX
                 bool resetTrustList = inputArguments[0].ToBoolean();
                 string trustListStore = inputArguments[1].ToString();
 
+                // The trust list store that the caller names is emptied and filled below, so it
+                // has to lie inside the service's folder, as the configured stores do.
+                string serviceFolder = Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                if (!FilePathUtils.GetAbsoluteFilePath(trustListStore).StartsWith(serviceFolder, StringComparison.Ordinal))
+                {
+                    eServerRet = OPCUAClassLibrary.OPCUAErrors.EServerStatusCode.ServerStatus_BadParameterError;
+                    return;
+                }
+
                 LoadTheConfiguration();
 
                 EndpointDetails endpoint = new EndpointDetails()

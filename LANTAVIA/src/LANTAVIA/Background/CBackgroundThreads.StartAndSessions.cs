@@ -249,8 +249,9 @@ namespace LANTAVIA.Background
                     OPCUAErrors.ECertificateValidationResults valRes;
                     string res;
                     StatusCode status;
-                    // The certificate is accepted only when this validation returns 0.
-                    if (m_server.ValidateCertificateAndCheckHostnameAndUri(e.Certificate.InternalCertificate, false, true, out valRes, out res, out status) == 0)
+                    // The certificate is accepted only when this validation returns 0 and its trust
+                    // check (trust not ignored) is good: the name alone trusts no certificate.
+                    if (m_server.ValidateCertificateAndCheckHostnameAndUri(e.Certificate.InternalCertificate, false, true, out valRes, out res, out status) == 0 && StatusCode.IsGood(status))
                     {
                         // The certificate is added to the trusted store before it is removed from
                         // the rejected store.

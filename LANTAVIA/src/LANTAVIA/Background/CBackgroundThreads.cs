@@ -362,12 +362,14 @@ namespace LANTAVIA.Background
 
                                         case CThreadMessage.EMessageID.configLoad:
                                             // A configuration load is accepted only while opState
-                                            // is serverStopped. It rebuilds the channel nodes
-                                            // through the ReloadChannels state.
+                                            // is serverStopped. The driver opens the file, then the
+                                            // channel nodes are rebuilt through the ReloadChannels
+                                            // state, after which opState is serverStopped again.
                                             if (opState == EMainOperations.serverStopped)
                                             {
                                                 parent.Write2LogViewer(ServerService.ELOG_ENTRY_TYPES.information, System.String.Format("S7A UA Server Thread: Loading configuration..."));
                                                 var configFile = (message as CServerThreadMessage).configFile;
+                                                m_s7aDrv.OpenConfigurationFile(configFile);
                                                 opState = EMainOperations.ChannelReload;
                                                 threadState = EServerThreadStates.ReloadChannels;
                                             }
@@ -518,6 +520,10 @@ namespace LANTAVIA.Background
                                 //////////////////////////////////////////////////////////////////
                                 if (AddChannelNodes(nodeIdStringServer, true))
                                 {
+                                    if (opState == EMainOperations.ChannelReload)
+                                    {
+                                        opState = EMainOperations.serverStopped;
+                                    }
                                     threadState = EServerThreadStates.CheckMessageQueue;
                                 }
                                 else
